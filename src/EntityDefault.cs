@@ -1,0 +1,8 @@
+using Mimenia.SDK.Entities;
+
+/// <summary>
+/// Entity with no behaviour beyond EntityBase.
+/// </summary>
+public class EntityDefault : EntityBase
+{
+}

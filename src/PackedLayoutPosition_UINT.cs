@@ -16,16 +16,16 @@ public struct PackedLayoutPosition_UINT
     }
 
     /// <summary>
-    /// The result is cast to ushort, so bits above 15 are dropped.
+    /// Clears the field and writes the new value; all 32 bits of the pack are kept.
     /// </summary>
-    public ushort Set(uint _pack, uint _value)
+    public uint Set(uint _pack, uint _value)
     {
         if (_value > maxValue)
             throw new System.ArgumentOutOfRangeException("_value", "Maximum value is " + maxValue);
-        return (ushort) ((_pack & ~maskSelect) | (_value << bitOffset));
+        return (_pack & ~maskSelect) | (_value << bitOffset);
     }
 
-    public ushort Set(uint _pack, bool _value)
+    public uint Set(uint _pack, bool _value)
     {
         return Set(_pack, (uint)(_value ? 1 : 0));
     }

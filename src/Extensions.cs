@@ -1,0 +1,65 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+
+public static class Extensions
+{
+    #region Collections
+
+    /// <summary>
+    /// Sets the key's value, adding the key when it is missing.
+    /// </summary>
+    public static void Replace<TKey, TValue>(this IDictionary<TKey, TValue> _dictionary, TKey _key, TValue _value)
+    {
+        _dictionary[_key] = _value;
+    }
+
+    public static void AddOnce<T>(this List<T> _list, T _item)
+    {
+        if (!_list.Contains(_item))
+            _list.Add(_item);
+    }
+
+    public static T First<T>(this IList<T> _list, T _defaultValue)
+    {
+        return _list.Count == 0 ? _defaultValue : _list[0];
+    }
+
+    /// <summary>
+    /// The count of a collection that may be null.
+    /// </summary>
+    public static int CountSafe<T>(this ICollection<T> _collection)
+    {
+        return _collection == null ? 0 : _collection.Count;
+    }
+
+    #endregion
+
+    #region Conversion
+
+    /// <summary>
+    /// Converts a stored value to the type of the default: a long read as int, a string read as an
+    /// enum; null gives the default.
+    /// </summary>
+    public static T Cast<T>(this object _value, T _default)
+    {
+        if (_value is T)
+            return (T) _value;
+        if (_value == null)
+            return _default;
+        var type = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
+        if (type.IsEnum)
+            return (T) (_value is string ? Enum.Parse(type, (string) _value) : Enum.ToObject(type, _value));
+        return (T) Convert.ChangeType(_value, type, CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>
+    /// Like Cast, but a missing value gives a fresh instance instead of null.
+    /// </summary>
+    public static T CastNew<T>(this object _value) where T : new()
+    {
+        return _value.Cast(new T());
+    }
+
+    #endregion
+}

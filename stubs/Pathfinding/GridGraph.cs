@@ -1,0 +1,26 @@
+// Stand-in for the A* Pathfinding Project's GridGraph: an unbounded grid of square cells in the x/y plane.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Pathfinding
+{
+    public class GridGraph
+    {
+        /// <summary>The side of a cell in world units; cell (i, j) is centred on (i * nodeSize, j * nodeSize, 0).</summary>
+        public float nodeSize = 1f;
+
+        private readonly Dictionary<(int, int), GridNode> m_Nodes = new Dictionary<(int, int), GridNode>();
+
+        /// <summary>The node of the cell that holds position; the same node each time for a cell.</summary>
+        public NNInfo GetNearest(Vector3 position)
+        {
+            var key = (Mathf.RoundToInt(position.x / nodeSize), Mathf.RoundToInt(position.y / nodeSize));
+            if (!m_Nodes.TryGetValue(key, out GridNode node))
+            {
+                node = new GridNode { position = new Vector3(key.Item1 * nodeSize, key.Item2 * nodeSize, 0f) };
+                m_Nodes[key] = node;
+            }
+            return new NNInfo { node = node };
+        }
+    }
+}

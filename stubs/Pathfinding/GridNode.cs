@@ -1,0 +1,7 @@
+// Stand-in for the A* Pathfinding Project's GridNode: a cell of a GridGraph.
+namespace Pathfinding
+{
+    public class GridNode : GraphNode
+    {
+    }
+}

@@ -1,0 +1,6 @@
+// Stand-in for the Spine runtime's SkeletonDataAsset: a blank skeleton asset.
+using UnityEngine;
+
+public class SkeletonDataAsset : ScriptableObject
+{
+}

@@ -1,0 +1,54 @@
+// Stand-in for the Unity engine's PlayerPrefs: values kept in memory.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public static class PlayerPrefs
+    {
+        private static readonly Dictionary<string, object> s_Values = new Dictionary<string, object>();
+
+        public static string GetString(string key)
+        {
+            return GetString(key, "");
+        }
+
+        public static string GetString(string key, string defaultValue)
+        {
+            return s_Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
+        }
+
+        public static void SetString(string key, string value)
+        {
+            s_Values[key] = value;
+        }
+
+        public static int GetInt(string key, int defaultValue = 0)
+        {
+            return s_Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
+        }
+
+        public static void SetInt(string key, int value)
+        {
+            s_Values[key] = value;
+        }
+
+        public static bool HasKey(string key)
+        {
+            return s_Values.ContainsKey(key);
+        }
+
+        public static void DeleteKey(string key)
+        {
+            s_Values.Remove(key);
+        }
+
+        public static void DeleteAll()
+        {
+            s_Values.Clear();
+        }
+
+        public static void Save()
+        {
+        }
+    }
+}

@@ -1,0 +1,19 @@
+// Stand-in for the Unity engine's RectTransform: a UI transform whose anchored position is its local x/y.
+namespace UnityEngine
+{
+    public class RectTransform : Transform
+    {
+        public Vector2 anchoredPosition
+        {
+            get { return localPosition; }
+            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
+        }
+
+        public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
+
+        public Rect rect
+        {
+            get { return new Rect(-sizeDelta.x / 2f, -sizeDelta.y / 2f, sizeDelta.x, sizeDelta.y); }
+        }
+    }
+}

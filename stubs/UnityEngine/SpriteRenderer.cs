@@ -1,0 +1,10 @@
+// Stand-in for the Unity engine's SpriteRenderer: keeps its sprite and colour.
+namespace UnityEngine
+{
+    public class SpriteRenderer : Renderer
+    {
+        public Sprite sprite { get; set; }
+
+        public Color color { get; set; } = Color.white;
+    }
+}

@@ -78,10 +78,5 @@ namespace UnityEngine
         {
             m_Bools[name] = true;
         }
-
-        public void ResetTrigger(string name)
-        {
-            m_Bools[name] = false;
-        }
     }
 }

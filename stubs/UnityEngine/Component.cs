@@ -17,30 +17,14 @@ namespace UnityEngine
             get { return m_GameObject.transform; }
         }
 
-        public string tag
-        {
-            get { return m_GameObject.tag; }
-            set { m_GameObject.tag = value; }
-        }
-
         public Collider collider
         {
             get { return GetComponent<Collider>(); }
         }
 
-        public Component GetComponent(Type type)
-        {
-            return m_GameObject.GetComponent(type);
-        }
-
         public T GetComponent<T>()
         {
             return m_GameObject.GetComponent<T>();
-        }
-
-        public T[] GetComponents<T>()
-        {
-            return m_GameObject.GetComponents<T>();
         }
 
         public T GetComponentInChildren<T>()

@@ -42,8 +42,6 @@ namespace UnityEngine
 
         public int layer { get; set; }
 
-        public string tag { get; set; } = "Untagged";
-
         public bool activeSelf
         {
             get { return m_ActiveSelf; }

@@ -140,10 +140,11 @@ namespace UnityEngine
             copy.m_Name = source.m_Name + "(Clone)";
             Transform tr = copy.transform;
             tr.m_Parent = null;
-            if (parent != null)
+            if (parent != null) tr.SetParentRaw(parent, false);
+            if (parent == null || worldSpace)
             {
-                if (worldSpace) tr.SetParentRaw(parent, true);
-                else tr.SetParentRaw(parent, false);
+                tr.position = source.transform.position;
+                tr.rotation = source.transform.rotation;
             }
             foreach (var go in copy.transform.GetTree()) Engine.Register(go.gameObject);
             GameObject.RunActivation(copy);
@@ -155,7 +156,6 @@ namespace UnityEngine
             var copy = new GameObject(source.m_Name, false);
             copy.m_ActiveSelf = source.m_ActiveSelf;
             copy.layer = source.layer;
-            copy.tag = source.tag;
             map[source] = copy;
             foreach (Component c in source.m_Components)
             {

@@ -22,33 +22,14 @@ namespace UnityEngine
             s_Values[key] = value;
         }
 
-        public static int GetInt(string key, int defaultValue = 0)
-        {
-            return s_Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-        }
-
-        public static void SetInt(string key, int value)
-        {
-            s_Values[key] = value;
-        }
-
         public static bool HasKey(string key)
         {
             return s_Values.ContainsKey(key);
         }
 
-        public static void DeleteKey(string key)
-        {
-            s_Values.Remove(key);
-        }
-
         public static void DeleteAll()
         {
             s_Values.Clear();
-        }
-
-        public static void Save()
-        {
         }
     }
 }

@@ -18,15 +18,5 @@ namespace UnityEngine
             this.width = width;
             this.height = height;
         }
-
-        public Vector2 center
-        {
-            get { return new Vector2(x + width / 2f, y + height / 2f); }
-        }
-
-        public bool Contains(Vector2 point)
-        {
-            return point.x >= x && point.x < x + width && point.y >= y && point.y < y + height;
-        }
     }
 }

@@ -8,12 +8,5 @@ namespace UnityEngine
             get { return localPosition; }
             set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
         }
-
-        public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
-
-        public Rect rect
-        {
-            get { return new Rect(-sizeDelta.x / 2f, -sizeDelta.y / 2f, sizeDelta.x, sizeDelta.y); }
-        }
     }
 }

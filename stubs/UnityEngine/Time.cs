@@ -14,13 +14,10 @@ namespace UnityEngine
 
         public static float fixedDeltaTime { get; set; } = 0.02f;
 
-        public static int frameCount { get; private set; }
-
         internal static void Advance(float dt)
         {
             deltaTime = dt;
             s_Time += dt;
-            frameCount++;
         }
 
         internal static void Reset()
@@ -28,7 +25,6 @@ namespace UnityEngine
             s_Time = 0;
             deltaTime = 0f;
             fixedDeltaTime = 0.02f;
-            frameCount = 0;
         }
     }
 }

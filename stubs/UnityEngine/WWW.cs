@@ -13,12 +13,9 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             var uri = new Uri(url);
             m_Task = uri.IsFile ? File.ReadAllBytesAsync(uri.LocalPath) : s_Client.GetByteArrayAsync(uri);
         }
-
-        public string url { get; }
 
         public bool isDone
         {

@@ -3,11 +3,5 @@ namespace UnityEngine.EventSystems
 {
     public class BaseEventData
     {
-        public bool used { get; private set; }
-
-        public void Use()
-        {
-            used = true;
-        }
     }
 }

@@ -8,11 +8,5 @@ namespace UnityEngine.EventSystems
 
         /// <summary>Where the pointer went down.</summary>
         public Vector2 pressPosition { get; set; }
-
-        public Vector2 delta { get; set; }
-
-        public GameObject pointerPress { get; set; }
-
-        public GameObject pointerDrag { get; set; }
     }
 }

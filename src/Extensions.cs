@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using UnityEngine;
 
 public static class Extensions
 {
@@ -25,12 +26,29 @@ public static class Extensions
         return _list.Count == 0 ? _defaultValue : _list[0];
     }
 
+    public static T GetRandom<T>(this IList<T> _list, T _defaultValue)
+    {
+        return _list.Count == 0 ? _defaultValue : _list[UnityEngine.Random.Range(0, _list.Count)];
+    }
+
     /// <summary>
     /// The count of a collection that may be null.
     /// </summary>
     public static int CountSafe<T>(this ICollection<T> _collection)
     {
         return _collection == null ? 0 : _collection.Count;
+    }
+
+    #endregion
+
+    #region Unity
+
+    /// <summary>
+    /// The collider's centre in world space.
+    /// </summary>
+    public static Vector3 GetPoint(this BoxCollider _collider)
+    {
+        return _collider.transform.TransformPoint(_collider.center);
     }
 
     #endregion

@@ -20,7 +20,7 @@ public static class Extensions
             _list.Add(_item);
     }
 
-    public static T First<T>(this IList<T> _list, T _defaultValue)
+    public static T First<T>(this IList<T> _list, T _defaultValue = default(T))
     {
         return _list.Count == 0 ? _defaultValue : _list[0];
     }
@@ -31,6 +31,73 @@ public static class Extensions
     public static int CountSafe<T>(this ICollection<T> _collection)
     {
         return _collection == null ? 0 : _collection.Count;
+    }
+
+    public static bool IsInRange<T>(this T[] array, int index)
+    {
+        return index >= 0 && index < array.Length;
+    }
+
+    public static bool Contains<T>(this T[] array, T _item)
+    {
+        return Array.IndexOf(array, _item) >= 0;
+    }
+
+    #endregion
+
+    #region Events
+
+    public static void Execute(this Action a)
+    {
+        if (a != null)
+            a();
+    }
+
+    public static void Execute<T>(this Action<T> a, T _arg)
+    {
+        if (a != null)
+            a(_arg);
+    }
+
+    public static void Execute<T0, T1>(this Action<T0, T1> a, T0 _arg0, T1 _arg1)
+    {
+        if (a != null)
+            a(_arg0, _arg1);
+    }
+
+    /// <summary>
+    /// Asks every handler; true only when none says false (or there is none). All handlers run.
+    /// </summary>
+    public static bool Execute<T0, T1>(this Func<T0, T1, bool> f, T0 _arg0, T1 _arg1)
+    {
+        bool result = true;
+        if (f != null)
+            foreach (Func<T0, T1, bool> handler in f.GetInvocationList())
+                result &= handler(_arg0, _arg1);
+        return result;
+    }
+
+    #endregion
+
+    #region Types
+
+    public static bool CheckFlag<T>(this T _value, T _flag) where T : Enum
+    {
+        return _value.HasFlag(_flag);
+    }
+
+    public static T[] GetCustomAttributes<T>(Type _type, bool _inherit) where T : Attribute
+    {
+        return (T[]) _type.GetCustomAttributes(typeof(T), _inherit);
+    }
+
+    #endregion
+
+    #region Text
+
+    public static string Localize(this string self)
+    {
+        return Language.Get(self);
     }
 
     #endregion

@@ -83,6 +83,11 @@ namespace UnityEngine
             obj.DestroyNow();
         }
 
+        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
+        {
+            DestroyImmediate(obj);
+        }
+
         internal virtual void DestroyNow()
         {
             m_Destroyed = true;

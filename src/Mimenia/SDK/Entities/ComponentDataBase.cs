@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Mimenia.SDK.Items.Stuff;
 using UnityEngine;
 
 namespace Mimenia.SDK.Entities

@@ -1,0 +1,22 @@
+using System;
+
+/// <summary>
+/// Gem prices of coins and of waiting time, rounded up so nothing is ever free.
+/// </summary>
+public static class GamePricing
+{
+    public static int CoinsPerGem = 10;
+    public static int SecondsPerGem = 60;
+
+    public static event Action PriceCalculationModified;
+
+    public static int CoinPrice(int _coins)
+    {
+        return (int) Math.Ceiling((double) _coins / CoinsPerGem);
+    }
+
+    public static int SpeedUpPrice(int _seconds)
+    {
+        return (int) Math.Ceiling((double) _seconds / SecondsPerGem);
+    }
+}

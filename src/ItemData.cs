@@ -1,0 +1,18 @@
+using System;
+using Mimenia.SDK.Items;
+using UnityEngine;
+
+[Serializable]
+public class ItemData : DatabaseEntry
+{
+    public Sprite icon;
+    public int BasicPrice;
+    public int Experience;
+    public int Level = 1;
+
+    public new ItemCategory Category
+    {
+        get { return (ItemCategory) category; }
+        set { category = (byte) value; }
+    }
+}

@@ -1,0 +1,19 @@
+namespace Mimenia.SDK.Entities
+{
+    public enum EntityCategory
+    {
+        None,
+        Farm,
+        Garbage,
+        Clicker,
+        Plant,
+        Factory,
+        House,
+        Crafter,
+        Administration,
+        Animal,
+        Yard,
+        Road,
+        Decor
+    }
+}

@@ -1,0 +1,10 @@
+namespace Mimenia.SDK.Entities
+{
+    public enum EntityJobCategory
+    {
+        None,
+        Craft,
+        Farm,
+        Animal
+    }
+}

@@ -1,0 +1,10 @@
+namespace Mimenia.SDK.Entities
+{
+    public enum EntityState
+    {
+        NONE,
+        IDLE,
+        STATIC,
+        PRODUCE
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Mimenia.SDK.Entities
+{
+    [Serializable]
+    public class FilterValuesGlobalData : FilterGlobalData
+    {
+    }
+}

@@ -1,0 +1,63 @@
+using Mimenia.SDK.Entities;
+using UnityEngine;
+
+namespace Mimenia.SDK.GUI
+{
+    /// <summary>
+    /// A window: its GameObject is active while it is open. GUIManager keeps the open ones.
+    /// </summary>
+    public class WindowBase : MonoBehaviour
+    {
+        public float AnimationTime;
+
+        public bool IsOpened { get; private set; }
+
+        protected virtual void Awake()
+        {
+        }
+
+        /// <summary>
+        /// False when TryOpen refuses; an open window stays open.
+        /// </summary>
+        public virtual bool Open(EntityBase _entity = null)
+        {
+            if (IsOpened)
+                return true;
+            if (!TryOpen())
+                return false;
+            IsOpened = true;
+            gameObject.SetActive(true);
+            GUIManager.Instance.WindowOpened(this);
+            OnOpen();
+            return true;
+        }
+
+        public void Close()
+        {
+            if (!IsOpened || !TryClose())
+                return;
+            IsOpened = false;
+            OnClose();
+            gameObject.SetActive(false);
+            GUIManager.Instance.WindowClosed(this);
+        }
+
+        protected virtual bool TryOpen()
+        {
+            return true;
+        }
+
+        protected virtual bool TryClose()
+        {
+            return true;
+        }
+
+        public virtual void OnOpen()
+        {
+        }
+
+        public virtual void OnClose()
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Mimenia.SDK
+{
+    /// <summary>
+    /// The base of small interface parts.
+    /// </summary>
+    public class GUIItem : MonoBehaviour
+    {
+    }
+}

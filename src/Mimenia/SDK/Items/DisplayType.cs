@@ -1,0 +1,11 @@
+namespace Mimenia.SDK.Items
+{
+    public enum DisplayType
+    {
+        Normal,
+        Hidden,
+        Drop,
+        DoNotShow,
+        Popup
+    }
+}

@@ -1,0 +1,36 @@
+namespace Mimenia.SDK.Plugins
+{
+    public enum StatisticTag
+    {
+        None,
+        GAME,
+        QUEST,
+        QUEST_COMPLETE,
+        QUEST_SPEED_UP,
+        QUEST_REWARD,
+        RECIPE,
+        DESTROY,
+        TASKS,
+        REPAIR,
+        COMPLETE,
+        EXPERIENCE,
+        ANTIQUES,
+        JOB,
+        SLOTBUY,
+        STORYGAMESTART,
+        WATER,
+        IMMEDIATE_SALES_DIV,
+        PROMO,
+        Frame,
+        Port,
+        RoadConstruction,
+        TraderSell,
+        TraderBuyItem,
+        TraderBuySlot,
+        TraderSellSpeedup,
+        TraderSearcherHire,
+        TraderBuySpeedup,
+        ClanRepair,
+        Social
+    }
+}

@@ -1,0 +1,76 @@
+using System.Collections.Generic;
+
+namespace Mimenia.SDK.Quests
+{
+    /// <summary>
+    /// The player's open quests. Callers exchange the items; these calls keep the list.
+    /// </summary>
+    public class PlayerTasks
+    {
+        public Player Player { get; private set; }
+
+        public List<QuestInfo> Active { get; private set; }
+
+        public int CompletedCount { get; private set; }
+
+        public int RejectedCount { get; private set; }
+
+        public PlayerTasks(Player _player)
+        {
+            Player = _player;
+            Active = new List<QuestInfo>();
+        }
+
+        public QuestInfo AddQuest(TaskData _task)
+        {
+            var quest = _task.Generate();
+            Active.Add(quest);
+            return quest;
+        }
+
+        public QuestInfo AddQuest(JsonObject _saved)
+        {
+            var quest = new QuestInfo();
+            quest.Deserialize(_saved);
+            Active.Add(quest);
+            return quest;
+        }
+
+        public void QuestComplete(QuestInfo _quest)
+        {
+            if (Active.Remove(_quest))
+                CompletedCount++;
+        }
+
+        /// <summary>
+        /// False when the quest is not open.
+        /// </summary>
+        public bool QuestReject(QuestInfo _quest)
+        {
+            if (!Active.Remove(_quest))
+                return false;
+            RejectedCount++;
+            return true;
+        }
+
+        public void QuestCancel(QuestInfo _quest)
+        {
+            Active.Remove(_quest);
+        }
+
+        public JsonArray Serialize()
+        {
+            var data = new JsonArray();
+            foreach (var quest in Active)
+                data.Add(quest.Serialize());
+            return data;
+        }
+
+        public void Deserialize(JsonArray _data)
+        {
+            Active.Clear();
+            foreach (JsonObject quest in _data)
+                AddQuest(quest);
+        }
+    }
+}

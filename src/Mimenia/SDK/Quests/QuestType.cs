@@ -1,0 +1,10 @@
+namespace Mimenia.SDK.Quests
+{
+    public enum QuestType
+    {
+        Order,
+        Boat,
+        Train,
+        Story
+    }
+}

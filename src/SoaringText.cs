@@ -1,0 +1,30 @@
+using UnityEngine;
+
+/// <summary>
+/// The floating message over the map; it shows one line at a time.
+/// </summary>
+public class SoaringText : MonoBehaviour
+{
+    public static SoaringText instance { get; private set; }
+
+    public string Message { get; private set; }
+
+    void Awake()
+    {
+        instance = this;
+    }
+
+    public void Init(string _message)
+    {
+        Message = _message;
+        Debug.Log("soaring text: " + _message);
+    }
+
+    /// <summary>
+    /// The "level required" message for _level.
+    /// </summary>
+    public void Init(int _level, float _scale)
+    {
+        Init(string.Format(Language.Get("level_required"), _level));
+    }
+}

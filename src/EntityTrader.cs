@@ -250,7 +250,7 @@ public class EntityTrader : EntityRepairable {
                     // again with _forced set, which skips both the checks and the currency removal
                     // below.
                     Payment.Pay(price, StatisticTag.TraderSell,
-                        () => { Buy(_item, true, _object); }, viewObject: ViewGameObject);
+                        () => { Buy(_item, true, _object); }, null, ViewGameObject);
                     return false;
                 case Result.NotEnoughSpace:
                     UIExtendStorageInterface.Show(_item);
@@ -287,7 +287,7 @@ public class EntityTrader : EntityRepairable {
             () => {
                 BuyPaidSlotCount++;
                 GenerateItems(false);
-            }, viewObject: ViewGameObject);
+            }, null, ViewGameObject);
     }
 
     public bool CanSell(Item _item) {
@@ -323,7 +323,7 @@ public class EntityTrader : EntityRepairable {
 
     public void SellSpeedup() {
         Payment.Pay(new Item(ItemDatabase.instance.bankCurrency, SellSpeedupPrice()),
-            StatisticTag.TraderSellSpeedup, SpeedUp, viewObject: ViewGameObject);
+            StatisticTag.TraderSellSpeedup, SpeedUp, null, ViewGameObject);
     }
 
     public int SellSpeedupPrice() {
@@ -338,7 +338,7 @@ public class EntityTrader : EntityRepairable {
 
     public void BuySellSlot() {
         Payment.Pay(GetSellSlotPrice(), StatisticTag.TraderBuySlot,
-            () => { SellPaidSlotCount++; }, viewObject: ViewGameObject);
+            () => { SellPaidSlotCount++; }, null, ViewGameObject);
     }
 
     public bool GetReward(Item _item) {
@@ -398,7 +398,7 @@ public class EntityTrader : EntityRepairable {
             if (!IsHired) ContractEndTime = Clocks.time;
             ContractEndTime += _contract.Hours * 3600;
             OnHired.Execute();
-        }, viewObject: ViewGameObject);
+        }, null, ViewGameObject);
     }
 
     [CanBeNull]
@@ -439,12 +439,12 @@ public class EntityTrader : EntityRepairable {
             // Found offers are cleared after one purchase, so only one of them can be bought per
             // search.
             FoundItems = null;
-        }, viewObject: ViewGameObject);
+        }, null, ViewGameObject);
     }
 
     public void BuySpeedup() {
         Payment.Pay(new Item(ItemDatabase.instance.bankCurrency, BuySpeedupPrice()), StatisticTag.TraderBuySpeedup,
-            () => GenerateItems(), viewObject: ViewGameObject);
+            () => GenerateItems(), null, ViewGameObject);
     }
 
     public int BuySpeedupPrice() {

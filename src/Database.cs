@@ -38,8 +38,17 @@ public class Database : ScriptableObject
         return _index.ToString();
     }
 
+    /// <summary>
+    /// A blank record of the kind this database holds.
+    /// </summary>
     protected virtual DatabaseEntry CreateEntry()
     {
+        if (this is ItemDatabase)
+            return new ItemData();
+        if (this is EntityDatabase)
+            return new EntityData();
+        if (this is TaskDatabase)
+            return new TaskData();
         return new DatabaseEntry();
     }
 

@@ -6,8 +6,7 @@ using UnityEngine;
 /// </summary>
 public class GUIList : MonoBehaviour
 {
-    [SerializeField]
-    private MonoBehaviour template;
+    public MonoBehaviour template;
 
     private readonly List<MonoBehaviour> elements = new List<MonoBehaviour>();
 

@@ -31,11 +31,6 @@ public class ItemDatabase : Database
         get { return this[expId]; }
     }
 
-    protected override DatabaseEntry CreateEntry()
-    {
-        return new ItemData();
-    }
-
     public override string GetCategory(byte _index)
     {
         return ((ItemCategory) _index).ToString();

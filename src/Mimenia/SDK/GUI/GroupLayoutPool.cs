@@ -8,8 +8,7 @@ namespace Mimenia.SDK.GUI
     /// </summary>
     public class GroupLayoutPool : MonoBehaviour
     {
-        [SerializeField]
-        private GameObject template;
+        public GameObject template;
 
         private readonly List<GameObject> elements = new List<GameObject>();
 

@@ -1,0 +1,127 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Mimenia.SDK;
+using Mimenia.SDK.GUI;
+using Mimenia.SDK.Items;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The first scene, built in code as Unity would load it: DataManager with its databases, the
+/// player, the windows, the areas and the town's entities with their view prefabs.
+/// </summary>
+public static class Scene
+{
+    public static string DataPath
+    {
+        get { return Path.Combine(AppContext.BaseDirectory, "Data"); }
+    }
+
+    public static string Read(string _file)
+    {
+        return File.ReadAllText(Path.Combine(DataPath, _file));
+    }
+
+    /// <summary>
+    /// Sets a field the inspector would set, public or not.
+    /// </summary>
+    public static void Wire(object _target, string _field, object _value)
+    {
+        for (var t = _target.GetType(); t != null; t = t.BaseType)
+        {
+            var field = t.GetField(_field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (field != null)
+            {
+                field.SetValue(_target, _value);
+                return;
+            }
+        }
+        throw new ArgumentException("No field " + _field);
+    }
+
+    static T Child<T>(GameObject _parent, string _name, bool _active = true) where T : Component
+    {
+        var go = new GameObject(_name);
+        go.transform.SetParent(_parent.transform, false);
+        go.SetActive(_active);
+        return go.AddComponent<T>();
+    }
+
+    /// <summary>
+    /// Builds the scene and loads the game data and the starting town.
+    /// </summary>
+    public static void Build()
+    {
+        Language.Load(Read("Language.json"));
+
+        var dataObject = new GameObject("DataManager");
+        dataObject.SetActive(false);
+        var dataManager = dataObject.AddComponent<DataManager>();
+        var items = ScriptableObject.CreateInstance<ItemDatabase>();
+        var entities = ScriptableObject.CreateInstance<EntityDatabase>();
+        var tasks = ScriptableObject.CreateInstance<TaskDatabase>();
+        Wire(dataManager, "_units", ScriptableObject.CreateInstance<UnitDatabase>());
+        Wire(dataManager, "_items", items);
+        Wire(dataManager, "_entities", entities);
+        Wire(dataManager, "_tasks", tasks);
+        Wire(dataManager, "_quests", ScriptableObject.CreateInstance<QuestDatabase>());
+        Wire(dataManager, "_levelData", PlayerExperience.Load(Read("Levels.json")));
+        dataObject.SetActive(true);
+        items.Load(Read("Items.json"));
+        entities.Load(Read("Entities.json"));
+        tasks.Load(Read("Tasks.json"));
+
+        // View prefabs: houses for the producers, a pile for the collectable.
+        var house = new GameObject("HouseView");
+        house.AddComponent<HouseView>();
+        Wire(house.GetComponent<HouseView>(), "TargetImage", Child<SpriteRenderer>(house, "Image"));
+        var pile = new GameObject("GarbageView");
+        pile.AddComponent<EntityGarbageView>();
+        foreach (var name in new[] { "field", "mill", "bakery", "town_hall" })
+            entities[name].prefab = house;
+        entities["old_chest"].prefab = pile;
+
+        BuildWindows();
+        new GameObject("SoaringText").AddComponent<SoaringText>();
+        var areas = new GameObject("Areas");
+        areas.AddComponent<AreaManager>();
+        var home = Child<Area>(areas, "Home");
+        home.Level = 1;
+        home.Bounds = new Rect(0, 0, 20, 20);
+        home.Unlock();
+        var hill = Child<Area>(areas, "Hill");
+        hill.Index = 1;
+        hill.Level = 5;
+        hill.Bounds = new Rect(20, 0, 20, 20);
+
+        new GameObject("Player").AddComponent<Player>();
+        Player.Current.Deserialize(JsonObject.FromJson(Read("Town.json")));
+    }
+
+    static void BuildWindows()
+    {
+        var gui = new GameObject("GUI").AddComponent<GUIManager>();
+
+        var dialog = Child<UIDialog>(gui.gameObject, "UIDialog", false);
+        dialog.TitleText = Child<Text>(dialog.gameObject, "Title");
+        dialog.DialogText = Child<Text>(dialog.gameObject, "Text");
+        dialog.ButtonSprites = new[] { new Sprite(), new Sprite(), new Sprite() };
+        Wire(dialog, "closeButton", Child<Button>(dialog.gameObject, "Close"));
+        dialog.Buttons = Child<GroupLayoutPool>(dialog.gameObject, "Buttons");
+        var button = Child<UIDialogButton>(dialog.Buttons.gameObject, "Button", false);
+        button.Button = button.gameObject.AddComponent<Button>();
+        button.Image = button.gameObject.AddComponent<Image>();
+        button.Text = Child<Text>(button.gameObject, "Label");
+        dialog.Buttons.template = button.gameObject;
+        var list = Child<GUIList>(dialog.gameObject, "Items");
+        var row = Child<ItemPrefab>(list.gameObject, "Item", false);
+        row.image = row.gameObject.AddComponent<Image>();
+        row.countText = Child<Text>(row.gameObject, "Count");
+        list.template = row;
+        Wire(dialog, "itemsList", list);
+
+        Child<UINeedResourcesInterface>(gui.gameObject, "UINeedResources", false);
+        Child<UIBank>(gui.gameObject, "UIBank", false);
+    }
+}

@@ -1,7 +1,6 @@
 using Mimenia.SDK;
 using Mimenia.SDK.GUI;
 using Mimenia.SDK.Items;
-using Module.Scripts.Items;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -15,6 +15,8 @@ public class EntityZoneHider : EntityBase
         GetData<ComponentMapObjectData>().IsClickableSet(this, false, 5);
         if (!ComponentMapObject.GetBounds(this).HasValue)
             return;
+        Owner = AreaManager.FindArea(ComponentMapObject.GetBounds(this).Value.center);
+        Owner.OnUnlocked += Suicide;
     }
 
     /// <summary>

@@ -22,6 +22,11 @@ public class GUIList : MonoBehaviour
             elements[i].gameObject.SetActive(false);
     }
 
+    public T getElement<T>(int index, bool create) where T : MonoBehaviour
+    {
+        return getElement(index, create) as T;
+    }
+
     public MonoBehaviour getElement(int index, bool create, bool activate = true)
     {
         while (create && elements.Count <= index)

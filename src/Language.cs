@@ -20,4 +20,15 @@ public static class Language
         string value;
         return strings.TryGetValue(_key, out value) ? value : _key;
     }
+
+    /// <summary>
+    /// The string with {0}, {1}... replaced by the given arguments; others stay for a later Format.
+    /// </summary>
+    public static string Get(string _key, params string[] _args)
+    {
+        var text = Get(_key);
+        for (int i = 0; i < _args.Length; i++)
+            text = text.Replace("{" + i + "}", _args[i]);
+        return text;
+    }
 }

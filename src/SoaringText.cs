@@ -1,3 +1,5 @@
+using System;
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -9,6 +11,13 @@ public class SoaringText : MonoBehaviour
 
     public string Message { get; private set; }
 
+    private const float showTime = 2f;
+
+    /// <summary>
+    /// Raised when the message goes away.
+    /// </summary>
+    public event Action hideMessage;
+
     void Awake()
     {
         instance = this;
@@ -18,12 +27,22 @@ public class SoaringText : MonoBehaviour
     {
         Message = _message;
         Debug.Log("soaring text: " + _message);
+        StopAllCoroutines();
+        StartCoroutine(HideLater());
+    }
+
+    IEnumerator HideLater()
+    {
+        yield return new WaitForSeconds(showTime);
+        Message = null;
+        if (hideMessage != null)
+            hideMessage();
     }
 
     /// <summary>
     /// The "level required" message for _level.
     /// </summary>
-    public void Init(int _level, float _scale)
+    public void Init(int _level, float _scale = 1f)
     {
         Init(string.Format(Language.Get("level_required"), _level));
     }

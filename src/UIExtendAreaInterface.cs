@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using Mimenia.SDK;
 using Mimenia.SDK.Entities;
 using Mimenia.SDK.GUI;
 using Mimenia.SDK.Items;

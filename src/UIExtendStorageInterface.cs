@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Mimenia.SDK;
 using Mimenia.SDK.GUI;
 using Mimenia.SDK.Items;
-using Mimenia.SDK.Items.PlayerItems;
+using static Mimenia.SDK.Items.PlayerItems;
 using Mimenia.SDK.Plugins;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,3 +1,5 @@
+using UnityEngine;
+
 namespace Mimenia.SDK.Entities
 {
     /// <summary>
@@ -8,6 +10,17 @@ namespace Mimenia.SDK.Entities
         public override string NameShort()
         {
             return "MAP";
+        }
+
+        /// <summary>
+        /// The entity's footprint around its position; null without a map object.
+        /// </summary>
+        public static Bounds? GetBounds(EntityBase _entity)
+        {
+            var data = _entity.GetData<ComponentMapObjectData>();
+            if (data == null)
+                return null;
+            return new Bounds(_entity.ViewObjectPosition, data.MapSize);
         }
 
         public override string NameFull()

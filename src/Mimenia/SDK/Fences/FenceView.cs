@@ -1,5 +1,4 @@
 using Mimenia.SDK;
-using Mimenia.SDK.Drag;
 using Mimenia.SDK.Items;
 using Pathfinding;
 using UnityEngine;

@@ -161,6 +161,19 @@ namespace Mimenia.SDK.Items
             return true;
         }
 
+        /// <summary>
+        /// The storage too small to take these items, or null when they fit.
+        /// </summary>
+        public Storage GetStorageTight(int _id, int _count)
+        {
+            return CanAddItem(_id, _count) ? null : new Storage(this);
+        }
+
+        public Storage GetStorageTight(IList<Item> _items)
+        {
+            return CanAddItems(_items) ? null : new Storage(this);
+        }
+
         #endregion
 
         #region Remove

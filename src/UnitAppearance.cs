@@ -12,4 +12,25 @@ public class UnitAppearance : MonoBehaviour
     {
         Idle
     }
+
+    /// <summary>
+    /// The node that tap animations squash and stretch.
+    /// </summary>
+    public Transform ScalingNode;
+
+    [SerializeField]
+    protected Animator animator;
+
+    /// <summary>
+    /// Stops in the idle pose while the unit waits.
+    /// </summary>
+    public void OnPause()
+    {
+        animator.Play(AnimationState.Idle.ToString());
+    }
+
+    public float CurrentAnimationTime()
+    {
+        return animator.GetCurrentAnimatorStateInfo(0).length;
+    }
 }

@@ -3,14 +3,15 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        /// <summary>The first active camera tagged MainCamera.</summary>
+        /// <summary>Stand-in: the first active camera (there is one in a scene).</summary>
         public static Camera main
         {
             get
             {
                 foreach (GameObject go in Engine.GameObjects)
                 {
-                    if (go.tag == "MainCamera" && go.activeInHierarchy) return go.GetComponent<Camera>();
+                    Camera camera = go.activeInHierarchy ? go.GetComponent<Camera>() : null;
+                    if (camera != null) return camera;
                 }
                 return null;
             }

@@ -28,14 +28,14 @@ namespace UnityEngine
             for (int i = 0; i < 3; i++)
             {
                 float o = os[i], d = ds[i], h = hs[i];
-                if (Mathf.Abs(d) < 1e-6f)
+                if (System.Math.Abs(d) < 1e-6f)
                 {
                     if (o < -h || o > h) { distance = 0f; return false; }
                     continue;
                 }
                 float t1 = (-h - o) / d, t2 = (h - o) / d;
-                near = Mathf.Max(near, Mathf.Min(t1, t2));
-                far = Mathf.Min(far, Mathf.Max(t1, t2));
+                near = System.Math.Max(near, System.Math.Min(t1, t2));
+                far = System.Math.Min(far, System.Math.Max(t1, t2));
             }
             distance = near;
             return near <= far;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Renderer: draws nothing; keeps enabled and material.
+// Stand-in for the Unity engine's Renderer: draws nothing; keeps enabled, material and sorting order.
 namespace UnityEngine
 {
     public class Renderer : Component
@@ -6,5 +6,7 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
 
         public Material material { get; set; }
+
+        public int sortingOrder { get; set; }
     }
 }

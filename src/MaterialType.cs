@@ -1,0 +1,8 @@
+/// <summary>
+/// Shared UI materials.
+/// </summary>
+public enum MaterialType
+{
+    UINormal,
+    Grayscale
+}

@@ -12,6 +12,15 @@ public class AreaManager : MonoBehaviour
         instance = this;
     }
 
+    /// <summary>
+    /// Highlights the area of the index and no other.
+    /// </summary>
+    public void Activate(int _index)
+    {
+        foreach (var area in GetComponentsInChildren<Area>(true))
+            area.ToggleHighlight(area.Index == _index);
+    }
+
     public static Area FindArea(Vector3 position)
     {
         if (instance == null)

@@ -1,4 +1,5 @@
 using System;
+using Mimenia.SDK.Entities;
 
 /// <summary>
 /// Gem prices of coins and of waiting time, rounded up so nothing is ever free.
@@ -18,5 +19,14 @@ public static class GamePricing
     public static int SpeedUpPrice(int _seconds)
     {
         return (int) Math.Ceiling((double) _seconds / SecondsPerGem);
+    }
+
+    /// <summary>
+    /// The price of finishing the queue's running job now.
+    /// </summary>
+    public static int SpeedUpPrice(ComponentJobQueueData _jobs)
+    {
+        var job = _jobs.GetCurrentJob();
+        return job == null ? 0 : SpeedUpPrice((int) job.Timer);
     }
 }

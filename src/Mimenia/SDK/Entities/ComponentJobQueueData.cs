@@ -16,9 +16,12 @@ namespace Mimenia.SDK.Entities
         private readonly List<Item> drops = new List<Item>();
         private int slotsBought;
 
+        public event Action<ComponentJobQueueData, EntityJob> OnProduceEnqueue;
         public event Action<ComponentJobQueueData, EntityJob> OnProduceBegin;
         public event Action<ComponentJobQueueData, EntityJob> OnProduceFinish;
         public event Action<ComponentJobQueueData, Item> OnDropClaimed;
+        public event Action<ComponentJobQueueData> OnDropsClaimed;
+        public event Action<ComponentJobQueueData> OnSlotPurchase;
 
         #region Queue
 
@@ -43,18 +46,24 @@ namespace Mimenia.SDK.Entities
         }
 
         /// <summary>
-        /// Queues the recipe when a slot is free, its level is reached and its components can be
-        /// paid; the components are removed at once.
+        /// Queues the recipe; the caller has paid its components and checked the queue's room.
         /// </summary>
-        public bool AddJob(ItemCraftData _recipe)
+        public void AddJob(ItemCraftData _recipe)
         {
-            var player = Entity.Player;
-            if (jobs.Count >= GetQueueSlots() || player.level < _recipe.Level || !player.Items.RemoveItems(_recipe.Components, null, StatisticTag.JOB))
-                return false;
-            jobs.Add(new EntityJob { ID = _recipe.Item.id, Count = _recipe.Item.Count, Duration = _recipe.Time });
+            var job = new EntityJob { ID = _recipe.Item.id, Count = _recipe.Item.Count, Duration = _recipe.Time };
+            jobs.Add(job);
+            if (OnProduceEnqueue != null)
+                OnProduceEnqueue(this, job);
             if (jobs.Count == 1)
                 Begin();
-            return true;
+        }
+
+        /// <summary>
+        /// Queues the recipe that makes the item.
+        /// </summary>
+        public void AddJob(ItemData _item)
+        {
+            AddJob(Settings.GetRecipe(_item));
         }
 
         private void Begin()
@@ -71,19 +80,57 @@ namespace Mimenia.SDK.Entities
         public override void UpdateSecond(float _delta)
         {
             while (jobs.Count > 0 && jobs[0].endingTime <= Clocks.time)
+                Finish(jobs[0].endingTime);
+        }
+
+        /// <summary>
+        /// Finishes the running job now.
+        /// </summary>
+        public void DoCurrentJob()
+        {
+            if (jobs.Count > 0)
+                Finish(Clocks.time);
+        }
+
+        private void Finish(long _time)
+        {
+            var job = jobs[0];
+            jobs.RemoveAt(0);
+            drops.Add(new Item(job.ID, job.Count));
+            if (OnProduceFinish != null)
+                OnProduceFinish(this, job);
+            if (jobs.Count > 0)
             {
-                var job = jobs[0];
-                jobs.RemoveAt(0);
-                drops.Add(new Item(job.ID, job.Count));
-                if (OnProduceFinish != null)
-                    OnProduceFinish(this, job);
-                if (jobs.Count > 0)
-                {
-                    jobs[0].endingTime = job.endingTime + jobs[0].Duration;
-                    if (OnProduceBegin != null)
-                        OnProduceBegin(this, jobs[0]);
-                }
+                jobs[0].endingTime = _time + jobs[0].Duration;
+                if (OnProduceBegin != null)
+                    OnProduceBegin(this, jobs[0]);
             }
+        }
+
+        /// <summary>
+        /// The gem price of the queue's _slot-th slot (counted from 1 with the basic ones); 0 when it
+        /// can't be bought.
+        /// </summary>
+        public int SlotPrice(int _slot)
+        {
+            int opened = _slot - Settings.queueSlotsBasic;
+            if (opened < 1 || _slot > Settings.queueSlotsMax)
+                return 0;
+            return Settings.SlotPrice.EvaluateToInt(new Expression.Arg("i", opened));
+        }
+
+        /// <summary>
+        /// Buys the next slot with gems; false when none is for sale or the gems are short.
+        /// </summary>
+        public bool SlotPurchase()
+        {
+            int price = SlotPrice(GetQueueSlots() + 1);
+            if (price <= 0 || !Entity.Player.Items.RemoveItem(Entity.Player.Items.Gems.id, price, Entity.ViewGameObject, StatisticTag.SLOTBUY))
+                return false;
+            slotsBought++;
+            if (OnSlotPurchase != null)
+                OnSlotPurchase(this);
+            return true;
         }
 
         #endregion
@@ -95,9 +142,9 @@ namespace Mimenia.SDK.Entities
             return drops.Count > 0;
         }
 
-        public List<Item> GetDrop()
+        public Item[] GetDrop()
         {
-            return drops;
+            return drops.ToArray();
         }
 
         /// <summary>
@@ -115,14 +162,22 @@ namespace Mimenia.SDK.Entities
             drops.RemoveAt(0);
             if (OnDropClaimed != null)
                 OnDropClaimed(this, drop);
+            if (drops.Count == 0 && OnDropsClaimed != null)
+                OnDropsClaimed(this);
             return true;
         }
 
-        public void ClaimDropAll()
+        /// <summary>
+        /// Claims every drop, or none when the storage can't take them all.
+        /// </summary>
+        public bool ClaimDropAll()
         {
+            if (!Entity.Player.Items.CanAddItems(drops))
+                return false;
             while (ClaimDrop(false))
             {
             }
+            return true;
         }
 
         #endregion

@@ -42,6 +42,15 @@ namespace Mimenia.SDK.Entities
             entities.Remove(_entity);
         }
 
+        /// <summary>
+        /// Where the entity stands in the town as first laid out; this town has no such layout, so
+        /// every entity is saved.
+        /// </summary>
+        public static Vector3? GetDefaultPosition(int _id)
+        {
+            return null;
+        }
+
         public EntityBase Create(EntityData _data, Vector3 _position)
         {
             return EntityBase.Create(_data, _position, null, this);

@@ -156,9 +156,17 @@ namespace Mimenia.SDK.Entities
 
         #region View
 
+        /// <summary>
+        /// Setting null takes the view down.
+        /// </summary>
         public MonoBehaviour ViewObject
         {
             get { return view; }
+            set
+            {
+                if (value == null)
+                    ViewObjectDestroy();
+            }
         }
 
         public GameObject ViewGameObject

@@ -27,6 +27,11 @@ namespace Mimenia.SDK.Entities
         public List<EntityData> Packs = new List<EntityData>();
         public List<ComponentSettingsBase> Settings = new List<ComponentSettingsBase>();
 
+        /// <summary>
+        /// What building or finishing one costs; null when nothing.
+        /// </summary>
+        public EntityBuildData Build;
+
         public Type GetBehaviour()
         {
             var db = EntityDatabase.instance;
@@ -50,6 +55,11 @@ namespace Mimenia.SDK.Entities
             if (last == null)
                 result |= CanBuyResult.FailInsufficientLevel;
             return last;
+        }
+
+        public EntityBuildData GetPack(Player _player)
+        {
+            return Build;
         }
 
         public T GetSettings<T>() where T : ComponentSettingsBase

@@ -69,6 +69,14 @@ namespace Mimenia.SDK.GUI
             return opened.Count > 0 || _withQueue && queue.Count > 0;
         }
 
+        /// <summary>
+        /// A tap on an area that can be bought offers it.
+        /// </summary>
+        public void OnAreaSelect(Area _area)
+        {
+            UIExtendAreaInterface.Show(_area);
+        }
+
         internal void WindowOpened(WindowBase _window)
         {
             opened.Add(_window);

@@ -32,6 +32,11 @@ namespace Mimenia.SDK.GUI
             return true;
         }
 
+        public static T Open<T>(EntityBase _entity = null) where T : WindowBase
+        {
+            return GUIManager.Instance.OpenWindow<T>(_entity);
+        }
+
         public void Close()
         {
             if (!IsOpened || !TryClose())

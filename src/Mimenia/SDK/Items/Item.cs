@@ -23,6 +23,10 @@ namespace Mimenia.SDK.Items
             Count = _count;
         }
 
+        public Item(ItemData _data, int _count) : this(_data.id, _count)
+        {
+        }
+
         public Item(JsonObject _data)
         {
             Deserialize(_data);

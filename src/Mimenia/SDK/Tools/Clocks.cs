@@ -37,6 +37,14 @@ namespace Mimenia.SDK.Tools
             return span.Seconds + "s";
         }
 
+        /// <summary>
+        /// Part of a second counts as a whole one.
+        /// </summary>
+        public static string SecToTime(float _seconds)
+        {
+            return SecToTime((long) Math.Ceiling(_seconds));
+        }
+
         public static string SecToTimeWithoutLetters(long _seconds)
         {
             var span = TimeSpan.FromSeconds(Math.Max(_seconds, 0));

@@ -52,6 +52,27 @@ public class ClickableItemPrefab : MonoBehaviour, IPointerDownHandler
         countText.text = count + "/" + need;
     }
 
+    /// <summary>
+    /// An icon with no item behind it.
+    /// </summary>
+    public virtual void Init(Sprite _icon, string _count)
+    {
+        image.enabled = true;
+        image.sprite = _icon;
+        countText.gameObject.SetActive(_count != null);
+        countText.text = _count;
+        isItem = false;
+    }
+
+    /// <summary>
+    /// The item's icon with a coloured count.
+    /// </summary>
+    public virtual void Init(ItemData _item, Color _color, string _count)
+    {
+        Init(_item.id, _count);
+        countText.color = _color;
+    }
+
     public void MaximazeIcon()
     {
         image.transform.localScale = maxIconScale;

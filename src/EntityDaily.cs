@@ -4,7 +4,7 @@ using Mimenia.SDK;
 using Mimenia.SDK.Entities;
 using Mimenia.SDK.Items;
 using Mimenia.SDK.SocialPlatforms;
-using FullSerializer;
+using Mimenia.SDK.Plugins;
 using UnityEngine;
 using Item = Mimenia.SDK.Items.Item;
 

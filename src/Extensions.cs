@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
@@ -42,6 +43,22 @@ public static class Extensions
     public static bool IsInRange<T>(this T[] array, int index)
     {
         return index >= 0 && index < array.Length;
+    }
+
+    /// <summary>
+    /// The element at index, or the default when index is out of range.
+    /// </summary>
+    public static T Get<T>(this IList<T> _list, int _index)
+    {
+        return _index >= 0 && _index < _list.Count ? _list[_index] : default(T);
+    }
+
+    /// <summary>
+    /// The index of the first element that matches, or -1.
+    /// </summary>
+    public static int IndexOf<T>(this List<T> _list, Predicate<T> _match)
+    {
+        return _list.FindIndex(_match);
     }
 
     public static bool Contains<T>(this T[] array, T _item)
@@ -116,6 +133,36 @@ public static class Extensions
     public static Vector3 GetPoint(this BoxCollider _collider)
     {
         return _collider.transform.TransformPoint(_collider.center);
+    }
+
+    /// <summary>
+    /// Runs the action after the given seconds, while the behaviour stays active.
+    /// </summary>
+    public static Coroutine CallTimeout(this MonoBehaviour _owner, Action _action, float _seconds)
+    {
+        return _owner.StartCoroutine(Timeout(_action, _seconds));
+    }
+
+    private static IEnumerator Timeout(Action _action, float _seconds)
+    {
+        yield return new WaitForSeconds(_seconds);
+        _action();
+    }
+
+    /// <summary>
+    /// Starts the routine in place of the one kept in _routine.
+    /// </summary>
+    public static void StartCoroutine(this MonoBehaviour _owner, IEnumerator _enumerator, ref Coroutine _routine)
+    {
+        _owner.StopCoroutine(ref _routine);
+        _routine = _owner.StartCoroutine(_enumerator);
+    }
+
+    public static void StopCoroutine(this MonoBehaviour _owner, ref Coroutine _routine)
+    {
+        if (_routine != null)
+            _owner.StopCoroutine(_routine);
+        _routine = null;
     }
 
     #endregion

@@ -2,23 +2,27 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// A list of elements copied from a template; Clear hides those from an index on for reuse.
+/// A list of entries copied from a template; Clear hides those from an index on for reuse.
 /// </summary>
 public class GUIList : MonoBehaviour
 {
     public MonoBehaviour template;
 
-    private readonly List<MonoBehaviour> elements = new List<MonoBehaviour>();
+    public class EntryList : List<MonoBehaviour>
+    {
+    }
+
+    public readonly EntryList entries = new EntryList();
 
     public int Count
     {
-        get { return elements.FindAll(t => t.gameObject.activeSelf).Count; }
+        get { return entries.FindAll(t => t.gameObject.activeSelf).Count; }
     }
 
     public void Clear(int _from = 0)
     {
-        for (int i = _from; i < elements.Count; i++)
-            elements[i].gameObject.SetActive(false);
+        for (int i = _from; i < entries.Count; i++)
+            entries[i].gameObject.SetActive(false);
     }
 
     public T getElement<T>(int index, bool create) where T : MonoBehaviour
@@ -26,19 +30,19 @@ public class GUIList : MonoBehaviour
         return getElement(index, create) as T;
     }
 
-    public MonoBehaviour getElement(int index, bool create, bool activate = true)
+    public MonoBehaviour getElement(int index, bool create = true, bool activate = true)
     {
-        while (create && elements.Count <= index)
+        while (create && entries.Count <= index)
         {
             var element = Instantiate(template);
             element.transform.SetParent(transform, false);
             element.gameObject.SetActive(false);
-            elements.Add(element);
+            entries.Add(element);
         }
-        if (index >= elements.Count)
+        if (index >= entries.Count)
             return null;
         if (activate)
-            elements[index].gameObject.SetActive(true);
-        return elements[index];
+            entries[index].gameObject.SetActive(true);
+        return entries[index];
     }
 }

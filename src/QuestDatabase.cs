@@ -1,3 +1,5 @@
+using Mimenia.SDK.SocialPlatforms;
+
 /// <summary>
 /// The story quests; the data here has none yet.
 /// </summary>
@@ -6,5 +8,10 @@ public class QuestDatabase : Database
     public static QuestDatabase Instance
     {
         get { return DataManager.quests; }
+    }
+
+    public new QuestData this[int id]
+    {
+        get { return base[id] as QuestData; }
     }
 }

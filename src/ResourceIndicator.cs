@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
 using Mimenia.SDK.GUI;
 using System.Collections.Generic;
 using Mimenia.SDK;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Facebook.Unity;
 using Mimenia.SDK;
 using Mimenia.SDK.GUI;
 using Mimenia.SDK.SocialPlatforms;

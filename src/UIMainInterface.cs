@@ -1,12 +1,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Facebook.Unity;
 using Mimenia.SDK;
 using Mimenia.SDK.Entities;
 using Mimenia.SDK.GUI;
 using Mimenia.SDK.Items;
-using Mimenia.SDK.Models;
 using Mimenia.SDK.Plugins;
 using Mimenia.SDK.Tools;
 using UnityEngine;

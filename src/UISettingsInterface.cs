@@ -1,5 +1,6 @@
-using Facebook.Unity;
+using Mimenia.SDK;
 using Mimenia.SDK.GUI;
+using Mimenia.SDK.SocialPlatforms;
 using Mimenia.SDK.Tools;
 using UnityEngine;
 using UnityEngine.UI;

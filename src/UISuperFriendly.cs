@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Mimenia.SDK;
 using Mimenia.SDK.GUI;
-using Facebook.Unity;
 using Mimenia.SDK.Networking;
 using Mimenia.SDK.Items;
 using Mimenia.SDK.Tools;

@@ -22,6 +22,16 @@ namespace UnityEngine
             s_Values[key] = value;
         }
 
+        public static int GetInt(string key, int defaultValue)
+        {
+            return s_Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
+        }
+
+        public static void SetInt(string key, int value)
+        {
+            s_Values[key] = value;
+        }
+
         public static bool HasKey(string key)
         {
             return s_Values.ContainsKey(key);

@@ -5,5 +5,26 @@ namespace UnityEngine
     {
         /// <summary>Stand-in only: the file bytes the texture came from.</summary>
         public byte[] EncodedBytes { get; internal set; }
+
+        internal Texture2D()
+        {
+        }
+
+        public Texture2D(int width, int height)
+        {
+        }
+
+        /// <summary>Keeps the bytes as the texture's image.</summary>
+        public bool LoadImage(byte[] data)
+        {
+            EncodedBytes = data;
+            return true;
+        }
+
+        /// <summary>The bytes the texture came from.</summary>
+        public byte[] EncodeToPNG()
+        {
+            return EncodedBytes;
+        }
     }
 }

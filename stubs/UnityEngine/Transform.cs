@@ -30,6 +30,12 @@ namespace UnityEngine
             return m_Children[index];
         }
 
+        /// <summary>The direct child of that name, or null.</summary>
+        public Transform Find(string n)
+        {
+            return m_Children.Find(c => c.name == n);
+        }
+
         public IEnumerator GetEnumerator()
         {
             return m_Children.ToArray().GetEnumerator();

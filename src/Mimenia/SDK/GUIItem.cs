@@ -7,5 +7,10 @@ namespace Mimenia.SDK
     /// </summary>
     public class GUIItem : MonoBehaviour
     {
+        /// <summary>
+        /// Text colours for an amount that is enough and one that is short.
+        /// </summary>
+        public static Color GoodColor = Color.white;
+        public static Color BadColor = Color.red;
     }
 }

@@ -3,6 +3,7 @@ using Mimenia.SDK.Entities;
 using Mimenia.SDK.Items;
 using Mimenia.SDK.Plugins;
 using Mimenia.SDK.Quests;
+using Mimenia.SDK.Tools;
 using UnityEngine;
 
 namespace Mimenia.SDK
@@ -24,6 +25,121 @@ namespace Mimenia.SDK
         public PlayerTasks Tasks { get; private set; }
 
         public event Action<Player> OnLevelUp;
+
+        #region Visits and social
+
+        private static Player active;
+
+        /// <summary>
+        /// The player whose town is shown: the current one unless a friend's town is visited.
+        /// Setting it announces the change.
+        /// </summary>
+        public static Player Active
+        {
+            get { return active != null ? active : Current; }
+            set
+            {
+                active = value;
+                if (OnActiveChanged != null)
+                    OnActiveChanged(Active);
+            }
+        }
+
+        public static event Action<Player> OnActiveChanged;
+
+        /// <summary>
+        /// A player's save was loaded; true on its first load.
+        /// </summary>
+        public static event Action<Player, bool> OnLoaded;
+        public static event Action<Player, bool> OnAfterLoaded;
+
+        /// <summary>
+        /// The buildings on sale changed: raised on a level-up and when the shop has been looked at.
+        /// </summary>
+        public static Action NewBuildingListUpdate;
+
+        /// <summary>
+        /// The level from which Facebook is offered.
+        /// </summary>
+        public static int FBLevel = 5;
+
+        public static bool FBAvailible
+        {
+            get { return Current != null && Current.level >= FBLevel; }
+        }
+
+        public string UserId { get; set; }
+
+        public string IMEI
+        {
+            get { return Environment.MachineName; }
+        }
+
+        public bool Loaded { get; private set; }
+
+        #endregion
+
+        #region Day and hour checks
+
+        /// <summary>
+        /// When the save was written, when it was loaded, and when this session last saved (or loaded).
+        /// </summary>
+        private DateTime savedTime, loadTime, checkTime;
+
+        private static DateTime Now
+        {
+            get { return DateTimeOffset.FromUnixTimeSeconds(Clocks.time).LocalDateTime; }
+        }
+
+        /// <summary>
+        /// The save was written on an earlier day than it was loaded.
+        /// </summary>
+        public bool IsDateChanged
+        {
+            get { return savedTime.Date != loadTime.Date; }
+        }
+
+        /// <summary>
+        /// The save was written the day before it was loaded: the player comes daily.
+        /// </summary>
+        public bool IsDaily
+        {
+            get { return savedTime.Date.AddDays(1) == loadTime.Date; }
+        }
+
+        /// <summary>
+        /// The date changed while the game ran, since it was loaded or last saved.
+        /// </summary>
+        public bool IsDateChangedNow
+        {
+            get { return checkTime.Date != Now.Date; }
+        }
+
+        /// <summary>
+        /// The hour's full hour came while the game was off, between the save and its load.
+        /// </summary>
+        public bool IsTimeReachedOffline(int _hour)
+        {
+            return IsHourBetween(_hour, savedTime, loadTime);
+        }
+
+        /// <summary>
+        /// The hour's full hour came while the game ran, since it was loaded or last saved.
+        /// </summary>
+        public bool IsTimeReachedNow(int _hour)
+        {
+            return IsHourBetween(_hour, checkTime, Now);
+        }
+
+        private static bool IsHourBetween(int _hour, DateTime _from, DateTime _to)
+        {
+            DateTime mark = _from.Date.AddHours(_hour);
+            if (mark <= _from)
+                mark = mark.AddDays(1);
+            return mark <= _to;
+        }
+
+        #endregion
 
         void Awake()
         {
@@ -56,6 +172,7 @@ namespace Mimenia.SDK
                 if (OnLevelUp != null)
                     OnLevelUp(this);
                 PlayerExperience.RaiseLevelUp();
+                NewBuildingListUpdate.Execute();
             }
         }
 
@@ -63,21 +180,36 @@ namespace Mimenia.SDK
 
         public JsonObject Serialize()
         {
-            return new JsonObject
+            var data = new JsonObject
             {
                 { "level", level },
+                { "uid", UserId },
+                { "time", Clocks.time },
                 { "items", Items.Serialize() },
                 { "entities", Entities.Serialize() },
                 { "tasks", Tasks.Serialize() }
             };
+            PlayerData.Serialize(this, data);
+            checkTime = Now;
+            return data;
         }
 
         public void Deserialize(JsonObject _data)
         {
             level = _data.Get("level", 1);
+            UserId = _data.Get("uid", UserId ?? Guid.NewGuid().ToString("N"));
+            loadTime = checkTime = Now;
+            savedTime = _data.ContainsKey("time") ? DateTimeOffset.FromUnixTimeSeconds(_data.Get("time", 0L)).LocalDateTime : loadTime;
             Items.Deserialize(_data.Get<JsonObject>("items"));
             Tasks.Deserialize(_data.Get<JsonArray>("tasks"));
             Entities.Deserialize(_data.Get<JsonArray>("entities"));
+            PlayerData.Deserialize(this, _data);
+            bool first = !Loaded;
+            Loaded = true;
+            if (OnLoaded != null)
+                OnLoaded(this, first);
+            if (OnAfterLoaded != null)
+                OnAfterLoaded(this, first);
         }
 
         #endregion

@@ -159,7 +159,7 @@ namespace Mimenia.SDK.Entities
         /// <summary>
         /// Setting null takes the view down.
         /// </summary>
-        public MonoBehaviour ViewObject
+        public EntityView ViewObject
         {
             get { return view; }
             set
@@ -167,6 +167,14 @@ namespace Mimenia.SDK.Entities
                 if (value == null)
                     ViewObjectDestroy();
             }
+        }
+
+        /// <summary>
+        /// Where bubbles over the building are shown: its view.
+        /// </summary>
+        public Transform BubbleNode
+        {
+            get { return ViewObjectTransform; }
         }
 
         public GameObject ViewGameObject
@@ -215,6 +223,8 @@ namespace Mimenia.SDK.Entities
             if (view != null)
                 return;
             var viewObject = ViewObjectInstantiate(EntityData);
+            if (viewObject == null)
+                return;
             viewObject.name = EntityData.name + " #" + ID;
             viewObject.transform.position = position;
             view = viewObject.GetComponent<EntityView>();

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Mimenia.SDK.Entities;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Mimenia.SDK.GUI
 {
@@ -14,6 +15,23 @@ namespace Mimenia.SDK.GUI
         public static GUIManager Instance { get; private set; }
 
         public static event Action<WindowBase> OnWindowClosed;
+
+        public enum SpriteMode
+        {
+            Normal,
+            Additive
+        }
+
+        private static readonly Material additive = new Material {name = "Additive"};
+
+        /// <summary>
+        /// Draws the images normally or added onto what is below them.
+        /// </summary>
+        public static void ToggleSpriteMode(Image[] _images, SpriteMode _mode)
+        {
+            foreach (Image image in _images)
+                image.material = _mode == SpriteMode.Additive ? additive : null;
+        }
 
         private readonly List<WindowBase> opened = new List<WindowBase>();
         private readonly List<Action> queue = new List<Action>();

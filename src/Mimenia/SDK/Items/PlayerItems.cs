@@ -46,6 +46,11 @@ namespace Mimenia.SDK.Items
         public static event Action<Player, int, int, StatisticTag> ItemsUpdatedEventGlobal;
 
         /// <summary>
+        /// A store purchase was paid, by any player.
+        /// </summary>
+        public static Action<IAP.VirtualGood> OnGlobalPurchased;
+
+        /// <summary>
         /// A gain or loss to be shown flying from its object; held back between EffectDelayBegin and
         /// EffectDelayEnd.
         /// </summary>

@@ -31,6 +31,7 @@ namespace Mimenia.SDK.Plugins
         TraderSearcherHire,
         TraderBuySpeedup,
         ClanRepair,
-        Social
+        Social,
+        REWARD_DAILY
     }
 }

@@ -1,0 +1,92 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// The host's part for what prefabs would hold: a behaviour on a new object whose empty inspector fields of
+/// objects and components each get a new child object holding them (the game's own behaviours filled alike).
+/// </summary>
+public static class Prefabs
+{
+    public static T Make<T>(Transform _parent, string _name = null) where T : Component
+    {
+        return (T) Make(typeof(T), _parent, _name);
+    }
+
+    public static Component Make(Type _type, Transform _parent, string _name = null)
+    {
+        var go = new GameObject(_name ?? _type.Name);
+        go.SetActive(false);
+        if (_parent != null)
+            go.transform.SetParent(_parent, false);
+        Component component = go.AddComponent(_type);
+        Fill(component, 0);
+        go.SetActive(true);
+        return component;
+    }
+
+    /// <summary>
+    /// Sets an inspector field by name, on the type or a base type.
+    /// </summary>
+    public static void Set(object _target, string _field, object _value)
+    {
+        Field(_target.GetType(), _field).SetValue(_target, _value);
+    }
+
+    public static object Get(object _target, string _field)
+    {
+        return Field(_target.GetType(), _field).GetValue(_target);
+    }
+
+    private static FieldInfo Field(Type _type, string _name)
+    {
+        const BindingFlags flags = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+        for (Type t = _type; t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(_name, flags);
+            if (f != null)
+                return f;
+        }
+        throw new MissingFieldException(_type.Name, _name);
+    }
+
+    private static void Fill(Component _component, int _depth)
+    {
+        Assembly engine = typeof(GameObject).Assembly;
+        for (Type t = _component.GetType(); t != null && t.Assembly != engine; t = t.BaseType)
+        {
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)
+                    continue;
+                if (f.GetValue(_component) is Object o && o != null)
+                    continue;
+                Type type = f.FieldType;
+                if (type == typeof(GameObject))
+                {
+                    f.SetValue(_component, Child(_component, f.Name).gameObject);
+                }
+                else if (type == typeof(Transform) || type == typeof(RectTransform))
+                {
+                    Transform child = Child(_component, f.Name);
+                    f.SetValue(_component, type == typeof(RectTransform) ? child.gameObject.AddComponent<RectTransform>() : child);
+                }
+                else if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && _depth < 3)
+                {
+                    Component value = Child(_component, f.Name).gameObject.AddComponent(type);
+                    if (type.Assembly != engine)
+                        Fill(value, _depth + 1);
+                    f.SetValue(_component, value);
+                }
+            }
+        }
+    }
+
+    private static Transform Child(Component _owner, string _name)
+    {
+        var go = new GameObject(_name);
+        go.transform.SetParent(_owner.transform, false);
+        return go.transform;
+    }
+}

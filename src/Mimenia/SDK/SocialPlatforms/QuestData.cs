@@ -1,0 +1,9 @@
+namespace Mimenia.SDK.SocialPlatforms
+{
+    /// <summary>
+    /// A story quest of QuestDatabase.
+    /// </summary>
+    public class QuestData : DatabaseEntry
+    {
+    }
+}

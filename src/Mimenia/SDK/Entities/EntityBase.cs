@@ -56,14 +56,14 @@ namespace Mimenia.SDK.Entities
 
         /// <summary>
         /// Makes the entity of _data's behaviour, its components' data and its view, and loads
-        /// _save over it when given. Start runs now, or after the whole town while it loads.
+        /// _save over it when given (its position before Init, the rest after). Start runs now, or after the whole town while it loads.
         /// </summary>
         public static EntityBase Create(EntityData _data, Vector3 _position, JsonObject _save, EntitiesController _controller)
         {
             var entity = (EntityBase) Activator.CreateInstance(_data.GetBehaviour(), true);
             entity.entityData = _data;
             entity.controller = _controller ?? Player.Current.Entities;
-            entity.position = _position;
+            entity.position = _save != null ? ReadPosition(_save, _position) : _position;
             entity.ID = _save != null ? _save.Get("id", 0) : entity.controller.NextId();
             entity.controller.Add(entity);
             foreach (var component in _data.GetComponents())
@@ -271,9 +271,7 @@ namespace Mimenia.SDK.Entities
 
         public virtual void Deserialize(JsonObject _data)
         {
-            var p = _data.Get<JsonArray>("p");
-            if (p != null)
-                ViewObjectPosition = new Vector3(Convert.ToSingle(p[0]), Convert.ToSingle(p[1]), Convert.ToSingle(p[2]));
+            ViewObjectPosition = ReadPosition(_data, position);
             var components = _data.Get<JsonObject>("c");
             if (components == null)
                 return;
@@ -283,6 +281,12 @@ namespace Mimenia.SDK.Entities
                 if (saved != null)
                     componentData.Deserialize(saved);
             }
+        }
+
+        private static Vector3 ReadPosition(JsonObject _data, Vector3 _default)
+        {
+            var p = _data.Get<JsonArray>("p");
+            return p == null ? _default : new Vector3(Convert.ToSingle(p[0]), Convert.ToSingle(p[1]), Convert.ToSingle(p[2]));
         }
 
         #endregion

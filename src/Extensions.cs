@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using UnityEngine;
 
 public static class Extensions
 {
@@ -23,6 +24,11 @@ public static class Extensions
     public static T First<T>(this IList<T> _list, T _defaultValue = default(T))
     {
         return _list.Count == 0 ? _defaultValue : _list[0];
+    }
+
+    public static T GetRandom<T>(this IList<T> _list, T _defaultValue)
+    {
+        return _list.Count == 0 ? _defaultValue : _list[UnityEngine.Random.Range(0, _list.Count)];
     }
 
     /// <summary>
@@ -98,6 +104,18 @@ public static class Extensions
     public static string Localize(this string self)
     {
         return Language.Get(self);
+    }
+
+    #endregion
+
+    #region Unity
+
+    /// <summary>
+    /// The collider's centre in world space.
+    /// </summary>
+    public static Vector3 GetPoint(this BoxCollider _collider)
+    {
+        return _collider.transform.TransformPoint(_collider.center);
     }
 
     #endregion

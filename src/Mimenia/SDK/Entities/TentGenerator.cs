@@ -8,7 +8,7 @@ namespace Mimenia.SDK.Entities
     /// Construction tent shown on the builder view while a building is repaired; it opens on the
     /// entity's final click and hands back to the entity's Build.
     /// </summary>
-    public class TentGenerator : MonoBehaviour
+    public class TentGenerator : MonoBehaviour, IEntityView
     {
         /// <summary>
         /// An entity that can stand under the tent.
@@ -45,17 +45,15 @@ namespace Mimenia.SDK.Entities
             set { if (ribbon != null) ribbon.SetActive(value); }
         }
 
-        void OnEnable()
+        public void Init(EntityBase _base, EntityData _data)
         {
-            var view = GetComponentInParent<EntityView>();
-            owner = view != null ? view.Entity as ITent : null;
+            owner = _base as ITent;
             if (owner != null) owner.OnFinalClick += Open;
         }
 
-        void OnDisable()
+        void OnDestroy()
         {
             if (owner != null) owner.OnFinalClick -= Open;
-            owner = null;
         }
 
         void Open()

@@ -1,0 +1,117 @@
+using System;
+using System.Collections.Generic;
+using Mimenia.SDK;
+using Mimenia.SDK.Entities;
+using Mimenia.SDK.GUI;
+using Mimenia.SDK.Items;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The start's repairs, production, farm and debris: their view prefabs, windows and entities.
+/// </summary>
+public static class FarmScene
+{
+    static T Child<T>(GameObject _parent, string _name, bool _active = true) where T : Component
+    {
+        var go = new GameObject(_name);
+        go.transform.SetParent(_parent.transform, false);
+        go.SetActive(_active);
+        return go.AddComponent<T>();
+    }
+
+    static GUIList ItemList(GameObject _parent, string _name)
+    {
+        var list = Child<GUIList>(_parent, _name);
+        var row = Child<ItemPrefab>(list.gameObject, "Item", false);
+        row.image = row.gameObject.AddComponent<Image>();
+        row.countText = Child<Text>(row.gameObject, "Count");
+        list.template = row;
+        return list;
+    }
+
+    /// <summary>
+    /// Prefabs stand far off the map so no drag meets them.
+    /// </summary>
+    static GameObject Prefab(string _name)
+    {
+        var go = new GameObject(_name);
+        go.transform.position = new Vector3(-1000, 0, -1000);
+        return go;
+    }
+
+    public static void Build()
+    {
+        var entities = EntityDatabase.instance;
+
+        var building = Prefab("RepairView");
+        building.AddComponent<BoxCollider>();
+        var modes = new GameObject[3];
+        for (int i = 0; i < modes.Length; i++)
+            modes[i] = Child<SpriteRenderer>(building, "Mode" + i).gameObject;
+        Scene.Wire(building.AddComponent<EntityModeSwitcher>(), "modes", modes);
+        entities["cottage"].prefab = building;
+        entities["shed"].prefab = building;
+
+        var tent = Prefab("TentView");
+        var tentGenerator = tent.AddComponent<TentGenerator>();
+        Scene.Wire(tentGenerator, "tentNode", Child<Transform>(tent, "Tent"));
+        Scene.Wire(tentGenerator, "ribbon", Child<SpriteRenderer>(tent, "Ribbon", false).gameObject);
+        entities["builder"].prefab = tent;
+        EntityBuilder.DatabaseEntry = entities["builder"];
+
+        BuildWindows(GUIManager.Instance.gameObject);
+
+        var town = Player.Current.Entities;
+        town.Create(entities["cottage"], new Vector3(8, 0, 14));
+        town.Create(entities["shed"], new Vector3(12, 0, 14));
+    }
+
+    static void BuildWindows(GameObject _gui)
+    {
+        var need = Child<UIDefaultNeedItem>(_gui, "UIDefaultNeedItem", false);
+        Scene.Wire(need, "titleText", Child<Text>(need.gameObject, "Title"));
+        Scene.Wire(need, "descriptionText", Child<Text>(need.gameObject, "Text"));
+        Scene.Wire(need, "itemsList", ItemList(need.gameObject, "Items"));
+        Scene.Wire(need, "okButton", Child<Button>(need.gameObject, "Ok"));
+        Scene.Wire(need, "cancelButton", Child<Button>(need.gameObject, "Cancel"));
+
+        var progress = Child<UIProgressInterface>(_gui, "UIProgressInterface", false);
+        Scene.Wire(progress, "titleText", Child<Text>(progress.gameObject, "Title"));
+        Scene.Wire(progress, "timerText", Child<Text>(progress.gameObject, "Timer"));
+        Scene.Wire(progress, "icon", Child<Image>(progress.gameObject, "Icon"));
+
+        var boat = Child<UIRepairBoatInterface>(_gui, "UIRepairBoatInterface", false);
+        Scene.Wire(boat, "closeButton", Child<Button>(boat.gameObject, "Close"));
+        Scene.Wire(boat, "upgradeButton", Child<Button>(boat.gameObject, "Upgrade"));
+        Scene.Wire(boat, "needsPrefab", ItemList(boat.gameObject, "Needs"));
+        Scene.Wire(boat, "questionText", Child<Text>(boat.gameObject, "Question"));
+        Scene.Wire(boat, "titleText", Child<Text>(boat.gameObject, "Title"));
+    }
+
+    /// <summary>
+    /// Repairs the cottage with the player's input: pays (buying the planks), waits, finishes.
+    /// </summary>
+    public static void Run()
+    {
+        var player = Player.Current;
+        var gui = GUIManager.Instance;
+        var cottage = (EntityHouse) player.Entities.GetEntity("cottage");
+        Map.Tap(cottage.ViewGameObject);
+        ((Button) typeof(UIDefaultNeedItem).GetField("okButton", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            .GetValue(gui.GetWindow<UIDefaultNeedItem>())).onClick.Invoke();
+        gui.GetWindow<UINeedResourcesInterface>().Accept();
+        Console.WriteLine("cottage paid: repairing " + cottage.IsRepairing + ", items " + Items(player));
+        Engine.Advance(61f);
+        Map.Tap(cottage.ViewGameObject);
+        gui.GetWindow<UIDialog>().GetComponentInChildren<UIDialogButton>().Button.onClick.Invoke();
+        Engine.Advance(1.5f);
+        Console.WriteLine("cottage finished: repaired " + cottage.IsRepaired + ", producing "
+            + cottage.GetData<ComponentJobQueueData>().GetCurrentJob().AsItem.name + ", items " + Items(player));
+    }
+
+    static string Items(Player _player)
+    {
+        return string.Join(", ", new List<Item>(_player.Items.All()).ConvertAll(i => i.ToString()));
+    }
+}

@@ -1,0 +1,105 @@
+using System.Collections.Generic;
+using Mimenia.SDK;
+using Mimenia.SDK.Entities;
+using Mimenia.SDK.GUI;
+using Mimenia.SDK.Items;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class RepairTests
+{
+    const int Coins = 1, Gems = 2, Experience = 3, Planks = 8;
+
+    static T Window<T>() where T : class
+    {
+        return GUIManager.Instance.GetWindow<T>();
+    }
+
+    static void PressDialogButton()
+    {
+        Window<UIDialog>().GetComponentInChildren<UIDialogButton>().Button.onClick.Invoke();
+    }
+
+    [Fact]
+    public void HouseIsPaidBuiltUnderATentFinishedAndProduces()
+    {
+        var player = Town.Start();
+        var items = player.Items;
+        var cottage = (EntityHouse) player.Entities.GetEntity("cottage");
+
+        Map.Tap(cottage.ViewGameObject);
+        Assert.True(Window<UIDefaultNeedItem>().IsOpened);
+        ((Button) Window<UIDefaultNeedItem>().Get("okButton")).onClick.Invoke();
+        // No planks: the shortage window buys them with gems, the coins are taken.
+        Window<UINeedResourcesInterface>().Accept();
+        Assert.True(cottage.IsRepairing);
+        Assert.Equal(180, items.ItemCount(Coins));
+        Assert.True(items.ItemCount(Gems) < 20);
+        Assert.NotNull(cottage.ViewGameObject.GetComponent<TentGenerator>());
+
+        Map.Tap(cottage.ViewGameObject);
+        Assert.True(Window<UIProgressInterface>().IsOpened);
+        Engine.Advance(61f);
+        Assert.False(Window<UIProgressInterface>().IsOpened);
+
+        Map.Tap(cottage.ViewGameObject);
+        Assert.True(Window<UIDialog>().IsOpened);
+        PressDialogButton();
+        Assert.True(cottage.IsRepaired);
+        Assert.Equal(5, items.ItemCount(Experience));
+        Engine.Advance(1.5f);
+        Assert.Equal(1, cottage.ViewGameObject.GetComponent<EntityModeSwitcher>().Mode);
+
+        var jobs = cottage.GetData<ComponentJobQueueData>();
+        Assert.Equal(Coins, jobs.GetCurrentJob().ID);
+        Engine.Advance(31f);
+        Assert.True(jobs.ClaimDropAll());
+        Assert.Equal(190, items.ItemCount(Coins));
+        Assert.True(jobs.GotJob());
+    }
+
+    [Fact]
+    public void RepairChecksLevelAndAreaAndCoinsAloneRepairAtOnce()
+    {
+        var player = Town.Start();
+        var shed = (EntityRepairableProducer) player.Entities.GetEntity("shed");
+
+        Map.Tap(shed.ViewGameObject);
+        Assert.Equal("Reach level 2 first", SoaringText.instance.Message);
+        Assert.False(Window<UIDialog>().IsOpened);
+
+        player.level = 2;
+        Map.Tap(shed.ViewGameObject);
+        Assert.True(Window<UIDialog>().IsOpened);
+        PressDialogButton();
+        Assert.True(shed.IsRepaired);
+        Assert.Equal((170, 2), (player.Items.ItemCount(Coins), player.Items.ItemCount(Experience)));
+        Assert.Equal(1, shed.ViewGameObject.GetComponent<EntityModeSwitcher>().Mode);
+
+        // A house on the locked hill needs the hill's level; declining the price leaves it broken.
+        AreaManager.FindArea(new Vector3(25, 0, 5)).IsClickable = false;
+        var hillHouse = (EntityHouse) player.Entities.Create(EntityDatabase.instance["cottage"], new Vector3(25, 0, 5));
+        Map.Tap(hillHouse.ViewGameObject);
+        Assert.Equal("Reach level 5 first", SoaringText.instance.Message);
+        player.level = 5;
+        Map.Tap(hillHouse.ViewGameObject);
+        ((Button) Window<UIDefaultNeedItem>().Get("cancelButton")).onClick.Invoke();
+        Assert.False(hillHouse.IsRepairing || Window<UIDefaultNeedItem>().IsOpened);
+    }
+
+    [Fact]
+    public void RepairBoatWindowListsTheNeedsAndUpgradeRunsTheCallback()
+    {
+        Town.Start();
+        bool upgraded = false;
+
+        UIRepairBoatInterface.Show(new List<Item> { new Item(Planks, 3), new Item(Coins, 40) }, () => upgraded = true);
+        var window = Window<UIRepairBoatInterface>();
+        Assert.Equal(2, ((GUIList) window.Get("needsPrefab")).Count);
+        ((Button) window.Get("upgradeButton")).onClick.Invoke();
+
+        Assert.True(upgraded);
+        Assert.False(window.IsOpened);
+    }
+}

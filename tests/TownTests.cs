@@ -46,6 +46,11 @@ public class TownTests
         Assert.Equal("Reach level 5 first", SoaringText.instance.Message);
 
         Assert.False(Map.Tap(new GameObject("ground")));
+        var sign = new GameObject("sign");
+        sign.AddComponent<ClickableObject>();
+        SoaringText.instance.Init("");
+        Assert.True(Map.Tap(sign));
+        Assert.Equal("Coming soon!", SoaringText.instance.Message);
     }
 
     [Fact]

@@ -94,6 +94,7 @@ public static class Scene
         hill.Index = 1;
         hill.Level = 5;
         hill.Bounds = new Rect(20, 0, 20, 20);
+        SceneExtend.Build(GUIManager.Instance, hill);
 
         new GameObject("Player").AddComponent<Player>();
         Player.Current.Deserialize(JsonObject.FromJson(Read("Town.json")));

@@ -2,7 +2,10 @@ using System;
 using System.Collections.Generic;
 using Mimenia.SDK;
 using Mimenia.SDK.Entities;
+using Mimenia.SDK.Fences;
+using Mimenia.SDK.GUI;
 using Mimenia.SDK.Items;
+using Mimenia.SDK.Plugins;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -43,6 +46,99 @@ public static class Program
         Console.WriteLine("order: " + string.Join(", ", order.tasks.ConvertAll(t => t.Item.ToString()))
             + " for " + string.Join(", ", order.rewards.ConvertAll(r => r.Item.ToString())));
         PrintTown("after a day");
+        Extend();
+    }
+
+    /// <summary>
+    /// Need-item lists, the hill bought, the warehouse upgraded, item rows and a fence.
+    /// </summary>
+    static void Extend()
+    {
+        var player = Player.Current;
+        var gui = GUIManager.Instance;
+        UINeedItem.Show(new List<Item> { new Item(4, 2), new Item(5, 3) }, "", StatisticTag.QUEST, null);
+        var need = gui.GetWindow<UINeedItem>();
+        Console.WriteLine("need items: " + Rows(need) + ", open " + need.IsOpened);
+        ((Button) Field(need, "okButton")).onClick.Invoke();
+        Console.WriteLine("after OK open " + need.IsOpened);
+        gui.GetWindow<UINeedBuyItem>().SetItems(new List<Item> { new Item(4, 4), new Item(5, 1) }, StatisticTag.QUEST, null);
+        Console.WriteLine("need to buy: " + Rows(gui.GetWindow<UINeedBuyItem>()) + ", OK active "
+            + ((Button) Field(gui.GetWindow<UINeedBuyItem>(), "okButton")).GetComponent<SpriteToggle>().Active);
+        gui.GetWindow<UINeedBuyItem>().Close();
+
+        // The warehouse that the storage window names, and the cover over the hill.
+        player.Entities.Create(EntityDatabase.instance["warehouse"], new Vector3(8, 0, 16));
+        player.Entities.Create(EntityDatabase.instance["zone_cover"], new Vector3(30, 0, 10));
+        var hill = AreaManager.FindArea(new Vector3(30, 0, 10));
+        UIExtendAreaInterface.Show(hill);
+        Console.WriteLine("hill at level " + player.level + ": " + SoaringText.instance.Message);
+        player.level = 5;
+        UIExtendAreaInterface.Show(hill);
+        var area = gui.GetWindow<UIExtendAreaInterface>();
+        Console.WriteLine("hill at level 5: " + ((Text) Field(area, "titleText")).text + ", " + Rows(area));
+        ((Button) Field(area, "okButton")).onClick.Invoke();
+        Console.WriteLine("hill bought: unlocked " + hill.Unlocked + ", gate mode " + Find<EntityModeSwitcher>().Mode
+            + ", zone cover left " + (player.Entities.GetEntity("zone_cover") != null) + ", window open " + area.IsOpened);
+
+        player.Items.AddItem(7, 2, null, StatisticTag.GAME);
+        UIExtendStorageInterface.Show(new Item(4, 50));
+        var storage = gui.GetWindow<UIExtendStorageInterface>();
+        Console.WriteLine("warehouse: " + ((Text) Field(storage, "storeName")).text + ", " + ((Text) Field(storage, "text")).text
+            + ", price " + Rows(storage) + ", tick " + ((SpriteToggle) Field(storage, "extendButtonTick")).Active);
+        ((Button) Field(storage, "extendButton")).onClick.Invoke();
+        Engine.Advance(2f);
+        Console.WriteLine("warehouse upgraded: size " + player.Items.StorageSize + ", shown " + ((Text) Field(gui.GetWindow<UINewStorage>(), "sizeText")).text
+            + ", items: " + string.Join(", ", new List<Item>(player.Items.All()).ConvertAll(i => i.ToString())));
+
+        var newItem = SceneExtend.Row<NewItemsPrefab>();
+        newItem.Init(3, 2);
+        var delivery = SceneExtend.Row<DeliveryItemPrefab>();
+        delivery.Init(new Item(4, 2));
+        var description = SceneExtend.Row<ShopItemDescriptionPrefab>();
+        description.Init(5, false);
+        var day = SceneExtend.Row<DayItemPrefab>();
+        day.Init(new Item(1, 50), 2, 1);
+        Console.WriteLine("rows: new " + newItem.countText.text + ", delivery tick " + delivery.Mark.activeSelf
+            + ", people " + description.countText.text + ", " + ((Text) Field(day, "dayText")).text + " " + day.countText.text);
+
+        var fence = new HouseFence { HouseId = 7 };
+        SceneExtend.Fence(fence, new Vector3(7, 0, 15));
+        SceneExtend.Fence(fence, new Vector3(8, 0, 15));
+        var piece = MapSimple.Instance.ObjectAt(new Vector3(8, 0, 15));
+        Map.Tap(piece.gameObject);
+        Console.WriteLine("fence tapped: " + piece.gameObject.GetComponentInChildren<SpriteRenderer>().sprite.name);
+        UnityEngine.Object.Destroy(piece.gameObject);
+        Engine.Step();
+        Console.WriteLine("fence destroyed, on the map: " + (MapSimple.Instance.ObjectAt(new Vector3(8, 0, 15)) != null));
+    }
+
+    static T Find<T>()
+    {
+        foreach (var go in Engine.GameObjects)
+            if (go.GetComponent<T>() != null)
+                return go.GetComponent<T>();
+        return default(T);
+    }
+
+    static object Field(object _target, string _name)
+    {
+        for (var t = _target.GetType(); t != null; t = t.BaseType)
+        {
+            var f = t.GetField(_name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+            if (f != null)
+                return f.GetValue(_target);
+        }
+        return null;
+    }
+
+    static string Rows(Component _window)
+    {
+        var rows = new List<string>();
+        foreach (var row in _window.GetComponentsInChildren<ClickableItemPrefab>())
+            rows.Add(ItemDatabase.instance[row.myId].name + " " + row.countText.text);
+        foreach (var row in _window.GetComponentsInChildren<BuyItemPrefab>())
+            rows.Add(Field(row, "item") + " " + ((Text) Field(row, "countText")).text);
+        return string.Join(", ", rows);
     }
 
     static void PrintTown(string _title)

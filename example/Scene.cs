@@ -97,6 +97,7 @@ public static class Scene
 
         new GameObject("Player").AddComponent<Player>();
         Player.Current.Deserialize(JsonObject.FromJson(Read("Town.json")));
+        SceneExtend.Build(GUIManager.Instance, hill);
     }
 
     static void BuildWindows()

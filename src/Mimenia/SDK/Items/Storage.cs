@@ -87,12 +87,11 @@ namespace Mimenia.SDK.Items
         }
 
         /// <summary>
-        /// Pays the price and grows to the next size; false when the price is not held or there is
-        /// no next level.
+        /// Pays the price and grows to the next size; false when the price is not held.
         /// </summary>
         public bool TryUpgrade()
         {
-            if (NextSize <= Size || !Owner.RemoveItems(UpgradePrice(), null, StatisticTag.SLOTBUY))
+            if (!Owner.RemoveItems(UpgradePrice(), null, StatisticTag.SLOTBUY))
                 return false;
             Size = NextSize;
             return true;

@@ -94,11 +94,11 @@ public static class Scene
         hill.Index = 1;
         hill.Level = 5;
         hill.Bounds = new Rect(20, 0, 20, 20);
-        SceneExtend.Build(GUIManager.Instance, hill);
 
         new GameObject("Player").AddComponent<Player>();
         Player.Current.Deserialize(JsonObject.FromJson(Read("Town.json")));
         FarmScene.Build();
+        SceneExtend.Build(GUIManager.Instance, hill);
     }
 
     static void BuildWindows()

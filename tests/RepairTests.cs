@@ -66,10 +66,15 @@ public class RepairTests
         var shed = (EntityRepairableProducer) player.Entities.GetEntity("shed");
 
         Map.Tap(shed.ViewGameObject);
-        Assert.Equal("Reach level 2 first", SoaringText.instance.Message);
+        Assert.Equal("Reach level 6 first", SoaringText.instance.Message);
         Assert.False(Window<UIDialog>().IsOpened);
+        // A house on the locked hill needs the hill's level.
+        AreaManager.FindArea(new Vector3(25, 0, 5)).IsClickable = false;
+        var hillHouse = (EntityHouse) player.Entities.Create(EntityDatabase.instance["cottage"], new Vector3(25, 0, 5));
+        Map.Tap(hillHouse.ViewGameObject);
+        Assert.Equal("Reach level 5 first", SoaringText.instance.Message);
 
-        player.level = 2;
+        player.level = 6;
         Map.Tap(shed.ViewGameObject);
         Assert.True(Window<UIDialog>().IsOpened);
         PressDialogButton();
@@ -77,12 +82,7 @@ public class RepairTests
         Assert.Equal((170, 2), (player.Items.ItemCount(Coins), player.Items.ItemCount(Experience)));
         Assert.Equal(1, shed.ViewGameObject.GetComponent<EntityModeSwitcher>().Mode);
 
-        // A house on the locked hill needs the hill's level; declining the price leaves it broken.
-        AreaManager.FindArea(new Vector3(25, 0, 5)).IsClickable = false;
-        var hillHouse = (EntityHouse) player.Entities.Create(EntityDatabase.instance["cottage"], new Vector3(25, 0, 5));
-        Map.Tap(hillHouse.ViewGameObject);
-        Assert.Equal("Reach level 5 first", SoaringText.instance.Message);
-        player.level = 5;
+        // Declining the price leaves the house broken.
         Map.Tap(hillHouse.ViewGameObject);
         ((Button) Window<UIDefaultNeedItem>().Get("cancelButton")).onClick.Invoke();
         Assert.False(hillHouse.IsRepairing || Window<UIDefaultNeedItem>().IsOpened);

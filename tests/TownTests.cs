@@ -19,7 +19,7 @@ public class TownTests
     {
         var player = Town.Start();
 
-        Assert.Equal(new[] { "field", "mill", "town_hall", "fountain", "old_chest", "tree" },
+        Assert.Equal(new[] { "field", "mill", "town_hall", "fountain", "old_chest", "tree", "cottage", "shed" },
             new System.Collections.Generic.List<EntityBase>(player.Entities.All).ConvertAll(e => e.EntityData.name));
         var mill = Get("mill");
         Assert.IsType<EntityCrafter>(mill);
@@ -66,19 +66,22 @@ public class TownTests
 
         Map.Tap(mill.ViewGameObject);
         Assert.Equal(0, player.Items.ItemCount(Flour));
-        Assert.True(jobs.AddJob(recipe));
-        Assert.True(jobs.AddJob(recipe));
-        Assert.False(jobs.AddJob(recipe));
+        // Who queues a job pays its components (the queue only runs it).
+        for (int i = 0; i < 2; i++)
+        {
+            Assert.True(player.Items.RemoveItems(recipe.Components, null, Mimenia.SDK.Plugins.StatisticTag.JOB));
+            jobs.AddJob(recipe);
+        }
         Assert.Equal(2, player.Items.ItemCount(Wheat));
 
         Engine.Advance(31f);
-        Assert.Equal((1, 1), (jobs.GetJobs().Count, jobs.GetDrop().Count));
+        Assert.Equal((1, 1), (jobs.GetJobs().Count, jobs.GetDrop().Length));
         Engine.Advance(30f);
         Assert.False(jobs.GotJob());
         Assert.Equal(new[] { "start", "start", "start", "end" }, states);
 
         Map.Tap(mill.ViewGameObject);
-        Assert.Equal((1, 1), (player.Items.ItemCount(Flour), jobs.GetDrop().Count));
+        Assert.Equal((1, 1), (player.Items.ItemCount(Flour), jobs.GetDrop().Length));
         jobs.ClaimDropAll();
         Assert.Equal(2, player.Items.ItemCount(Flour));
     }

@@ -81,12 +81,35 @@ public static class FarmScene
         Scene.Wire(progress, "timerText", Child<Text>(progress.gameObject, "Timer"));
         Scene.Wire(progress, "icon", Child<Image>(progress.gameObject, "Icon"));
 
+        BuildTaskPanel(_gui);
+
         var boat = Child<UIRepairBoatInterface>(_gui, "UIRepairBoatInterface", false);
         Scene.Wire(boat, "closeButton", Child<Button>(boat.gameObject, "Close"));
         Scene.Wire(boat, "upgradeButton", Child<Button>(boat.gameObject, "Upgrade"));
         Scene.Wire(boat, "needsPrefab", ItemList(boat.gameObject, "Needs"));
         Scene.Wire(boat, "questionText", Child<Text>(boat.gameObject, "Question"));
         Scene.Wire(boat, "titleText", Child<Text>(boat.gameObject, "Title"));
+    }
+
+    static TaskPanel BuildTaskPanel(GameObject _parent)
+    {
+        var panel = Child<TaskPanel>(_parent, "TaskPanel", false);
+        var go = panel.gameObject;
+        panel.SpeedUpButton = Child<Button>(go, "SpeedUp");
+        panel.titleText = Child<Text>(go, "Title");
+        panel.CurrentJobImage = Child<Image>(go, "Job");
+        panel.CurrentJobCountText = Child<Text>(go, "JobCount");
+        panel.TimerText = Child<Text>(go, "Timer");
+        panel.EmptyText = Child<Text>(go, "Empty");
+        panel.boostPrice = Child<Text>(go, "Price");
+        panel.SpeedupPriceIcon = Child<Image>(go, "PriceIcon");
+        panel.SlotItemsList = Child<GUIList>(go, "Slots");
+        var cell = Child<TaskItem>(panel.SlotItemsList.gameObject, "Slot", false);
+        Scene.Wire(cell, "icon", Child<Image>(cell.gameObject, "Icon"));
+        Scene.Wire(cell, "buyButton", Child<Button>(cell.gameObject, "Buy"));
+        Scene.Wire(cell, "priceText", Child<Text>(cell.gameObject, "Price"));
+        panel.SlotItemsList.template = cell;
+        return panel;
     }
 
     /// <summary>

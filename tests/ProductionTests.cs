@@ -1,0 +1,44 @@
+using Mimenia.SDK;
+using Mimenia.SDK.Entities;
+using Mimenia.SDK.GUI;
+using Mimenia.SDK.Plugins;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class ProductionTests
+{
+    const int Gems = 2, Flour = 5;
+
+    [Fact]
+    public void TaskPanelSpeedsTheJobWithGemsAndBuysSlots()
+    {
+        var player = Town.Start();
+        var mill = player.Entities.GetEntity("mill");
+        var jobs = mill.GetData<ComponentJobQueueData>();
+        var recipe = jobs.Settings.GetRecipe(Flour);
+        for (int i = 0; i < 2; i++)
+        {
+            player.Items.RemoveItems(recipe.Components, null, StatisticTag.JOB);
+            jobs.AddJob(recipe);
+        }
+        var panel = GUIManager.Instance.GetComponentInChildren<TaskPanel>(true);
+        panel.Open();
+        panel.Init(jobs);
+        Engine.Step();
+        Assert.Equal(("30s", "1"), (panel.TimerText.text, panel.boostPrice.text));
+
+        panel.SpeedUpButton.onClick.Invoke();
+        Assert.Equal((19, 1, 1), (player.Items.ItemCount(Gems), jobs.GetDrop().Length, jobs.GetJobs().Count));
+
+        // Two basic slots of four: the third costs 10 gems, the fourth 20, more than is left.
+        var buy = (Button) ((TaskItem) panel.SlotItemsList.getElement(3, false)).Get("buyButton");
+        buy.onClick.Invoke();
+        Assert.Equal((3, 9), (jobs.GetQueueSlots(), player.Items.ItemCount(Gems)));
+        buy = (Button) ((TaskItem) panel.SlotItemsList.getElement(4, false)).Get("buyButton");
+        Assert.Equal("20", ((Text) ((TaskItem) panel.SlotItemsList.getElement(4, false)).Get("priceText")).text);
+        buy.onClick.Invoke();
+        Assert.Equal(3, jobs.GetQueueSlots());
+        Assert.True(GUIManager.Instance.GetWindow<UIBank>().IsOpened);
+    }
+}

@@ -71,6 +71,12 @@ public static class Extensions
             a(_arg0, _arg1);
     }
 
+    public static void Execute<T0, T1, T2>(this Action<T0, T1, T2> a, T0 _arg0, T1 _arg1, T2 _arg2)
+    {
+        if (a != null)
+            a(_arg0, _arg1, _arg2);
+    }
+
     /// <summary>
     /// Asks every handler; true only when none says false (or there is none). All handlers run.
     /// </summary>
@@ -113,6 +119,14 @@ public static class Extensions
     /// <summary>
     /// The collider's centre in world space.
     /// </summary>
+    /// <summary>
+    /// The x and z of a map position.
+    /// </summary>
+    public static Vector2 xz(this Vector3 _v)
+    {
+        return new Vector2(_v.x, _v.z);
+    }
+
     public static Vector3 GetPoint(this BoxCollider _collider)
     {
         return _collider.transform.TransformPoint(_collider.center);

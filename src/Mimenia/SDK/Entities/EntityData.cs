@@ -62,6 +62,22 @@ namespace Mimenia.SDK.Entities
             return Build;
         }
 
+        /// <summary>
+        /// A named number of the entity's filter values, as T; an entry type reads it as that
+        /// entry's id.
+        /// </summary>
+        public T GetValue<T>(string _key, T _default)
+        {
+            var filter = GetSettings<ComponentFilterSettings>();
+            var values = filter == null ? null : filter.GetValue<FilterValuesLocalData>();
+            var value = values == null ? null : values.Values.Find(t => t.Key == _key);
+            if (value == null)
+                return _default;
+            if (typeof(DatabaseEntry).IsAssignableFrom(typeof(T)))
+                return (T) (object) Database.Find(typeof(T), (int) value.Number);
+            return (T) Convert.ChangeType(value.Number, typeof(T));
+        }
+
         public T GetSettings<T>() where T : ComponentSettingsBase
         {
             foreach (var settings in Settings)

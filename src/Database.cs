@@ -152,6 +152,8 @@ public class Database : ScriptableObject
                 list.CopyTo(array, 0);
                 return array;
             default:
+                if (_type == typeof(JsonElement))
+                    return _value.Clone();
                 JsonElement typeName;
                 var type = _value.TryGetProperty("$type", out typeName) ? FindType(typeName.GetString()) : _type;
                 var obj = _current != null && _current.GetType() == type ? _current

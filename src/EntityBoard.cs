@@ -208,7 +208,7 @@ public class EntityBoard : EntityBase
             // Merged into the pending list without duplicating entries.
             PlayerItems.AddItemsToListWithoutDuplicates(_QuestHelper.ToItems(_quest.rewards), Rewards);
             DoCompleteQuest(_quest);
-        }, objectVisual: Vehicle ? Vehicle.gameObject : null);
+        }, null, Vehicle ? Vehicle.gameObject : null);
     }
 
     void DoCompleteQuest(QuestInfo _quest)
@@ -293,7 +293,7 @@ public class EntityBoard : EntityBase
         {
             Tasks[Tasks.IndexOf(_quest)] = null;
             GenerateTasks(false);
-        }, objectVisual: Vehicle ? Vehicle.gameObject : null);
+        }, null, Vehicle ? Vehicle.gameObject : null);
     }
 
     public void GenerateTasks(bool _overrideExisting = true)

@@ -7,13 +7,13 @@ using Mimenia.SDK.Entities;
 using Mimenia.SDK.GUI;
 using Mimenia.SDK.Items;
 using Mimenia.SDK.Plugins;
-using Mimenia.SDK.Plugins.PushNotifications;
+using static Mimenia.SDK.Plugins.PushNotifications;
 using Mimenia.SDK.Quests;
 using Mimenia.SDK.Tools;
 using UnityEngine;
 using Message = Mimenia.SDK.Plugins.PushNotifications.Message;
 
-public class EntityCamelcadeStation : EntityRepairable, EntityDatabase.IStation
+public class EntityCamelcadeStation : EntityRepairable, ISender, EntityDatabase.IStation
 {
 	[Id(typeof(TaskDatabase))][Header("Tasks")][SerializeField] private int requestGenerator;
 	[ExpressionArgument("L", 0, "Уровень игрока")]
@@ -565,16 +565,13 @@ public class EntityCamelcadeStation : EntityRepairable, EntityDatabase.IStation
 	/// </summary>
 	public string GetButtonTag => "get_back_camel";
 
-    public Message[] PushMessage()
+    public Message PushMessage()
     {
         // No notification is scheduled once the caravan is back or was recalled.
         var time = SecondsTillArrival;
         if (time <= 0)
             return null;
 
-        return new Message[]
-        {
-            new Message("train", time, "NOTIF_TRAIN")
-        };
+        return new Message("train", time, "NOTIF_TRAIN");
     }
 }

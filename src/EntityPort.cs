@@ -7,9 +7,8 @@ using Mimenia.SDK.Entities;
 using Mimenia.SDK.GUI;
 using Mimenia.SDK.Items;
 using Mimenia.SDK.Plugins;
-using Mimenia.SDK.Plugins.PushNotifications;
+using static Mimenia.SDK.Plugins.PushNotifications;
 using Mimenia.SDK.Quests;
-using Mimenia.SDK.Services;
 using Mimenia.SDK.Tools;
 using UnityEngine;
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
@@ -26,7 +27,7 @@ public static class Extensions
         return _list.Count == 0 ? _defaultValue : _list[0];
     }
 
-    public static T GetRandom<T>(this IList<T> _list, T _defaultValue)
+    public static T GetRandom<T>(this IList<T> _list, T _defaultValue = default(T))
     {
         return _list.Count == 0 ? _defaultValue : _list[UnityEngine.Random.Range(0, _list.Count)];
     }
@@ -116,6 +117,64 @@ public static class Extensions
     public static Vector3 GetPoint(this BoxCollider _collider)
     {
         return _collider.transform.TransformPoint(_collider.center);
+    }
+
+    #endregion
+
+    #region Stations
+
+    public static List<T> ToList<T>(this T[] _array)
+    {
+        return new List<T>(_array);
+    }
+
+    /// <summary>
+    /// The element at the index, or the default when the index is outside the list.
+    /// </summary>
+    public static T Get<T>(this IList<T> _list, int _index)
+    {
+        return _list != null && _index >= 0 && _index < _list.Count ? _list[_index] : default(T);
+    }
+
+    /// <summary>
+    /// The element at the index held within the array's bounds; the default for an empty array.
+    /// </summary>
+    public static T GetClamped<T>(this T[] _array, int _index)
+    {
+        return _array.Length == 0 ? default(T) : _array[Mathf.Clamp(_index, 0, _array.Length - 1)];
+    }
+
+    public static int IndexOf<T>(this T[] _array, T _item)
+    {
+        return Array.IndexOf(_array, _item);
+    }
+
+    /// <summary>
+    /// Puts _new in the place of the first _old; false when _old is not there.
+    /// </summary>
+    public static bool Replace<T>(this T[] _array, T _old, T _new)
+    {
+        var index = Array.IndexOf(_array, _old);
+        if (index < 0)
+            return false;
+        _array[index] = _new;
+        return true;
+    }
+
+    public static Vector3 SetY(this Vector3 _vector, float _y)
+    {
+        _vector.y = _y;
+        return _vector;
+    }
+
+    /// <summary>
+    /// Stops the routine held in _routine, if any, and keeps the new one there.
+    /// </summary>
+    public static void StartCoroutine(this MonoBehaviour _owner, IEnumerator _enumerator, ref Coroutine _routine)
+    {
+        if (_routine != null)
+            _owner.StopCoroutine(_routine);
+        _routine = _owner.StartCoroutine(_enumerator);
     }
 
     #endregion

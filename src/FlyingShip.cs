@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using Mimenia.SDK;
 using Mimenia.SDK.Entities;
-using Mimenia.SDK.Serialization;
 using Mimenia.SDK.Tools;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -21,7 +21,7 @@ public class GUIList : MonoBehaviour
             elements[i].gameObject.SetActive(false);
     }
 
-    public MonoBehaviour getElement(int index, bool create, bool activate = true)
+    public MonoBehaviour getElement(int index, bool create = true, bool activate = true)
     {
         while (create && elements.Count <= index)
         {

@@ -15,7 +15,7 @@ public static class GamePricing
         return (int) Math.Ceiling((double) _coins / CoinsPerGem);
     }
 
-    public static int SpeedUpPrice(int _seconds)
+    public static int SpeedUpPrice(long _seconds)
     {
         return (int) Math.Ceiling((double) _seconds / SecondsPerGem);
     }

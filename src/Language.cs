@@ -20,4 +20,12 @@ public static class Language
         string value;
         return strings.TryGetValue(_key, out value) ? value : _key;
     }
+
+    /// <summary>
+    /// The string with {0}, {1}... filled from the values.
+    /// </summary>
+    public static string Get(string _key, params string[] _values)
+    {
+        return string.Format(Get(_key), _values);
+    }
 }

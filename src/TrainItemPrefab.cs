@@ -1,5 +1,4 @@
 using Mimenia.SDK.GUI;
-using Mimenia.SDK.Drag;
 using Mimenia.SDK.Entities;
 using Mimenia.SDK.Items;
 using UnityEngine;

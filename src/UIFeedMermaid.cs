@@ -1,6 +1,7 @@
 using Mimenia.SDK;
 using Mimenia.SDK.Entities;
 using Mimenia.SDK.GUI;
+using Mimenia.SDK.Plugins;
 using Mimenia.SDK.Quests;
 using UnityEngine;
 using System.Collections.Generic;

@@ -13,6 +13,8 @@ namespace UnityEngine
         public static float Cos(float f) { return (float)Math.Cos(f); }
         public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
         public static float Max(float a, float b) { return a > b ? a : b; }
+        public static float Min(float a, float b) { return a < b ? a : b; }
+        public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
         public static int Max(int a, int b) { return a > b ? a : b; }
 
         public static int Max(params int[] values)

@@ -7,5 +7,7 @@ namespace Mimenia.SDK
     /// </summary>
     public class GUIItem : MonoBehaviour
     {
+        public Color GoodColor = Color.white;
+        public Color BadColor = Color.red;
     }
 }

@@ -49,6 +49,11 @@ namespace Mimenia.SDK.Entities
 
         #region Lookups
 
+        public List<EntityBase> GetEntities()
+        {
+            return new List<EntityBase>(entities);
+        }
+
         public List<T> GetEntities<T>() where T : class
         {
             var list = new List<T>();

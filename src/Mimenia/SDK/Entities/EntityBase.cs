@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Text.Json;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
@@ -61,6 +62,8 @@ namespace Mimenia.SDK.Entities
         public static EntityBase Create(EntityData _data, Vector3 _position, JsonObject _save, EntitiesController _controller)
         {
             var entity = (EntityBase) Activator.CreateInstance(_data.GetBehaviour(), true);
+            if (_data.Values.ValueKind == JsonValueKind.Object)
+                Database.Fill(entity, _data.Values);
             entity.entityData = _data;
             entity.controller = _controller ?? Player.Current.Entities;
             entity.position = _save != null ? ReadPosition(_save, _position) : _position;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Text.Json;
 using UnityEngine;
 
 namespace Mimenia.SDK.Entities
@@ -26,6 +27,16 @@ namespace Mimenia.SDK.Entities
         public int maxSelfCount = 1;
         public List<EntityData> Packs = new List<EntityData>();
         public List<ComponentSettingsBase> Settings = new List<ComponentSettingsBase>();
+
+        /// <summary>
+        /// The behaviour's inspector values, set on each entity made of this entry.
+        /// </summary>
+        public JsonElement Values;
+
+        public static implicit operator bool(EntityData _data)
+        {
+            return _data != null;
+        }
 
         public Type GetBehaviour()
         {

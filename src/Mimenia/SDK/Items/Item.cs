@@ -17,6 +17,10 @@ namespace Mimenia.SDK.Items
         {
         }
 
+        public Item(ItemData _data, int _count) : this(_data.id, _count)
+        {
+        }
+
         public Item(int _id, int _count)
         {
             id = _id;

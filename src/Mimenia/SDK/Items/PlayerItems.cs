@@ -115,6 +115,24 @@ namespace Mimenia.SDK.Items
 
         #region Add
 
+        /// <summary>
+        /// Adds the items' counts to the list's item of the same id, or a copy when there is none.
+        /// </summary>
+        public static void AddItemsToListWithoutDuplicates(IEnumerable<Item> _items, List<Item> _list)
+        {
+            foreach (var item in _items)
+                AddItemsToListWithoutDuplicates(item, _list);
+        }
+
+        public static void AddItemsToListWithoutDuplicates(Item _item, List<Item> _list)
+        {
+            var same = _list.Find(t => t.id == _item.id);
+            if (same != null)
+                same.Count += _item.Count;
+            else
+                _list.Add(new Item(_item.id, _item.Count));
+        }
+
         public bool CanAddItem(int _id, int _count, ProcessMethod _method = ProcessMethod.CheckLimits)
         {
             if (_method > ProcessMethod.storage || !IsStored(_id))

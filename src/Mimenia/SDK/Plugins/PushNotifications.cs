@@ -3,6 +3,7 @@ using Mimenia.SDK.Tools;
 using System;
 using Mimenia.SDK;
 using System.Collections.Generic;
+using System.Linq;
 using Mimenia.SDK.Entities;
 
 namespace Mimenia.SDK.Plugins
@@ -71,7 +72,6 @@ namespace Mimenia.SDK.Plugins
 
 
             DateTime now = DateTime.Now;
-            // ToList needs System.Linq, which this file does not import as shown.
             List<TimeState> listStates = states.Values.ToList();
             listStates.Sort(CompByTime);
             states.Clear();

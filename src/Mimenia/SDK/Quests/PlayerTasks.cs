@@ -38,6 +38,7 @@ namespace Mimenia.SDK.Quests
 
         public void QuestComplete(QuestInfo _quest)
         {
+            _quest.state = QuestState.Complete;
             if (Active.Remove(_quest))
                 CompletedCount++;
         }

@@ -19,6 +19,24 @@ namespace Mimenia.SDK.Quests
 
         public int questGiver { get; set; }
 
+        public QuestState state { get; set; }
+
+        /// <summary>
+        /// The current player holds every item the quest asks for.
+        /// </summary>
+        public bool ready
+        {
+            get { return tasks.TrueForAll(t => Player.Current.Items.ItemCount(t.itemID) >= t.itemCount); }
+        }
+
+        /// <summary>
+        /// The current player's gems cover the items still missing.
+        /// </summary>
+        public bool IsBuyable
+        {
+            get { return Payment.GetShortageHardPrice(tasks.ConvertAll(t => t.Item)) <= Player.Current.Items.Gems.Count; }
+        }
+
         public QuestInfo()
         {
             tasks = new List<QuestTask>();

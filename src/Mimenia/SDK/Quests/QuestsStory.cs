@@ -1,0 +1,46 @@
+using System;
+using System.Collections.Generic;
+
+namespace Mimenia.SDK.Quests
+{
+    /// <summary>
+    /// The story line: which quests have begun and which are done.
+    /// </summary>
+    public class QuestsStory
+    {
+        public enum State
+        {
+            None,
+            Playing,
+            Complete
+        }
+
+        readonly Dictionary<int, State> states = new Dictionary<int, State>();
+
+        public event Action OnBegin;
+
+        public State GetState(int _questId)
+        {
+            State state;
+            return states.TryGetValue(_questId, out state) ? state : State.None;
+        }
+
+        /// <summary>
+        /// A quest already begun or done is not begun again.
+        /// </summary>
+        public void Begin(DatabaseEntry _quest)
+        {
+            if (GetState(_quest.id) != State.None)
+                return;
+
+            states[_quest.id] = State.Playing;
+            OnBegin.Execute();
+        }
+
+        public void ForceCompleteQuest(DatabaseEntry _quest)
+        {
+            if (_quest != null)
+                states[_quest.id] = State.Complete;
+        }
+    }
+}

@@ -123,6 +123,17 @@ public static class Extensions
 
     #region Stations
 
+    /// <summary>
+    /// Each element's save, null for an empty place.
+    /// </summary>
+    public static JsonArray Serialize<T>(this IEnumerable<T> _items) where T : class, Mimenia.SDK.ISerializable<JsonObject>
+    {
+        var saved = new JsonArray();
+        foreach (var item in _items)
+            saved.Add(item != null ? item.Serialize() : null);
+        return saved;
+    }
+
     public static List<T> ToList<T>(this T[] _array)
     {
         return new List<T>(_array);

@@ -23,7 +23,7 @@ public class SoaringText : MonoBehaviour
     /// <summary>
     /// The "level required" message for _level.
     /// </summary>
-    public void Init(int _level, float _scale)
+    public void Init(int _level, float _scale = 1f)
     {
         Init(string.Format(Language.Get("level_required"), _level));
     }

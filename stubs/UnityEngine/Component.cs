@@ -22,6 +22,11 @@ namespace UnityEngine
             get { return GetComponent<Collider>(); }
         }
 
+        public Component GetComponent(Type type)
+        {
+            return gameObject.GetComponent(type);
+        }
+
         public T GetComponent<T>()
         {
             return m_GameObject.GetComponent<T>();

@@ -13,9 +13,9 @@ namespace Mimenia.SDK.Entities
         public event Func<bool, bool> OnSelectFirst;
 
         /// <summary>
-        /// Runs with the entity when no first handler took the tap.
+        /// Runs when no first handler took the tap.
         /// </summary>
-        public event Action<object> OnSelectSecond;
+        public event Action<bool> OnSelectSecond;
 
         private readonly List<KeyValuePair<object, bool>> clickable = new List<KeyValuePair<object, bool>>();
 
@@ -64,7 +64,7 @@ namespace Mimenia.SDK.Entities
                     if (handler(true))
                         return true;
             if (OnSelectSecond != null)
-                OnSelectSecond(Entity);
+                OnSelectSecond(true);
             return true;
         }
     }

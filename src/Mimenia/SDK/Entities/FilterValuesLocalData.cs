@@ -18,6 +18,18 @@ namespace Mimenia.SDK.Entities
 
         public List<Value> Values = new List<Value>();
 
+        /// <summary>
+        /// Named assets, such as a skeleton for the entity's look.
+        /// </summary>
+        [Serializable]
+        public class ObjectValue
+        {
+            public string Key;
+            public UnityEngine.Object Object;
+        }
+
+        public List<ObjectValue> Objects = new List<ObjectValue>();
+
         public byte GetValue(string _key, byte _default)
         {
             var value = Values.Find(t => t.Key == _key);

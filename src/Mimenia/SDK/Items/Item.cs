@@ -42,6 +42,32 @@ namespace Mimenia.SDK.Items
             get { return Data == null ? ItemCategory.None : Data.Category; }
         }
 
+        /// <summary>
+        /// The counts of two amounts of the first one's kind.
+        /// </summary>
+        public static Item operator +(Item a, Item b)
+        {
+            return new Item(a.id, a.Count + b.Count);
+        }
+
+        /// <summary>
+        /// Reads a saved list under a key of an object; a missing key gives none.
+        /// </summary>
+        public static class _ISerializeableHelpers
+        {
+            public static T[] Deserialize<T>(JsonObject _data, string _key) where T : ISerializable<JsonObject>, new()
+            {
+                var saved = _data.Get<JsonArray>(_key);
+                var items = new T[saved.CountSafe()];
+                for (int i = 0; i < items.Length; i++)
+                {
+                    items[i] = new T();
+                    items[i].Deserialize((JsonObject) saved[i]);
+                }
+                return items;
+            }
+        }
+
         public static bool IsIdentical(Item a, Item b)
         {
             return a.id == b.id && a.Count == b.Count;

@@ -30,10 +30,20 @@ namespace Mimenia.SDK.Quests
 
         public QuestInfo AddQuest(JsonObject _saved)
         {
+            if (_saved == null)
+                return null;
             var quest = new QuestInfo();
             quest.Deserialize(_saved);
             Active.Add(quest);
             return quest;
+        }
+
+        /// <summary>
+        /// The task can make a quest now: some good it asks for is open at the player's level.
+        /// </summary>
+        public bool GotPremade(TaskData _task)
+        {
+            return _task != null && _task.RequestList.Items.Exists(t => t.Level <= Player.level);
         }
 
         public void QuestComplete(QuestInfo _quest)

@@ -5,7 +5,7 @@ namespace Mimenia.SDK.Quests
     /// <summary>
     /// A quest made from a task: what it asks for and what it gives.
     /// </summary>
-    public class QuestInfo
+    public class QuestInfo : ISerializable<JsonObject>
     {
         public int taskId { get; set; }
 
@@ -15,7 +15,7 @@ namespace Mimenia.SDK.Quests
 
         public List<QuestReward> rewards { get; set; }
 
-        public int time { get; set; }
+        public long time { get; set; }
 
         public int questGiver { get; set; }
 
@@ -62,7 +62,7 @@ namespace Mimenia.SDK.Quests
         {
             taskId = _data.Get("id", 0);
             type = (QuestType) _data.Get("type", 0);
-            time = _data.Get("time", 0);
+            time = _data.Get("time", 0L);
             questGiver = _data.Get("g", 0);
             tasks.Clear();
             foreach (JsonObject task in _data.Get<JsonArray>("t"))

@@ -26,7 +26,7 @@ public class GUIList : MonoBehaviour
         return getElement(index, create) as T;
     }
 
-    public MonoBehaviour getElement(int index, bool create, bool activate = true)
+    public MonoBehaviour getElement(int index, bool create = true, bool activate = true)
     {
         while (create && elements.Count <= index)
         {

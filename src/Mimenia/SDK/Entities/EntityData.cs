@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Text.Json;
 using UnityEngine;
 
 namespace Mimenia.SDK.Entities
@@ -31,6 +32,16 @@ namespace Mimenia.SDK.Entities
         /// What building or finishing one costs; null when nothing.
         /// </summary>
         public EntityBuildData Build;
+
+        /// <summary>
+        /// The behaviour's inspector values, set on each entity made of this entry.
+        /// </summary>
+        public JsonElement Values;
+
+        public static implicit operator bool(EntityData _data)
+        {
+            return _data != null;
+        }
 
         public Type GetBehaviour()
         {

@@ -9,21 +9,33 @@ using Object = UnityEngine.Object;
 /// </summary>
 public static class Prefabs
 {
-    public static T Make<T>(Transform _parent, string _name = null) where T : Component
+    /// <summary>
+    /// _wire sets what the filling leaves empty, before Awake runs; a window is hidden after its Awake.
+    /// </summary>
+    public static T Make<T>(Transform _parent, Action<T> _wire = null, string _name = null) where T : Component
     {
-        return (T) Make(typeof(T), _parent, _name);
-    }
-
-    public static Component Make(Type _type, Transform _parent, string _name = null)
-    {
-        var go = new GameObject(_name ?? _type.Name);
+        var go = new GameObject(_name ?? typeof(T).Name);
         go.SetActive(false);
         if (_parent != null)
             go.transform.SetParent(_parent, false);
-        Component component = go.AddComponent(_type);
+        T component = go.AddComponent<T>();
         Fill(component, 0);
+        if (_wire != null)
+            _wire(component);
         go.SetActive(true);
+        if (component is Mimenia.SDK.GUI.WindowBase)
+            go.SetActive(false);
         return component;
+    }
+
+    /// <summary>
+    /// A child object with the component, its fields filled.
+    /// </summary>
+    public static T Part<T>(Component _owner, string _name) where T : Component
+    {
+        T part = Child(_owner, _name).gameObject.AddComponent<T>();
+        Fill(part, 1);
+        return part;
     }
 
     /// <summary>

@@ -96,6 +96,7 @@ public static class Scene
         hill.Bounds = new Rect(20, 0, 20, 20);
 
         new GameObject("Player").AddComponent<Player>();
+        Hud.Build();
         Player.Current.Deserialize(JsonObject.FromJson(Read("Town.json")));
     }
 

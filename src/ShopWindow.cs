@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Mimenia.SDK;
 using Mimenia.SDK.GUI;
 using Mimenia.SDK.Items;
 using UnityEngine;
@@ -6,6 +7,37 @@ using UnityEngine;
 public class ShopWindow : WindowBase
 {
     private static readonly Dictionary<SpritesEnum, Sprite> priceSprites = new Dictionary<SpritesEnum, Sprite>();
+
+    /// <summary>
+    /// The level whose new buildings the player has looked at.
+    /// </summary>
+    private int seenLevel;
+
+    public static ShopWindow instance
+    {
+        get { return GUIManager.Instance.GetWindow<ShopWindow>(); }
+    }
+
+    public static void Show()
+    {
+        instance.Open();
+    }
+
+    /// <summary>
+    /// The buildings new at the player's level, until the shop has been looked at.
+    /// </summary>
+    public int GetCountOfNew()
+    {
+        if (seenLevel >= Player.Current.level)
+            return 0;
+        return EntityDatabase.GetNews(Player.Current.level).NewEntities.Count;
+    }
+
+    public override void OnOpen()
+    {
+        seenLevel = Player.Current.level;
+        Player.NewBuildingListUpdate.Execute();
+    }
 
     /// <summary>
     /// Price and bonus sprites by name; each is made once, on first use.

@@ -100,6 +100,9 @@ namespace UnityEngine
             PoolManager.Pools.Clear();
             LocalNotification.Scheduled.Clear();
             LocalNotification.Cancelled.Clear();
+            Facebook.Unity.FB.Reset();
+            Store.AppStore.Reset();
+            Server.GameServer.Reset();
         }
 
         #region Registry

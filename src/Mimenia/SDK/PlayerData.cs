@@ -28,11 +28,20 @@ namespace Mimenia.SDK
         }
 
         /// <summary>
+        /// Subscribers whose behaviour was destroyed drop out.
+        /// </summary>
+        private static Subscriber[] Live()
+        {
+            subscribers.RemoveAll(_s => _s.Serialize.Target is UnityEngine.Object owner && owner == null);
+            return subscribers.ToArray();
+        }
+
+        /// <summary>
         /// Writes each subscriber's object into the save; a null object is left out.
         /// </summary>
         public static void Serialize(Player _player, JsonObject _data)
         {
-            foreach (Subscriber subscriber in subscribers.ToArray())
+            foreach (Subscriber subscriber in Live())
             {
                 JsonObject part = subscriber.Serialize(_player);
                 if (part != null)
@@ -45,7 +54,7 @@ namespace Mimenia.SDK
         /// </summary>
         public static void Deserialize(Player _player, JsonObject _data)
         {
-            foreach (Subscriber subscriber in subscribers.ToArray())
+            foreach (Subscriber subscriber in Live())
                 subscriber.Deserialize(_player, _data.Get<JsonObject>(subscriber.Key));
         }
     }

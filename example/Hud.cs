@@ -1,0 +1,89 @@
+using System;
+using Mimenia.SDK;
+using Mimenia.SDK.Entities;
+using Mimenia.SDK.GUI;
+using Mimenia.SDK.Items;
+using Mimenia.SDK.SocialPlatforms;
+using Mimenia.SDK.Tools;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The start's HUD and its windows: settings, vote, friends, Facebook quests, roulette and the small windows they
+/// open. Built before the player's save loads, since they keep parts of it.
+/// </summary>
+public static class Hud
+{
+    public static void Build()
+    {
+        Transform gui = GUIManager.Instance.transform;
+        SocialManager.friends.Clear();
+
+        Prefabs.Make<UISystemInfo>(gui);
+        Prefabs.Make<UIGemsGift>(gui);
+        Prefabs.Make<UILevelUpInterface>(gui);
+        Prefabs.Make<UITutorialInterface>(gui);
+        Prefabs.Make<BillboardInterface>(gui);
+        Prefabs.Make<ShopWindow>(gui);
+        Prefabs.Make<UIVoteInterface>(gui);
+        Prefabs.Make<UISettingsInterface>(gui, _w =>
+        {
+            foreach (string toggle in new[] {"soundButton", "musicButton"})
+                ((Component) Prefabs.Get(_w, toggle)).gameObject.AddComponent<Button>();
+            foreach (var language in _w.GetComponentsInChildren<LanguageToggleButton>(true))
+                language.gameObject.AddComponent<Button>();
+        });
+        Prefabs.Make<UIFriendsInterface>(gui, _w =>
+        {
+            var list = (GUIList) Prefabs.Get(_w, "friendsList");
+            var icon = Prefabs.Part<FriendsIcon>(list, "Friend");
+            var modes = (EntityModeSwitcher) Prefabs.Get(icon, "modeSwitcher");
+            Prefabs.Set(modes, "modes", new[] {new GameObject("none"), new GameObject("reward"), new GameObject("waiting")});
+            icon.gameObject.SetActive(false);
+            list.template = icon;
+        });
+        Prefabs.Make<UISuperFriendly>(gui, _w =>
+        {
+            Prefabs.Set(_w, "fbQuests", new[]
+            {
+                new UISuperFriendly.FbQuest {Tag = "fb_login", gemReward = 5, Parameters = new UISuperFriendly.FbQuestParameter[0]},
+                new UISuperFriendly.FbQuest {Tag = "fb_forum", gemReward = 3, Parameters = new UISuperFriendly.FbQuestParameter[0]},
+                new UISuperFriendly.FbQuest {Tag = "fb_invite", gemReward = 10, Parameters = new[] {new UISuperFriendly.FbQuestParameter {Name = "friends", Value = 2}}}
+            });
+            _w.buttons = new UISuperFriendlyButton[3];
+            for (int i = 0; i < 3; i++)
+            {
+                _w.buttons[i] = Prefabs.Part<UISuperFriendlyButton>(_w, "Quest " + (i + 1));
+                Prefabs.Set(_w.buttons[i], "quest", i + 1);
+            }
+        });
+        BuildRoulette(gui);
+    }
+
+    /// <summary>
+    /// A wheel of eight sectors turned by its joint; the arrow on top.
+    /// </summary>
+    static void BuildRoulette(Transform _gui)
+    {
+        Prefabs.Make<UIRoulette>(_gui, _w =>
+        {
+            var wheel = Prefabs.Part<Rigidbody2D>(_w, "Wheel");
+            Prefabs.Set(_w, "rouletteBody", wheel);
+            Prefabs.Set(_w, "rouletteJoint", wheel.gameObject.AddComponent<HingeJoint2D>());
+            var sectors = new UIRouletteSector[8];
+            for (int i = 0; i < sectors.Length; i++)
+            {
+                sectors[i] = Prefabs.Part<UIRouletteSector>(wheel, "Sector " + i);
+                float angle = -i * Mathf.PI / 4;
+                sectors[i].transform.localPosition = new Vector3(Mathf.Cos(angle), Mathf.Sin(angle), 0) * 100;
+            }
+            Prefabs.Set(_w, "sectors", sectors);
+            ((RectTransform) Prefabs.Get(_w, "rouletteDetector")).position = new Vector3(0, 120, 0);
+            ((Image) Prefabs.Get(_w, "pointImage")).rectTransform.anchoredPosition = new Vector2(0, 110);
+            Prefabs.Set(_w, "pointSprites", new[] {new Sprite(), new Sprite()});
+            ((UILocale) Prefabs.Get(_w, "rollLocale")).gameObject.AddComponent<Text>();
+            _w.Price = new Item(ItemDatabase.instance.bankCurrencyId, 5);
+            Prefabs.Set(_w, "rewardGenerator", TaskDatabase.instance[1]);
+        });
+    }
+}

@@ -61,15 +61,15 @@ public static class Hud
     }
 
     /// <summary>
-    /// A wheel of eight sectors turned by its joint; the arrow on top.
+    /// A wheel of eight sectors turned by its joint; the arrow at angle zero.
     /// </summary>
     static void BuildRoulette(Transform _gui)
     {
         Prefabs.Make<UIRoulette>(_gui, _w =>
         {
-            var wheel = Prefabs.Part<Rigidbody2D>(_w, "Wheel");
+            var wheel = ((Component) Prefabs.Get(_w, "rouletteJoint")).gameObject.AddComponent<Rigidbody2D>();
+            wheel.angularDrag = 1;
             Prefabs.Set(_w, "rouletteBody", wheel);
-            Prefabs.Set(_w, "rouletteJoint", wheel.gameObject.AddComponent<HingeJoint2D>());
             var sectors = new UIRouletteSector[8];
             for (int i = 0; i < sectors.Length; i++)
             {
@@ -78,11 +78,11 @@ public static class Hud
                 sectors[i].transform.localPosition = new Vector3(Mathf.Cos(angle), Mathf.Sin(angle), 0) * 100;
             }
             Prefabs.Set(_w, "sectors", sectors);
-            ((RectTransform) Prefabs.Get(_w, "rouletteDetector")).position = new Vector3(0, 120, 0);
+            ((RectTransform) Prefabs.Get(_w, "rouletteDetector")).position = new Vector3(120, 0, 0);
             ((Image) Prefabs.Get(_w, "pointImage")).rectTransform.anchoredPosition = new Vector2(0, 110);
             Prefabs.Set(_w, "pointSprites", new[] {new Sprite(), new Sprite()});
             ((UILocale) Prefabs.Get(_w, "rollLocale")).gameObject.AddComponent<Text>();
-            _w.Price = new Item(ItemDatabase.instance.bankCurrencyId, 5);
+            _w.Price = new Item(ItemDatabase.instance.basicCurrencyId, 50);
             Prefabs.Set(_w, "rewardGenerator", TaskDatabase.instance[1]);
         });
     }

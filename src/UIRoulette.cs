@@ -222,9 +222,6 @@ public class UIRoulette : WindowBase
     {
         if (!_player.IsCurrent()) return;
 
-        JsonObject rewardData = JSONHelper.Get<JsonObject>(_data, "r");
-        currentReward = rewardData != null ? new Item(rewardData) : null;
-
         // Prizes are kept only on the same day; after a date change all sectors are reset.
         currentPrizes = null;
 
@@ -247,6 +244,9 @@ public class UIRoulette : WindowBase
         {
             ChoosePrizes(ref currentPrizes, true);
         }
+
+        JsonObject rewardData = JSONHelper.Get<JsonObject>(_data, "r");
+        currentReward = rewardData != null ? new Item(rewardData) : null;
 
         // Missing data or a missing "free" key counts as free, and a new day always grants the
         // free spin.

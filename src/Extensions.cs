@@ -45,6 +45,14 @@ public static class Extensions
         return index >= 0 && index < array.Length;
     }
 
+    /// <summary>
+    /// The index of the first element that matches, or -1.
+    /// </summary>
+    public static int IndexOf<T>(this List<T> _list, Predicate<T> _match)
+    {
+        return _list.FindIndex(_match);
+    }
+
     public static bool Contains<T>(this T[] array, T _item)
     {
         return Array.IndexOf(array, _item) >= 0;
@@ -133,6 +141,36 @@ public static class Extensions
         return _collider.transform.TransformPoint(_collider.center);
     }
 
+    /// <summary>
+    /// Runs the action after the given seconds, while the behaviour stays active.
+    /// </summary>
+    public static Coroutine CallTimeout(this MonoBehaviour _owner, Action _action, float _seconds)
+    {
+        return _owner.StartCoroutine(Timeout(_action, _seconds));
+    }
+
+    private static IEnumerator Timeout(Action _action, float _seconds)
+    {
+        yield return new WaitForSeconds(_seconds);
+        _action();
+    }
+
+    /// <summary>
+    /// Starts the routine in place of the one kept in _routine.
+    /// </summary>
+    public static void StartCoroutine(this MonoBehaviour _owner, IEnumerator _enumerator, ref Coroutine _routine)
+    {
+        _owner.StopCoroutine(ref _routine);
+        _routine = _owner.StartCoroutine(_enumerator);
+    }
+
+    public static void StopCoroutine(this MonoBehaviour _owner, ref Coroutine _routine)
+    {
+        if (_routine != null)
+            _owner.StopCoroutine(_routine);
+        _routine = null;
+    }
+
     #endregion
 
     #region Stations
@@ -190,16 +228,6 @@ public static class Extensions
     {
         _vector.y = _y;
         return _vector;
-    }
-
-    /// <summary>
-    /// Stops the routine held in _routine, if any, and keeps the new one there.
-    /// </summary>
-    public static void StartCoroutine(this MonoBehaviour _owner, IEnumerator _enumerator, ref Coroutine _routine)
-    {
-        if (_routine != null)
-            _owner.StopCoroutine(_routine);
-        _routine = _owner.StartCoroutine(_enumerator);
     }
 
     #endregion

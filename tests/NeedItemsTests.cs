@@ -42,7 +42,7 @@ public class NeedItemsTests
     static EntityModeSwitcher Gate()
     {
         foreach (var go in Engine.GameObjects)
-            if (go.GetComponent<EntityModeSwitcher>() != null)
+            if (go.name == "HillGate")
                 return go.GetComponent<EntityModeSwitcher>();
         return null;
     }

@@ -26,6 +26,8 @@ namespace Mimenia.SDK
 
         public event Action<Player> OnLevelUp;
 
+        public PlayerQuests Quests { get; private set; }
+
         #region Visits and social
 
         private static Player active;
@@ -147,6 +149,7 @@ namespace Mimenia.SDK
             Items = new PlayerItems(this);
             Entities = new EntitiesController(this);
             Tasks = new PlayerTasks(this);
+            Quests = new PlayerQuests();
             Items.ItemsUpdatedEvent += OnItemsUpdated;
         }
 

@@ -98,6 +98,7 @@ public static class Scene
         new GameObject("Player").AddComponent<Player>();
         Hud.Build();
         Player.Current.Deserialize(JsonObject.FromJson(Read("Town.json")));
+        FarmScene.Build();
     }
 
     static void BuildWindows()

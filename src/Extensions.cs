@@ -27,7 +27,7 @@ public static class Extensions
         return _list.Count == 0 ? _defaultValue : _list[0];
     }
 
-    public static T GetRandom<T>(this IList<T> _list, T _defaultValue)
+    public static T GetRandom<T>(this IList<T> _list, T _defaultValue = default(T))
     {
         return _list.Count == 0 ? _defaultValue : _list[UnityEngine.Random.Range(0, _list.Count)];
     }
@@ -43,14 +43,6 @@ public static class Extensions
     public static bool IsInRange<T>(this T[] array, int index)
     {
         return index >= 0 && index < array.Length;
-    }
-
-    /// <summary>
-    /// The element at index, or the default when index is out of range.
-    /// </summary>
-    public static T Get<T>(this IList<T> _list, int _index)
-    {
-        return _index >= 0 && _index < _list.Count ? _list[_index] : default(T);
     }
 
     /// <summary>
@@ -86,6 +78,12 @@ public static class Extensions
     {
         if (a != null)
             a(_arg0, _arg1);
+    }
+
+    public static void Execute<T0, T1, T2>(this Action<T0, T1, T2> a, T0 _arg0, T1 _arg1, T2 _arg2)
+    {
+        if (a != null)
+            a(_arg0, _arg1, _arg2);
     }
 
     /// <summary>
@@ -130,6 +128,14 @@ public static class Extensions
     /// <summary>
     /// The collider's centre in world space.
     /// </summary>
+    /// <summary>
+    /// The x and z of a map position.
+    /// </summary>
+    public static Vector2 xz(this Vector3 _v)
+    {
+        return new Vector2(_v.x, _v.z);
+    }
+
     public static Vector3 GetPoint(this BoxCollider _collider)
     {
         return _collider.transform.TransformPoint(_collider.center);
@@ -149,20 +155,80 @@ public static class Extensions
         _action();
     }
 
-    /// <summary>
-    /// Starts the routine in place of the one kept in _routine.
-    /// </summary>
-    public static void StartCoroutine(this MonoBehaviour _owner, IEnumerator _enumerator, ref Coroutine _routine)
-    {
-        _owner.StopCoroutine(ref _routine);
-        _routine = _owner.StartCoroutine(_enumerator);
-    }
-
     public static void StopCoroutine(this MonoBehaviour _owner, ref Coroutine _routine)
     {
         if (_routine != null)
             _owner.StopCoroutine(_routine);
         _routine = null;
+    }
+
+    #endregion
+
+    #region Stations
+
+    /// <summary>
+    /// Each element's save, null for an empty place.
+    /// </summary>
+    public static JsonArray Serialize<T>(this IEnumerable<T> _items) where T : class, Mimenia.SDK.ISerializable<JsonObject>
+    {
+        var saved = new JsonArray();
+        foreach (var item in _items)
+            saved.Add(item != null ? item.Serialize() : null);
+        return saved;
+    }
+
+    public static List<T> ToList<T>(this T[] _array)
+    {
+        return new List<T>(_array);
+    }
+
+    /// <summary>
+    /// The element at the index, or the default when the index is outside the list.
+    /// </summary>
+    public static T Get<T>(this IList<T> _list, int _index)
+    {
+        return _list != null && _index >= 0 && _index < _list.Count ? _list[_index] : default(T);
+    }
+
+    /// <summary>
+    /// The element at the index held within the array's bounds; the default for an empty array.
+    /// </summary>
+    public static T GetClamped<T>(this T[] _array, int _index)
+    {
+        return _array.Length == 0 ? default(T) : _array[Mathf.Clamp(_index, 0, _array.Length - 1)];
+    }
+
+    public static int IndexOf<T>(this T[] _array, T _item)
+    {
+        return Array.IndexOf(_array, _item);
+    }
+
+    /// <summary>
+    /// Puts _new in the place of the first _old; false when _old is not there.
+    /// </summary>
+    public static bool Replace<T>(this T[] _array, T _old, T _new)
+    {
+        var index = Array.IndexOf(_array, _old);
+        if (index < 0)
+            return false;
+        _array[index] = _new;
+        return true;
+    }
+
+    public static Vector3 SetY(this Vector3 _vector, float _y)
+    {
+        _vector.y = _y;
+        return _vector;
+    }
+
+    /// <summary>
+    /// Stops the routine held in _routine, if any, and keeps the new one there.
+    /// </summary>
+    public static void StartCoroutine(this MonoBehaviour _owner, IEnumerator _enumerator, ref Coroutine _routine)
+    {
+        if (_routine != null)
+            _owner.StopCoroutine(_routine);
+        _routine = _owner.StartCoroutine(_enumerator);
     }
 
     #endregion

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Text.Json;
 using UnityEngine;
 
 namespace Mimenia.SDK.Entities
@@ -32,6 +33,16 @@ namespace Mimenia.SDK.Entities
         /// </summary>
         public EntityBuildData Build;
 
+        /// <summary>
+        /// The behaviour's inspector values, set on each entity made of this entry.
+        /// </summary>
+        public JsonElement Values;
+
+        public static implicit operator bool(EntityData _data)
+        {
+            return _data != null;
+        }
+
         public Type GetBehaviour()
         {
             var db = EntityDatabase.instance;
@@ -60,6 +71,22 @@ namespace Mimenia.SDK.Entities
         public EntityBuildData GetPack(Player _player)
         {
             return Build;
+        }
+
+        /// <summary>
+        /// A named number of the entity's filter values, as T; an entry type reads it as that
+        /// entry's id.
+        /// </summary>
+        public T GetValue<T>(string _key, T _default)
+        {
+            var filter = GetSettings<ComponentFilterSettings>();
+            var values = filter == null ? null : filter.GetValue<FilterValuesLocalData>();
+            var value = values == null ? null : values.Values.Find(t => t.Key == _key);
+            if (value == null)
+                return _default;
+            if (typeof(DatabaseEntry).IsAssignableFrom(typeof(T)))
+                return (T) (object) Database.Find(typeof(T), (int) value.Number);
+            return (T) Convert.ChangeType(value.Number, typeof(T));
         }
 
         public T GetSettings<T>() where T : ComponentSettingsBase

@@ -5,7 +5,7 @@ namespace Mimenia.SDK.Quests
     /// <summary>
     /// A quest made from a task: what it asks for and what it gives.
     /// </summary>
-    public class QuestInfo
+    public class QuestInfo : ISerializable<JsonObject>
     {
         public int taskId { get; set; }
 
@@ -15,9 +15,27 @@ namespace Mimenia.SDK.Quests
 
         public List<QuestReward> rewards { get; set; }
 
-        public int time { get; set; }
+        public long time { get; set; }
 
         public int questGiver { get; set; }
+
+        public QuestState state { get; set; }
+
+        /// <summary>
+        /// The current player holds every item the quest asks for.
+        /// </summary>
+        public bool ready
+        {
+            get { return tasks.TrueForAll(t => Player.Current.Items.ItemCount(t.itemID) >= t.itemCount); }
+        }
+
+        /// <summary>
+        /// The current player's gems cover the items still missing.
+        /// </summary>
+        public bool IsBuyable
+        {
+            get { return Payment.GetShortageHardPrice(tasks.ConvertAll(t => t.Item)) <= Player.Current.Items.Gems.Count; }
+        }
 
         public QuestInfo()
         {
@@ -44,7 +62,7 @@ namespace Mimenia.SDK.Quests
         {
             taskId = _data.Get("id", 0);
             type = (QuestType) _data.Get("type", 0);
-            time = _data.Get("time", 0);
+            time = _data.Get("time", 0L);
             questGiver = _data.Get("g", 0);
             tasks.Clear();
             foreach (JsonObject task in _data.Get<JsonArray>("t"))

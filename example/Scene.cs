@@ -99,6 +99,7 @@ public static class Scene
         Hud.Build();
         Player.Current.Deserialize(JsonObject.FromJson(Read("Town.json")));
         FarmScene.Build();
+        SceneExtend.Build(GUIManager.Instance, hill);
     }
 
     static void BuildWindows()

@@ -42,7 +42,7 @@ public class NeedItemsTests
     static EntityModeSwitcher Gate()
     {
         foreach (var go in Engine.GameObjects)
-            if (go.name == "HillGate")
+            if (go.GetComponent<EntityModeSwitcherArea>() != null)
                 return go.GetComponent<EntityModeSwitcher>();
         return null;
     }

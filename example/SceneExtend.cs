@@ -90,9 +90,11 @@ public static class SceneExtend
     {
         var go = new GameObject("Fence");
         var view = go.AddComponent<FenceView>();
-        new GameObject("Sprite").AddComponent<SpriteRenderer>().transform.SetParent(go.transform, false);
+        var sprite = new GameObject("Sprite").AddComponent<SpriteRenderer>();
+        sprite.transform.SetParent(go.transform, false);
+        sprite.sprite = new Sprite { name = "fence" };
         Scene.Wire(view, "Door", new Sprite { name = "door" });
-        Scene.Wire(view, "Fence", new Sprite { name = "fence" });
+        Scene.Wire(view, "Fence", sprite.sprite);
         view.Tile = new FenceTile { Fence = _fence, Node = new GridNode { position = _position }, go = go, View = view };
         _fence.FenceTiles.Add(view.Tile);
         view.Set();

@@ -26,7 +26,7 @@ public class DayItemPrefab : ItemPrefab {
 			currentDayImage.enabled = (day == currentDay);
 		if (bg != null) {
 			if (enabledBg) {
-				bg.enabled = (day > currentDay);
+				bg.Active = (day > currentDay);
 			} else {
 				bg.Active = (day <= currentDay);
 			}

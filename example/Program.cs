@@ -73,8 +73,17 @@ public static class Program
         UIExtendAreaInterface.Show(hill);
         Console.WriteLine("hill at level " + player.level + ": " + SoaringText.instance.Message);
         player.level = 5;
+        var offer = gui.GetWindow<UINeedResourcesInterface>();
+        hill.ItemPrice[1].Count = 10;
         UIExtendAreaInterface.Show(hill);
         var area = gui.GetWindow<UIExtendAreaInterface>();
+        ((Button) Field(area, "okButton")).onClick.Invoke();
+        Console.WriteLine("hill for 10 wheat: offered " + offer.Shortage[0] + " for " + offer.GemPrice + " gems");
+        offer.Close();
+        Console.WriteLine("offer declined: unlocked " + hill.Unlocked);
+        area.Close();
+        hill.ItemPrice[1].Count = 4;
+        UIExtendAreaInterface.Show(hill);
         Console.WriteLine("hill at level 5: " + ((Text) Field(area, "titleText")).text + ", " + Rows(area));
         ((Button) Field(area, "okButton")).onClick.Invoke();
         Console.WriteLine("hill bought: unlocked " + hill.Unlocked + ", gate mode " + Find<EntityModeSwitcher>().Mode
@@ -89,6 +98,13 @@ public static class Program
         Engine.Advance(2f);
         Console.WriteLine("warehouse upgraded: size " + player.Items.StorageSize + ", shown " + ((Text) Field(gui.GetWindow<UINewStorage>(), "sizeText")).text
             + ", items: " + string.Join(", ", new List<Item>(player.Items.All()).ConvertAll(i => i.ToString())));
+        gui.GetWindow<UINewStorage>().Close();
+        UIExtendStorageInterface.Show(new Storage(player.Items));
+        ((Button) Field(storage, "extendButton")).onClick.Invoke();
+        Console.WriteLine("next upgrade, price not held: offered " + string.Join(", ", offer.Shortage.ConvertAll(i => i.ToString())) + " for " + offer.GemPrice + " gems");
+        player.Items.AddItem(2, offer.GemPrice, null, StatisticTag.GAME);
+        offer.Accept();
+        Console.WriteLine("bought and upgraded: size " + player.Items.StorageSize + ", gems " + player.Items.ItemCount(2));
 
         var newItem = SceneExtend.Row<NewItemsPrefab>();
         newItem.Init(3, 2);

@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using Mimenia.SDK.GUI;
 using Mimenia.SDK.Items;
@@ -23,6 +24,8 @@ public class UINewStorage : WindowBase
         base.Awake();
     }
 
+    public event Action OnThisClosed;
+
     public static UINewStorage Show(Storage storage)
     {
         var window = GUIManager.Instance.GetWindow<UINewStorage>();
@@ -35,6 +38,12 @@ public class UINewStorage : WindowBase
     {
         storeName.text = storage.StorageName.Text;
         sizeText.text = storage.Size.ToString();
+    }
+
+    public override void OnClose()
+    {
+        if (OnThisClosed != null)
+            OnThisClosed();
     }
 
     public void ShowUpdateAnimation(int _from, int _to)

@@ -21,8 +21,8 @@ public class FenceTests
         var view = SceneExtend.Fence(fence, new Vector3(7, 0, 15));
 
         Assert.Equal(new Vector3(7, 0, 15), view.transform.position);
-        Assert.Same(view, MapSimple.Instance.ObjectAt(new Vector3(7.4f, 0, 14.6f)));
-        Assert.Null(MapSimple.Instance.ObjectAt(new Vector3(8, 0, 15)));
+        Assert.Same(view, MapSimple.Instance.ObjectAt(new Vector3(7.2f, 0, 14.8f)));
+        Assert.Null(MapSimple.Instance.ObjectAt(new Vector3(7.4f, 0, 15)));
 
         Assert.True(Map.Tap(view.GetComponentInChildren<SpriteRenderer>().gameObject));
         Assert.Equal("door", Sprite(view));

@@ -29,14 +29,14 @@ namespace Mimenia.SDK.Fences
         }
 
         /// <summary>
-        /// The object whose footprint covers the position, or null.
+        /// The object whose footprint, centred on its place, covers the position, or null.
         /// </summary>
         public IMapObject ObjectAt(Vector3 _position)
         {
             foreach (var pair in objects)
             {
                 Vector3 d = _position - pair.Value;
-                if (Mathf.Abs(d.x) <= pair.Key.Size.x && Mathf.Abs(d.z) <= pair.Key.Size.z)
+                if (Mathf.Abs(d.x) * 2f <= pair.Key.Size.x && Mathf.Abs(d.z) * 2f <= pair.Key.Size.z)
                     return pair.Key;
             }
             return null;

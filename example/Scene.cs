@@ -95,6 +95,8 @@ public static class Scene
         hill.Level = 5;
         hill.Bounds = new Rect(20, 0, 20, 20);
 
+        Deliveries.Build();
+
         new GameObject("Player").AddComponent<Player>();
         Player.Current.Deserialize(JsonObject.FromJson(Read("Town.json")));
     }

@@ -361,6 +361,7 @@ public class EntityCamelcadeStation : EntityRepairable, ISender, EntityDatabase.
 		foreach (var request in requests)
 		{
 			if (request == null) continue;
+			experience.Count += request.ExpReward;
 
 			foreach (var item in request.Rewards)
 			{

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using Mimenia.SDK.Tools;
 using UnityEngine;
 
 /// <summary>
@@ -46,8 +47,7 @@ public class Vehicle : ClickerObjectBase
     /// </summary>
     protected virtual void Start()
     {
-        available = false;
-        if (path.count > 0)
+        if (moveRoutine == null && !available && path.count > 0)
             transform.position = path[0];
     }
 
@@ -72,11 +72,11 @@ public class Vehicle : ClickerObjectBase
     }
 
     /// <summary>
-    /// Brings the vehicle in from the node _startNode on; does nothing while it is already here.
+    /// Brings the vehicle in along its path from the node _startNode on.
     /// </summary>
     public void Summon(EventHandler _onReturn, int _startNode = 0)
     {
-        if (available || !unlocked)
+        if (!unlocked)
             return;
 
         onReturnOnce = _onReturn;
@@ -149,11 +149,26 @@ public class Vehicle : ClickerObjectBase
         available = false;
     }
 
+    /// <summary>
+    /// At its stop the vehicle is available; sent away, it comes back by itself once ReturnTime
+    /// has come.
+    /// </summary>
     protected virtual void PathDone()
     {
         available = !IsGoingBack;
         if (available)
             OnReturn();
+        else
+            moveRoutine = StartCoroutine(WaitAndReturn());
+    }
+
+    IEnumerator WaitAndReturn()
+    {
+        while (Clocks.time < ReturnTime)
+            yield return null;
+
+        moveRoutine = null;
+        Summon(onReturnOnce);
     }
 
     public void OnReturn()

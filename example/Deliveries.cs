@@ -1,0 +1,182 @@
+using Mimenia.SDK;
+using Mimenia.SDK.Entities;
+using Mimenia.SDK.GUI;
+using Mimenia.SDK.Items;
+using Mimenia.SDK.Plugins;
+using Mimenia.SDK.Quests;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Issue 5's part of the first scene: the camera, the reminders, the puff pool, the station windows,
+/// the view prefabs of the port, the caravan and the order board, the quest desk, and the stations.
+/// </summary>
+public static class Deliveries
+{
+    public static EntityPort Port;
+    public static EntityCamelcadeStation Caravan;
+    public static EntityBoard Board;
+    public static EntityCutsceneMermaid Mermaid;
+    public static DeskController Desk;
+
+    static T Child<T>(GameObject _parent, string _name, bool _active = true) where T : Component
+    {
+        var go = new GameObject(_name);
+        go.transform.SetParent(_parent.transform, false);
+        go.SetActive(_active);
+        return go.AddComponent<T>();
+    }
+
+    static GameObject Node(GameObject _parent, string _name)
+    {
+        var go = new GameObject(_name);
+        go.transform.SetParent(_parent.transform, false);
+        return go;
+    }
+
+    /// <summary>
+    /// A path of scene nodes from the far end to the stop at _stop.
+    /// </summary>
+    static BezierPath Path(string _name, Vector3 _stop, Vector3 _away)
+    {
+        var root = new GameObject(_name);
+        var path = new BezierPath { nodes = new Transform[4] };
+        for (int i = 0; i < 4; i++)
+        {
+            path.nodes[i] = Node(root, "node" + i).transform;
+            path.nodes[i].position = Vector3.Lerp(_stop + _away, _stop, i / 3f);
+        }
+        return path;
+    }
+
+    static BoatBubble Bubble(GameObject _parent)
+    {
+        var bubble = Child<BoatBubble>(_parent, "Bubble");
+        bubble.CountText = Child<Text>(bubble.gameObject, "Count");
+        bubble.ItemImage = Child<SpriteRenderer>(bubble.gameObject, "Icon");
+        bubble.MyAnimation = bubble.gameObject.AddComponent<Animation>();
+        return bubble;
+    }
+
+    public static void Build()
+    {
+        var entities = EntityDatabase.instance;
+        QuestDatabase.Instance.Load(Scene.Read("Quests.json"));
+        new GameObject("GameCamera").AddComponent<GameCamera>();
+        new GameObject("PushNotifications").AddComponent<PushNotifications>();
+        var puff = new GameObject("Puff");
+        puff.AddComponent<ParticleSystem>();
+        PoolManager.Pools.Create("particles").CreatePrefabPool(new PrefabPool(puff.transform));
+
+        // Prefabs wait under an inactive holder, as assets do: only their copies wake.
+        var prefabs = new GameObject("Prefabs");
+        prefabs.SetActive(false);
+        entities["port"].prefab = PortPrefab(prefabs);
+        entities["caravan_station"].prefab = CaravanPrefab(prefabs);
+        entities["order_board"].prefab = BoardPrefab(prefabs);
+        entities["mermaid"].GetSettings<ComponentFilterSettings>().GetValue<FilterDatabaseLocalData>().entries.Add(TaskDatabase.instance[13]);
+        BuildWindows();
+    }
+
+    /// <summary>
+    /// After the town has loaded: its stations, and the mermaid and the quest desk, which take
+    /// quests at once.
+    /// </summary>
+    public static void BuildQuestGivers()
+    {
+        var player = Player.Current;
+        Port = player.Entities.GetEntity<EntityPort>();
+        Caravan = player.Entities.GetEntity<EntityCamelcadeStation>();
+        Board = player.Entities.GetEntity<EntityBoard>();
+        Mermaid = (EntityCutsceneMermaid) player.Entities.Create(EntityDatabase.instance["mermaid"], new Vector3(36, 0, 24));
+
+        // The quest desk shows the quests of the player's task manager.
+        var manager = player.gameObject.AddComponent<TaskManagerBasic>();
+        manager.Generator = 12;
+        var desk = new GameObject("Desk");
+        desk.SetActive(false);
+        Desk = desk.AddComponent<DeskController>();
+        Desk.ManagerType = new TypeSerialized("TaskManagerBasic");
+        Desk.IconActive = new Sprite();
+        Desk.IconReady = new Sprite();
+        Desk.IconComplete = new Sprite();
+        Desk.Icons = new SpriteRenderer[3];
+        for (int i = 0; i < 3; i++)
+            Desk.Icons[i] = Child<SpriteRenderer>(desk, "Icon" + i);
+        desk.SetActive(true);
+    }
+
+    static GameObject PortPrefab(GameObject _prefabs)
+    {
+        var root = Node(_prefabs, "PortView");
+        var desk = root.AddComponent<DeskShipController>();
+        desk.TimeText = Child<Text>(root, "Time");
+        var box = Child<BoatBoxes>(root, "Box");
+        box.gameObject.AddComponent<BoxCollider>();
+        box.bubble = Bubble(box.gameObject);
+        box.rewardImage = Child<SpriteRenderer>(box.gameObject, "Reward");
+        box.MyAnimator = box.gameObject.AddComponent<Animator>();
+        desk.BoxPrefab = box;
+        desk.BoxPositions = new[] { new Vector3(28, 0, 25), new Vector3(30, 0, 25), new Vector3(32, 0, 25) };
+
+        var ship = Child<FlyingShip>(root, "Ship");
+        ship.gameObject.AddComponent<BoxCollider>();
+        ship.path = Path("ShipPath", new Vector3(30, 0, 28), new Vector3(0, 0, 30));
+        Scene.Wire(ship, "pathFirst", ship.path);
+        Scene.Wire(ship, "Effect", Child<ParticleSystem>(ship.gameObject, "Wake"));
+        return root;
+    }
+
+    static GameObject CaravanPrefab(GameObject _prefabs)
+    {
+        var root = Node(_prefabs, "CaravanView");
+        root.AddComponent<Animator>();
+        var camels = Child<Camelcade>(root, "Camelcade");
+        camels.path = Path("CaravanPath", new Vector3(22, 0, 32), new Vector3(-30, 0, 0));
+        camels.Carriages = new Carriage[3];
+        for (int i = 0; i < 3; i++)
+        {
+            var carriage = Child<Carriage>(camels.gameObject, "Carriage" + i);
+            carriage.gameObject.AddComponent<BoxCollider>();
+            Scene.Wire(carriage, "animator", carriage.gameObject.AddComponent<Animator>());
+            Scene.Wire(carriage, "readyEffect", Node(carriage.gameObject, "Ready"));
+            Scene.Wire(carriage, "bubble", Bubble(carriage.gameObject));
+            camels.Carriages[i] = carriage;
+        }
+        return root;
+    }
+
+    static GameObject BoardPrefab(GameObject _prefabs)
+    {
+        var root = Node(_prefabs, "BoardView");
+        var griffon = Child<Grifon>(root, "Griffon");
+        griffon.path = Path("GriffonPath", new Vector3(26, 2, 21), new Vector3(0, 10, -20));
+        Child<Billboard>(griffon.gameObject, "Billboard");
+        Scene.Wire(griffon, "animator", griffon.gameObject.AddComponent<Animator>());
+        Scene.Wire(griffon, "wingAnimators", new[] { Child<Animator>(griffon.gameObject, "Wings") });
+        Scene.Wire(griffon, "bag", Node(griffon.gameObject, "Bag"));
+        Scene.Wire(griffon, "shadows", new[] { Child<SpriteRenderer>(root, "Shadow") });
+        Scene.Wire(griffon, "readyEffect", Node(griffon.gameObject, "Ready"));
+        var cargo = Child<LoadedItem>(_prefabs, "Cargo");
+        Scene.Wire(cargo, "image", cargo.gameObject.AddComponent<SpriteRenderer>());
+        Scene.Wire(griffon, "loadedItemPrefab", cargo);
+        return root;
+    }
+
+    static void BuildWindows()
+    {
+        var gui = GUIManager.Instance.gameObject;
+        var speedUp = Child<UISpeedUpStation>(gui, "UISpeedUpStation", false);
+        foreach (var text in new[] { "titleText", "descriptionText", "timeText", "speedUpPriceText", "speedUpButtonText" })
+            Scene.Wire(speedUp, text, Child<Text>(speedUp.gameObject, text));
+        Scene.Wire(speedUp, "closeButton", Child<Button>(speedUp.gameObject, "Close"));
+        Scene.Wire(speedUp, "couseNowButton", Child<Button>(speedUp.gameObject, "Now"));
+        Scene.Wire(speedUp, "slider", Child<MainSlider>(speedUp.gameObject, "Slider"));
+        var list = Child<GUIList>(speedUp.gameObject, "Rewards");
+        var row = Child<ItemPrefab>(list.gameObject, "Reward", false);
+        row.image = row.gameObject.AddComponent<Image>();
+        row.countText = Child<Text>(row.gameObject, "Count");
+        list.template = row;
+        Scene.Wire(speedUp, "rewardItems", list);
+    }
+}

@@ -80,6 +80,7 @@ public static class FarmScene
         Scene.Wire(progress, "titleText", Child<Text>(progress.gameObject, "Title"));
         Scene.Wire(progress, "timerText", Child<Text>(progress.gameObject, "Timer"));
         Scene.Wire(progress, "icon", Child<Image>(progress.gameObject, "Icon"));
+        SceneExtend.Fill(progress);
 
         BuildTaskPanel(_gui);
 

@@ -99,9 +99,11 @@ public static class Scene
 
         new GameObject("Player").AddComponent<Player>();
         Hud.Build();
+        MarketScene.Build();
         Player.Current.Deserialize(JsonObject.FromJson(Read("Town.json")));
         FarmScene.Build();
         SceneExtend.Build(GUIManager.Instance, hill);
+        MarketScene.BuildLoader();
     }
 
     static void BuildWindows()

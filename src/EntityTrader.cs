@@ -504,9 +504,9 @@ public class EntityTrader : EntityRepairable {
         if (!IsRepaired && _jsonObject != null && _jsonObject.ContainsKey("g")) {
             IsRepaired = true;
             // A save that has stock but no repaired flag is treated as repaired: the entity is
-            // marked repaired, the "r" entry is copied into the "rw" reward key so the reward loop
-            // below reads it, and ten bank currency is granted by force.
-            _jsonObject["rw"] = _jsonObject["r"];
+            // marked repaired, an "r" entry (when there is one) is copied into the "rw" reward key so
+            // the reward loop below reads it, and ten bank currency is granted by force.
+            if (_jsonObject.ContainsKey("r")) _jsonObject["rw"] = _jsonObject["r"];
             Player.Items.AddItem(new Item(ItemDatabase.instance.bankCurrency, 10), null, StatisticTag.ClanRepair, ProcessMethod.Force, DisplayType.Popup);
         }
 

@@ -58,6 +58,21 @@ public static class Extensions
         return Array.IndexOf(array, _item) >= 0;
     }
 
+    /// <summary>
+    /// The element at index; the default when index is out of range.
+    /// </summary>
+    public static T Get<T>(this T[] array, int index)
+    {
+        return array.IsInRange(index) ? array[index] : default(T);
+    }
+
+    public static T[] ToArray<T>(this ICollection<T> _collection)
+    {
+        var array = new T[_collection.Count];
+        _collection.CopyTo(array, 0);
+        return array;
+    }
+
     #endregion
 
     #region Events
@@ -121,9 +136,26 @@ public static class Extensions
         return Language.Get(self);
     }
 
+    /// <summary>
+    /// Localized, with its first letter capital.
+    /// </summary>
+    public static string CapitalLocalize(this string self)
+    {
+        string text = self.Localize();
+        return text.Length == 0 ? text : char.ToUpper(text[0]) + text.Substring(1);
+    }
+
     #endregion
 
     #region Unity
+
+    /// <summary>
+    /// Each coordinate rounded up to a whole number.
+    /// </summary>
+    public static Vector3 Ceil(this Vector3 v)
+    {
+        return new Vector3((float) Math.Ceiling(v.x), (float) Math.Ceiling(v.y), (float) Math.Ceiling(v.z));
+    }
 
     /// <summary>
     /// The collider's centre in world space.

@@ -1,5 +1,4 @@
 using Mimenia.SDK;
-using Mimenia.SDK.Entities.X2Features;
 using Mimenia.SDK.Items;
 using UnityEngine;
 using UnityEngine.EventSystems;

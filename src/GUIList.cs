@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Mimenia.SDK;
 using UnityEngine;
 
 /// <summary>
@@ -30,6 +31,14 @@ public class GUIList : MonoBehaviour
         return getElement(index, create) as T;
     }
 
+    /// <summary>
+    /// The element after those in use; _data is not read.
+    /// </summary>
+    public T GetItem<T>(object _data, bool create) where T : MonoBehaviour
+    {
+        return (T) getElement(Count, create);
+    }
+
     public MonoBehaviour getElement(int index, bool create = true, bool activate = true)
     {
         while (create && entries.Count <= index)
@@ -37,6 +46,8 @@ public class GUIList : MonoBehaviour
             var element = Instantiate(template);
             element.transform.SetParent(transform, false);
             element.gameObject.SetActive(false);
+            if (element is GUIItem)
+                ((GUIItem) element).index = entries.Count;
             entries.Add(element);
         }
         if (index >= entries.Count)

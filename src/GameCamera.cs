@@ -41,6 +41,15 @@ public class GameCamera : MonoBehaviour
         ZoomIndex = (int)ZoomLevel.One;
     }
 
+    /// <summary>
+    /// The ground point under the pointer: the camera looks straight down, one screen pixel to a
+    /// world unit, screen x and y on the ground's x and z.
+    /// </summary>
+    public Vector3 ScreenPointToNavCoord()
+    {
+        return new Vector3(Input.mousePosition.x, 0f, Input.mousePosition.y);
+    }
+
     public static Restriction GetRestrictions()
     {
         return restrictions;

@@ -1,4 +1,6 @@
+using System;
 using Mimenia.SDK;
+using Mimenia.SDK.Entities;
 using UnityEngine;
 
 /// <summary>
@@ -11,5 +13,42 @@ public class MapObject : MonoBehaviour
     public void OnTap()
     {
         Map.Tap(gameObject);
+    }
+
+    private Action onDrop;
+    private Action onCancel;
+
+    /// <summary>
+    /// Follows the pointer over the nav grid until the button is let go: there _onDrop runs if the
+    /// entity's rule allows the node, else _onCancel.
+    /// </summary>
+    public void StartDrag(Action _onDrop, Action _onCancel)
+    {
+        onDrop = _onDrop;
+        onCancel = _onCancel;
+    }
+
+    void Update()
+    {
+        if (onDrop == null) return;
+
+        EntityBase entity = GetComponent<EntityView>().Entity;
+        var map = entity.GetData<ComponentMapObjectData>();
+        Vector3 position = Map.SnapToNavGrid(GameCamera.instance.ScreenPointToNavCoord(), map.MapSize.Ceil());
+        if (Input.GetMouseButton(0))
+        {
+            entity.ViewObjectPosition = position;
+            return;
+        }
+
+        Action drop = onDrop;
+        Action cancel = onCancel;
+        onDrop = null;
+        onCancel = null;
+        var node = AstarPath.active.astarData.gridGraph.GetNearest(position).node;
+        if (map.IsNodeAvailable == null || map.IsNodeAvailable(this, entity.EntityData, node))
+            drop();
+        else
+            cancel();
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using Mimenia.SDK;
 using Mimenia.SDK.GUI;
 using Mimenia.SDK.Items;
 using UnityEngine;
@@ -32,6 +33,17 @@ public class UINewStorage : WindowBase
         window.storage = storage;
         window.Open();
         return window;
+    }
+
+    /// <summary>
+    /// Opens the player's storage as a picker for _item: tapping a stored good selects it in the
+    /// UILoadGoods inside, whose send writes the good and its count into _item.
+    /// </summary>
+    public static void GetItem(Item _item, Action _onSelected, Action _onCanceled = null, Func<ItemData, int> _itemLimiter = null,
+        Func<Item, Item> _priceCalculator = null, Func<ItemData, Item, int> _loadedCount = null)
+    {
+        Show(new Storage(Player.Current.Items));
+        UILoadGoods.Instance.Init(_item, _onSelected, _onCanceled, _itemLimiter, _priceCalculator, _loadedCount);
     }
 
     public override void OnOpen()

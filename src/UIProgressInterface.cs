@@ -1,3 +1,4 @@
+using System;
 using Mimenia.SDK;
 using Mimenia.SDK.Entities;
 using Mimenia.SDK.GUI;
@@ -17,6 +18,43 @@ public class UIProgressInterface : WindowBase
 
     private ComponentJobQueueData job;
 
+    [SerializeField] private Button speedUpButton;
+    [SerializeField] private Text speedUpPriceText;
+    [SerializeField] private Image progressImage;
+    private long targetTime;
+    private int duration;
+    private Action onSpeedUp;
+    private Func<int> speedUpPrice;
+
+    protected override void Awake()
+    {
+        base.Awake();
+        speedUpButton.onClick.AddListener(SpeedUp);
+    }
+
+    /// <summary>
+    /// A paid wait of _duration seconds up to _targetTime; the speed-up button closes the window and
+    /// runs _onSpeedUp, which pays the gems _speedUpPrice names.
+    /// </summary>
+    public void Open(long _targetTime, int _duration, string _title, Action _onSpeedUp, Func<int> _speedUpPrice)
+    {
+        job = null;
+        targetTime = _targetTime;
+        duration = _duration;
+        onSpeedUp = _onSpeedUp;
+        speedUpPrice = _speedUpPrice;
+        if (!Open()) return;
+
+        titleText.text = _title;
+        Refresh();
+    }
+
+    void SpeedUp()
+    {
+        Close();
+        onSpeedUp.Execute();
+    }
+
     public override bool Open(EntityBase _entity)
     {
         job = _entity.GetData<ComponentJobQueueData>();
@@ -35,6 +73,19 @@ public class UIProgressInterface : WindowBase
 
     void Refresh()
     {
+        if (job == null)
+        {
+            long left = targetTime - Clocks.time;
+            if (left <= 0)
+            {
+                Close();
+                return;
+            }
+            timerText.text = Clocks.SecToTime(left);
+            speedUpPriceText.text = speedUpPrice().ToString();
+            progressImage.fillAmount = duration > 0 ? 1f - (float) left / duration : 1f;
+            return;
+        }
         var current = job.GetCurrentJob();
         if (current == null)
         {

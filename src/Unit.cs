@@ -125,6 +125,14 @@ public class Unit : MonoBehaviour
 
     #endregion
 
+    /// <summary>
+    /// Tells the listeners that the unit has stopped where it was going.
+    /// </summary>
+    protected void RaiseStop()
+    {
+        OnStop.Execute(this);
+    }
+
     protected virtual float GetHalfSize()
     {
         return 0.25f;

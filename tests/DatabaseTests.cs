@@ -60,7 +60,7 @@ public class DatabaseTests
         Assert.Equal(new[] { "town_order", "boat_order" }, Names(db.GetByCategory(QuestType.Order, QuestType.Boat)));
         Assert.Empty(db.GetByCategory());
         Assert.Equal(new[] { "town_order", "boat_order" }, Names(db.GetProducers(ItemDatabase.instance[6])));
-        Assert.Equal(new[] { "town_order" }, Names(db.GetProducers(ItemDatabase.instance[4])));
+        Assert.Equal(new[] { "town_order", "trader_stock" }, Names(db.GetProducers(ItemDatabase.instance[4])));
         Assert.Equal("Boat", db.GetCategory(1));
     }
 }

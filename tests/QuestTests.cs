@@ -7,6 +7,8 @@ public class QuestTests
     public void TaskGeneratesAQuestByTheFormulasAndThePlayerKeepsIt()
     {
         var player = Town.Start();
+        // The trader's stock is made of quests it completes at once.
+        int stocked = player.Tasks.CompletedCount;
         var settings = TaskDatabase.instance.Settings[0];
         settings.TaskSize = new Expression("4");
         settings.TaskPrice = new Expression("120 + 0*R");
@@ -33,7 +35,7 @@ public class QuestTests
         player.Tasks.QuestComplete(quest);
         Assert.True(player.Tasks.QuestReject(rewarded));
         Assert.False(player.Tasks.QuestReject(rewarded));
-        Assert.Equal((1, 1), (player.Tasks.CompletedCount, player.Tasks.RejectedCount));
+        Assert.Equal((stocked + 1, 1), (player.Tasks.CompletedCount, player.Tasks.RejectedCount));
         Assert.Equal(new[] { boat }, player.Tasks.Active);
     }
 }

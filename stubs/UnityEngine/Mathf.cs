@@ -35,5 +35,9 @@ namespace UnityEngine
 
         /// <summary>Rounds halves to even, as Unity does.</summary>
         public static int RoundToInt(float f) { return (int)Math.Round(f); }
+        public static float Round(float f) { return (float)Math.Round(f); }
+
+        /// <summary>1 for zero and up, -1 below, as Unity does.</summary>
+        public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
     }
 }

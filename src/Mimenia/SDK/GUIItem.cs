@@ -12,5 +12,10 @@ namespace Mimenia.SDK
         /// </summary>
         public static Color GoodColor = Color.white;
         public static Color BadColor = Color.red;
+
+        /// <summary>
+        /// The item's place in its GUIList.
+        /// </summary>
+        public int index { get; set; }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using Mimenia.SDK.Entities;
 using UnityEngine;
 
@@ -25,6 +26,17 @@ namespace Mimenia.SDK
                 return false;
             var map = view.Entity.GetData<ComponentMapObjectData>();
             return map != null && map.OnObjectSelect();
+        }
+
+        /// <summary>
+        /// Places a footprint of _size whole cells on the nav grid, whose cells of one unit are
+        /// centred on whole x and z: an odd side centres on a cell, an even side on a cell edge.
+        /// </summary>
+        public static Vector3 SnapToNavGrid(Vector3 _position, Vector3 _size)
+        {
+            float x = _size.x % 2 == 1 ? Mathf.Round(_position.x) : (float) Math.Floor(_position.x) + 0.5f;
+            float z = _size.z % 2 == 1 ? Mathf.Round(_position.z) : (float) Math.Floor(_position.z) + 0.5f;
+            return new Vector3(x, _position.y, z);
         }
     }
 }

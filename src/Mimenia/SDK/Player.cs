@@ -56,6 +56,11 @@ namespace Mimenia.SDK
         public static event Action<Player, bool> OnAfterLoaded;
 
         /// <summary>
+        /// A save is about to be loaded over the player.
+        /// </summary>
+        public static event Action<Player, JsonObject> OnBeforeLoad;
+
+        /// <summary>
         /// The buildings on sale changed: raised on a level-up and when the shop has been looked at.
         /// </summary>
         public static Action NewBuildingListUpdate;
@@ -199,6 +204,8 @@ namespace Mimenia.SDK
 
         public void Deserialize(JsonObject _data)
         {
+            if (OnBeforeLoad != null)
+                OnBeforeLoad(this, _data);
             level = _data.Get("level", 1);
             UserId = _data.Get("uid", UserId ?? Guid.NewGuid().ToString("N"));
             loadTime = checkTime = Now;

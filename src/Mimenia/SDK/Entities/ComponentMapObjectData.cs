@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Pathfinding;
 using UnityEngine;
 
 namespace Mimenia.SDK.Entities
@@ -23,9 +24,19 @@ namespace Mimenia.SDK.Entities
 
         public bool IsDynamic { get; set; }
 
+        /// <summary>
+        /// A footprint of its own in place of the settings' size; zero for none.
+        /// </summary>
+        public Vector3 CustomMapSize { get; set; }
+
+        /// <summary>
+        /// Whether the object may be dropped on a node while dragged; null lets it go anywhere.
+        /// </summary>
+        public Func<MapObject, EntityData, GraphNode, bool> IsNodeAvailable { get; set; }
+
         public Vector3 MapSize
         {
-            get { return Settings.Size; }
+            get { return CustomMapSize != Vector3.zero ? CustomMapSize : Settings.Size; }
         }
 
         protected override void OnInit()

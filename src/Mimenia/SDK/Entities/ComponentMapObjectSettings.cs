@@ -1,3 +1,5 @@
+using System;
+using Pathfinding;
 using UnityEngine;
 
 namespace Mimenia.SDK.Entities
@@ -9,5 +11,17 @@ namespace Mimenia.SDK.Entities
         public float TentHeight;
         public bool Clickable = true;
         public bool Draggable;
+
+        /// <summary>
+        /// The rule for a drop: the node must lie in an unlocked area.
+        /// </summary>
+        public Func<MapObject, EntityData, GraphNode, bool> GetDragLogic()
+        {
+            return (_object, _data, _node) =>
+            {
+                var area = AreaManager.FindArea(_node.position);
+                return area != null && area.Unlocked;
+            };
+        }
     }
 }

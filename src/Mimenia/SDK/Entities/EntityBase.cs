@@ -241,6 +241,26 @@ namespace Mimenia.SDK.Entities
                 OnEntityVisibility(view, true);
         }
 
+        /// <summary>
+        /// Shows the entity with the look of _look, in place of the view it has.
+        /// </summary>
+        public EntityView ViewObjectCreate(EntityData _look)
+        {
+            ViewObjectDestroy();
+            var viewObject = ViewObjectInstantiate(_look);
+            viewObject.transform.position = position;
+            view = viewObject.GetComponent<EntityView>();
+            if (view == null)
+                view = viewObject.AddComponent<EntityView>();
+            view.Entity = this;
+            foreach (var part in viewObject.GetComponentsInChildren<IEntityView>(true))
+                part.Init(this, _look);
+            OnViewEnable();
+            if (OnEntityVisibility != null)
+                OnEntityVisibility(view, true);
+            return view;
+        }
+
         public void ViewObjectDestroy()
         {
             if (view == null)
@@ -270,7 +290,8 @@ namespace Mimenia.SDK.Entities
         #region Save
 
         /// <summary>
-        /// The kind, id, position and each component's data under its short name.
+        /// The kind, id, position and each component's data under its short name; "pos" and "comp"
+        /// leave "p" and "c" to the behaviours (the trader keeps its slots and contract there).
         /// </summary>
         public virtual JsonObject Serialize()
         {
@@ -285,15 +306,15 @@ namespace Mimenia.SDK.Entities
             {
                 { "e", EntityData.id },
                 { "id", ID },
-                { "p", new JsonArray { position.x, position.y, position.z } },
-                { "c", components }
+                { "pos", new JsonArray { position.x, position.y, position.z } },
+                { "comp", components }
             };
         }
 
         public virtual void Deserialize(JsonObject _data)
         {
             ViewObjectPosition = ReadPosition(_data, position);
-            var components = _data.Get<JsonObject>("c");
+            var components = _data.Get<JsonObject>("comp");
             if (components == null)
                 return;
             foreach (var componentData in data)
@@ -306,7 +327,7 @@ namespace Mimenia.SDK.Entities
 
         private static Vector3 ReadPosition(JsonObject _data, Vector3 _default)
         {
-            var p = _data.Get<JsonArray>("p");
+            var p = _data.Get<JsonArray>("pos");
             return p == null ? _default : new Vector3(Convert.ToSingle(p[0]), Convert.ToSingle(p[1]), Convert.ToSingle(p[2]));
         }
 

@@ -8,5 +8,10 @@ namespace Mimenia.SDK.Entities
     public class EntityView : MonoBehaviour
     {
         public EntityBase Entity { get; set; }
+
+        public Transform Transform
+        {
+            get { return transform; }
+        }
     }
 }

@@ -16,10 +16,15 @@ namespace Mimenia.SDK.GUI
         {
         }
 
+        public virtual bool Open(EntityBase _entity = null)
+        {
+            return Open();
+        }
+
         /// <summary>
         /// False when TryOpen refuses; an open window stays open.
         /// </summary>
-        public virtual bool Open(EntityBase _entity = null)
+        public bool Open()
         {
             if (IsOpened)
                 return true;

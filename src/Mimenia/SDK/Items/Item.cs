@@ -8,7 +8,10 @@ namespace Mimenia.SDK.Items
     [Serializable]
     public class Item : ISerializable<JsonObject>
     {
-        public static readonly Item Empty = new Item(-1, 0);
+        /// <summary>
+        /// No item: an empty slot holds null.
+        /// </summary>
+        public static readonly Item Empty = null;
 
         public int id;
         public int Count;
@@ -23,8 +26,16 @@ namespace Mimenia.SDK.Items
             Count = _count;
         }
 
-        public Item(ItemData _data, int _count) : this(_data.id, _count)
+        public Item(ItemData _data, int _count)
         {
+            Data = _data;
+            Count = _count;
+        }
+
+        public Item(Item _item)
+        {
+            id = _item.id;
+            Count = _item.Count;
         }
 
         public Item(JsonObject _data)
@@ -35,6 +46,7 @@ namespace Mimenia.SDK.Items
         public ItemData Data
         {
             get { return ItemDatabase.instance[id]; }
+            set { id = value == null ? -1 : value.id; }
         }
 
         public ItemCategory Category

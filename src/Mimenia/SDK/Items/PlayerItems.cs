@@ -197,6 +197,24 @@ namespace Mimenia.SDK.Items
             return CanAddItems(_items) ? null : new Storage(this);
         }
 
+        /// <summary>
+        /// Copies _items into _list (a new one when null), adding up the counts of the same id.
+        /// </summary>
+        public static List<Item> AddItemsToListWithoutDuplicates(IList<Item> _items, List<Item> _list)
+        {
+            if (_list == null)
+                _list = new List<Item>();
+            foreach (var item in _items)
+            {
+                var same = _list.Find(t => t.id == item.id);
+                if (same != null)
+                    same.Count += item.Count;
+                else
+                    _list.Add(new Item(item.id, item.Count));
+            }
+            return _list;
+        }
+
         #endregion
 
         #region Remove

@@ -45,6 +45,24 @@ namespace Mimenia.SDK.Tools
             return SecToTime((long) Math.Ceiling(_seconds));
         }
 
+        /// <summary>
+        /// The first of _hours after the current hour (local time); past the last, the earliest one,
+        /// which comes tomorrow.
+        /// </summary>
+        public static int GetClosestHour(int[] _hours)
+        {
+            int now = DateTime.Now.Hour;
+            int closest = -1;
+            int earliest = 24;
+            foreach (int hour in _hours)
+            {
+                if (hour > now && (closest < 0 || hour < closest))
+                    closest = hour;
+                earliest = Math.Min(earliest, hour);
+            }
+            return closest >= 0 ? closest : earliest;
+        }
+
         public static string SecToTimeWithoutLetters(long _seconds)
         {
             var span = TimeSpan.FromSeconds(Math.Max(_seconds, 0));

@@ -1,0 +1,229 @@
+using System;
+using System.Collections.Generic;
+using Mimenia.SDK;
+using Mimenia.SDK.GUI;
+using Mimenia.SDK.Items;
+using Mimenia.SDK.Plugins;
+using Mimenia.SDK.Tools;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class TraderTests
+{
+    const int Coins = 1, Gems = 2, Wheat = 4;
+
+    static T Window<T>() where T : class
+    {
+        return GUIManager.Instance.GetWindow<T>();
+    }
+
+    static void Press(object _owner, string _button)
+    {
+        ((Button) _owner.Get(_button)).onClick.Invoke();
+    }
+
+    static FestivalBoxItem[] Boxes()
+    {
+        return Window<UINewFestivalInterface>().GetComponentsInChildren<FestivalBoxItem>();
+    }
+
+    /// <summary>
+    /// The start's town with coins to spend and the trader's window open on its Buy tab.
+    /// </summary>
+    static EntityTrader Open(out Player _player)
+    {
+        _player = Town.Start();
+        _player.Items.AddItem(Coins, 300, null, StatisticTag.GAME);
+        var trader = (EntityTrader) _player.Entities.GetEntity("trader");
+        GUIManager.Instance.OpenWindow<UINewFestivalInterface>(trader);
+        Engine.Step();
+        return trader;
+    }
+
+    /// <summary>
+    /// Switches to the Sell tab and loads _count wheat into the first empty slot through the picker.
+    /// </summary>
+    static void Load(int _box, int _count)
+    {
+        Boxes()[_box].OnTap();
+        var loader = UILoadGoods.Instance;
+        loader.SelectItem(ItemDatabase.instance[Wheat]);
+        for (int i = 1; i < _count; i++)
+            Press(loader, "upButton");
+        Press(loader, "sendOrder");
+    }
+
+    [Fact]
+    public void BuySideListsMarkedUpStockSellsItAndBuysSlotsAndRestocksForGems()
+    {
+        var trader = Open(out var player);
+        var items = player.Items;
+        var stock = trader.Items;
+        Assert.Equal(stock.Count + 1, Boxes().Length);
+        var first = stock[0];
+        int price = trader.GetBuyPrice(first).Count;
+        Assert.InRange(price, first.Data.BasicPrice * first.Count, Mathf.RoundToInt(first.Data.BasicPrice * first.Count * 1.2f));
+        Assert.Equal(price.ToString(), ((Text) Boxes()[0].Get("priceText")).text);
+
+        int coins = items.ItemCount(Coins), held = items.ItemCount(first.id);
+        Boxes()[0].OnTap();
+        Assert.Equal((coins - price, held + first.Count, true), (items.ItemCount(Coins), items.ItemCount(first.id), first.IsBought));
+        Boxes()[0].OnTap();
+        Assert.Equal(coins - price, items.ItemCount(Coins));
+
+        Boxes()[Boxes().Length - 1].OnTap();
+        Assert.Equal((1, stock.Count, 19), (trader.BuyPaidSlotCount, trader.BuyItems, items.ItemCount(Gems)));
+        Press(Window<UINewFestivalInterface>(), "actionButton");
+        Assert.Equal(14, items.ItemCount(Gems));
+        Assert.DoesNotContain(first, trader.Items);
+
+        // At a restock hour the next save finds the stock stale and renews it.
+        var restocked = trader.Items[0];
+        player.Serialize();
+        Assert.Same(restocked, trader.Items[0]);
+        long time = Clocks.time;
+        var now = DateTimeOffset.FromUnixTimeSeconds(time).LocalDateTime;
+        Clocks.time = Clocks.ToTime(now.Date.AddDays(1).AddHours(trader.RestockHours[0]).AddMinutes(1));
+        player.Serialize();
+        Clocks.time = time;
+        Assert.NotSame(restocked, trader.Items[0]);
+    }
+
+    [Fact]
+    public void SellSideLoadsSellsWaitsSpeedsUpAndPaysOut()
+    {
+        var trader = Open(out var player);
+        var items = player.Items;
+        Window<UINewFestivalInterface>().GetComponentsInChildren<TabItem>()[1].OnClick();
+        Assert.Equal(trader.MaxSellItems + 1, Boxes().Length);
+        Assert.False(((Button) Window<UINewFestivalInterface>().Get("actionButton")).gameObject.activeSelf);
+
+        // Up past the six held stops at six; down takes one off.
+        Boxes()[0].OnTap();
+        Assert.True(Window<UINewStorage>().IsOpened);
+        var loader = UILoadGoods.Instance;
+        loader.SelectItem(ItemDatabase.instance[Wheat]);
+        for (int i = 0; i < 8; i++)
+            Press(loader, "upButton");
+        Press(loader, "downButton");
+        Assert.Equal("5/6", ((Text) loader.Get("itemLoadProgressText")).text);
+        Press(loader, "sendOrder");
+        Assert.False(Window<UINewStorage>().IsOpened);
+        Assert.Equal("5", ((Text) Boxes()[0].Get("countText")).text);
+        // What is loaded in one slot is not offered again in another.
+        Load(1, 1);
+        Assert.Equal("1/1", ((Text) loader.Get("itemLoadProgressText")).text);
+
+        Press(Window<UINewFestivalInterface>(), "actionButton");
+        int five = trader.GetSellPrice(new Item(Wheat, 5)).Count, one = trader.GetSellPrice(new Item(Wheat, 1)).Count;
+        Assert.Equal(0, items.ItemCount(Wheat));
+        Assert.Equal(new[] { five, one }, trader.Reward.ConvertAll(r => r.Count));
+        Assert.False(trader.IsAvailable);
+        Assert.False(Window<UINewFestivalInterface>().IsOpened);
+
+        GUIManager.Instance.OpenWindow<UINewFestivalInterface>(trader);
+        var wait = Window<UIProgressInterface>();
+        Assert.True(wait.IsOpened);
+        int gems = items.ItemCount(Gems), speedUp = trader.SellSpeedupPrice();
+        Press(wait, "speedUpButton");
+        Assert.Equal(gems - speedUp, items.ItemCount(Gems));
+        Assert.True(trader.IsAvailable);
+        Assert.True(Window<UINewFestivalInterface>().IsOpened);
+
+        int coins = items.ItemCount(Coins);
+        Boxes()[0].OnTap();
+        Boxes()[1].OnTap();
+        Assert.Equal((coins + five + one, 0), (items.ItemCount(Coins), trader.Reward.Count));
+
+        gems = items.ItemCount(Gems);
+        Boxes()[Boxes().Length - 1].OnTap();
+        Assert.Equal((1, gems - 1), (trader.SellPaidSlotCount, items.ItemCount(Gems)));
+    }
+
+    [Fact]
+    public void EmptySalesAndPurchasesWithoutCoinsAreRefused()
+    {
+        var trader = Open(out var player);
+        var items = player.Items;
+        Assert.False(trader.Sell(new List<Item>()));
+        Assert.False(trader.Sell(new List<Item> { new Item(Wheat, 4), new Item(Wheat, 4) }));
+        Assert.Equal((6, 0, true), (items.ItemCount(Wheat), trader.Reward.Count, trader.IsAvailable));
+
+        items.RemoveItem(Coins, items.ItemCount(Coins), null, StatisticTag.GAME);
+        Boxes()[0].OnTap();
+        Assert.False(trader.Items[0].IsBought);
+        Assert.Equal(Coins, Window<UIBank>().Page);
+
+        // An emptied slot is skipped by the sale.
+        Window<UIBank>().Close();
+        Window<UINewFestivalInterface>().GetComponentsInChildren<TabItem>()[1].OnClick();
+        Load(0, 2);
+        Load(1, 1);
+        ((Button) Boxes()[0].Get("unloadButton")).onClick.Invoke();
+        Press(Window<UINewFestivalInterface>(), "actionButton");
+        Assert.Equal((5, 1), (items.ItemCount(Wheat), trader.Reward.Count));
+    }
+
+    [Fact]
+    public void TabsSwitchAndTheSellBoxBuysWhatItShows()
+    {
+        var trader = Open(out var player);
+        var window = Window<UINewFestivalInterface>();
+        var tabs = window.GetComponentsInChildren<TabItem>();
+        tabs[1].OnClick();
+        Assert.Equal(trader.MaxSellItems + 1, Boxes().Length);
+        tabs[0].OnClick();
+        Assert.Equal(trader.Items.Count + 1, Boxes().Length);
+
+        var go = new GameObject("SellBox");
+        var box = go.AddComponent<FestivalSellBoxItem>();
+        box.Owner = window;
+        var price = new GameObject("Price");
+        price.transform.SetParent(go.transform, false);
+        box.Set("priceText", price.AddComponent<Text>());
+        SceneExtend.Fill(box);
+        var item = trader.Items[1];
+        box.ShowItem(item);
+        Assert.Equal("x" + item.Count, ((Text) box.Get("itemCountText")).text);
+        int coins = player.Items.ItemCount(Coins);
+        box.OnPointerClick(null);
+        Assert.True(item.IsBought);
+        Assert.True(((Image) box.Get("okIcon")).enabled);
+        box.OnPointerClick(null);
+        Assert.Equal(coins - trader.GetBuyPrice(item).Count, player.Items.ItemCount(Coins));
+    }
+
+    [Fact]
+    public void SaveAndLoadKeepStockSlotsRewardsAndTimes()
+    {
+        var trader = Open(out var player);
+        Boxes()[0].OnTap();
+        trader.BuyStockSlot();
+        trader.BuySellSlot();
+        Assert.True(trader.Sell(new List<Item> { new Item(Wheat, 3) }));
+        var stock = trader.Items.ConvertAll(i => (i.id, i.Count, i.IsBought, i.PriceKoef));
+        var away = trader.NextAvailable;
+
+        player.Deserialize(player.Serialize());
+        var loaded = (EntityTrader) player.Entities.GetEntity("trader");
+        Assert.NotSame(trader, loaded);
+        Assert.Equal(stock, loaded.Items.ConvertAll(i => (i.id, i.Count, i.IsBought, i.PriceKoef)));
+        Assert.Equal((1, 1), (loaded.BuyPaidSlotCount, loaded.SellPaidSlotCount));
+        Assert.Equal(new[] { trader.GetSellPrice(new Item(Wheat, 3)).Count }, loaded.Reward.ConvertAll(r => r.Count));
+        Assert.Equal(away, loaded.NextAvailable);
+        Assert.False(loaded.IsAvailable);
+
+        // A save with stock but no repaired mark (an older one) loads as repaired, with ten gems.
+        var save = player.Serialize();
+        foreach (JsonObject entity in save.Get<JsonArray>("entities"))
+            if (entity.Get("e", 0) == 30)
+                entity.Remove("r");
+        int gems = player.Items.ItemCount(Gems);
+        player.Deserialize(save);
+        loaded = (EntityTrader) player.Entities.GetEntity("trader");
+        Assert.True(loaded.IsRepaired);
+        Assert.Equal(stock.Count, loaded.Items.Count);
+        Assert.Equal(gems + 10, player.Items.ItemCount(Gems));
+    }
+}

@@ -52,6 +52,7 @@ public class FestivalBoxItem : GUIItem, IPointerClickHandler
     public void ShowLoaded(Item _item)
     {
         currentMode = Mode.Selected;
+        unloadButton.gameObject.SetActive(true);
         _myItem = _item;
         itemIcon.sprite = _item.Data.icon;
         priceText.text = Owner.Trader.GetSellPrice(_item).Count.ToString();

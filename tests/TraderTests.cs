@@ -135,6 +135,10 @@ public class TraderTests
         Boxes()[0].OnTap();
         Boxes()[1].OnTap();
         Assert.Equal((coins + five + one, 0), (items.ItemCount(Coins), trader.Reward.Count));
+        // A box that showed a coin can be unloaded once it holds a good.
+        items.AddItem(Wheat, 1, null, StatisticTag.GAME);
+        Load(0, 1);
+        Assert.True(((Button) Boxes()[0].Get("unloadButton")).gameObject.activeInHierarchy);
 
         gems = items.ItemCount(Gems);
         Boxes()[Boxes().Length - 1].OnTap();

@@ -35,6 +35,11 @@ namespace Mimenia.SDK.Quests
             ActiveQuests = new QuestList();
         }
 
+        void Start()
+        {
+            Refresh();
+        }
+
         /// <summary>
         /// Completed quests stay listed until Refresh replaces them.
         /// </summary>

@@ -1,0 +1,30 @@
+using Mimenia.SDK;
+using Mimenia.SDK.Plugins;
+using UnityEngine;
+
+/// <summary>
+/// The start's town with its stations, the mermaid and the quest desk, for the deliveries tests.
+/// </summary>
+public static class Stations
+{
+    public const int Coins = 1, Gems = 2, Exp = 3, Fish = 30, Rope = 31;
+
+    public static Player Start()
+    {
+        var player = Town.Start();
+        Deliveries.BuildQuestGivers();
+        Engine.Step();
+        return player;
+    }
+
+    public static void GiveGoods(Player _player, int _count = 20)
+    {
+        _player.Items.AddItem(Fish, _count, null, StatisticTag.GAME);
+        _player.Items.AddItem(Rope, _count, null, StatisticTag.GAME);
+    }
+
+    public static void Press(object _window, string _button)
+    {
+        ((UnityEngine.UI.Button) _window.Get(_button)).onClick.Invoke();
+    }
+}

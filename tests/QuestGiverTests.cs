@@ -1,0 +1,52 @@
+using System.Linq;
+using Mimenia.SDK;
+using Mimenia.SDK.Quests;
+using UnityEngine;
+using Xunit;
+using static Stations;
+
+public class QuestGiverTests
+{
+    [Fact]
+    public void TheMermaidHoldsAQuestOfHerTaskAndOffersTheNextOnCompletion()
+    {
+        var player = Stations.Start();
+        var mermaid = Deliveries.Mermaid;
+        var quest = mermaid.Quest;
+        Assert.Equal("mermaid_order", mermaid.Generator.name);
+        Assert.Equal(new[] { Fish }, quest.tasks.Select(t => t.itemID));
+        Assert.Contains(quest, player.Tasks.Active);
+
+        int coins = player.Items.ItemCount(Coins), exp = player.Items.ItemCount(Exp);
+        mermaid.CompleteQuest();
+        Assert.Equal(coins + quest.rewards[0].itemCount, player.Items.ItemCount(Coins));
+        Assert.Equal(exp + quest.rewards[1].itemCount, player.Items.ItemCount(Exp));
+        Assert.DoesNotContain(quest, player.Tasks.Active);
+        Assert.NotNull(mermaid.Quest);
+        Assert.NotSame(quest, mermaid.Quest);
+    }
+
+    [Fact]
+    public void TheDeskShowsEachActiveQuestsState()
+    {
+        var player = Stations.Start();
+        var desk = Deliveries.Desk;
+        var manager = player.GetComponent<TaskManagerBasic>();
+        string Icons() => string.Join(",", desk.Icons.Select(i => i.sprite == desk.IconActive ? "active"
+            : i.sprite == desk.IconReady ? "ready" : i.sprite == desk.IconComplete ? "complete" : "none"));
+
+        Assert.Equal(3, manager.ActiveQuests.Count);
+        Assert.Equal("active,active,active", Icons());
+        GiveGoods(player, 2);
+        Assert.Equal("ready,ready,ready", Icons());
+        manager.Complete(manager.ActiveQuests[0]);
+        Assert.Equal("complete,active,active", Icons());
+        manager.Refresh();
+        Assert.Equal("active,active,active", Icons());
+
+        // Below its level the manager shows nothing.
+        manager.RequiredLevel = 2;
+        GiveGoods(player, 1);
+        Assert.Equal("none,none,none", Icons());
+    }
+}

@@ -1,8 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Mimenia.SDK;
 using Mimenia.SDK.Entities;
+using Mimenia.SDK.GUI;
 using Mimenia.SDK.Items;
+using Mimenia.SDK.Plugins;
+using Mimenia.SDK.Tools;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -43,6 +47,64 @@ public static class Program
         Console.WriteLine("order: " + string.Join(", ", order.tasks.ConvertAll(t => t.Item.ToString()))
             + " for " + string.Join(", ", order.rewards.ConvertAll(r => r.Item.ToString())));
         PrintTown("after a day");
+        Deliveries.BuildQuestGivers();
+        DeliveriesDay(player);
+    }
+
+    /// <summary>
+    /// The port, the caravan, the order board, the mermaid, the quest desk and the reminders.
+    /// </summary>
+    static void DeliveriesDay(Player _player)
+    {
+        var port = Deliveries.Port;
+        var caravan = Deliveries.Caravan;
+        var board = Deliveries.Board;
+        Map.Tap(port.ViewGameObject);
+        Console.WriteLine("port before its story quest: " + SoaringText.instance.Message);
+        _player.Quests.QuestsStory.Begin(QuestDatabase.Instance[3]);
+        Map.Tap(port.ViewGameObject);
+        Map.Tap(caravan.ViewGameObject);
+        Engine.Advance(31f);
+        Map.Tap(caravan.ViewGameObject);
+        Console.WriteLine("repaired: port " + port.IsRepaired + ", caravan " + caravan.IsRepaired + "; board orders " + board.Tasks.Length);
+        Engine.Advance(60f);
+        Map.Tap(port.ViewGameObject);
+        Map.Tap(caravan.ViewGameObject);
+        Console.WriteLine("first voyages collected: " + Items(_player));
+        Engine.Advance(2.1f);
+        _player.Items.AddItem(30, 20, null, StatisticTag.GAME);
+        _player.Items.AddItem(31, 20, null, StatisticTag.GAME);
+        foreach (var box in port.ViewGameObject.GetComponentsInChildren<BoatBoxes>(true))
+            Map.Tap(box.gameObject);
+        foreach (var carriage in caravan.Camelcade.Carriages)
+            Map.Tap(carriage.gameObject);
+        Console.WriteLine("crates and carriages paid: ship back in " + port.SecondsTillArrival + " s, caravan in " + caravan.SecondsTillArrival + " s");
+        Application.platform = RuntimePlatform.Android;
+        Engine.Pause(true);
+        Console.WriteLine("paused, reminders: " + string.Join(", ", LocalNotification.Scheduled.FindAll(n => n.Id < 4).ConvertAll(n => n.Message + " in " + n.DelaySeconds + " s")));
+        Engine.Pause(false);
+        Map.Tap(port.ViewGameObject);
+        var speedUp = GUIManager.Instance.GetWindow<UISpeedUpStation>();
+        ((Button) typeof(UISpeedUpStation).GetField("couseNowButton", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(speedUp)).onClick.Invoke();
+        Engine.Advance(121f);
+        Map.Tap(port.ViewGameObject);
+        Map.Tap(caravan.ViewGameObject);
+        Console.WriteLine("ship sped up with gems, caravan waited; rewards taken: " + Items(_player));
+        var order = board.Tasks[0];
+        board.TryCompleteQuest(order);
+        board.TryRejectQuest(board.Tasks[1]);
+        Console.WriteLine("board: completed " + order.tasks.ConvertAll(t => t.Item.ToString()).Aggregate((a, b) => a + " and " + b)
+            + ", rejected one (slot waits " + (board.Tasks[1].time - Clocks.time) + " s), griffon away: " + !board.IsAvailable);
+        var quest = Deliveries.Mermaid.Quest;
+        Deliveries.Mermaid.CompleteQuest();
+        Console.WriteLine("mermaid: " + quest.tasks[0].Item + " delivered, next asks " + Deliveries.Mermaid.Quest.tasks[0].Item);
+        Console.WriteLine("desk icons: " + string.Join(", ", Array.ConvertAll(Deliveries.Desk.Icons, i => i.sprite == Deliveries.Desk.IconReady ? "ready" : i.sprite == null ? "none" : "active")));
+        PrintTown("deliveries");
+    }
+
+    static string Items(Player _player)
+    {
+        return string.Join(", ", new List<Item>(_player.Items.All()).ConvertAll(i => i.ToString()));
     }
 
     static void PrintTown(string _title)

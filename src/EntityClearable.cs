@@ -2,7 +2,6 @@ using System;
 using Mimenia.SDK.Entities;
 using Mimenia.SDK.Items;
 using Mimenia.SDK.Plugins;
-using FullSerializer;
 using UnityEngine;
 
 [HideEntities]

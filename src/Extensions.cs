@@ -136,6 +136,19 @@ public static class Extensions
         return new Vector2(_v.x, _v.z);
     }
 
+    /// <summary>
+    /// A point of the x-z plane with each coordinate between _min and _max times the scale's.
+    /// </summary>
+    public static Vector3 RandomXZ(this Vector3 _scale, float _min, float _max)
+    {
+        return new Vector3(UnityEngine.Random.Range(_min, _max) * _scale.x, 0, UnityEngine.Random.Range(_min, _max) * _scale.z);
+    }
+
+    public static Vector3 RandomXZ(this Vector2 _size, float _min, float _max)
+    {
+        return RandomXZ(new Vector3(_size.x, 0, _size.y), _min, _max);
+    }
+
     public static Vector3 GetPoint(this BoxCollider _collider)
     {
         return _collider.transform.TransformPoint(_collider.center);
@@ -238,6 +251,11 @@ public static class Extensions
     /// Converts a stored value to the type of the default: a long read as int, a string read as an
     /// enum; null gives the default.
     /// </summary>
+    public static T Cast<T>(this object _value)
+    {
+        return _value.Cast(default(T));
+    }
+
     public static T Cast<T>(this object _value, T _default)
     {
         if (_value is T)

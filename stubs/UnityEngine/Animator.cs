@@ -8,7 +8,7 @@ namespace UnityEngine
         /// <summary>Every state lasts this long, in seconds.</summary>
         internal const float StateLength = 1f;
 
-        private readonly Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
+        private readonly Dictionary<int, bool> m_Bools = new Dictionary<int, bool>();
         private string m_State = "";
         private float m_StateTime;
         private float m_Offset;
@@ -65,18 +65,28 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value)
         {
-            m_Bools[name] = value;
+            SetBool(StringToHash(name), value);
+        }
+
+        public void SetBool(int id, bool value)
+        {
+            m_Bools[id] = value;
         }
 
         /// <summary>Reads a bool or a trigger; a trigger stays set once set, as no transition consumes it here.</summary>
         public bool GetBool(string name)
         {
-            return m_Bools.TryGetValue(name, out bool v) && v;
+            return m_Bools.TryGetValue(StringToHash(name), out bool v) && v;
         }
 
         public void SetTrigger(string name)
         {
-            m_Bools[name] = true;
+            SetTrigger(StringToHash(name));
+        }
+
+        public void SetTrigger(int id)
+        {
+            m_Bools[id] = true;
         }
     }
 }

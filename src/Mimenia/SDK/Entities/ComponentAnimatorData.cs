@@ -23,6 +23,34 @@ namespace Mimenia.SDK.Entities
                 animator.Play(State);
         }
 
+        public void SetBool(string _name, bool _value)
+        {
+            var animator = GetComponent<Animator>();
+            if (animator != null)
+                animator.SetBool(_name, _value);
+        }
+
+        public void SetBool(int _id, bool _value)
+        {
+            var animator = GetComponent<Animator>();
+            if (animator != null)
+                animator.SetBool(_id, _value);
+        }
+
+        public void SetTrigger(string _name)
+        {
+            var animator = GetComponent<Animator>();
+            if (animator != null)
+                animator.SetTrigger(_name);
+        }
+
+        public void SetTrigger(int _id)
+        {
+            var animator = GetComponent<Animator>();
+            if (animator != null)
+                animator.SetTrigger(_id);
+        }
+
         public override void OnViewEnable(EntityView _viewObject)
         {
             base.OnViewEnable(_viewObject);

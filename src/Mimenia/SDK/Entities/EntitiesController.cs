@@ -128,8 +128,11 @@ namespace Mimenia.SDK.Entities
         {
             Clear();
             Loading = true;
+            var loaded = new List<KeyValuePair<EntityBase, JsonObject>>();
             foreach (JsonObject saved in _data)
-                EntityBase.Create(EntityDatabase.instance[saved.Get("e", 0)], Vector3.zero, saved, this);
+                loaded.Add(new KeyValuePair<EntityBase, JsonObject>(EntityBase.Create(EntityDatabase.instance[saved.Get("e", 0)], Vector3.zero, saved, this), saved));
+            foreach (var pair in loaded)
+                pair.Key.AfterDeserialize(pair.Value);
             Loading = false;
             foreach (var entity in entities.ToArray())
                 entity.Start();

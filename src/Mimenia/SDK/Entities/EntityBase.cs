@@ -31,6 +31,19 @@ namespace Mimenia.SDK.Entities
 
         public bool IsDestroyed { get; private set; }
 
+        /// <summary>
+        /// The entity that holds this one, as a pen holds its animals.
+        /// </summary>
+        public EntityBase Parent { get; set; }
+
+        /// <summary>
+        /// The entry the entity was made from, whatever EntityData reports.
+        /// </summary>
+        public EntityData EntityDataActual
+        {
+            get { return entityData; }
+        }
+
         public virtual EntityData EntityData
         {
             get { return entityData; }
@@ -201,9 +214,19 @@ namespace Mimenia.SDK.Entities
             }
         }
 
+        /// <summary>
+        /// Setting it moves the view, or the entity's place while it has none.
+        /// </summary>
         public Vector3 ViewObjectWorldPosition
         {
             get { return view == null ? position : view.transform.position; }
+            set
+            {
+                if (view == null)
+                    position = value;
+                else
+                    view.transform.position = value;
+            }
         }
 
         public T GetViewComponentInChildren<T>()
@@ -288,6 +311,13 @@ namespace Mimenia.SDK.Entities
                 { "p", new JsonArray { position.x, position.y, position.z } },
                 { "c", components }
             };
+        }
+
+        /// <summary>
+        /// Runs once the whole town is loaded, so the entity can find the others it names.
+        /// </summary>
+        public virtual void AfterDeserialize(JsonObject _data)
+        {
         }
 
         public virtual void Deserialize(JsonObject _data)

@@ -8,5 +8,13 @@ namespace Mimenia.SDK.Entities
     public class EntityView : MonoBehaviour
     {
         public EntityBase Entity { get; set; }
+
+        /// <summary>
+        /// The node that holds the view's art: its first child, or itself.
+        /// </summary>
+        public Transform ChildNode
+        {
+            get { return transform.childCount > 0 ? transform.GetChild(0) : transform; }
+        }
     }
 }

@@ -5,5 +5,9 @@ namespace Mimenia.SDK.SocialPlatforms
     /// </summary>
     public class QuestData : DatabaseEntry
     {
+        /// <summary>
+        /// The player level the quest waits for.
+        /// </summary>
+        public int Level = 1;
     }
 }

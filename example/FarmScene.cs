@@ -60,11 +60,47 @@ public static class FarmScene
         entities["builder"].prefab = tent;
         EntityBuilder.DatabaseEntry = entities["builder"];
 
+        BuildPens(entities);
         BuildWindows(GUIManager.Instance.gameObject);
 
         var town = Player.Current.Entities;
         town.Create(entities["cottage"], new Vector3(8, 0, 14));
         town.Create(entities["shed"], new Vector3(12, 0, 14));
+        town.Create(entities["pen"], new Vector3(16, 0, 10));
+    }
+
+    /// <summary>
+    /// The pen walks its animals round a triangle of spots; a cow has a look to squash.
+    /// </summary>
+    static void BuildPens(EntityDatabase _entities)
+    {
+        var pen = Prefab("PenView");
+        Child<SpriteRenderer>(pen, "Art");
+        var path = Child<UnitPathMono>(pen, "Path");
+        var spots = new UnitPathPosition[3];
+        for (int i = 0; i < spots.Length; i++)
+        {
+            spots[i] = Child<UnitPathPosition>(path.gameObject, "Spot" + i);
+            spots[i].transform.localPosition = new Vector3(i - 1, 0, i == 1 ? 1 : -1);
+        }
+        var walk = (System.Collections.IList) typeof(UnitPath).GetField("WalkPath", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(path.Path);
+        var transition = typeof(UnitPath).GetNestedType("Transition", System.Reflection.BindingFlags.NonPublic);
+        for (int i = 0; i < spots.Length; i++)
+        {
+            var t = Activator.CreateInstance(transition);
+            transition.GetField("Start").SetValue(t, spots[i]);
+            transition.GetField("End").SetValue(t, spots[(i + 1) % spots.Length]);
+            walk.Add(t);
+        }
+        _entities["pen"].prefab = pen;
+
+        var cow = Prefab("CowView");
+        cow.AddComponent<Animator>();
+        cow.AddComponent<BoxCollider>();
+        var look = Child<UnitAppearance>(cow, "Look");
+        look.ScalingNode = look.transform;
+        Scene.Wire(look, "animator", look.gameObject.AddComponent<Animator>());
+        _entities["cow"].prefab = cow;
     }
 
     static void BuildWindows(GameObject _gui)

@@ -11,7 +11,12 @@ public class Unit : MonoBehaviour
 {
     public UnitAppearance appearancePrefab;
     public UnitAppearance appearance { get; protected set; }
-    public EntityView View { get; private set; }
+    private EntityView view;
+
+    public EntityView View
+    {
+        get { return view != null ? view : (view = GetComponentInParent<EntityView>()); }
+    }
 
     public event Action<Unit> OnStop;
 
@@ -31,11 +36,10 @@ public class Unit : MonoBehaviour
     }
 
     /// <summary>
-    /// Looks up the view and the appearance; for units made in code before they are placed.
+    /// Looks up the appearance; for units added in code.
     /// </summary>
     public void InitManual()
     {
-        View = GetComponentInParent<EntityView>();
         if (appearance == null) appearance = GetComponentInChildren<UnitAppearance>();
     }
 

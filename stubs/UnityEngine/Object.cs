@@ -205,6 +205,19 @@ namespace UnityEngine
                 foreach (object item in (IList)value) list.Add(Remap(item, map));
                 return list;
             }
+            // A [Serializable] plain class is copied by value, as Unity's serializer does.
+            if (type.IsClass && type.IsSerializable && type != typeof(string) && !(value is Object) && !(value is Delegate))
+            {
+                object copy = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+                for (Type t = type; t != typeof(object); t = t.BaseType)
+                {
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        if (!f.IsDefined(typeof(NonSerializedAttribute))) f.SetValue(copy, Remap(f.GetValue(value), map));
+                    }
+                }
+                return copy;
+            }
             return value;
         }
 

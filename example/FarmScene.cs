@@ -43,6 +43,7 @@ public static class FarmScene
     public static void Build()
     {
         var entities = EntityDatabase.instance;
+        QuestDatabase.Instance.Load(Scene.Read("Quests.json"));
 
         var building = Prefab("RepairView");
         building.AddComponent<BoxCollider>();
@@ -52,6 +53,7 @@ public static class FarmScene
         Scene.Wire(building.AddComponent<EntityModeSwitcher>(), "modes", modes);
         entities["cottage"].prefab = building;
         entities["shed"].prefab = building;
+        entities["sea_rubbish"].prefab = Prefab("RubbishView");
 
         var tent = Prefab("TentView");
         var tentGenerator = tent.AddComponent<TentGenerator>();
@@ -67,6 +69,7 @@ public static class FarmScene
         town.Create(entities["cottage"], new Vector3(8, 0, 14));
         town.Create(entities["shed"], new Vector3(12, 0, 14));
         town.Create(entities["pen"], new Vector3(16, 0, 10));
+        town.Create(entities["sea_rubbish"], new Vector3(18, 0, 18));
     }
 
     /// <summary>

@@ -1,7 +1,7 @@
 using Mimenia.SDK.SocialPlatforms;
 
 /// <summary>
-/// The story quests; the data here has none yet.
+/// The story quests.
 /// </summary>
 public class QuestDatabase : Database
 {
@@ -13,5 +13,10 @@ public class QuestDatabase : Database
     public new QuestData this[int id]
     {
         get { return base[id] as QuestData; }
+    }
+
+    protected override DatabaseEntry CreateEntry()
+    {
+        return new QuestData();
     }
 }

@@ -10,7 +10,7 @@ public class UIBank : WindowBase
 
     public StatisticTag Tag { get; private set; }
 
-    public static void ShowPage(int _currencyId, StatisticTag _tag)
+    public static void ShowPage(int _currencyId, StatisticTag _tag = StatisticTag.None)
     {
         var bank = GUIManager.Instance.OpenWindow<UIBank>();
         bank.Page = _currencyId;

@@ -13,7 +13,7 @@ public class LevelTests
         // Levels table: 100, 200, 400, 800.
         var player = Town.Start();
         int levelUps = 0;
-        player.OnLevelUp += _p => levelUps++;
+        Player.OnLevelUp += _p => levelUps++;
         player.Items.AddItem(Exp, 50, null, StatisticTag.EXPERIENCE, ProcessMethod.NoCheck);
 
         Assert.Equal(50, player.ExpNeedToLevel());

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Mimenia.SDK.Entities;
 using UnityEngine;
 
@@ -7,8 +8,34 @@ namespace Mimenia.SDK
     /// Where a tap on the town lands: a clickable object handles it itself, an entity's view hands
     /// it to the entity's map object.
     /// </summary>
-    public static class Map
+    public class Map
     {
+        public static Map instance { get; } = new Map();
+
+        /// <summary>
+        /// The ground each map object takes, for paths to go round.
+        /// </summary>
+        private static readonly Dictionary<MapObject, Bounds> navAreas = new Dictionary<MapObject, Bounds>();
+
+        /// <summary>
+        /// The view of the entity that took the last tap.
+        /// </summary>
+        public Transform Selected { get; private set; }
+
+        public static void ApplyNavArea(Bounds _area, MapObject _object, bool _taken)
+        {
+            if (_taken)
+                navAreas[_object] = _area;
+            else
+                navAreas.Remove(_object);
+        }
+
+        public void DeselectCurrentMapObject(Transform _object)
+        {
+            if (Selected == _object)
+                Selected = null;
+        }
+
         /// <summary>
         /// Returns false when nothing under the tap takes it.
         /// </summary>
@@ -24,7 +51,10 @@ namespace Mimenia.SDK
             if (view == null || view.Entity == null)
                 return false;
             var map = view.Entity.GetData<ComponentMapObjectData>();
-            return map != null && map.OnObjectSelect();
+            if (map == null || !map.OnObjectSelect())
+                return false;
+            instance.Selected = view.transform;
+            return true;
         }
     }
 }

@@ -24,7 +24,7 @@ namespace Mimenia.SDK
 
         public PlayerTasks Tasks { get; private set; }
 
-        public event Action<Player> OnLevelUp;
+        public static event Action<Player> OnLevelUp;
 
         public PlayerQuests Quests { get; private set; }
 

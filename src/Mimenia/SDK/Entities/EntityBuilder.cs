@@ -9,6 +9,14 @@ namespace Mimenia.SDK.Entities
 
         public EntityData Entity { get; private set; }
 
+        /// <summary>
+        /// True for a site that exists, as for engine objects.
+        /// </summary>
+        public static implicit operator bool(EntityBuilder _builder)
+        {
+            return _builder != null;
+        }
+
         protected override void Init()
         {
             base.Init();

@@ -17,9 +17,17 @@ namespace Mimenia.SDK.GUI
         }
 
         /// <summary>
+        /// Opens the window for the entity; a window that needs one overrides it and then calls Open().
+        /// </summary>
+        public virtual bool Open(EntityBase _entity)
+        {
+            return Open();
+        }
+
+        /// <summary>
         /// False when TryOpen refuses; an open window stays open.
         /// </summary>
-        public virtual bool Open(EntityBase _entity = null)
+        public bool Open()
         {
             if (IsOpened)
                 return true;

@@ -24,7 +24,7 @@ namespace Mimenia.SDK
 
         public PlayerTasks Tasks { get; private set; }
 
-        public event Action<Player> OnLevelUp;
+        public static event Action<Player> OnLevelUp;
 
         public PlayerQuests Quests { get; private set; }
 
@@ -187,7 +187,7 @@ namespace Mimenia.SDK
             {
                 { "level", level },
                 { "uid", UserId },
-                { "time", Clocks.time },
+                { "t", Clocks.time },
                 { "items", Items.Serialize() },
                 { "entities", Entities.Serialize() },
                 { "tasks", Tasks.Serialize() }
@@ -202,7 +202,7 @@ namespace Mimenia.SDK
             level = _data.Get("level", 1);
             UserId = _data.Get("uid", UserId ?? Guid.NewGuid().ToString("N"));
             loadTime = checkTime = Now;
-            savedTime = _data.ContainsKey("time") ? DateTimeOffset.FromUnixTimeSeconds(_data.Get("time", 0L)).LocalDateTime : loadTime;
+            savedTime = _data.ContainsKey("t") ? DateTimeOffset.FromUnixTimeSeconds(_data.Get("t", 0L)).LocalDateTime : loadTime;
             Items.Deserialize(_data.Get<JsonObject>("items"));
             Tasks.Deserialize(_data.Get<JsonArray>("tasks"));
             Entities.Deserialize(_data.Get<JsonArray>("entities"));

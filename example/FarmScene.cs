@@ -43,7 +43,6 @@ public static class FarmScene
     public static void Build()
     {
         var entities = EntityDatabase.instance;
-        QuestDatabase.Instance.Load(Scene.Read("Quests.json"));
 
         var building = Prefab("RepairView");
         building.AddComponent<BoxCollider>();

@@ -19,7 +19,7 @@ public class DebrisTests
         Assert.Equal("help_mermaid", SoaringText.instance.Message);
         Assert.False(rubbish.CanCollect());
 
-        player.Quests.QuestsStory.Begin(QuestDatabase.Instance[1]);
+        player.Quests.QuestsStory.Begin(QuestDatabase.Instance[4]);
         Assert.True(rubbish.CanCollect());
         Map.Tap(rubbish.ViewGameObject);
         Assert.Equal((195, 2), (player.Items.ItemCount(Coins), player.Items.ItemCount(Stone)));

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using DG.Tweening;
 using System;
 using Mimenia.SDK.GUI;
 using Mimenia.SDK.Entities;

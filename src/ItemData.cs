@@ -10,6 +10,11 @@ public class ItemData : DatabaseEntry
     public int Experience;
     public int Level = 1;
 
+    /// <summary>
+    /// Bits of the groups the item belongs to, as kinds of plant.
+    /// </summary>
+    public int TagMask;
+
     public new ItemCategory Category
     {
         get { return (ItemCategory) category; }

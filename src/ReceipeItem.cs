@@ -5,7 +5,6 @@ using Mimenia.SDK.GUI;
 using Mimenia.SDK.Entities;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using DG.Tweening;
 using Mimenia.SDK.Plugins;
 
 /// <summary>

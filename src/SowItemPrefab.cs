@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Mimenia.SDK.GUI;
 using Mimenia.SDK;
-using Mimenia.SDK.Drag;
 using Mimenia.SDK.Entities;
 using Mimenia.SDK.Items;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Mimenia.SDK;
-using Mimenia.SDK.Drag;
 using Mimenia.SDK.Entities;
 using Mimenia.SDK.GUI;
 using Mimenia.SDK.Items;

@@ -12,5 +12,6 @@ namespace Mimenia.SDK
         /// </summary>
         public static Color GoodColor = Color.white;
         public static Color BadColor = Color.red;
+        public static Color WarningColor = Color.yellow;
     }
 }

@@ -63,6 +63,20 @@ namespace Mimenia.SDK.Entities
             return new List<EntityBase>(entities);
         }
 
+        /// <summary>
+        /// The entities of the category whose first recipe makes an item of the same groups.
+        /// </summary>
+        public List<EntityBase> GetEntities(EntityCategory _category, int _tagMask)
+        {
+            return entities.FindAll(t =>
+            {
+                if (t.EntityData.Category != _category)
+                    return false;
+                var jobs = t.GetData<ComponentJobQueueData>();
+                return jobs != null && jobs.Settings.RecipeList.Count > 0 && jobs.Settings.RecipeList[0].Item.Data.TagMask == _tagMask;
+            });
+        }
+
         public List<T> GetEntities<T>() where T : class
         {
             var list = new List<T>();

@@ -98,7 +98,10 @@ public static class Scene
         Deliveries.Build();
 
         new GameObject("Player").AddComponent<Player>();
+        Hud.Build();
         Player.Current.Deserialize(JsonObject.FromJson(Read("Town.json")));
+        FarmScene.Build();
+        SceneExtend.Build(GUIManager.Instance, hill);
     }
 
     static void BuildWindows()

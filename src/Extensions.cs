@@ -45,6 +45,14 @@ public static class Extensions
         return index >= 0 && index < array.Length;
     }
 
+    /// <summary>
+    /// The index of the first element that matches, or -1.
+    /// </summary>
+    public static int IndexOf<T>(this List<T> _list, Predicate<T> _match)
+    {
+        return _list.FindIndex(_match);
+    }
+
     public static bool Contains<T>(this T[] array, T _item)
     {
         return Array.IndexOf(array, _item) >= 0;
@@ -70,6 +78,12 @@ public static class Extensions
     {
         if (a != null)
             a(_arg0, _arg1);
+    }
+
+    public static void Execute<T0, T1, T2>(this Action<T0, T1, T2> a, T0 _arg0, T1 _arg1, T2 _arg2)
+    {
+        if (a != null)
+            a(_arg0, _arg1, _arg2);
     }
 
     /// <summary>
@@ -114,9 +128,60 @@ public static class Extensions
     /// <summary>
     /// The collider's centre in world space.
     /// </summary>
+    /// <summary>
+    /// The x and z of a map position.
+    /// </summary>
+    public static Vector2 xz(this Vector3 _v)
+    {
+        return new Vector2(_v.x, _v.z);
+    }
+
+    /// <summary>
+    /// A point of the x-z plane with each coordinate between _min and _max times the scale's.
+    /// </summary>
+    public static Vector3 RandomXZ(this Vector3 _scale, float _min, float _max)
+    {
+        return new Vector3(UnityEngine.Random.Range(_min, _max) * _scale.x, 0, UnityEngine.Random.Range(_min, _max) * _scale.z);
+    }
+
+    public static Vector3 RandomXZ(this Vector2 _size, float _min, float _max)
+    {
+        return RandomXZ(new Vector3(_size.x, 0, _size.y), _min, _max);
+    }
+
     public static Vector3 GetPoint(this BoxCollider _collider)
     {
         return _collider.transform.TransformPoint(_collider.center);
+    }
+
+    /// <summary>
+    /// Runs the action after the given seconds, while the behaviour stays active.
+    /// </summary>
+    public static Coroutine CallTimeout(this MonoBehaviour _owner, Action _action, float _seconds)
+    {
+        return _owner.StartCoroutine(Timeout(_action, _seconds));
+    }
+
+    private static IEnumerator Timeout(Action _action, float _seconds)
+    {
+        yield return new WaitForSeconds(_seconds);
+        _action();
+    }
+
+    /// <summary>
+    /// Starts the routine in place of the one kept in _routine.
+    /// </summary>
+    public static void StartCoroutine(this MonoBehaviour _owner, IEnumerator _enumerator, ref Coroutine _routine)
+    {
+        _owner.StopCoroutine(ref _routine);
+        _routine = _owner.StartCoroutine(_enumerator);
+    }
+
+    public static void StopCoroutine(this MonoBehaviour _owner, ref Coroutine _routine)
+    {
+        if (_routine != null)
+            _owner.StopCoroutine(_routine);
+        _routine = null;
     }
 
     #endregion
@@ -178,16 +243,6 @@ public static class Extensions
         return _vector;
     }
 
-    /// <summary>
-    /// Stops the routine held in _routine, if any, and keeps the new one there.
-    /// </summary>
-    public static void StartCoroutine(this MonoBehaviour _owner, IEnumerator _enumerator, ref Coroutine _routine)
-    {
-        if (_routine != null)
-            _owner.StopCoroutine(_routine);
-        _routine = _owner.StartCoroutine(_enumerator);
-    }
-
     #endregion
 
     #region Conversion
@@ -196,6 +251,11 @@ public static class Extensions
     /// Converts a stored value to the type of the default: a long read as int, a string read as an
     /// enum; null gives the default.
     /// </summary>
+    public static T Cast<T>(this object _value)
+    {
+        return _value.Cast(default(T));
+    }
+
     public static T Cast<T>(this object _value, T _default)
     {
         if (_value is T)

@@ -1,5 +1,9 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Text.Json;
+using Mimenia.SDK.Tools;
+using UnityEngine;
 
 /// <summary>
 /// Localised strings by key, read from the language file; a missing key shows as itself.
@@ -15,6 +19,25 @@ public static class Language
             strings[pair.Key] = pair.Value;
     }
 
+    public static LanguageCode CurrentLanguage { get; private set; }
+
+    /// <summary>
+    /// Reads the language's file from the data folder: Language.json for English, Language_XX.json for the
+    /// others; the choice is kept in the preferences.
+    /// </summary>
+    public static void SwitchLanguage(LanguageCode _code)
+    {
+        string file = Path.Combine(AppContext.BaseDirectory, "Data", _code == LanguageCode.EN ? "Language.json" : "Language_" + _code + ".json");
+        if (!File.Exists(file))
+        {
+            Debug.LogWarning("No texts for " + _code);
+            return;
+        }
+        Load(File.ReadAllText(file));
+        CurrentLanguage = _code;
+        PlayerPrefs.SetString("language", _code.ToString());
+    }
+
     public static string Get(string _key)
     {
         string value;
@@ -22,10 +45,13 @@ public static class Language
     }
 
     /// <summary>
-    /// The string with {0}, {1}... filled from the values.
+    /// The string with {0}, {1}... replaced by the given arguments; others stay for a later Format.
     /// </summary>
-    public static string Get(string _key, params string[] _values)
+    public static string Get(string _key, params string[] _args)
     {
-        return string.Format(Get(_key), _values);
+        var text = Get(_key);
+        for (int i = 0; i < _args.Length; i++)
+            text = text.Replace("{" + i + "}", _args[i]);
+        return text;
     }
 }

@@ -1,29 +1,43 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Scales an object through four points in equal steps over the duration, then removes itself.
+/// Scales an object through a row of keys over a time, then leaves it at the end scale.
 /// </summary>
 public class TweenScaleMulti : MonoBehaviour
 {
-    private Vector3[] points;
     private float duration;
+    private Vector3 baseScale;
+    private Vector3[] keys;
     private float elapsed;
 
-    public static void Begin(GameObject _target, float _duration, Vector3 _from, Vector3 _second, Vector3 _third, Vector3 _to)
+    /// <summary>
+    /// Keys are multiplied by the base scale and spread evenly over the duration.
+    /// </summary>
+    public static TweenScaleMulti Begin(GameObject _target, float _duration, Vector3 _baseScale, params Vector3[] _keys)
     {
-        var tween = _target.AddComponent<TweenScaleMulti>();
-        tween.points = new[] { _from, _second, _third, _to };
+        var tween = _target.GetComponent<TweenScaleMulti>() ?? _target.AddComponent<TweenScaleMulti>();
         tween.duration = _duration;
-        _target.transform.localScale = _from;
+        tween.baseScale = _baseScale;
+        tween.keys = _keys;
+        tween.elapsed = 0;
+        tween.enabled = true;
+        tween.Apply(0);
+        return tween;
     }
 
     void Update()
     {
         elapsed += Time.deltaTime;
-        float t = Mathf.Clamp01(elapsed / duration) * (points.Length - 1);
-        int i = System.Math.Min((int) t, points.Length - 2);
-        transform.localScale = Vector3.Lerp(points[i], points[i + 1], t - i);
-        if (elapsed >= duration)
-            Destroy(this);
+        Apply(Mathf.Clamp01(elapsed / duration));
+        if (elapsed >= duration) enabled = false;
+    }
+
+    void Apply(float _t)
+    {
+        float pos = _t * (keys.Length - 1);
+        int i = Mathf.Min((int)pos, keys.Length - 2);
+        Vector3 key = keys.Length == 1 ? keys[0] : Vector3.Lerp(keys[i], keys[i + 1], pos - i);
+        transform.localScale = Vector3.Scale(baseScale, key);
     }
 }

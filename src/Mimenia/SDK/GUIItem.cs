@@ -7,7 +7,11 @@ namespace Mimenia.SDK
     /// </summary>
     public class GUIItem : MonoBehaviour
     {
-        public Color GoodColor = Color.white;
-        public Color BadColor = Color.red;
+        /// <summary>
+        /// Text colours for an amount that is enough and one that is short.
+        /// </summary>
+        public static Color GoodColor = Color.white;
+        public static Color BadColor = Color.red;
+        public static Color WarningColor = Color.yellow;
     }
 }

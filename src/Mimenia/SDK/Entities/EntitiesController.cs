@@ -42,6 +42,15 @@ namespace Mimenia.SDK.Entities
             entities.Remove(_entity);
         }
 
+        /// <summary>
+        /// Where the entity stands in the town as first laid out; this town has no such layout, so
+        /// every entity is saved.
+        /// </summary>
+        public static Vector3? GetDefaultPosition(int _id)
+        {
+            return null;
+        }
+
         public EntityBase Create(EntityData _data, Vector3 _position)
         {
             return EntityBase.Create(_data, _position, null, this);
@@ -52,6 +61,20 @@ namespace Mimenia.SDK.Entities
         public List<EntityBase> GetEntities()
         {
             return new List<EntityBase>(entities);
+        }
+
+        /// <summary>
+        /// The entities of the category whose first recipe makes an item of the same groups.
+        /// </summary>
+        public List<EntityBase> GetEntities(EntityCategory _category, int _tagMask)
+        {
+            return entities.FindAll(t =>
+            {
+                if (t.EntityData.Category != _category)
+                    return false;
+                var jobs = t.GetData<ComponentJobQueueData>();
+                return jobs != null && jobs.Settings.RecipeList.Count > 0 && jobs.Settings.RecipeList[0].Item.Data.TagMask == _tagMask;
+            });
         }
 
         public List<T> GetEntities<T>() where T : class
@@ -119,8 +142,11 @@ namespace Mimenia.SDK.Entities
         {
             Clear();
             Loading = true;
+            var loaded = new List<KeyValuePair<EntityBase, JsonObject>>();
             foreach (JsonObject saved in _data)
-                EntityBase.Create(EntityDatabase.instance[saved.Get("e", 0)], Vector3.zero, saved, this);
+                loaded.Add(new KeyValuePair<EntityBase, JsonObject>(EntityBase.Create(EntityDatabase.instance[saved.Get("e", 0)], Vector3.zero, saved, this), saved));
+            foreach (var pair in loaded)
+                pair.Key.AfterDeserialize(pair.Value);
             Loading = false;
             foreach (var entity in entities.ToArray())
                 entity.Start();

@@ -31,6 +31,19 @@ namespace Mimenia.SDK.Entities
 
         public bool IsDestroyed { get; private set; }
 
+        /// <summary>
+        /// The entity that holds this one, as a pen holds its animals.
+        /// </summary>
+        public EntityBase Parent { get; set; }
+
+        /// <summary>
+        /// The entry the entity was made from, whatever EntityData reports.
+        /// </summary>
+        public EntityData EntityDataActual
+        {
+            get { return entityData; }
+        }
+
         public virtual EntityData EntityData
         {
             get { return entityData; }
@@ -159,9 +172,25 @@ namespace Mimenia.SDK.Entities
 
         #region View
 
-        public MonoBehaviour ViewObject
+        /// <summary>
+        /// Setting null takes the view down.
+        /// </summary>
+        public EntityView ViewObject
         {
             get { return view; }
+            set
+            {
+                if (value == null)
+                    ViewObjectDestroy();
+            }
+        }
+
+        /// <summary>
+        /// Where bubbles over the building are shown: its view.
+        /// </summary>
+        public Transform BubbleNode
+        {
+            get { return ViewObjectTransform; }
         }
 
         public GameObject ViewGameObject
@@ -185,9 +214,19 @@ namespace Mimenia.SDK.Entities
             }
         }
 
+        /// <summary>
+        /// Setting it moves the view, or the entity's place while it has none.
+        /// </summary>
         public Vector3 ViewObjectWorldPosition
         {
             get { return view == null ? position : view.transform.position; }
+            set
+            {
+                if (view == null)
+                    position = value;
+                else
+                    view.transform.position = value;
+            }
         }
 
         public T GetViewComponentInChildren<T>()
@@ -210,6 +249,8 @@ namespace Mimenia.SDK.Entities
             if (view != null)
                 return;
             var viewObject = ViewObjectInstantiate(EntityData);
+            if (viewObject == null)
+                return;
             viewObject.name = EntityData.name + " #" + ID;
             viewObject.transform.position = position;
             view = viewObject.GetComponent<EntityView>();
@@ -270,6 +311,13 @@ namespace Mimenia.SDK.Entities
                 { "p", new JsonArray { position.x, position.y, position.z } },
                 { "c", components }
             };
+        }
+
+        /// <summary>
+        /// Runs once the whole town is loaded, so the entity can find the others it names.
+        /// </summary>
+        public virtual void AfterDeserialize(JsonObject _data)
+        {
         }
 
         public virtual void Deserialize(JsonObject _data)

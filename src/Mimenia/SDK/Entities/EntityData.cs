@@ -29,6 +29,11 @@ namespace Mimenia.SDK.Entities
         public List<ComponentSettingsBase> Settings = new List<ComponentSettingsBase>();
 
         /// <summary>
+        /// What building or finishing one costs; null when nothing.
+        /// </summary>
+        public EntityBuildData Build;
+
+        /// <summary>
         /// The behaviour's inspector values, set on each entity made of this entry.
         /// </summary>
         public JsonElement Values;
@@ -61,6 +66,27 @@ namespace Mimenia.SDK.Entities
             if (last == null)
                 result |= CanBuyResult.FailInsufficientLevel;
             return last;
+        }
+
+        public EntityBuildData GetPack(Player _player)
+        {
+            return Build;
+        }
+
+        /// <summary>
+        /// A named number of the entity's filter values, as T; an entry type reads it as that
+        /// entry's id.
+        /// </summary>
+        public T GetValue<T>(string _key, T _default)
+        {
+            var filter = GetSettings<ComponentFilterSettings>();
+            var values = filter == null ? null : filter.GetValue<FilterValuesLocalData>();
+            var value = values == null ? null : values.Values.Find(t => t.Key == _key);
+            if (value == null)
+                return _default;
+            if (typeof(DatabaseEntry).IsAssignableFrom(typeof(T)))
+                return (T) (object) Database.Find(typeof(T), (int) value.Number);
+            return (T) Convert.ChangeType(value.Number, typeof(T));
         }
 
         public T GetSettings<T>() where T : ComponentSettingsBase

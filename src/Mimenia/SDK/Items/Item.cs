@@ -17,14 +17,14 @@ namespace Mimenia.SDK.Items
         {
         }
 
-        public Item(ItemData _data, int _count) : this(_data.id, _count)
-        {
-        }
-
         public Item(int _id, int _count)
         {
             id = _id;
             Count = _count;
+        }
+
+        public Item(ItemData _data, int _count) : this(_data.id, _count)
+        {
         }
 
         public Item(JsonObject _data)

@@ -46,6 +46,11 @@ namespace Mimenia.SDK.Items
         public static event Action<Player, int, int, StatisticTag> ItemsUpdatedEventGlobal;
 
         /// <summary>
+        /// A store purchase was paid, by any player.
+        /// </summary>
+        public static Action<IAP.VirtualGood> OnGlobalPurchased;
+
+        /// <summary>
         /// A gain or loss to be shown flying from its object; held back between EffectDelayBegin and
         /// EffectDelayEnd.
         /// </summary>
@@ -177,6 +182,19 @@ namespace Mimenia.SDK.Items
             foreach (var item in _items)
                 AddItem(item.id, item.Count, _object, _tag, ProcessMethod.NoCheck, _display);
             return true;
+        }
+
+        /// <summary>
+        /// The storage too small to take these items, or null when they fit.
+        /// </summary>
+        public Storage GetStorageTight(int _id, int _count)
+        {
+            return CanAddItem(_id, _count) ? null : new Storage(this);
+        }
+
+        public Storage GetStorageTight(IList<Item> _items)
+        {
+            return CanAddItems(_items) ? null : new Storage(this);
         }
 
         #endregion

@@ -59,6 +59,7 @@ public class BoardTests
         board.GenerateTasks(false);
         Assert.Equal(6, board.Tasks.Length);
         Assert.DoesNotContain(null, board.Tasks);
+        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]

@@ -55,5 +55,6 @@ public class CaravanTests
         Map.Tap(station.Camelcade.gameObject);
         Assert.Equal(exp + requests.Sum(r => r.ExpReward), player.Items.ItemCount(Exp));
         Assert.All(station.GetRequests(), r => Assert.False(r.IsComplete));
+        Assert.Empty(Engine.Exceptions);
     }
 }

@@ -64,6 +64,7 @@ public class PortTests
         Engine.Advance(2.1f);
         Assert.NotSame(requests, port.GetRequests());
         Assert.All(port.GetRequests(), r => Assert.False(r.IsComplete));
+        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]

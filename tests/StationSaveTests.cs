@@ -58,5 +58,6 @@ public class StationSaveTests
         player.Deserialize(JsonObject.FromJson(saved.ToJson()));
         port = player.Entities.GetEntity<EntityPort>();
         Assert.Equal((1, 0), (port.SendCount, port.SendCountToday));
+        Assert.Empty(Engine.Exceptions);
     }
 }

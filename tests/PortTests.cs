@@ -76,6 +76,14 @@ public class PortTests
         Assert.Equal("wait_button", SoaringText.instance.Message);
         Assert.False(port.IsRepaired);
 
+        // Short of coins the repair sends to the coin bank and the port stays broken.
+        player.Items.RemoveItem(Coins, 160, null, Mimenia.SDK.Plugins.StatisticTag.GAME);
+        player.Quests.QuestsStory.Begin(QuestDatabase.Instance[3]);
+        Map.Tap(port.ViewGameObject);
+        Assert.True(GUIManager.Instance.GetWindow<UIBank>().IsOpened);
+        Assert.False(port.IsRepaired || port.IsRepairing);
+        player.Items.AddItem(Coins, 160, null, Mimenia.SDK.Plugins.StatisticTag.GAME);
+
         RepairPort(player);
         Assert.True(port.IsRepaired);
         Assert.Equal(150, player.Items.ItemCount(Coins));

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Mimenia.SDK;
 using Mimenia.SDK.Entities;
 using UnityEngine;
@@ -9,6 +10,29 @@ using UnityEngine;
 public class MapObject : MonoBehaviour
 {
     public BoxCollider Collider;
+
+    /// <summary>
+    /// Every map object in the scene.
+    /// </summary>
+    public static List<MapObject> objectList = new List<MapObject>();
+
+    /// <summary>
+    /// The ground it takes: its collider's box, or a unit box where it stands.
+    /// </summary>
+    public Bounds BoundingBox
+    {
+        get { return Collider != null ? new Bounds(Collider.GetPoint(), Collider.size) : new Bounds(transform.position, Vector3.one); }
+    }
+
+    void Awake()
+    {
+        objectList.Add(this);
+    }
+
+    void OnDestroy()
+    {
+        objectList.Remove(this);
+    }
 
     public void OnTap()
     {

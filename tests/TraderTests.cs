@@ -34,6 +34,8 @@ public class TraderTests
     static EntityTrader Open(out Player _player)
     {
         _player = Town.Start();
+        // The trader's wait runs on the wall clock, its window on the game clock: both read now.
+        Clocks.time = Clocks.ToTime(DateTime.UtcNow);
         _player.Items.AddItem(Coins, 300, null, StatisticTag.GAME);
         var trader = (EntityTrader) _player.Entities.GetEntity("trader");
         GUIManager.Instance.OpenWindow<UINewFestivalInterface>(trader);

@@ -17,5 +17,7 @@ namespace Mimenia.SDK
         /// The item's place in its GUIList.
         /// </summary>
         public int index { get; set; }
+
+        public static Color WarningColor = Color.yellow;
     }
 }

@@ -13,5 +13,13 @@ namespace Mimenia.SDK.Entities
         {
             get { return transform; }
         }
+
+        /// <summary>
+        /// The node that holds the view's art: its first child, or itself.
+        /// </summary>
+        public Transform ChildNode
+        {
+            get { return transform.childCount > 0 ? transform.GetChild(0) : transform; }
+        }
     }
 }

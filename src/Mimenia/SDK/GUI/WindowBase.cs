@@ -16,7 +16,10 @@ namespace Mimenia.SDK.GUI
         {
         }
 
-        public virtual bool Open(EntityBase _entity = null)
+        /// <summary>
+        /// Opens the window for the entity; a window that needs one overrides it and then calls Open().
+        /// </summary>
+        public virtual bool Open(EntityBase _entity)
         {
             return Open();
         }

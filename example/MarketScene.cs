@@ -141,6 +141,8 @@ public static class MarketScene
         var gui = GUIManager.Instance;
         var trader = (EntityTrader) player.Entities.GetEntity("trader");
         player.Items.AddItem(1, 200, null, Mimenia.SDK.Plugins.StatisticTag.GAME);
+        // The trader's wait runs on the wall clock, its window on the game clock: both read now.
+        Clocks.time = Clocks.ToTime(DateTime.UtcNow);
         var window = gui.OpenWindow<UINewFestivalInterface>(trader);
         Engine.Step();
         Console.WriteLine("== trader, buy tab: " + string.Join(", ", trader.Items.ConvertAll(i => i + " for " + trader.GetBuyPrice(i).Count)) + "; " + Held(1));

@@ -223,7 +223,7 @@ public class TraderTests
         // A save with stock but no repaired mark (an older one) loads as repaired, with ten gems.
         var save = player.Serialize();
         foreach (JsonObject entity in save.Get<JsonArray>("entities"))
-            if (entity.Get("e", 0) == 30)
+            if (entity.Get("e", 0) == trader.EntityData.id)
                 entity.Remove("r");
         int gems = player.Items.ItemCount(Gems);
         player.Deserialize(save);

@@ -69,6 +69,9 @@ public static class FarmScene
         town.Create(entities["shed"], new Vector3(12, 0, 14));
         town.Create(entities["pen"], new Vector3(16, 0, 10));
         town.Create(entities["sea_rubbish"], new Vector3(18, 0, 18));
+        // Drags find the producers by their boxes.
+        foreach (var name in new[] { "field", "mill" })
+            town.GetEntity(name).ViewGameObject.AddComponent<BoxCollider>();
     }
 
     /// <summary>
@@ -119,7 +122,29 @@ public static class FarmScene
         Scene.Wire(progress, "timerText", Child<Text>(progress.gameObject, "Timer"));
         Scene.Wire(progress, "icon", Child<Image>(progress.gameObject, "Icon"));
 
-        BuildTaskPanel(_gui);
+        var taskPanel = BuildTaskPanel(_gui);
+        Feed<SowOrHarwestInterface>(_gui, taskPanel);
+        Feed<UIPlantsInterface>(_gui, null);
+        Feed<UIClearableObject>(_gui, null);
+
+        var hint = Child<UIReceipeHint>(_gui, "UIReceipeHint", false);
+        Scene.Wire(hint, "nameText", Child<Text>(hint.gameObject, "Name"));
+        Scene.Wire(hint, "timeText", Child<Text>(hint.gameObject, "Time"));
+        Scene.Wire(hint, "componentsList", ItemList(hint.gameObject, "Components"));
+
+        if (Camera.main == null)
+            new GameObject("Main Camera").AddComponent<Camera>();
+        // The drag icons move over the HUD's canvas.
+        if (UIMainInterface.MainInterface == null)
+        {
+            var canvas = new GameObject("Canvas");
+            canvas.AddComponent<RectTransform>();
+            canvas.AddComponent<Canvas>();
+            var hud = new GameObject("MainInterface");
+            hud.SetActive(false);
+            hud.transform.SetParent(canvas.transform, false);
+            UIMainInterface.MainInterface = hud.AddComponent<UIMainInterface>();
+        }
 
         var boat = Child<UIRepairBoatInterface>(_gui, "UIRepairBoatInterface", false);
         Scene.Wire(boat, "closeButton", Child<Button>(boat.gameObject, "Close"));
@@ -127,6 +152,41 @@ public static class FarmScene
         Scene.Wire(boat, "needsPrefab", ItemList(boat.gameObject, "Needs"));
         Scene.Wire(boat, "questionText", Child<Text>(boat.gameObject, "Question"));
         Scene.Wire(boat, "titleText", Child<Text>(boat.gameObject, "Title"));
+    }
+
+    /// <summary>
+    /// A recipe icon, wired while inactive so its Awake finds its parts.
+    /// </summary>
+    static ReceipeItem RecipeItem(GameObject _parent, string _name)
+    {
+        var item = Child<ReceipeItem>(_parent, _name, false);
+        var go = item.gameObject;
+        item.image = Child<Image>(go, "Icon");
+        item.countText = Child<Text>(go, "Count");
+        Scene.Wire(item, "bg", Child<Image>(go, "Bg"));
+        Scene.Wire(item, "myTransform", item.transform);
+        Scene.Wire(item, "needLevelText", Child<Text>(go, "NeedLevel"));
+        Scene.Wire(item, "lockImage", Child<Image>(go, "Lock"));
+        Scene.Wire(item, "decor", new GameObject("Decor"));
+        ((GameObject) typeof(ReceipeItem).GetField("decor", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(item)).transform.SetParent(go.transform, false);
+        Scene.Wire(item, "sowItemAnim", go.AddComponent<Animator>());
+        return item;
+    }
+
+    static T Feed<T>(GameObject _gui, TaskPanel _taskPanel) where T : UIFeedBase
+    {
+        var feed = Child<T>(_gui, typeof(T).Name, false);
+        var panel = new GameObject("Panel");
+        panel.transform.SetParent(feed.transform, false);
+        Scene.Wire(feed, "panel", panel);
+        var list = Child<GUIList>(panel, "Receipes");
+        list.template = RecipeItem(list.gameObject, "Receipe");
+        Scene.Wire(feed, "RecieptItems", list);
+        var harvest = RecipeItem(panel, "Harvest");
+        harvest.gameObject.SetActive(true);
+        Scene.Wire(feed, "harvestItem", harvest);
+        Scene.Wire(feed, "taskPanel", _taskPanel);
+        return feed;
     }
 
     static TaskPanel BuildTaskPanel(GameObject _parent)

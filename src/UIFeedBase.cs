@@ -26,6 +26,7 @@ public class UIFeedBase : WindowBase
     public int lastZoom { get; set; } = -1;
 
     private int dragId;
+    private bool queueAdding;
     private Vector3 lastPointer;
 
     #region Open and close
@@ -68,7 +69,9 @@ public class UIFeedBase : WindowBase
         IsDragging = false;
         UIEventManager.onReciepeDragStart -= ReciepeDragStart;
         UIEventManager.onReciepeDragEnd -= ReciepeDragEnd;
-        if (taskPanel != null) taskPanel.Close();
+        // The queue shown for a recipe that couldn't be paid stays after the drag closes the window.
+        if (taskPanel != null && !queueAdding) taskPanel.Close();
+        queueAdding = false;
         targets = null;
     }
 
@@ -120,6 +123,7 @@ public class UIFeedBase : WindowBase
     public void StartQueueAdd(EntityBase _entity, Sprite _icon)
     {
         if (taskPanel == null) return;
+        queueAdding = true;
         taskPanel.Open();
         taskPanel.Init(_entity.GetData<ComponentJobQueueData>());
     }

@@ -3,6 +3,7 @@ using Mimenia.SDK.Entities;
 using Mimenia.SDK.GUI;
 using Mimenia.SDK.Plugins;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -40,5 +41,59 @@ public class ProductionTests
         buy.onClick.Invoke();
         Assert.Equal(3, jobs.GetQueueSlots());
         Assert.True(GUIManager.Instance.GetWindow<UIBank>().IsOpened);
+    }
+
+    /// <summary>
+    /// Presses the item, drags it over the objects at the given points, a frame each, and lets go.
+    /// </summary>
+    public static void Drag(DragItemPrefab _item, params Vector3[] _points)
+    {
+        var press = new PointerEventData { position = new Vector2(0, 0), pressPosition = new Vector2(0, 0) };
+        Input.mousePosition = new Vector3(-500, 0, -500);
+        _item.OnPointerDown(press);
+        _item.OnBeginDrag(press);
+        foreach (var point in _points)
+        {
+            Input.mousePosition = point;
+            _item.OnDrag(press);
+            Engine.Step();
+        }
+        _item.OnEndDrag(new PointerEventData { position = new Vector2(200, 0), pressPosition = new Vector2(0, 0) });
+    }
+
+    [Fact]
+    public void RecipeDraggedOntoTheProducerIsPaidAndQueuedAndTheBasketClaims()
+    {
+        var player = Town.Start();
+        var mill = player.Entities.GetEntity("mill");
+        var jobs = mill.GetData<ComponentJobQueueData>();
+        var at = mill.ViewObjectWorldPosition;
+        var feed = GUIManager.Instance.OpenWindow<SowOrHarwestInterface>(mill);
+        var flour = (ReceipeItem) ((GUIList) feed.Get("RecieptItems")).getElement(0, false);
+        Assert.Equal(Flour, flour.ItemId);
+
+        // Each move over the mill queues one more, up to the slots and one: three, for six wheat.
+        Drag(flour, at, at + Vector3.right * 0.1f, at, at + Vector3.right * 0.1f);
+        Assert.Equal((3, 0), (jobs.GetJobs().Count, player.Items.ItemCount(4)));
+        Assert.False(feed.IsOpened);
+
+        Engine.Advance(31f);
+        feed.Open(mill);
+        Drag((ReceipeItem) feed.Get("harvestItem"), at);
+        Assert.Equal((1, 0), (player.Items.ItemCount(Flour), jobs.GetDrop().Length));
+
+        // Out of wheat: the drop shows the queue to buy a slot instead.
+        feed.Open(mill);
+        Drag(flour, at);
+        Assert.Equal(2, jobs.GetJobs().Count);
+        Assert.True(GUIManager.Instance.GetComponentInChildren<TaskPanel>(true).gameObject.activeSelf);
+
+        // A full storage takes nothing and offers to extend it.
+        Engine.Advance(30f);
+        player.Items.StorageSize = player.Items.StorageUsed;
+        feed.Open(mill);
+        Drag((ReceipeItem) feed.Get("harvestItem"), at);
+        Assert.Equal(1, jobs.GetDrop().Length);
+        Assert.True(GUIManager.Instance.GetWindow<UIExtendStorageInterface>().IsOpened);
     }
 }

@@ -53,6 +53,10 @@ public static class FarmScene
         entities["cottage"].prefab = building;
         entities["shed"].prefab = building;
         entities["sea_rubbish"].prefab = Prefab("RubbishView");
+        var bush = Prefab("BushView");
+        bush.AddComponent<BoxCollider>();
+        entities["berry_bush"].prefab = bush;
+        entities["rubble"].prefab = Rubble();
 
         var tent = Prefab("TentView");
         var tentGenerator = tent.AddComponent<TentGenerator>();
@@ -69,6 +73,9 @@ public static class FarmScene
         town.Create(entities["shed"], new Vector3(12, 0, 14));
         town.Create(entities["pen"], new Vector3(16, 0, 10));
         town.Create(entities["sea_rubbish"], new Vector3(18, 0, 18));
+        town.Create(entities["berry_bush"], new Vector3(2, 0, 8));
+        town.Create(entities["berry_bush"], new Vector3(4, 0, 8));
+        town.Create(entities["rubble"], new Vector3(8, 0, 18));
         // Drags find the producers by their boxes.
         foreach (var name in new[] { "field", "mill" })
             town.GetEntity(name).ViewGameObject.AddComponent<BoxCollider>();
@@ -106,6 +113,28 @@ public static class FarmScene
         look.ScalingNode = look.transform;
         Scene.Wire(look, "animator", look.gameObject.AddComponent<Animator>());
         _entities["cow"].prefab = cow;
+    }
+
+    /// <summary>
+    /// A heap of three pieces, each with its box and animator, wired while inactive.
+    /// </summary>
+    static GameObject Rubble()
+    {
+        var heap = Prefab("RubbleView");
+        heap.SetActive(false);
+        var pieces = new ClearableObjectItem[3];
+        for (int i = 0; i < pieces.Length; i++)
+        {
+            var piece = new GameObject("Piece" + i);
+            piece.transform.SetParent(heap.transform, false);
+            piece.transform.localPosition = new Vector3(i - 1, 0, 0);
+            pieces[i] = piece.AddComponent<ClearableObjectItem>();
+            pieces[i].Collider = piece.AddComponent<BoxCollider>();
+            Scene.Wire(pieces[i], "anims", piece.AddComponent<Animator>());
+        }
+        heap.AddComponent<ClearableObject>().Items = pieces;
+        heap.SetActive(true);
+        return heap;
     }
 
     static void BuildWindows(GameObject _gui)

@@ -306,7 +306,7 @@ namespace Mimenia.SDK.Entities
             }
             return new JsonObject
             {
-                { "e", EntityData.id },
+                { "e", entityData.id },
                 { "id", ID },
                 { "p", new JsonArray { position.x, position.y, position.z } },
                 { "c", components }

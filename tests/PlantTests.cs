@@ -1,0 +1,42 @@
+using System.Linq;
+using Mimenia.SDK;
+using Mimenia.SDK.Entities;
+using Mimenia.SDK.GUI;
+using Mimenia.SDK.Plugins;
+using UnityEngine;
+using Xunit;
+
+public class PlantTests
+{
+    const int Gems = 2, Berries = 9, Water = 10;
+
+    [Fact]
+    public void DeadPlantIsRevivedByItsItemBoughtWhenShort()
+    {
+        var player = Town.Start();
+        var bush = (EntityPlant) player.Entities.GetEntity("berry_bush");
+        var jobs = bush.GetData<ComponentJobQueueData>();
+        Engine.Advance(41f);
+        Assert.True(jobs.ClaimDropAll());
+        Assert.True(bush.IsDead);
+        Assert.Equal(3, player.Items.ItemCount(Berries));
+
+        // No water: the drop buys it with gems and the plant grows again.
+        var window = GUIManager.Instance.OpenWindow<UIPlantsInterface>(bush);
+        var water = (ReceipeItem) ((GUIList) window.Get("RecieptItems")).getElement(0, false);
+        Assert.Equal(Water, water.ItemId);
+        ProductionTests.Drag(water, bush.ViewObjectWorldPosition);
+        GUIManager.Instance.GetWindow<UINeedResourcesInterface>().Accept();
+        Assert.False(bush.IsDead);
+        Assert.True(jobs.GotJob());
+        Assert.Equal(19, player.Items.ItemCount(Gems));
+
+        // With water held it is taken instead.
+        Engine.Advance(41f);
+        jobs.ClaimDropAll();
+        player.Items.AddItem(Water, 1, null, StatisticTag.WATER);
+        GUIManager.Instance.OpenWindow<UIPlantsInterface>(bush);
+        ProductionTests.Drag(water, bush.ViewObjectWorldPosition);
+        Assert.Equal((false, 0, 19), (bush.IsDead, player.Items.ItemCount(Water), player.Items.ItemCount(Gems)));
+    }
+}

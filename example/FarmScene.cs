@@ -5,6 +5,7 @@ using Mimenia.SDK.Entities;
 using Mimenia.SDK.GUI;
 using Mimenia.SDK.Items;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
@@ -258,6 +259,83 @@ public static class FarmScene
         Engine.Advance(1.5f);
         Console.WriteLine("cottage finished: repaired " + cottage.IsRepaired + ", producing "
             + cottage.GetData<ComponentJobQueueData>().GetCurrentJob().AsItem.name + ", items " + Items(player));
+    }
+
+    /// <summary>
+    /// Presses the item, drags it over the objects at the given points, a frame each, and lets go.
+    /// </summary>
+    public static void Drag(DragItemPrefab _item, params Vector3[] _points)
+    {
+        var press = new PointerEventData { position = new Vector2(0, 0), pressPosition = new Vector2(0, 0) };
+        Input.mousePosition = new Vector3(-500, 0, -500);
+        _item.OnPointerDown(press);
+        _item.OnBeginDrag(press);
+        foreach (var point in _points)
+        {
+            Input.mousePosition = point;
+            _item.OnDrag(press);
+            Engine.Step();
+        }
+        _item.OnEndDrag(new PointerEventData { position = new Vector2(200, 0), pressPosition = new Vector2(0, 0) });
+    }
+
+    /// <summary>
+    /// The other jobs: a recipe dragged onto the mill and the basket, a speed-up, a plant revived,
+    /// the rubble cleared and a cow fed and milked.
+    /// </summary>
+    public static void RunFarm()
+    {
+        var player = Player.Current;
+        var gui = GUIManager.Instance;
+        var mill = player.Entities.GetEntity("mill");
+        var jobs = mill.GetData<ComponentJobQueueData>();
+        var at = mill.ViewObjectWorldPosition;
+        var feed = gui.OpenWindow<SowOrHarwestInterface>(mill);
+        Drag((DragItemPrefab) ((GUIList) Get(feed, "RecieptItems")).getElement(0, false), at, at + Vector3.right * 0.1f);
+        Console.WriteLine("mill: queued " + jobs.GetJobs().Count + ", items " + Items(player));
+        var panel = gui.GetComponentInChildren<TaskPanel>(true);
+        panel.Open();
+        panel.Init(jobs);
+        panel.SpeedUpButton.onClick.Invoke();
+        feed.Open(mill);
+        Drag((DragItemPrefab) Get(feed, "harvestItem"), at);
+        Console.WriteLine("mill sped up and harvested: queued " + jobs.GetJobs().Count + ", items " + Items(player));
+
+        var bush = (EntityPlant) player.Entities.GetEntity("berry_bush");
+        bush.GetData<ComponentJobQueueData>().ClaimDropAll();
+        var plants = gui.OpenWindow<UIPlantsInterface>(bush);
+        Drag((DragItemPrefab) ((GUIList) Get(plants, "RecieptItems")).getElement(0, false), bush.ViewObjectWorldPosition);
+        gui.GetWindow<UINeedResourcesInterface>().Accept();
+        Console.WriteLine("berry bush picked, withered and watered: dead " + bush.IsDead + ", items " + Items(player));
+
+        var rubble = player.Entities.GetEntities<EntityClearable>()[0];
+        var tool = (DragItemPrefab) Get(gui.OpenWindow<UIClearableObject>(rubble), "harvestItem");
+        var points = new System.Collections.Generic.List<Vector3>();
+        foreach (var piece in rubble.GetViewComponent<ClearableObject>().Items)
+            for (int i = 0; i < 40; i++)
+                points.Add(piece.transform.position + Vector3.right * (i % 2) * 0.01f);
+        Drag(tool, points.ToArray());
+        Console.WriteLine("rubble cleared: in town " + player.Entities.All.Contains(rubble) + ", items " + Items(player));
+
+        var cow = ((EntityYard) player.Entities.GetEntity("pen")).Units[0];
+        var milking = cow.GetData<ComponentJobQueueData>();
+        player.Items.AddItem(13, 1, null, Mimenia.SDK.Plugins.StatisticTag.JOB);
+        player.Items.RemoveItems(milking.Settings.RecipeList[0].Components, null, Mimenia.SDK.Plugins.StatisticTag.JOB);
+        milking.AddJob(milking.Settings.RecipeList[0]);
+        Engine.Advance(21f);
+        milking.ClaimDropAll();
+        Console.WriteLine("cow fed and milked: items " + Items(player));
+    }
+
+    static object Get(object _target, string _field)
+    {
+        for (var t = _target.GetType(); t != null; t = t.BaseType)
+        {
+            var field = t.GetField(_field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+            if (field != null)
+                return field.GetValue(_target);
+        }
+        return null;
     }
 
     static string Items(Player _player)

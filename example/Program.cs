@@ -46,8 +46,9 @@ public static class Program
         Console.WriteLine("order: " + string.Join(", ", order.tasks.ConvertAll(t => t.Item.ToString()))
             + " for " + string.Join(", ", order.rewards.ConvertAll(r => r.Item.ToString())));
         PrintTown("after a day");
-        FarmScene.Run();
         Extend();
+        FarmScene.Run();
+        FarmScene.RunFarm();
     }
 
     /// <summary>

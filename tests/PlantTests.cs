@@ -25,7 +25,7 @@ public class PlantTests
         var window = GUIManager.Instance.OpenWindow<UIPlantsInterface>(bush);
         var water = (ReceipeItem) ((GUIList) window.Get("RecieptItems")).getElement(0, false);
         Assert.Equal(Water, water.ItemId);
-        ProductionTests.Drag(water, bush.ViewObjectWorldPosition);
+        FarmScene.Drag(water, bush.ViewObjectWorldPosition);
         GUIManager.Instance.GetWindow<UINeedResourcesInterface>().Accept();
         Assert.False(bush.IsDead);
         Assert.True(jobs.GotJob());
@@ -36,7 +36,7 @@ public class PlantTests
         jobs.ClaimDropAll();
         player.Items.AddItem(Water, 1, null, StatisticTag.WATER);
         GUIManager.Instance.OpenWindow<UIPlantsInterface>(bush);
-        ProductionTests.Drag(water, bush.ViewObjectWorldPosition);
+        FarmScene.Drag(water, bush.ViewObjectWorldPosition);
         Assert.Equal((false, 0, 19), (bush.IsDead, player.Items.ItemCount(Water), player.Items.ItemCount(Gems)));
     }
 }

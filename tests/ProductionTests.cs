@@ -43,24 +43,6 @@ public class ProductionTests
         Assert.True(GUIManager.Instance.GetWindow<UIBank>().IsOpened);
     }
 
-    /// <summary>
-    /// Presses the item, drags it over the objects at the given points, a frame each, and lets go.
-    /// </summary>
-    public static void Drag(DragItemPrefab _item, params Vector3[] _points)
-    {
-        var press = new PointerEventData { position = new Vector2(0, 0), pressPosition = new Vector2(0, 0) };
-        Input.mousePosition = new Vector3(-500, 0, -500);
-        _item.OnPointerDown(press);
-        _item.OnBeginDrag(press);
-        foreach (var point in _points)
-        {
-            Input.mousePosition = point;
-            _item.OnDrag(press);
-            Engine.Step();
-        }
-        _item.OnEndDrag(new PointerEventData { position = new Vector2(200, 0), pressPosition = new Vector2(0, 0) });
-    }
-
     [Fact]
     public void RecipeDraggedOntoTheProducerIsPaidAndQueuedAndTheBasketClaims()
     {
@@ -73,18 +55,18 @@ public class ProductionTests
         Assert.Equal(Flour, flour.ItemId);
 
         // Each move over the mill queues one more, up to the slots and one: three, for six wheat.
-        Drag(flour, at, at + Vector3.right * 0.1f, at, at + Vector3.right * 0.1f);
+        FarmScene.Drag(flour, at, at + Vector3.right * 0.1f, at, at + Vector3.right * 0.1f);
         Assert.Equal((3, 0), (jobs.GetJobs().Count, player.Items.ItemCount(4)));
         Assert.False(feed.IsOpened);
 
         Engine.Advance(31f);
         feed.Open(mill);
-        Drag((ReceipeItem) feed.Get("harvestItem"), at);
+        FarmScene.Drag((ReceipeItem) feed.Get("harvestItem"), at);
         Assert.Equal((1, 0), (player.Items.ItemCount(Flour), jobs.GetDrop().Length));
 
         // Out of wheat: the drop shows the queue to buy a slot instead.
         feed.Open(mill);
-        Drag(flour, at);
+        FarmScene.Drag(flour, at);
         Assert.Equal(2, jobs.GetJobs().Count);
         Assert.True(GUIManager.Instance.GetComponentInChildren<TaskPanel>(true).gameObject.activeSelf);
 
@@ -92,7 +74,7 @@ public class ProductionTests
         Engine.Advance(30f);
         player.Items.StorageSize = player.Items.StorageUsed;
         feed.Open(mill);
-        Drag((ReceipeItem) feed.Get("harvestItem"), at);
+        FarmScene.Drag((ReceipeItem) feed.Get("harvestItem"), at);
         Assert.Equal(1, jobs.GetDrop().Length);
         Assert.True(GUIManager.Instance.GetWindow<UIExtendStorageInterface>().IsOpened);
     }

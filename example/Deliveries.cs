@@ -74,7 +74,11 @@ public static class Deliveries
         entities["port"].prefab = PortPrefab(prefabs);
         entities["caravan_station"].prefab = CaravanPrefab(prefabs);
         entities["order_board"].prefab = BoardPrefab(prefabs);
-        entities["mermaid"].GetSettings<ComponentFilterSettings>().GetValue<FilterDatabaseLocalData>().entries.Add(TaskDatabase.instance[13]);
+        entities["mermaid"].prefab = MermaidPrefab(prefabs);
+        var mermaidFilter = entities["mermaid"].GetSettings<ComponentFilterSettings>();
+        mermaidFilter.GetValue<FilterDatabaseLocalData>().entries.Add(TaskDatabase.instance[13]);
+        mermaidFilter.GetValue<FilterValuesLocalData>().Objects.Add(new FilterValuesLocalData.ObjectValue
+            { Key = "skel", Object = ScriptableObject.CreateInstance<SkeletonDataAsset>() });
         BuildWindows();
     }
 
@@ -163,6 +167,17 @@ public static class Deliveries
         return root;
     }
 
+    static GameObject MermaidPrefab(GameObject _prefabs)
+    {
+        var root = Node(_prefabs, "MermaidView");
+        Scene.Wire(root.AddComponent<UnitAppearance>(), "animator", root.AddComponent<Animator>());
+        root.AddComponent<SkeletonHandle>().Skeleton = root.AddComponent<SkeletonAnimation>();
+        root.AddComponent<BoxCollider>();
+        root.AddComponent<ClickerObject>();
+        Node(root, "Tail").AddComponent<Billboard>();
+        return root;
+    }
+
     static void BuildWindows()
     {
         var gui = GUIManager.Instance.gameObject;
@@ -178,5 +193,15 @@ public static class Deliveries
         row.countText = Child<Text>(row.gameObject, "Count");
         list.template = row;
         Scene.Wire(speedUp, "rewardItems", list);
+
+        var feed = Child<UIFeedMermaid>(gui, "UIFeedMermaid", false);
+        var item = Child<DragItemPrefab>(feed.gameObject, "Item", false);
+        item.image = Child<Image>(item.gameObject, "Icon");
+        item.countText = Child<Text>(item.gameObject, "Count");
+        Scene.Wire(item, "bg", Child<Image>(item.gameObject, "Bg"));
+        Scene.Wire(item, "myTransform", item.transform);
+        Scene.Wire(feed, "item", item);
+        Scene.Wire(feed, "waitButton", Child<Button>(feed.gameObject, "Wait"));
+        feed.mobParent = Node(Node(feed.gameObject, "Stage"), "Mob");
     }
 }

@@ -208,8 +208,14 @@ public static class Program
         Console.WriteLine("board: completed " + order.tasks.ConvertAll(t => t.Item.ToString()).Aggregate((a, b) => a + " and " + b)
             + ", rejected one (slot waits " + (board.Tasks[1].time - Clocks.time) + " s), griffon away: " + !board.IsAvailable);
         var quest = Deliveries.Mermaid.Quest;
-        Deliveries.Mermaid.CompleteQuest();
-        Console.WriteLine("mermaid: " + quest.tasks[0].Item + " delivered, next asks " + Deliveries.Mermaid.Quest.tasks[0].Item);
+        var feed = GUIManager.Instance.OpenWindow<UIFeedMermaid>(Deliveries.Mermaid);
+        var item = (DragItemPrefab) Field(feed, "item");
+        var pointer = new PointerEventData { pressPosition = new Vector2(0, 0), position = new Vector2(300, 300) };
+        item.OnPointerDown(pointer);
+        item.OnBeginDrag(pointer);
+        Input.mousePosition = pointer.position;
+        item.OnEndDrag(pointer);
+        Console.WriteLine("mermaid: " + quest.tasks[0].Item + " dragged to her, window open " + feed.IsOpened + ", next asks " + Deliveries.Mermaid.Quest.tasks[0].Item);
         Console.WriteLine("desk icons: " + string.Join(", ", Array.ConvertAll(Deliveries.Desk.Icons, i => i.sprite == Deliveries.Desk.IconReady ? "ready" : i.sprite == null ? "none" : "active")));
         PrintTown("deliveries");
     }

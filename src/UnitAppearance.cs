@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -32,5 +33,25 @@ public class UnitAppearance : MonoBehaviour
     public float CurrentAnimationTime()
     {
         return animator.GetCurrentAnimatorStateInfo(0).length;
+    }
+
+    /// <summary>
+    /// Plays the unit's idle animation over and over on _owner's coroutines, in place of the loop
+    /// held in _routine.
+    /// </summary>
+    public static void StartAnimationLoop(UnitAppearance _unit, MonoBehaviour _owner, ref Coroutine _routine)
+    {
+        if (_routine != null)
+            _owner.StopCoroutine(_routine);
+        _routine = _unit != null ? _owner.StartCoroutine(_unit.AnimationLoop()) : null;
+    }
+
+    private IEnumerator AnimationLoop()
+    {
+        while (true)
+        {
+            animator.Play(AnimationState.Idle.ToString());
+            yield return new WaitForSeconds(Mathf.Max(CurrentAnimationTime(), 1f));
+        }
     }
 }

@@ -1,14 +1,27 @@
 using System.Linq;
 using Mimenia.SDK;
+using Mimenia.SDK.GUI;
 using Mimenia.SDK.Quests;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 using static Stations;
 
 public class QuestGiverTests
 {
+    static void Drag(DragItemPrefab _item, Vector2 _to)
+    {
+        var pointer = new PointerEventData { pressPosition = Input.mousePosition, position = Input.mousePosition };
+        _item.OnPointerDown(pointer);
+        _item.OnBeginDrag(pointer);
+        Input.mousePosition = _to;
+        pointer.position = _to;
+        _item.OnDrag(pointer);
+        _item.OnEndDrag(pointer);
+    }
+
     [Fact]
-    public void TheMermaidHoldsAQuestOfHerTaskAndOffersTheNextOnCompletion()
+    public void TheMermaidsWindowTakesADraggedItemForHerQuestAndSheOffersTheNext()
     {
         var player = Stations.Start();
         var mermaid = Deliveries.Mermaid;
@@ -16,14 +29,27 @@ public class QuestGiverTests
         Assert.Equal("mermaid_order", mermaid.Generator.name);
         Assert.Equal(new[] { Fish }, quest.tasks.Select(t => t.itemID));
         Assert.Contains(quest, player.Tasks.Active);
+        Assert.True(mermaid.ViewGameObject.GetComponent<SkeletonAnimation>().valid);
+
+        var window = GUIManager.Instance.OpenWindow<UIFeedMermaid>(mermaid);
+        var item = (DragItemPrefab) window.Get("item");
+        Assert.Equal("0/2", item.countText.text);
+        GiveGoods(player, 2);
+
+        // A drag that ends where it began is no drop.
+        Drag(item, Input.mousePosition);
+        Assert.True(window.IsOpened);
 
         int coins = player.Items.ItemCount(Coins), exp = player.Items.ItemCount(Exp);
-        mermaid.CompleteQuest();
+        Drag(item, new Vector2(300, 300));
+        Assert.False(window.IsOpened);
+        Assert.Equal(0, player.Items.ItemCount(Fish));
         Assert.Equal(coins + quest.rewards[0].itemCount, player.Items.ItemCount(Coins));
         Assert.Equal(exp + quest.rewards[1].itemCount, player.Items.ItemCount(Exp));
         Assert.DoesNotContain(quest, player.Tasks.Active);
         Assert.NotNull(mermaid.Quest);
         Assert.NotSame(quest, mermaid.Quest);
+        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]

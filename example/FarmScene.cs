@@ -302,11 +302,10 @@ public static class FarmScene
         Console.WriteLine("mill sped up and harvested: queued " + jobs.GetJobs().Count + ", items " + Items(player));
 
         var bush = (EntityPlant) player.Entities.GetEntity("berry_bush");
-        bush.GetData<ComponentJobQueueData>().ClaimDropAll();
         var plants = gui.OpenWindow<UIPlantsInterface>(bush);
         Drag((DragItemPrefab) ((GUIList) Get(plants, "RecieptItems")).getElement(0, false), bush.ViewObjectWorldPosition);
         gui.GetWindow<UINeedResourcesInterface>().Accept();
-        Console.WriteLine("berry bush picked, withered and watered: dead " + bush.IsDead + ", items " + Items(player));
+        Console.WriteLine("withered berry bush watered: dead " + bush.IsDead + ", items " + Items(player));
 
         var rubble = player.Entities.GetEntities<EntityClearable>()[0];
         var tool = (DragItemPrefab) Get(gui.OpenWindow<UIClearableObject>(rubble), "harvestItem");

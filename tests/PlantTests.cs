@@ -16,10 +16,8 @@ public class PlantTests
         var player = Town.Start();
         var bush = (EntityPlant) player.Entities.GetEntity("berry_bush");
         var jobs = bush.GetData<ComponentJobQueueData>();
-        Engine.Advance(41f);
-        Assert.True(jobs.ClaimDropAll());
         Assert.True(bush.IsDead);
-        Assert.Equal(3, player.Items.ItemCount(Berries));
+        Assert.False(jobs.GotJob());
 
         // No water: the drop buys it with gems and the plant grows again.
         var window = GUIManager.Instance.OpenWindow<UIPlantsInterface>(bush);
@@ -31,9 +29,10 @@ public class PlantTests
         Assert.True(jobs.GotJob());
         Assert.Equal(19, player.Items.ItemCount(Gems));
 
-        // With water held it is taken instead.
+        // Picking the berries withers it again; with water held the water is taken instead.
         Engine.Advance(41f);
-        jobs.ClaimDropAll();
+        Assert.True(jobs.ClaimDropAll());
+        Assert.Equal((true, 3), (bush.IsDead, player.Items.ItemCount(Berries)));
         player.Items.AddItem(Water, 1, null, StatisticTag.WATER);
         GUIManager.Instance.OpenWindow<UIPlantsInterface>(bush);
         FarmScene.Drag(water, bush.ViewObjectWorldPosition);

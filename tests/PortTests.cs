@@ -64,6 +64,7 @@ public class PortTests
         Engine.Advance(2.1f);
         Assert.NotSame(requests, port.GetRequests());
         Assert.All(port.GetRequests(), r => Assert.False(r.IsComplete));
+        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
@@ -74,6 +75,14 @@ public class PortTests
         Map.Tap(port.ViewGameObject);
         Assert.Equal("wait_button", SoaringText.instance.Message);
         Assert.False(port.IsRepaired);
+
+        // Short of coins the repair sends to the coin bank and the port stays broken.
+        player.Items.RemoveItem(Coins, 160, null, Mimenia.SDK.Plugins.StatisticTag.GAME);
+        player.Quests.QuestsStory.Begin(QuestDatabase.Instance[3]);
+        Map.Tap(port.ViewGameObject);
+        Assert.True(GUIManager.Instance.GetWindow<UIBank>().IsOpened);
+        Assert.False(port.IsRepaired || port.IsRepairing);
+        player.Items.AddItem(Coins, 160, null, Mimenia.SDK.Plugins.StatisticTag.GAME);
 
         RepairPort(player);
         Assert.True(port.IsRepaired);

@@ -2,6 +2,7 @@ using System;
 using Mimenia.SDK;
 using Mimenia.SDK.Entities;
 using Mimenia.SDK.GUI;
+using Mimenia.SDK.IAP;
 using Mimenia.SDK.Items;
 using Mimenia.SDK.SocialPlatforms;
 using Mimenia.SDK.Tools;
@@ -58,6 +59,58 @@ public static class Hud
             }
         });
         BuildRoulette(gui);
+        BuildDaily(gui);
+        Prefabs.Make<UIChristmasTreeIndicator>(gui, _w => _w.JoyItemId = 14);
+        Prefabs.Make<UISuperOfferInterface>(gui, _w =>
+        {
+            _w.CoinObjects = new[] {new GameObject("coins")};
+            _w.GemObjects = new[] {new GameObject("gems")};
+        });
+        if (GameCamera.instance == null)
+            new GameObject("Camera").AddComponent<GameCamera>();
+
+        var hud = new GameObject("HUD");
+        Prefabs.Make<UIMainInterface>(hud.transform, _m =>
+        {
+            var badge = new GameObject("NewInShop");
+            badge.transform.SetParent(_m.transform, false);
+            ((Text) Prefabs.Get(_m, "newItemsInShopCountText")).transform.SetParent(badge.transform, false);
+            Prefabs.Set(_m, "_restockVoteHours", new[] {10, 20});
+            _m.SpecialOfferButton.gameObject.AddComponent<EnhancedButton>();
+        });
+        var good = new VirtualGood {tag = "gems_offer", id = 2, amount = 50, price = "$4.99"};
+        IAPWrapper.Goods.Clear();
+        IAPWrapper.Goods.Add(good);
+        Prefabs.Make<SpecialOffers>(hud.transform, _s => _s.offers.Add(new OfferType
+        {
+            myGood = good, baseGood = new VirtualGood {tag = "gems_base", id = 2, amount = 50, price = "$9.99"},
+            sale = 50, offerTime = 3600, Cooldown = 7200, LevelStart = 2, CheckPays = true, minPays = 0, maxPays = 20
+        }));
+    }
+
+    /// <summary>
+    /// The calendar window and the view of the daily building: a chest that opens.
+    /// </summary>
+    static void BuildDaily(Transform _gui)
+    {
+        Prefabs.Make<UIDailyBonus>(_gui, _w =>
+        {
+            _w.AnimationTime = 0.3f;
+            var panel = new GameObject("TakePanel");
+            panel.transform.SetParent(_w.transform, false);
+            ((Button) Prefabs.Get(_w, "takeButton")).transform.SetParent(panel.transform, false);
+            var list = (GUIList) Prefabs.Get(_w, "daysList");
+            var day = Prefabs.Part<DayItemPrefab>(list, "Day");
+            day.gameObject.SetActive(false);
+            list.template = day;
+        });
+        var view = new GameObject("DailyView");
+        view.SetActive(false);
+        var daily = view.AddComponent<EntityDailyView>();
+        daily.Chest = Prefabs.Part<Animator>(daily, "Chest");
+        daily.Character = Prefabs.Part<Animator>(daily, "Character");
+        view.SetActive(true);
+        EntityDatabase.instance["daily"].prefab = view;
     }
 
     /// <summary>

@@ -19,7 +19,7 @@ public class TownTests
     {
         var player = Town.Start();
 
-        Assert.Equal(new[] { "field", "mill", "town_hall", "fountain", "old_chest", "tree", "cottage", "shed" },
+        Assert.Equal(new[] { "field", "mill", "town_hall", "fountain", "old_chest", "tree", "daily", "administration", "christmas_tree", "cottage", "shed" },
             new System.Collections.Generic.List<EntityBase>(player.Entities.All).ConvertAll(e => e.EntityData.name));
         var mill = Get("mill");
         Assert.IsType<EntityCrafter>(mill);

@@ -19,6 +19,8 @@ public static class Hud
     {
         Transform gui = GUIManager.Instance.transform;
         SocialManager.friends.Clear();
+        // A scene torn down without its entities' Destroy leaves their handlers on this static event.
+        typeof(UIRoulette).GetField("OnRolled", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
 
         Prefabs.Make<UISystemInfo>(gui);
         Prefabs.Make<UIGemsGift>(gui);

@@ -23,12 +23,21 @@ namespace Mimenia.SDK.BannerRouter
         private FileLoader loader;
         private string link;
 
-        protected override void Awake()
+        /// <summary>
+        /// Made on first use with the kept list, as a window below may not call this Awake.
+        /// </summary>
+        private FileLoader Loader
         {
-            base.Awake();
-            loader = new FileLoader("banners/", this, ServerConfig.FILE_SERVER);
-            loader.Deserialize(PlayerPrefs.GetString(PrefsKey, string.Empty));
-            bannerButton.onClick.AddListener(() => NativeTools.OpenURL(link));
+            get
+            {
+                if (loader == null)
+                {
+                    loader = new FileLoader("banners/", this, ServerConfig.FILE_SERVER);
+                    loader.Deserialize(PlayerPrefs.GetString(PrefsKey, string.Empty));
+                    bannerButton.onClick.AddListener(() => NativeTools.OpenURL(link));
+                }
+                return loader;
+            }
         }
 
         /// <summary>
@@ -37,9 +46,9 @@ namespace Mimenia.SDK.BannerRouter
         /// </summary>
         public void UpdateBanners(bool _force)
         {
-            LoadedFile list = loader.getFile(ListName, FileType.NONE);
+            LoadedFile list = Loader.getFile(ListName, FileType.NONE);
             if (_force || !list.loaded)
-                loader.DownloadFile(list, _ok => ListLoaded(list));
+                Loader.DownloadFile(list, _ok => ListLoaded(list));
             else
                 ListLoaded(list);
         }

@@ -78,7 +78,7 @@ namespace Mimenia.SDK.IAP {
                 return;
             }
 
-            if (active) {
+            if (Offer != null) {
                 _tm = 0.5f;
                 // Past the end stamp the offer expires into its cooldown; otherwise the button
                 // shows the seconds left.
@@ -140,7 +140,7 @@ namespace Mimenia.SDK.IAP {
                             continue;
                         }
                         if (Offer != null) {
-                            if (timeout>0 && (Offer.Cooldown - Clocks.time) < timeout) {
+                            if (timeout>0 && (timeout - Clocks.time) > Offer.Cooldown) {
                                 Offer = null;
                                 continue;
                             }

@@ -1,0 +1,180 @@
+using Mimenia.SDK;
+using Mimenia.SDK.Entities;
+using Mimenia.SDK.GUI;
+using Mimenia.SDK.IAP;
+using Mimenia.SDK.Plugins;
+using Mimenia.SDK.SocialPlatforms;
+using Mimenia.SDK.Tools;
+using Mimenia.SDK.Tutorial;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class HudTests
+{
+    const int Coins = 1, Gems = 2, Experience = 3, Joy = 14;
+
+    static void Click(object _owner, string _button)
+    {
+        ((Component) _owner.Get(_button)).GetComponent<Button>().onClick.Invoke();
+    }
+
+    static string Text(object _owner, string _text)
+    {
+        return ((Text) _owner.Get(_text)).text;
+    }
+
+    static T Window<T>() where T : WindowBase
+    {
+        return GUIManager.Instance.GetWindow<T>();
+    }
+
+    [Fact]
+    public void HudFollowsTheCurrenciesOpensItsWindowsAndHoldsTheLevelUpUntilWindowsClose()
+    {
+        var player = Town.Start();
+        var hud = UIMainInterface.MainInterface;
+        Assert.Equal(("20", "200"), (Text(hud, "crystalCountText"), Text(hud, "coinsCountText")));
+        player.Items.RemoveItem(Coins, 50, null, StatisticTag.GAME);
+        Assert.Equal("150", Text(hud, "coinsCountText"));
+
+        Click(hud, "settingsButton");
+        Assert.True(Window<UISettingsInterface>().IsOpened);
+        Window<UISettingsInterface>().Close();
+        Click(hud, "shopButton");
+        Assert.True(Window<ShopWindow>().IsOpened);
+        Window<ShopWindow>().Close();
+        Click(hud, "addCrystalButton");
+        Assert.Equal(Gems, Window<UIBank>().Page);
+        Click(hud, "addCoinButton");
+        Assert.Equal(Coins, Window<UIBank>().Page);
+        Window<UIBank>().Close();
+        Click(hud, "freeCrystallButton");
+        Assert.Equal(1, TapjoyUnity.Tapjoy.Requests);
+        Click(hud, "friendsButton");
+        Assert.Equal("Reach level 5 first", SoaringText.instance.Message);
+        Click(hud, "fbButton");
+        Assert.True(Window<UISuperFriendly>().IsOpened);
+
+        // A level-up waits while a window is open.
+        player.Items.AddItem(Experience, 100, null, StatisticTag.GAME);
+        Engine.Advance(1);
+        Assert.Equal(2, player.level);
+        Assert.False(Window<UILevelUpInterface>().IsOpened);
+        Window<UISuperFriendly>().Close();
+        Engine.Advance(0.1f);
+        Assert.True(Window<UILevelUpInterface>().IsOpened);
+        Assert.Equal("2", Text(Window<UILevelUpInterface>(), "levelText"));
+    }
+
+    [Fact]
+    public void DailyBonusIsCollectedOnceADayAndIsReadyAgainTheNextDay()
+    {
+        var player = Town.Start();
+        var daily = player.Entities.GetEntity<EntityDaily>();
+        var view = daily.ViewObject.GetComponent<EntityDailyView>();
+        Assert.False(daily.IsCollected);
+        Assert.True(view.Chest.gameObject.activeSelf);
+        Assert.NotNull(daily.BubbleNode.Find("Bubble coin"));
+
+        var window = GUIManager.Instance.OpenWindow<UIDailyBonus>(daily);
+        Engine.Advance(0.5f);
+        var days = (GUIList) window.Get("daysList");
+        Assert.Equal(4, days.Count);
+        Assert.Equal(("Day 2", "1"), (Text(days.entries[1], "dayText"), ((DayItemPrefab) days.entries[1]).countText.text));
+        Click(window, "takeButton");
+        Assert.True(daily.IsCollected);
+        Assert.Equal(250, player.Items.ItemCount(Coins));
+        Assert.Null(daily.BubbleNode.Find("Bubble coin"));
+        Engine.Advance(9);
+        Assert.False(view.Chest.gameObject.activeSelf);
+
+        GUIManager.Instance.OpenWindow<UIDailyBonus>(daily);
+        Assert.Equal("Come back tomorrow", Text(window, "descriptionText"));
+        Click(window, "closeButton");
+        Assert.Equal(250, player.Items.ItemCount(Coins));
+
+        // Saved yesterday: the next day's bonus is ready.
+        var save = player.Serialize();
+        save["t"] = Clocks.time - 86400;
+        player = Town.Start();
+        player.Deserialize(JsonObject.FromJson(save.ToJson()));
+        daily = player.Entities.GetEntity<EntityDaily>();
+        Assert.Equal((false, 1), (daily.IsCollected, daily.BonusPosition));
+
+        var step = new GameObject("Tutorial step").AddComponent<TutorialActionEntityDailyToggle>();
+        step.IsHidden = true;
+        var owner = new TutorialOwner();
+        owner.Targets.Add(daily);
+        step.Run(owner);
+        Assert.True(step.IsComplete);
+        Assert.Null(daily.ViewObject);
+    }
+
+    [Fact]
+    public void AdministrationShowsItsCasinoBubbleWhileTheSpinIsFree()
+    {
+        var player = Town.Start();
+        var administration = player.Entities.GetEntity("administration");
+        Engine.Advance(1.1f);
+        Assert.NotNull(administration.BubbleNode.Find("Bubble casino"));
+
+        var roulette = Window<UIRoulette>();
+        roulette.Open();
+        Click(roulette, "rollButton");
+        for (int i = 0; i < 60 && UIRoulette.rolling; i++)
+            Engine.Advance(1);
+        Assert.Null(administration.BubbleNode.Find("Bubble casino"));
+    }
+
+    [Fact]
+    public void AnOfferStartsByLevelCountsDownBuysNothingUnpaidAndEndsAtItsTime()
+    {
+        var player = Town.Start();
+        var hud = UIMainInterface.MainInterface;
+        Assert.False(hud.SpecialOfferButton.gameObject.activeSelf);
+
+        player.Items.AddItem(Experience, 100, null, StatisticTag.GAME);
+        Assert.True(hud.SpecialOfferButton.gameObject.activeSelf);
+        Engine.Advance(1.6f);
+        Assert.Equal("00:59:59", Text(hud, "specialOfferTime"));
+
+        hud.SpecialOfferButton.onClick.Invoke();
+        var offer = Window<UISuperOfferInterface>();
+        Assert.Equal(("50", "$9.99", "$4.99", "50% OFF"), (Text(offer, "saleValueText"), Text(offer, "oldPrice"), Text(offer, "newPrice"), Text(offer, "salePercent")));
+        Click(offer, "buyNowButton");
+        Assert.Equal(new[] { "gems_offer" }, Store.AppStore.Requests);
+        Assert.Equal(20, player.Items.ItemCount(Gems));
+        Assert.False(offer.IsOpened);
+
+        Clocks.time += 3600;
+        Engine.Advance(1);
+        Assert.False(hud.SpecialOfferButton.gameObject.activeSelf);
+
+        // After the cooldown the offer comes again, but not to one who spent past its bound.
+        Clocks.time += 7200;
+        Engine.Advance(3);
+        Assert.True(hud.SpecialOfferButton.gameObject.activeSelf);
+        Store.AppStore.Paid.Add("gems_offer");
+        IAPWrapper.Purchase("gems_offer");
+        Assert.Equal((70, false), (player.Items.ItemCount(Gems), hud.SpecialOfferButton.gameObject.activeSelf));
+        BankBundles.BuySum = 30;
+        Clocks.time += 7201;
+        Engine.Advance(3);
+        Assert.False(hud.SpecialOfferButton.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void AJoyChangeShowsTheTreeProgressForAWhile()
+    {
+        var player = Town.Start();
+        var indicator = Window<UIChristmasTreeIndicator>();
+
+        player.Items.AddItem(Joy, 3, null, StatisticTag.GAME);
+        Assert.True(indicator.IsOpened);
+        Assert.Equal(3, indicator.Slider.Value);
+        Assert.Equal(10, (int) indicator.Slider.Get("maxValue"));
+        Engine.Advance(5.1f);
+        Assert.False(indicator.IsOpened);
+    }
+}

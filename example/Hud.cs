@@ -18,6 +18,7 @@ public static class Hud
     public static void Build()
     {
         Transform gui = GUIManager.Instance.transform;
+        Player.Current.gameObject.AddComponent<FriendReward>();
         SocialManager.friends.Clear();
         // A scene torn down without its entities' Destroy leaves their handlers on this static event.
         typeof(UIRoulette).GetField("OnRolled", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);

@@ -45,7 +45,7 @@ namespace Mimenia.SDK.Networking
                     return file;
                 }
             }
-            var nf = LoadedFile.Create(string.Empty, basePath, pType);
+            var nf = LoadedFile.Create(pName, basePath, pType);
             files.Add(nf);
             changed = true;
             return nf;

@@ -1,0 +1,116 @@
+using System.IO;
+using Facebook.Unity;
+using Mimenia.SDK;
+using Mimenia.SDK.GUI;
+using Mimenia.SDK.Networking;
+using Mimenia.SDK.SocialPlatforms;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class SocialTests
+{
+    const int Gems = 2;
+
+    static void Click(object _owner, string _button)
+    {
+        ((Component) _owner.Get(_button)).GetComponent<Button>().onClick.Invoke();
+    }
+
+    [Fact]
+    public void FriendsAreListedWithoutBotsAndAVisitLoadsTheFriendsTownUntilHome()
+    {
+        var player = Town.Start();
+        player.level = 5;
+        Server.GameServer.Upload("ann", "{\"level\": 7, \"items\": {}, \"tasks\": [], \"entities\": [ { \"e\": 7, \"id\": 1, \"p\": [ 3, 0, 3 ] } ]}");
+        FB.AccountId = "me";
+        FB.AccountFriends["ann"] = "Ann";
+        FB.AccountFriends["bob"] = "Bob";
+        var window = GUIManager.Instance.GetWindow<UIFriendsInterface>();
+        var list = (GUIList) window.Get("friendsList");
+
+        Click(UIMainInterface.MainInterface, "friendsButton");
+        Assert.Equal(0, list.Count);
+        Click(window, "facebookButton");
+        SocialManager.friends.Add(new SocialManager.SocialData {id = "james", name = "James", isBot = true});
+        window.Close();
+        UIFriendsInterface.Show();
+        Assert.Equal(2, list.Count);
+        Assert.Equal(("Ann", "Bob"), (((Text) list.entries[0].Get("name")).text, ((Text) list.entries[1].Get("name")).text));
+        Assert.Equal(SocialManager.SocialData.SaveStatus.NotExistInDb, SocialManager.friends[1].Status);
+
+        Click(list.entries[0], "inviteButton");
+        var friend = Player.Active;
+        Assert.Equal((false, 7, "ann"), (friend.IsCurrent(), friend.level, Players.ActiveOrLoading.UserId));
+        Assert.NotNull(friend.Entities.GetEntity("tree").ViewGameObject);
+        Assert.Null(player.Entities.GetEntity("mill").ViewGameObject);
+        Assert.False(window.IsOpened);
+
+        Click(UIMainInterface.MainInterface, "shopButton");
+        Assert.Same(player, Player.Active);
+        Assert.NotNull(player.Entities.GetEntity("mill").ViewGameObject);
+        Assert.False(friend);
+    }
+
+    [Fact]
+    public void EachFacebookQuestGivesItsGemsOnceAndTheStageIsSaved()
+    {
+        var player = Town.Start();
+        var quests = GUIManager.Instance.GetWindow<UISuperFriendly>();
+        var gift = GUIManager.Instance.GetWindow<UIGemsGift>();
+        quests.Open();
+
+        Click(quests.buttons[0], "button");
+        FB.AccountId = "me";
+        Click(quests.buttons[0], "button");
+        Assert.Equal((0, true), (UISuperFriendly.QuestStage, SocialManager.facebookLoggedIn));
+        Click(quests.buttons[0], "button");
+        Assert.True(gift.IsOpened);
+        Click(gift, "takeButton");
+        Click(quests.buttons[0], "button");
+        Assert.Equal((1, 25), (UISuperFriendly.QuestStage, player.Items.ItemCount(Gems)));
+
+        Click(quests.buttons[1], "button");
+        Click(gift, "takeButton");
+        Assert.Equal((2, 28), (UISuperFriendly.QuestStage, player.Items.ItemCount(Gems)));
+        Assert.Contains(Mimenia.SDK.Config.BundleManager.forumLink, Application.OpenedURLs);
+
+        // Too few friends: an invitation goes out and the window closes.
+        Click(quests.buttons[2], "button");
+        Assert.Equal((2, 1, false), (UISuperFriendly.QuestStage, FB.AppRequests.Count, quests.IsOpened));
+        FB.AccountFriends["ann"] = "Ann";
+        FB.AccountFriends["bob"] = "Bob";
+        SocialManager.FacebookLogin(null);
+        quests.Open();
+        Click(quests.buttons[2], "button");
+        Click(gift, "takeButton");
+        Assert.Equal((3, 38), (UISuperFriendly.QuestStage, player.Items.ItemCount(Gems)));
+
+        var save = player.Serialize().ToJson();
+        Town.Start().Deserialize(JsonObject.FromJson(save));
+        Assert.True(UISuperFriendly.QuestDone);
+    }
+
+    [Fact]
+    public void FileLoaderDownloadsKeepsAndReloadsItsFiles()
+    {
+        Town.Start();
+        var quests = GUIManager.Instance.GetWindow<UISuperFriendly>();
+        quests.Open();
+        Engine.Advance(1);
+
+        Assert.True(quests.bannerButton.gameObject.activeSelf);
+        Assert.Equal("more_games.png", quests.myFile.fileName);
+        string kept = Path.Combine(Application.persistentDataPath, "Loaded", "banners", "more_games.png");
+        Assert.Equal(File.ReadAllBytes(Path.Combine(System.AppContext.BaseDirectory, "Data", "Files", "more_games.png")), File.ReadAllBytes(kept));
+        quests.bannerButton.onClick.Invoke();
+        Assert.Equal("http://studio.example/games", Application.OpenedURLs[0]);
+
+        var loader = new FileLoader("banners/", quests, "file:///nowhere/");
+        loader.Deserialize(PlayerPrefs.GetString("banner_files"));
+        Assert.Equal(2, loader.files.Count);
+        Assert.True(loader.getFile("more_games.png").loaded);
+        Assert.Equal(2, loader.files.Count);
+        Assert.Equal(File.ReadAllBytes(kept), loader.getFile("more_games.png").asTexture.EncodeToPNG());
+    }
+}

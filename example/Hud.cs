@@ -142,4 +142,103 @@ public static class Hud
             Prefabs.Set(_w, "rewardGenerator", TaskDatabase.instance[1]);
         });
     }
+
+    static void Click(object _owner, string _button)
+    {
+        ((Component) Prefabs.Get(_owner, _button)).GetComponent<Button>().onClick.Invoke();
+    }
+
+    static T Window<T>() where T : WindowBase
+    {
+        return GUIManager.Instance.GetWindow<T>();
+    }
+
+    /// <summary>
+    /// Tries each part from the HUD, printing what it did.
+    /// </summary>
+    public static void Run()
+    {
+        var player = Player.Current;
+        var hud = UIMainInterface.MainInterface;
+        var items = player.Items;
+        Console.WriteLine("== HUD: gems " + ((Text) Prefabs.Get(hud, "crystalCountText")).text + ", coins " + ((Text) Prefabs.Get(hud, "coinsCountText")).text);
+        var buttons = new[] {"settingsButton", "shopButton", "addCrystalButton", "fbButton"};
+        var windows = new WindowBase[] {Window<UISettingsInterface>(), Window<ShopWindow>(), Window<UIBank>(), Window<UISuperFriendly>()};
+        for (int i = 0; i < buttons.Length; i++)
+        {
+            while (GUIManager.Instance.AnyWindowsOpened())
+                GUIManager.Instance.GetComponentInChildren<WindowBase>().Close();
+            Click(hud, buttons[i]);
+            Console.WriteLine(buttons[i] + " opens " + windows[i].GetType().Name + ": " + windows[i].IsOpened);
+            windows[i].Close();
+        }
+        Click(hud, "freeCrystallButton");
+        Console.WriteLine("free gems: " + SoaringText.instance.Message);
+
+        var daily = player.Entities.GetEntity<EntityDaily>();
+        GUIManager.Instance.OpenWindow<UIDailyBonus>(daily);
+        Engine.Advance(0.5f);
+        Console.WriteLine("daily bonus: " + ((GUIList) Prefabs.Get(Window<UIDailyBonus>(), "daysList")).Count + " days, today " + daily.BonusList[daily.BonusPosition]);
+        Click(Window<UIDailyBonus>(), "takeButton");
+        Console.WriteLine("collected " + daily.IsCollected + "; coins " + items.ItemCount(1));
+
+        var roulette = Window<UIRoulette>();
+        roulette.Open();
+        Click(roulette, "rollButton");
+        while (UIRoulette.rolling)
+            Engine.Advance(1);
+        Console.WriteLine("roulette (free " + roulette.isFree + ") stops on " + roulette.GetCurrentItem());
+        Click(roulette, "rollButton");
+
+        UISettingsInterface.Show();
+        Click(Window<UISettingsInterface>(), "soundButton");
+        Click(Window<UISettingsInterface>(), "rusButton");
+        Click(Window<UISettingsInterface>(), "forumButton");
+        Console.WriteLine("settings: sound " + SoundManager.sfx + ", language " + Language.CurrentLanguage + ", opened " + Application.OpenedURLs[Application.OpenedURLs.Count - 1]);
+        Click(Window<UISettingsInterface>(), "engButton");
+        Window<UISettingsInterface>().Close();
+        UIVoteInterface.Show(() => Console.WriteLine("voted"));
+        Click(Window<UIVoteInterface>(), "voteButton");
+        Console.WriteLine("vote opened " + Application.OpenedURLs[Application.OpenedURLs.Count - 1]);
+
+        Server.GameServer.Upload("ann", "{\"level\": 7, \"items\": {}, \"tasks\": [], \"entities\": [ { \"e\": 2, \"id\": 1, \"p\": [ 3, 0, 3 ] } ]}");
+        Facebook.Unity.FB.AccountId = "me";
+        Facebook.Unity.FB.AccountFriends["ann"] = "Ann";
+        SocialManager.FacebookLogin(null);
+        UIFriendsInterface.Show();
+        Click(((GUIList) Prefabs.Get(Window<UIFriendsInterface>(), "friendsList")).entries[0], "inviteButton");
+        Console.WriteLine("visiting " + Players.ActiveOrLoading.UserId + ": level " + Player.Active.level + ", " + Player.Active.Entities.All.Count + " building(s)");
+        Players.ReturnHome();
+        Console.WriteLine("home again: " + Player.Active.IsCurrent());
+
+        var quests = Window<UISuperFriendly>();
+        quests.Open();
+        Engine.Advance(1);
+        for (int i = 0; i < 3; i++)
+        {
+            Click(quests.buttons[i], "button");
+            Window<UIGemsGift>().Close();
+        }
+        Console.WriteLine("Facebook quests: stage " + UISuperFriendly.QuestStage + ", gems " + items.ItemCount(2) + ", banner " + quests.myFile.fileName + " kept " + quests.myFile.loaded);
+        quests.Close();
+
+        // The offers are picked when the town loads or the level rises.
+        player.Deserialize(JsonObject.FromJson(player.Serialize().ToJson()));
+        Engine.Advance(2);
+        Console.WriteLine("level " + player.level + ": offer button " + hud.SpecialOfferButton.gameObject.activeSelf + ", " + ((Text) Prefabs.Get(hud, "specialOfferTime")).text + " left");
+        while (GUIManager.Instance.AnyWindowsOpened())
+            GUIManager.Instance.GetComponentInChildren<WindowBase>().Close();
+        hud.SpecialOfferButton.onClick.Invoke();
+        Click(Window<UISuperOfferInterface>(), "buyNowButton");
+        Console.WriteLine("offer bought unpaid: asked " + string.Join(", ", Store.AppStore.Requests) + ", gems " + items.ItemCount(2));
+        Clocks.time += 3601;
+        Engine.Advance(1);
+        Console.WriteLine("after its time, offer button " + hud.SpecialOfferButton.gameObject.activeSelf);
+
+        items.AddItem(14, 4, null, Mimenia.SDK.Plugins.StatisticTag.GAME);
+        var tree = Window<UIChristmasTreeIndicator>();
+        Console.WriteLine("joy " + items.ItemCount(14) + ": tree window " + tree.IsOpened + ", progress " + tree.Slider.Value);
+        Engine.Advance(5.1f);
+        Console.WriteLine("then closed: " + !tree.IsOpened);
+    }
 }

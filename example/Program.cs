@@ -48,6 +48,7 @@ public static class Program
         PrintTown("after a day");
         FarmScene.Run();
         Extend();
+        Hud.Run();
     }
 
     /// <summary>

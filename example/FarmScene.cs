@@ -52,6 +52,11 @@ public static class FarmScene
         Scene.Wire(building.AddComponent<EntityModeSwitcher>(), "modes", modes);
         entities["cottage"].prefab = building;
         entities["shed"].prefab = building;
+        entities["sea_rubbish"].prefab = Prefab("RubbishView");
+        var bush = Prefab("BushView");
+        bush.AddComponent<BoxCollider>();
+        entities["berry_bush"].prefab = bush;
+        entities["rubble"].prefab = Rubble();
 
         var tent = Prefab("TentView");
         var tentGenerator = tent.AddComponent<TentGenerator>();
@@ -60,11 +65,76 @@ public static class FarmScene
         entities["builder"].prefab = tent;
         EntityBuilder.DatabaseEntry = entities["builder"];
 
+        BuildPens(entities);
         BuildWindows(GUIManager.Instance.gameObject);
 
         var town = Player.Current.Entities;
         town.Create(entities["cottage"], new Vector3(8, 0, 14));
         town.Create(entities["shed"], new Vector3(12, 0, 14));
+        town.Create(entities["pen"], new Vector3(16, 0, 10));
+        town.Create(entities["sea_rubbish"], new Vector3(18, 0, 18));
+        town.Create(entities["berry_bush"], new Vector3(2, 0, 8));
+        town.Create(entities["berry_bush"], new Vector3(4, 0, 8));
+        town.Create(entities["rubble"], new Vector3(8, 0, 18));
+        // Drags find the producers by their boxes.
+        foreach (var name in new[] { "field", "mill" })
+            town.GetEntity(name).ViewGameObject.AddComponent<BoxCollider>();
+    }
+
+    /// <summary>
+    /// The pen walks its animals round a triangle of spots; a cow has a look to squash.
+    /// </summary>
+    static void BuildPens(EntityDatabase _entities)
+    {
+        var pen = Prefab("PenView");
+        Child<SpriteRenderer>(pen, "Art");
+        var path = Child<UnitPathMono>(pen, "Path");
+        var spots = new UnitPathPosition[3];
+        for (int i = 0; i < spots.Length; i++)
+        {
+            spots[i] = Child<UnitPathPosition>(path.gameObject, "Spot" + i);
+            spots[i].transform.localPosition = new Vector3(i - 1, 0, i == 1 ? 1 : -1);
+        }
+        var walk = (System.Collections.IList) typeof(UnitPath).GetField("WalkPath", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(path.Path);
+        var transition = typeof(UnitPath).GetNestedType("Transition", System.Reflection.BindingFlags.NonPublic);
+        for (int i = 0; i < spots.Length; i++)
+        {
+            var t = Activator.CreateInstance(transition);
+            transition.GetField("Start").SetValue(t, spots[i]);
+            transition.GetField("End").SetValue(t, spots[(i + 1) % spots.Length]);
+            walk.Add(t);
+        }
+        _entities["pen"].prefab = pen;
+
+        var cow = Prefab("CowView");
+        cow.AddComponent<Animator>();
+        cow.AddComponent<BoxCollider>();
+        var look = Child<UnitAppearance>(cow, "Look");
+        look.ScalingNode = look.transform;
+        Scene.Wire(look, "animator", look.gameObject.AddComponent<Animator>());
+        _entities["cow"].prefab = cow;
+    }
+
+    /// <summary>
+    /// A heap of three pieces, each with its box and animator, wired while inactive.
+    /// </summary>
+    static GameObject Rubble()
+    {
+        var heap = Prefab("RubbleView");
+        heap.SetActive(false);
+        var pieces = new ClearableObjectItem[3];
+        for (int i = 0; i < pieces.Length; i++)
+        {
+            var piece = new GameObject("Piece" + i);
+            piece.transform.SetParent(heap.transform, false);
+            piece.transform.localPosition = new Vector3(i - 1, 0, 0);
+            pieces[i] = piece.AddComponent<ClearableObjectItem>();
+            pieces[i].Collider = piece.AddComponent<BoxCollider>();
+            Scene.Wire(pieces[i], "anims", piece.AddComponent<Animator>());
+        }
+        heap.AddComponent<ClearableObject>().Items = pieces;
+        heap.SetActive(true);
+        return heap;
     }
 
     static void BuildWindows(GameObject _gui)
@@ -81,7 +151,29 @@ public static class FarmScene
         Scene.Wire(progress, "timerText", Child<Text>(progress.gameObject, "Timer"));
         Scene.Wire(progress, "icon", Child<Image>(progress.gameObject, "Icon"));
 
-        BuildTaskPanel(_gui);
+        var taskPanel = BuildTaskPanel(_gui);
+        Feed<SowOrHarwestInterface>(_gui, taskPanel);
+        Feed<UIPlantsInterface>(_gui, null);
+        Feed<UIClearableObject>(_gui, null);
+
+        var hint = Child<UIReceipeHint>(_gui, "UIReceipeHint", false);
+        Scene.Wire(hint, "nameText", Child<Text>(hint.gameObject, "Name"));
+        Scene.Wire(hint, "timeText", Child<Text>(hint.gameObject, "Time"));
+        Scene.Wire(hint, "componentsList", ItemList(hint.gameObject, "Components"));
+
+        if (Camera.main == null)
+            new GameObject("Main Camera").AddComponent<Camera>();
+        // The drag icons move over the HUD's canvas.
+        if (UIMainInterface.MainInterface == null)
+        {
+            var canvas = new GameObject("Canvas");
+            canvas.AddComponent<RectTransform>();
+            canvas.AddComponent<Canvas>();
+            var hud = new GameObject("MainInterface");
+            hud.SetActive(false);
+            hud.transform.SetParent(canvas.transform, false);
+            UIMainInterface.MainInterface = hud.AddComponent<UIMainInterface>();
+        }
 
         var boat = Child<UIRepairBoatInterface>(_gui, "UIRepairBoatInterface", false);
         Scene.Wire(boat, "closeButton", Child<Button>(boat.gameObject, "Close"));
@@ -89,6 +181,41 @@ public static class FarmScene
         Scene.Wire(boat, "needsPrefab", ItemList(boat.gameObject, "Needs"));
         Scene.Wire(boat, "questionText", Child<Text>(boat.gameObject, "Question"));
         Scene.Wire(boat, "titleText", Child<Text>(boat.gameObject, "Title"));
+    }
+
+    /// <summary>
+    /// A recipe icon, wired while inactive so its Awake finds its parts.
+    /// </summary>
+    static ReceipeItem RecipeItem(GameObject _parent, string _name)
+    {
+        var item = Child<ReceipeItem>(_parent, _name, false);
+        var go = item.gameObject;
+        item.image = Child<Image>(go, "Icon");
+        item.countText = Child<Text>(go, "Count");
+        Scene.Wire(item, "bg", Child<Image>(go, "Bg"));
+        Scene.Wire(item, "myTransform", item.transform);
+        Scene.Wire(item, "needLevelText", Child<Text>(go, "NeedLevel"));
+        Scene.Wire(item, "lockImage", Child<Image>(go, "Lock"));
+        Scene.Wire(item, "decor", new GameObject("Decor"));
+        ((GameObject) typeof(ReceipeItem).GetField("decor", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(item)).transform.SetParent(go.transform, false);
+        Scene.Wire(item, "sowItemAnim", go.AddComponent<Animator>());
+        return item;
+    }
+
+    static T Feed<T>(GameObject _gui, TaskPanel _taskPanel) where T : UIFeedBase
+    {
+        var feed = Child<T>(_gui, typeof(T).Name, false);
+        var panel = new GameObject("Panel");
+        panel.transform.SetParent(feed.transform, false);
+        Scene.Wire(feed, "panel", panel);
+        var list = Child<GUIList>(panel, "Receipes");
+        list.template = RecipeItem(list.gameObject, "Receipe");
+        Scene.Wire(feed, "RecieptItems", list);
+        var harvest = RecipeItem(panel, "Harvest");
+        harvest.gameObject.SetActive(true);
+        Scene.Wire(feed, "harvestItem", harvest);
+        Scene.Wire(feed, "taskPanel", _taskPanel);
+        return feed;
     }
 
     static TaskPanel BuildTaskPanel(GameObject _parent)

@@ -73,6 +73,8 @@ public static class Hud
             new GameObject("Camera").AddComponent<GameCamera>();
 
         var hud = new GameObject("HUD");
+        hud.AddComponent<RectTransform>();
+        hud.AddComponent<Canvas>();
         Prefabs.Make<UIMainInterface>(hud.transform, _m =>
         {
             var badge = new GameObject("NewInShop");

@@ -51,6 +51,7 @@ public static class Program
         Extend();
         Deliveries.BuildQuestGivers();
         DeliveriesDay(player);
+        Hud.Run();
         FarmScene.Run();
         FarmScene.RunFarm();
     }

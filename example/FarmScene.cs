@@ -77,9 +77,13 @@ public static class FarmScene
         town.Create(entities["berry_bush"], new Vector3(2, 0, 8));
         town.Create(entities["berry_bush"], new Vector3(4, 0, 8));
         town.Create(entities["rubble"], new Vector3(8, 0, 18));
-        // Drags find the producers by their boxes.
+        // Drags find the producers by their boxes, on the views shown and those still to come.
         foreach (var name in new[] { "field", "mill" })
+        {
+            if (entities[name].prefab.GetComponent<BoxCollider>() == null)
+                entities[name].prefab.AddComponent<BoxCollider>();
             town.GetEntity(name).ViewGameObject.AddComponent<BoxCollider>();
+        }
     }
 
     /// <summary>

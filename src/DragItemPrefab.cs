@@ -212,8 +212,8 @@ public class DragItemPrefab : ClickableItemPrefab, IBeginDragHandler, IDragHandl
         needLevelText.gameObject.SetActive(!_active);
         if (!_active)
         {
-            // A locked item shows itemId in needLevelText.
-            needLevelText.text = itemId.ToString();
+            // A locked item shows the level it opens at.
+            needLevelText.text = "lv" + ItemDatabase.instance[itemId].Level;
         }
         showCount = _showCount;
         countText.enabled = _showCount;

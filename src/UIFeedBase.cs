@@ -104,7 +104,8 @@ public class UIFeedBase : WindowBase
         for (int i = 0; i < _reciept.Count; i++)
         {
             var item = RecieptItems.getElement(i, true, true).GetComponent<ReceipeItem>();
-            item.Init(_reciept[i].Item.Data.icon, target, _reciept[i], true, _reciept[i].Item.id, true);
+            // A recipe above the player's level is shown locked.
+            item.Init(_reciept[i].Item.Data.icon, target, _reciept[i], _reciept[i].Level <= target.Player.level, _reciept[i].Item.id, true);
         }
     }
 

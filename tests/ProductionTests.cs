@@ -78,4 +78,19 @@ public class ProductionTests
         Assert.Equal(1, jobs.GetDrop().Length);
         Assert.True(GUIManager.Instance.GetWindow<UIExtendStorageInterface>().IsOpened);
     }
+
+    [Fact]
+    public void RecipeAboveThePlayersLevelIsLockedAndShowsThatLevel()
+    {
+        var player = Town.Start();
+        var bakery = player.Entities.Create(EntityDatabase.instance["bakery"], new Vector3(12, 0, 4));
+        bakery.ViewGameObject.AddComponent<BoxCollider>();
+        player.Items.AddItem(Flour, 2, null, StatisticTag.JOB);
+        var feed = GUIManager.Instance.OpenWindow<SowOrHarwestInterface>(bakery);
+        var bread = (ReceipeItem) ((GUIList) feed.Get("RecieptItems")).getElement(0, false);
+
+        Assert.Equal("lv2", ((Text) bread.Get("needLevelText")).text);
+        FarmScene.Drag(bread, bakery.ViewObjectWorldPosition);
+        Assert.False(bakery.GetData<ComponentJobQueueData>().GotJob());
+    }
 }

@@ -5,6 +5,7 @@ using Mimenia.SDK.Entities;
 using Mimenia.SDK.GUI;
 using Mimenia.SDK.Items;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
@@ -53,6 +54,10 @@ public static class FarmScene
         entities["cottage"].prefab = building;
         entities["shed"].prefab = building;
         entities["sea_rubbish"].prefab = Prefab("RubbishView");
+        var bush = Prefab("BushView");
+        bush.AddComponent<BoxCollider>();
+        entities["berry_bush"].prefab = bush;
+        entities["rubble"].prefab = Rubble();
 
         var tent = Prefab("TentView");
         var tentGenerator = tent.AddComponent<TentGenerator>();
@@ -69,6 +74,16 @@ public static class FarmScene
         town.Create(entities["shed"], new Vector3(12, 0, 14));
         town.Create(entities["pen"], new Vector3(16, 0, 10));
         town.Create(entities["sea_rubbish"], new Vector3(18, 0, 18));
+        town.Create(entities["berry_bush"], new Vector3(2, 0, 8));
+        town.Create(entities["berry_bush"], new Vector3(4, 0, 8));
+        town.Create(entities["rubble"], new Vector3(8, 0, 18));
+        // Drags find the producers by their boxes, on the views shown and those still to come.
+        foreach (var name in new[] { "field", "mill" })
+        {
+            if (entities[name].prefab.GetComponent<BoxCollider>() == null)
+                entities[name].prefab.AddComponent<BoxCollider>();
+            town.GetEntity(name).ViewGameObject.AddComponent<BoxCollider>();
+        }
     }
 
     /// <summary>
@@ -105,6 +120,28 @@ public static class FarmScene
         _entities["cow"].prefab = cow;
     }
 
+    /// <summary>
+    /// A heap of three pieces, each with its box and animator, wired while inactive.
+    /// </summary>
+    static GameObject Rubble()
+    {
+        var heap = Prefab("RubbleView");
+        heap.SetActive(false);
+        var pieces = new ClearableObjectItem[3];
+        for (int i = 0; i < pieces.Length; i++)
+        {
+            var piece = new GameObject("Piece" + i);
+            piece.transform.SetParent(heap.transform, false);
+            piece.transform.localPosition = new Vector3(i - 1, 0, 0);
+            pieces[i] = piece.AddComponent<ClearableObjectItem>();
+            pieces[i].Collider = piece.AddComponent<BoxCollider>();
+            Scene.Wire(pieces[i], "anims", piece.AddComponent<Animator>());
+        }
+        heap.AddComponent<ClearableObject>().Items = pieces;
+        heap.SetActive(true);
+        return heap;
+    }
+
     static void BuildWindows(GameObject _gui)
     {
         var need = Child<UIDefaultNeedItem>(_gui, "UIDefaultNeedItem", false);
@@ -120,7 +157,29 @@ public static class FarmScene
         Scene.Wire(progress, "icon", Child<Image>(progress.gameObject, "Icon"));
         SceneExtend.Fill(progress);
 
-        BuildTaskPanel(_gui);
+        var taskPanel = BuildTaskPanel(_gui);
+        Feed<SowOrHarwestInterface>(_gui, taskPanel);
+        Feed<UIPlantsInterface>(_gui, null);
+        Feed<UIClearableObject>(_gui, null);
+
+        var hint = Child<UIReceipeHint>(_gui, "UIReceipeHint", false);
+        Scene.Wire(hint, "nameText", Child<Text>(hint.gameObject, "Name"));
+        Scene.Wire(hint, "timeText", Child<Text>(hint.gameObject, "Time"));
+        Scene.Wire(hint, "componentsList", ItemList(hint.gameObject, "Components"));
+
+        if (Camera.main == null)
+            new GameObject("Main Camera").AddComponent<Camera>();
+        // The drag icons move over the HUD's canvas.
+        if (UIMainInterface.MainInterface == null)
+        {
+            var canvas = new GameObject("Canvas");
+            canvas.AddComponent<RectTransform>();
+            canvas.AddComponent<Canvas>();
+            var hud = new GameObject("MainInterface");
+            hud.SetActive(false);
+            hud.transform.SetParent(canvas.transform, false);
+            UIMainInterface.MainInterface = hud.AddComponent<UIMainInterface>();
+        }
 
         var boat = Child<UIRepairBoatInterface>(_gui, "UIRepairBoatInterface", false);
         Scene.Wire(boat, "closeButton", Child<Button>(boat.gameObject, "Close"));
@@ -128,6 +187,41 @@ public static class FarmScene
         Scene.Wire(boat, "needsPrefab", ItemList(boat.gameObject, "Needs"));
         Scene.Wire(boat, "questionText", Child<Text>(boat.gameObject, "Question"));
         Scene.Wire(boat, "titleText", Child<Text>(boat.gameObject, "Title"));
+    }
+
+    /// <summary>
+    /// A recipe icon, wired while inactive so its Awake finds its parts.
+    /// </summary>
+    static ReceipeItem RecipeItem(GameObject _parent, string _name)
+    {
+        var item = Child<ReceipeItem>(_parent, _name, false);
+        var go = item.gameObject;
+        item.image = Child<Image>(go, "Icon");
+        item.countText = Child<Text>(go, "Count");
+        Scene.Wire(item, "bg", Child<Image>(go, "Bg"));
+        Scene.Wire(item, "myTransform", item.transform);
+        Scene.Wire(item, "needLevelText", Child<Text>(go, "NeedLevel"));
+        Scene.Wire(item, "lockImage", Child<Image>(go, "Lock"));
+        Scene.Wire(item, "decor", new GameObject("Decor"));
+        ((GameObject) typeof(ReceipeItem).GetField("decor", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(item)).transform.SetParent(go.transform, false);
+        Scene.Wire(item, "sowItemAnim", go.AddComponent<Animator>());
+        return item;
+    }
+
+    static T Feed<T>(GameObject _gui, TaskPanel _taskPanel) where T : UIFeedBase
+    {
+        var feed = Child<T>(_gui, typeof(T).Name, false);
+        var panel = new GameObject("Panel");
+        panel.transform.SetParent(feed.transform, false);
+        Scene.Wire(feed, "panel", panel);
+        var list = Child<GUIList>(panel, "Receipes");
+        list.template = RecipeItem(list.gameObject, "Receipe");
+        Scene.Wire(feed, "RecieptItems", list);
+        var harvest = RecipeItem(panel, "Harvest");
+        harvest.gameObject.SetActive(true);
+        Scene.Wire(feed, "harvestItem", harvest);
+        Scene.Wire(feed, "taskPanel", _taskPanel);
+        return feed;
     }
 
     static TaskPanel BuildTaskPanel(GameObject _parent)
@@ -170,6 +264,82 @@ public static class FarmScene
         Engine.Advance(1.5f);
         Console.WriteLine("cottage finished: repaired " + cottage.IsRepaired + ", producing "
             + cottage.GetData<ComponentJobQueueData>().GetCurrentJob().AsItem.name + ", items " + Items(player));
+    }
+
+    /// <summary>
+    /// Presses the item, drags it over the objects at the given points, a frame each, and lets go.
+    /// </summary>
+    public static void Drag(DragItemPrefab _item, params Vector3[] _points)
+    {
+        var press = new PointerEventData { position = new Vector2(0, 0), pressPosition = new Vector2(0, 0) };
+        Input.mousePosition = new Vector3(-500, 0, -500);
+        _item.OnPointerDown(press);
+        _item.OnBeginDrag(press);
+        foreach (var point in _points)
+        {
+            Input.mousePosition = point;
+            _item.OnDrag(press);
+            Engine.Step();
+        }
+        _item.OnEndDrag(new PointerEventData { position = new Vector2(200, 0), pressPosition = new Vector2(0, 0) });
+    }
+
+    /// <summary>
+    /// The other jobs: a recipe dragged onto the mill and the basket, a speed-up, a plant revived,
+    /// the rubble cleared and a cow fed and milked.
+    /// </summary>
+    public static void RunFarm()
+    {
+        var player = Player.Current;
+        var gui = GUIManager.Instance;
+        var mill = player.Entities.GetEntity("mill");
+        var jobs = mill.GetData<ComponentJobQueueData>();
+        var at = mill.ViewObjectWorldPosition;
+        var feed = gui.OpenWindow<SowOrHarwestInterface>(mill);
+        Drag((DragItemPrefab) ((GUIList) Get(feed, "RecieptItems")).getElement(0, false), at, at + Vector3.right * 0.1f);
+        Console.WriteLine("mill: queued " + jobs.GetJobs().Count + ", items " + Items(player));
+        var panel = gui.GetComponentInChildren<TaskPanel>(true);
+        panel.Open();
+        panel.Init(jobs);
+        panel.SpeedUpButton.onClick.Invoke();
+        feed.Open(mill);
+        Drag((DragItemPrefab) Get(feed, "harvestItem"), at);
+        Console.WriteLine("mill sped up and harvested: queued " + jobs.GetJobs().Count + ", items " + Items(player));
+
+        var bush = (EntityPlant) player.Entities.GetEntity("berry_bush");
+        var plants = gui.OpenWindow<UIPlantsInterface>(bush);
+        Drag((DragItemPrefab) ((GUIList) Get(plants, "RecieptItems")).getElement(0, false), bush.ViewObjectWorldPosition);
+        gui.GetWindow<UINeedResourcesInterface>().Accept();
+        Console.WriteLine("withered berry bush watered: dead " + bush.IsDead + ", items " + Items(player));
+
+        var rubble = player.Entities.GetEntities<EntityClearable>()[0];
+        var tool = (DragItemPrefab) Get(gui.OpenWindow<UIClearableObject>(rubble), "harvestItem");
+        var points = new System.Collections.Generic.List<Vector3>();
+        foreach (var piece in rubble.GetViewComponent<ClearableObject>().Items)
+            for (int i = 0; i < 40; i++)
+                points.Add(piece.transform.position + Vector3.right * (i % 2) * 0.01f);
+        Drag(tool, points.ToArray());
+        Console.WriteLine("rubble cleared: in town " + player.Entities.All.Contains(rubble) + ", items " + Items(player));
+
+        var cow = ((EntityYard) player.Entities.GetEntity("pen")).Units[0];
+        var milking = cow.GetData<ComponentJobQueueData>();
+        player.Items.AddItem(13, 1, null, Mimenia.SDK.Plugins.StatisticTag.JOB);
+        player.Items.RemoveItems(milking.Settings.RecipeList[0].Components, null, Mimenia.SDK.Plugins.StatisticTag.JOB);
+        milking.AddJob(milking.Settings.RecipeList[0]);
+        Engine.Advance(21f);
+        milking.ClaimDropAll();
+        Console.WriteLine("cow fed and milked: items " + Items(player));
+    }
+
+    static object Get(object _target, string _field)
+    {
+        for (var t = _target.GetType(); t != null; t = t.BaseType)
+        {
+            var field = t.GetField(_field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+            if (field != null)
+                return field.GetValue(_target);
+        }
+        return null;
     }
 
     static string Items(Player _player)

@@ -87,9 +87,10 @@ public static class MarketScene
         // The unload button belongs to the loaded look.
         ((Component) Prefabs.Get(box, "unloadButton")).transform.SetParent(modes[1].transform, false);
         ((GUIList) Prefabs.Get(window, "itemList")).template = box;
-        ((GroupLayoutPool) Prefabs.Get(window, "tabs")).template = Make<TabItem>(null).gameObject;
-        // Woken and started with the scene, then closed.
-        window.gameObject.SetActive(true);
+        var tabs = (GroupLayoutPool) Prefabs.Get(window, "tabs");
+        tabs.template = Make<TabItem>(null).gameObject;
+        // The prefab holds its two tabs before its Start sets them up.
+        tabs.getElement(1, true, false);
     }
 
     static void BuildTraffic()

@@ -26,6 +26,7 @@ public class UIFeedBase : WindowBase
     public int lastZoom { get; set; } = -1;
 
     private int dragId;
+    private bool queueAdding;
     private Vector3 lastPointer;
 
     #region Open and close
@@ -68,7 +69,9 @@ public class UIFeedBase : WindowBase
         IsDragging = false;
         UIEventManager.onReciepeDragStart -= ReciepeDragStart;
         UIEventManager.onReciepeDragEnd -= ReciepeDragEnd;
-        if (taskPanel != null) taskPanel.Close();
+        // The queue shown for a recipe that couldn't be paid stays after the drag closes the window.
+        if (taskPanel != null && !queueAdding) taskPanel.Close();
+        queueAdding = false;
         targets = null;
     }
 
@@ -101,7 +104,8 @@ public class UIFeedBase : WindowBase
         for (int i = 0; i < _reciept.Count; i++)
         {
             var item = RecieptItems.getElement(i, true, true).GetComponent<ReceipeItem>();
-            item.Init(_reciept[i].Item.Data.icon, target, _reciept[i], true, _reciept[i].Item.id, true);
+            // A recipe above the player's level is shown locked.
+            item.Init(_reciept[i].Item.Data.icon, target, _reciept[i], _reciept[i].Level <= target.Player.level, _reciept[i].Item.id, true);
         }
     }
 
@@ -120,6 +124,7 @@ public class UIFeedBase : WindowBase
     public void StartQueueAdd(EntityBase _entity, Sprite _icon)
     {
         if (taskPanel == null) return;
+        queueAdding = true;
         taskPanel.Open();
         taskPanel.Init(_entity.GetData<ComponentJobQueueData>());
     }

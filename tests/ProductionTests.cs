@@ -3,6 +3,7 @@ using Mimenia.SDK.Entities;
 using Mimenia.SDK.GUI;
 using Mimenia.SDK.Plugins;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -40,5 +41,56 @@ public class ProductionTests
         buy.onClick.Invoke();
         Assert.Equal(3, jobs.GetQueueSlots());
         Assert.True(GUIManager.Instance.GetWindow<UIBank>().IsOpened);
+    }
+
+    [Fact]
+    public void RecipeDraggedOntoTheProducerIsPaidAndQueuedAndTheBasketClaims()
+    {
+        var player = Town.Start();
+        var mill = player.Entities.GetEntity("mill");
+        var jobs = mill.GetData<ComponentJobQueueData>();
+        var at = mill.ViewObjectWorldPosition;
+        var feed = GUIManager.Instance.OpenWindow<SowOrHarwestInterface>(mill);
+        var flour = (ReceipeItem) ((GUIList) feed.Get("RecieptItems")).getElement(0, false);
+        Assert.Equal(Flour, flour.ItemId);
+
+        // Each move over the mill queues one more, up to the slots and one: three, for six wheat.
+        FarmScene.Drag(flour, at, at + Vector3.right * 0.1f, at, at + Vector3.right * 0.1f);
+        Assert.Equal((3, 0), (jobs.GetJobs().Count, player.Items.ItemCount(4)));
+        Assert.False(feed.IsOpened);
+
+        Engine.Advance(31f);
+        feed.Open(mill);
+        FarmScene.Drag((ReceipeItem) feed.Get("harvestItem"), at);
+        Assert.Equal((1, 0), (player.Items.ItemCount(Flour), jobs.GetDrop().Length));
+
+        // Out of wheat: the drop shows the queue to buy a slot instead.
+        feed.Open(mill);
+        FarmScene.Drag(flour, at);
+        Assert.Equal(2, jobs.GetJobs().Count);
+        Assert.True(GUIManager.Instance.GetComponentInChildren<TaskPanel>(true).gameObject.activeSelf);
+
+        // A full storage takes nothing and offers to extend it.
+        Engine.Advance(30f);
+        player.Items.StorageSize = player.Items.StorageUsed;
+        feed.Open(mill);
+        FarmScene.Drag((ReceipeItem) feed.Get("harvestItem"), at);
+        Assert.Equal(1, jobs.GetDrop().Length);
+        Assert.True(GUIManager.Instance.GetWindow<UIExtendStorageInterface>().IsOpened);
+    }
+
+    [Fact]
+    public void RecipeAboveThePlayersLevelIsLockedAndShowsThatLevel()
+    {
+        var player = Town.Start();
+        var bakery = player.Entities.Create(EntityDatabase.instance["bakery"], new Vector3(12, 0, 4));
+        bakery.ViewGameObject.AddComponent<BoxCollider>();
+        player.Items.AddItem(Flour, 2, null, StatisticTag.JOB);
+        var feed = GUIManager.Instance.OpenWindow<SowOrHarwestInterface>(bakery);
+        var bread = (ReceipeItem) ((GUIList) feed.Get("RecieptItems")).getElement(0, false);
+
+        Assert.Equal("lv2", ((Text) bread.Get("needLevelText")).text);
+        FarmScene.Drag(bread, bakery.ViewObjectWorldPosition);
+        Assert.False(bakery.GetData<ComponentJobQueueData>().GotJob());
     }
 }

@@ -327,7 +327,7 @@ namespace Mimenia.SDK.Entities
             }
             return new JsonObject
             {
-                { "e", EntityData.id },
+                { "e", entityData.id },
                 { "id", ID },
                 { "pos", new JsonArray { position.x, position.y, position.z } },
                 { "comp", components }

@@ -1,0 +1,41 @@
+using System.Linq;
+using Mimenia.SDK;
+using Mimenia.SDK.Entities;
+using Mimenia.SDK.GUI;
+using Mimenia.SDK.Plugins;
+using UnityEngine;
+using Xunit;
+
+public class PlantTests
+{
+    const int Gems = 2, Berries = 9, Water = 10;
+
+    [Fact]
+    public void DeadPlantIsRevivedByItsItemBoughtWhenShort()
+    {
+        var player = Town.Start();
+        var bush = (EntityPlant) player.Entities.GetEntity("berry_bush");
+        var jobs = bush.GetData<ComponentJobQueueData>();
+        Assert.True(bush.IsDead);
+        Assert.False(jobs.GotJob());
+
+        // No water: the drop buys it with gems and the plant grows again.
+        var window = GUIManager.Instance.OpenWindow<UIPlantsInterface>(bush);
+        var water = (ReceipeItem) ((GUIList) window.Get("RecieptItems")).getElement(0, false);
+        Assert.Equal(Water, water.ItemId);
+        FarmScene.Drag(water, bush.ViewObjectWorldPosition);
+        GUIManager.Instance.GetWindow<UINeedResourcesInterface>().Accept();
+        Assert.False(bush.IsDead);
+        Assert.True(jobs.GotJob());
+        Assert.Equal(19, player.Items.ItemCount(Gems));
+
+        // Picking the berries withers it again; with water held the water is taken instead.
+        Engine.Advance(41f);
+        Assert.True(jobs.ClaimDropAll());
+        Assert.Equal((true, 3), (bush.IsDead, player.Items.ItemCount(Berries)));
+        player.Items.AddItem(Water, 1, null, StatisticTag.WATER);
+        GUIManager.Instance.OpenWindow<UIPlantsInterface>(bush);
+        FarmScene.Drag(water, bush.ViewObjectWorldPosition);
+        Assert.Equal((false, 0, 19), (bush.IsDead, player.Items.ItemCount(Water), player.Items.ItemCount(Gems)));
+    }
+}

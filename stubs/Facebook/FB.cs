@@ -16,11 +16,6 @@ namespace Facebook.Unity
 
         public static bool IsLoggedIn { get; private set; }
 
-        public static string UserId
-        {
-            get { return IsLoggedIn ? AccountId : null; }
-        }
-
         /// <summary>Answers at once: true when the account is set.</summary>
         public static void LogInWithReadPermissions(IEnumerable<string> permissions, Action<bool> callback)
         {

@@ -58,14 +58,6 @@ public static class Extensions
         return Array.IndexOf(array, _item) >= 0;
     }
 
-    /// <summary>
-    /// The element at index; the default when index is out of range.
-    /// </summary>
-    public static T Get<T>(this T[] array, int index)
-    {
-        return array.IsInRange(index) ? array[index] : default(T);
-    }
-
     public static T[] ToArray<T>(this ICollection<T> _collection)
     {
         var array = new T[_collection.Count];

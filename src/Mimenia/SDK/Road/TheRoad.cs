@@ -5,9 +5,9 @@ using UnityEngine;
 namespace Mimenia.SDK.Road
 {
     /// <summary>
-    /// The town's road for cars: a set of nav grid cells of one world unit, centred on whole
-    /// x and z like the A* grid. A dropped road builder lays a straight run from
-    /// the nearest road cell to the drop, and pays its price once for each new cell.
+    /// The town's road for cars: a set of nav grid cells of one world unit, centred on whole x and z
+    /// like the A* grid. A dropped road builder lays a straight run from the nearest road cell to the
+    /// drop, and pays its price once for each new cell.
     /// </summary>
     public class TheRoad : MonoBehaviour
     {

@@ -1,4 +1,5 @@
 using Mimenia.SDK;
+using Mimenia.SDK.IAP;
 using UnityEngine;
 
 /// <summary>
@@ -9,6 +10,10 @@ public static class Town
     public static Player Start()
     {
         Engine.Reset();
+        // Statics outlive a scene, as in one run of the game: each test starts from a fresh process's values.
+        Random.InitState(1);
+        SpecialOffers.offertime = -1;
+        SpecialOffers.timeout = -1;
         Scene.Build();
         Engine.Step();
         return Player.Current;

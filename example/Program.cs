@@ -94,7 +94,7 @@ public static class Program
         UIExtendAreaInterface.Show(hill);
         Console.WriteLine("hill at level 5: " + ((Text) Field(area, "titleText")).text + ", " + Rows(area));
         ((Button) Field(area, "okButton")).onClick.Invoke();
-        Console.WriteLine("hill bought: unlocked " + hill.Unlocked + ", gate mode " + Find<EntityModeSwitcher>().Mode
+        Console.WriteLine("hill bought: unlocked " + hill.Unlocked + ", gate mode " + Find<EntityModeSwitcherArea>().Switcher.Mode
             + ", zone cover left " + (player.Entities.GetEntity("zone_cover") != null) + ", window open " + area.IsOpened);
 
         player.Items.AddItem(7, 2, null, StatisticTag.GAME);

@@ -252,16 +252,7 @@ namespace Mimenia.SDK.Entities
             if (viewObject == null)
                 return;
             viewObject.name = EntityData.name + " #" + ID;
-            viewObject.transform.position = position;
-            view = viewObject.GetComponent<EntityView>();
-            if (view == null)
-                view = viewObject.AddComponent<EntityView>();
-            view.Entity = this;
-            foreach (var part in viewObject.GetComponentsInChildren<IEntityView>(true))
-                part.Init(this, EntityData);
-            OnViewEnable();
-            if (OnEntityVisibility != null)
-                OnEntityVisibility(view, true);
+            ViewObjectAttach(viewObject, EntityData);
         }
 
         /// <summary>
@@ -270,18 +261,22 @@ namespace Mimenia.SDK.Entities
         public EntityView ViewObjectCreate(EntityData _look)
         {
             ViewObjectDestroy();
-            var viewObject = ViewObjectInstantiate(_look);
-            viewObject.transform.position = position;
-            view = viewObject.GetComponent<EntityView>();
+            ViewObjectAttach(ViewObjectInstantiate(_look), _look);
+            return view;
+        }
+
+        private void ViewObjectAttach(GameObject _viewObject, EntityData _look)
+        {
+            _viewObject.transform.position = position;
+            view = _viewObject.GetComponent<EntityView>();
             if (view == null)
-                view = viewObject.AddComponent<EntityView>();
+                view = _viewObject.AddComponent<EntityView>();
             view.Entity = this;
-            foreach (var part in viewObject.GetComponentsInChildren<IEntityView>(true))
+            foreach (var part in _viewObject.GetComponentsInChildren<IEntityView>(true))
                 part.Init(this, _look);
             OnViewEnable();
             if (OnEntityVisibility != null)
                 OnEntityVisibility(view, true);
-            return view;
         }
 
         public void ViewObjectDestroy()

@@ -203,15 +203,11 @@ public static class Hud
         Click(Window<UIVoteInterface>(), "voteButton");
         Console.WriteLine("vote opened " + Application.OpenedURLs[Application.OpenedURLs.Count - 1]);
 
-        Server.GameServer.Upload("ann", "{\"level\": 7, \"items\": {}, \"tasks\": [], \"entities\": [ { \"e\": 2, \"id\": 1, \"p\": [ 3, 0, 3 ] } ]}");
-        Facebook.Unity.FB.AccountId = "me";
-        Facebook.Unity.FB.AccountFriends["ann"] = "Ann";
+        // Facebook's stand-in signs nobody in here: only a test's own call gives it an account with friends.
         SocialManager.FacebookLogin(null);
         UIFriendsInterface.Show();
-        Click(((GUIList) Prefabs.Get(Window<UIFriendsInterface>(), "friendsList")).entries[0], "inviteButton");
-        Console.WriteLine("visiting " + Players.ActiveOrLoading.UserId + ": level " + Player.Active.level + ", " + Player.Active.Entities.All.Count + " building(s)");
-        Players.ReturnHome();
-        Console.WriteLine("home again: " + Player.Active.IsCurrent());
+        Console.WriteLine("signed in " + SocialManager.facebookLoggedIn + ", friends listed " + ((GUIList) Prefabs.Get(Window<UIFriendsInterface>(), "friendsList")).entries.Count);
+        Window<UIFriendsInterface>().Close();
 
         var quests = Window<UISuperFriendly>();
         quests.Open();

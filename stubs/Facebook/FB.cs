@@ -1,4 +1,4 @@
-// Stand-in for the Facebook SDK's sign-in (FB): nobody is signed in, and a sign-in fails, unless the host's own
+// Stand-in for the Facebook SDK's sign-in (FB): nobody is signed in, and a sign-in fails, unless a test's own
 // call has set the account that signs in.
 using System;
 using System.Collections.Generic;

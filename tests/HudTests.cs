@@ -24,11 +24,6 @@ public class HudTests
         return ((Text) _owner.Get(_text)).text;
     }
 
-    static T Window<T>() where T : WindowBase
-    {
-        return GUIManager.Instance.GetWindow<T>();
-    }
-
     [Fact]
     public void HudFollowsTheCurrenciesOpensItsWindowsAndHoldsTheLevelUpUntilWindowsClose()
     {
@@ -39,32 +34,32 @@ public class HudTests
         Assert.Equal("150", Text(hud, "coinsCountText"));
 
         Click(hud, "settingsButton");
-        Assert.True(Window<UISettingsInterface>().IsOpened);
-        Window<UISettingsInterface>().Close();
+        Assert.True(Town.Window<UISettingsInterface>().IsOpened);
+        Town.Window<UISettingsInterface>().Close();
         Click(hud, "shopButton");
-        Assert.True(Window<ShopWindow>().IsOpened);
-        Window<ShopWindow>().Close();
+        Assert.True(Town.Window<ShopWindow>().IsOpened);
+        Town.Window<ShopWindow>().Close();
         Click(hud, "addCrystalButton");
-        Assert.Equal(Gems, Window<UIBank>().Page);
+        Assert.Equal(Gems, Town.Window<UIBank>().Page);
         Click(hud, "addCoinButton");
-        Assert.Equal(Coins, Window<UIBank>().Page);
-        Window<UIBank>().Close();
+        Assert.Equal(Coins, Town.Window<UIBank>().Page);
+        Town.Window<UIBank>().Close();
         Click(hud, "freeCrystallButton");
         Assert.Equal(1, TapjoyUnity.Tapjoy.Requests);
         Click(hud, "friendsButton");
         Assert.Equal("Reach level 5 first", SoaringText.instance.Message);
         Click(hud, "fbButton");
-        Assert.True(Window<UISuperFriendly>().IsOpened);
+        Assert.True(Town.Window<UISuperFriendly>().IsOpened);
 
         // A level-up waits while a window is open.
         player.Items.AddItem(Experience, 100, null, StatisticTag.GAME);
         Engine.Advance(1);
         Assert.Equal(2, player.level);
-        Assert.False(Window<UILevelUpInterface>().IsOpened);
-        Window<UISuperFriendly>().Close();
+        Assert.False(Town.Window<UILevelUpInterface>().IsOpened);
+        Town.Window<UISuperFriendly>().Close();
         Engine.Advance(0.1f);
-        Assert.True(Window<UILevelUpInterface>().IsOpened);
-        Assert.Equal("2", Text(Window<UILevelUpInterface>(), "levelText"));
+        Assert.True(Town.Window<UILevelUpInterface>().IsOpened);
+        Assert.Equal("2", Text(Town.Window<UILevelUpInterface>(), "levelText"));
     }
 
     [Fact]
@@ -119,7 +114,7 @@ public class HudTests
         Engine.Advance(1.1f);
         Assert.NotNull(administration.BubbleNode.Find("Bubble casino"));
 
-        var roulette = Window<UIRoulette>();
+        var roulette = Town.Window<UIRoulette>();
         roulette.Open();
         Click(roulette, "rollButton");
         for (int i = 0; i < 60 && UIRoulette.rolling; i++)
@@ -140,7 +135,7 @@ public class HudTests
         Assert.Equal("00:59:59", Text(hud, "specialOfferTime"));
 
         hud.SpecialOfferButton.onClick.Invoke();
-        var offer = Window<UISuperOfferInterface>();
+        var offer = Town.Window<UISuperOfferInterface>();
         Assert.Equal(("50", "$9.99", "$4.99", "50% OFF"), (Text(offer, "saleValueText"), Text(offer, "oldPrice"), Text(offer, "newPrice"), Text(offer, "salePercent")));
         Click(offer, "buyNowButton");
         Assert.Equal(new[] { "gems_offer" }, Store.AppStore.Requests);
@@ -168,7 +163,7 @@ public class HudTests
     public void AJoyChangeShowsTheTreeProgressForAWhile()
     {
         var player = Town.Start();
-        var indicator = Window<UIChristmasTreeIndicator>();
+        var indicator = Town.Window<UIChristmasTreeIndicator>();
 
         player.Items.AddItem(Joy, 3, null, StatisticTag.GAME);
         Assert.True(indicator.IsOpened);

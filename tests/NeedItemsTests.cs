@@ -14,11 +14,6 @@ public class NeedItemsTests
 {
     const int Coins = 1, Gems = 2, Wheat = 4, Flour = 5;
 
-    static T Window<T>() where T : class
-    {
-        return GUIManager.Instance.GetWindow<T>();
-    }
-
     static void Click(object _window, string _button)
     {
         ((Button) _window.Get(_button)).onClick.Invoke();
@@ -58,7 +53,7 @@ public class NeedItemsTests
         Town.Start();
 
         UINeedItem.Show(new List<Item> { new Item(Wheat, 2), new Item(Flour, 3) }, "", StatisticTag.QUEST, null);
-        var window = Window<UINeedItem>();
+        var window = Town.Window<UINeedItem>();
 
         Assert.True(window.IsOpened);
         Assert.Equal(new[] { "4:2", "5:3" }, Rows(window));
@@ -70,7 +65,7 @@ public class NeedItemsTests
     public void BuyListOkIsActiveOnlyWhenEveryItemIsHeldAndBuyingAShortageRefreshesIt()
     {
         var items = Town.Start().Items;
-        var window = Window<UINeedBuyItem>();
+        var window = Town.Window<UINeedBuyItem>();
 
         window.SetItems(new List<Item> { new Item(Wheat, 6) }, StatisticTag.QUEST, null);
         Assert.True(window.IsOpened);
@@ -83,7 +78,7 @@ public class NeedItemsTests
         Assert.True(((Button) flourRow.Get("buyButton")).gameObject.activeSelf);
 
         Click(flourRow, "buyButton");
-        var offer = Window<UINeedResourcesInterface>();
+        var offer = Town.Window<UINeedResourcesInterface>();
         Assert.True(offer.IsOpened);
         offer.Accept();
 
@@ -101,7 +96,7 @@ public class NeedItemsTests
 
         UIExtendAreaInterface.Show(hill);
 
-        Assert.False(Window<UIExtendAreaInterface>().IsOpened);
+        Assert.False(Town.Window<UIExtendAreaInterface>().IsOpened);
         Assert.Equal("Reach level 5 first", SoaringText.instance.Message);
         Assert.True(hill.Highlight.activeSelf);
         Engine.Advance(2.1f);
@@ -119,7 +114,7 @@ public class NeedItemsTests
         var hill = Hill();
 
         UIExtendAreaInterface.Show(hill);
-        var window = Window<UIExtendAreaInterface>();
+        var window = Town.Window<UIExtendAreaInterface>();
         Assert.True(window.IsOpened);
         Assert.Equal(("New land", "Buy this land to build on it"), (((Text) window.Get("titleText")).text, ((Text) window.Get("descriptionText")).text));
         Assert.Equal(new[] { "1:200/100", "4:6/4" }, Rows(window));
@@ -144,9 +139,9 @@ public class NeedItemsTests
         hill.ItemPrice = new List<Item> { new Item(Coins, 100), new Item(Wheat, 10) };
 
         UIExtendAreaInterface.Show(hill);
-        Assert.False(OkActive(Window<UIExtendAreaInterface>()));
-        Click(Window<UIExtendAreaInterface>(), "okButton");
-        var offer = Window<UINeedResourcesInterface>();
+        Assert.False(OkActive(Town.Window<UIExtendAreaInterface>()));
+        Click(Town.Window<UIExtendAreaInterface>(), "okButton");
+        var offer = Town.Window<UINeedResourcesInterface>();
         Assert.Equal("4:4", offer.Shortage[0].id + ":" + offer.Shortage[0].Count);
         Assert.False(hill.Unlocked);
 
@@ -154,11 +149,11 @@ public class NeedItemsTests
         Assert.False(hill.Unlocked);
         Assert.Equal((200, 6, 20), (player.Items.ItemCount(Coins), player.Items.ItemCount(Wheat), player.Items.ItemCount(Gems)));
 
-        Click(Window<UIExtendAreaInterface>(), "okButton");
+        Click(Town.Window<UIExtendAreaInterface>(), "okButton");
         int gemPrice = offer.GemPrice;
         offer.Accept();
         Assert.True(hill.Unlocked);
-        Assert.False(Window<UIExtendAreaInterface>().IsOpened);
+        Assert.False(Town.Window<UIExtendAreaInterface>().IsOpened);
         Assert.Equal((100, 0, 20 - gemPrice), (player.Items.ItemCount(Coins), player.Items.ItemCount(Wheat), player.Items.ItemCount(Gems)));
     }
 

@@ -11,14 +11,9 @@ public class RepairTests
 {
     const int Coins = 1, Gems = 2, Experience = 3, Planks = 8;
 
-    static T Window<T>() where T : class
-    {
-        return GUIManager.Instance.GetWindow<T>();
-    }
-
     static void PressDialogButton()
     {
-        Window<UIDialog>().GetComponentInChildren<UIDialogButton>().Button.onClick.Invoke();
+        Town.Window<UIDialog>().GetComponentInChildren<UIDialogButton>().Button.onClick.Invoke();
     }
 
     [Fact]
@@ -29,22 +24,22 @@ public class RepairTests
         var cottage = (EntityHouse) player.Entities.GetEntity("cottage");
 
         Map.Tap(cottage.ViewGameObject);
-        Assert.True(Window<UIDefaultNeedItem>().IsOpened);
-        ((Button) Window<UIDefaultNeedItem>().Get("okButton")).onClick.Invoke();
+        Assert.True(Town.Window<UIDefaultNeedItem>().IsOpened);
+        ((Button) Town.Window<UIDefaultNeedItem>().Get("okButton")).onClick.Invoke();
         // No planks: the shortage window buys them with gems, the coins are taken.
-        Window<UINeedResourcesInterface>().Accept();
+        Town.Window<UINeedResourcesInterface>().Accept();
         Assert.True(cottage.IsRepairing);
         Assert.Equal(180, items.ItemCount(Coins));
         Assert.True(items.ItemCount(Gems) < 20);
         Assert.NotNull(cottage.ViewGameObject.GetComponent<TentGenerator>());
 
         Map.Tap(cottage.ViewGameObject);
-        Assert.True(Window<UIProgressInterface>().IsOpened);
+        Assert.True(Town.Window<UIProgressInterface>().IsOpened);
         Engine.Advance(61f);
-        Assert.False(Window<UIProgressInterface>().IsOpened);
+        Assert.False(Town.Window<UIProgressInterface>().IsOpened);
 
         Map.Tap(cottage.ViewGameObject);
-        Assert.True(Window<UIDialog>().IsOpened);
+        Assert.True(Town.Window<UIDialog>().IsOpened);
         PressDialogButton();
         Assert.True(cottage.IsRepaired);
         Assert.Equal(5, items.ItemCount(Experience));
@@ -67,7 +62,7 @@ public class RepairTests
 
         Map.Tap(shed.ViewGameObject);
         Assert.Equal("Reach level 6 first", SoaringText.instance.Message);
-        Assert.False(Window<UIDialog>().IsOpened);
+        Assert.False(Town.Window<UIDialog>().IsOpened);
         // A house on the locked hill needs the hill's level.
         AreaManager.FindArea(new Vector3(25, 0, 5)).IsClickable = false;
         var hillHouse = (EntityHouse) player.Entities.Create(EntityDatabase.instance["cottage"], new Vector3(25, 0, 5));
@@ -76,7 +71,7 @@ public class RepairTests
 
         player.level = 6;
         Map.Tap(shed.ViewGameObject);
-        Assert.True(Window<UIDialog>().IsOpened);
+        Assert.True(Town.Window<UIDialog>().IsOpened);
         PressDialogButton();
         Assert.True(shed.IsRepaired);
         Assert.Equal((170, 2), (player.Items.ItemCount(Coins), player.Items.ItemCount(Experience)));
@@ -84,8 +79,8 @@ public class RepairTests
 
         // Declining the price leaves the house broken.
         Map.Tap(hillHouse.ViewGameObject);
-        ((Button) Window<UIDefaultNeedItem>().Get("cancelButton")).onClick.Invoke();
-        Assert.False(hillHouse.IsRepairing || Window<UIDefaultNeedItem>().IsOpened);
+        ((Button) Town.Window<UIDefaultNeedItem>().Get("cancelButton")).onClick.Invoke();
+        Assert.False(hillHouse.IsRepairing || Town.Window<UIDefaultNeedItem>().IsOpened);
     }
 
     [Fact]
@@ -95,7 +90,7 @@ public class RepairTests
         bool upgraded = false;
 
         UIRepairBoatInterface.Show(new List<Item> { new Item(Planks, 3), new Item(Coins, 40) }, () => upgraded = true);
-        var window = Window<UIRepairBoatInterface>();
+        var window = Town.Window<UIRepairBoatInterface>();
         Assert.Equal(2, ((GUIList) window.Get("needsPrefab")).Count);
         ((Button) window.Get("upgradeButton")).onClick.Invoke();
 

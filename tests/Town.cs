@@ -1,4 +1,5 @@
 using Mimenia.SDK;
+using Mimenia.SDK.GUI;
 using Mimenia.SDK.IAP;
 using UnityEngine;
 
@@ -17,5 +18,10 @@ public static class Town
         Scene.Build();
         Engine.Step();
         return Player.Current;
+    }
+
+    public static T Window<T>() where T : class
+    {
+        return GUIManager.Instance.GetWindow<T>();
     }
 }

@@ -13,11 +13,6 @@ public class TraderTests
 {
     const int Coins = 1, Gems = 2, Wheat = 4;
 
-    static T Window<T>() where T : class
-    {
-        return GUIManager.Instance.GetWindow<T>();
-    }
-
     static void Press(object _owner, string _button)
     {
         ((Button) _owner.Get(_button)).onClick.Invoke();
@@ -25,7 +20,7 @@ public class TraderTests
 
     static FestivalBoxItem[] Boxes()
     {
-        return Window<UINewFestivalInterface>().GetComponentsInChildren<FestivalBoxItem>();
+        return Town.Window<UINewFestivalInterface>().GetComponentsInChildren<FestivalBoxItem>();
     }
 
     /// <summary>
@@ -76,7 +71,7 @@ public class TraderTests
 
         Boxes()[Boxes().Length - 1].OnTap();
         Assert.Equal((1, stock.Count, 19), (trader.BuyPaidSlotCount, trader.BuyItems, items.ItemCount(Gems)));
-        Press(Window<UINewFestivalInterface>(), "actionButton");
+        Press(Town.Window<UINewFestivalInterface>(), "actionButton");
         Assert.Equal(14, items.ItemCount(Gems));
         Assert.DoesNotContain(first, trader.Items);
 
@@ -97,13 +92,13 @@ public class TraderTests
     {
         var trader = Open(out var player);
         var items = player.Items;
-        Window<UINewFestivalInterface>().GetComponentsInChildren<TabItem>()[1].OnClick();
+        Town.Window<UINewFestivalInterface>().GetComponentsInChildren<TabItem>()[1].OnClick();
         Assert.Equal(trader.MaxSellItems + 1, Boxes().Length);
-        Assert.False(((Button) Window<UINewFestivalInterface>().Get("actionButton")).gameObject.activeSelf);
+        Assert.False(((Button) Town.Window<UINewFestivalInterface>().Get("actionButton")).gameObject.activeSelf);
 
         // Up past the six held stops at six; down takes one off.
         Boxes()[0].OnTap();
-        Assert.True(Window<UINewStorage>().IsOpened);
+        Assert.True(Town.Window<UINewStorage>().IsOpened);
         var loader = UILoadGoods.Instance;
         loader.SelectItem(ItemDatabase.instance[Wheat]);
         for (int i = 0; i < 8; i++)
@@ -111,27 +106,27 @@ public class TraderTests
         Press(loader, "downButton");
         Assert.Equal("5/6", ((Text) loader.Get("itemLoadProgressText")).text);
         Press(loader, "sendOrder");
-        Assert.False(Window<UINewStorage>().IsOpened);
+        Assert.False(Town.Window<UINewStorage>().IsOpened);
         Assert.Equal("5", ((Text) Boxes()[0].Get("countText")).text);
         // What is loaded in one slot is not offered again in another.
         Load(1, 1);
         Assert.Equal("1/1", ((Text) loader.Get("itemLoadProgressText")).text);
 
-        Press(Window<UINewFestivalInterface>(), "actionButton");
+        Press(Town.Window<UINewFestivalInterface>(), "actionButton");
         int five = trader.GetSellPrice(new Item(Wheat, 5)).Count, one = trader.GetSellPrice(new Item(Wheat, 1)).Count;
         Assert.Equal(0, items.ItemCount(Wheat));
         Assert.Equal(new[] { five, one }, trader.Reward.ConvertAll(r => r.Count));
         Assert.False(trader.IsAvailable);
-        Assert.False(Window<UINewFestivalInterface>().IsOpened);
+        Assert.False(Town.Window<UINewFestivalInterface>().IsOpened);
 
         GUIManager.Instance.OpenWindow<UINewFestivalInterface>(trader);
-        var wait = Window<UIProgressInterface>();
+        var wait = Town.Window<UIProgressInterface>();
         Assert.True(wait.IsOpened);
         int gems = items.ItemCount(Gems), speedUp = trader.SellSpeedupPrice();
         Press(wait, "speedUpButton");
         Assert.Equal(gems - speedUp, items.ItemCount(Gems));
         Assert.True(trader.IsAvailable);
-        Assert.True(Window<UINewFestivalInterface>().IsOpened);
+        Assert.True(Town.Window<UINewFestivalInterface>().IsOpened);
 
         int coins = items.ItemCount(Coins);
         Boxes()[0].OnTap();
@@ -159,15 +154,15 @@ public class TraderTests
         items.RemoveItem(Coins, items.ItemCount(Coins), null, StatisticTag.GAME);
         Boxes()[0].OnTap();
         Assert.False(trader.Items[0].IsBought);
-        Assert.Equal(Coins, Window<UIBank>().Page);
+        Assert.Equal(Coins, Town.Window<UIBank>().Page);
 
         // An emptied slot is skipped by the sale.
-        Window<UIBank>().Close();
-        Window<UINewFestivalInterface>().GetComponentsInChildren<TabItem>()[1].OnClick();
+        Town.Window<UIBank>().Close();
+        Town.Window<UINewFestivalInterface>().GetComponentsInChildren<TabItem>()[1].OnClick();
         Load(0, 2);
         Load(1, 1);
         ((Button) Boxes()[0].Get("unloadButton")).onClick.Invoke();
-        Press(Window<UINewFestivalInterface>(), "actionButton");
+        Press(Town.Window<UINewFestivalInterface>(), "actionButton");
         Assert.Equal((5, 1), (items.ItemCount(Wheat), trader.Reward.Count));
     }
 
@@ -175,7 +170,7 @@ public class TraderTests
     public void TabsSwitchAndTheSellBoxBuysWhatItShows()
     {
         var trader = Open(out var player);
-        var window = Window<UINewFestivalInterface>();
+        var window = Town.Window<UINewFestivalInterface>();
         var tabs = window.GetComponentsInChildren<TabItem>();
         tabs[1].OnClick();
         Assert.Equal(trader.MaxSellItems + 1, Boxes().Length);

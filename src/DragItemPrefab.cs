@@ -212,8 +212,8 @@ public class DragItemPrefab : ClickableItemPrefab, IBeginDragHandler, IDragHandl
         needLevelText.gameObject.SetActive(!_active);
         if (!_active)
         {
-            // A locked item shows the level it opens at.
-            needLevelText.text = "lv" + ItemDatabase.instance[itemId].Level;
+            // A locked recipe shows the recipe's level, which locks it.
+            needLevelText.text = "lv" + ((ReceipeItem) this).receipeCraftData.Level;
         }
         showCount = _showCount;
         countText.enabled = _showCount;

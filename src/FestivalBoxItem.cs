@@ -105,11 +105,12 @@ public class FestivalBoxItem : GUIItem, IPointerClickHandler
         switch (currentMode)
         {
             case Mode.Selected:
-                // A coin in a slot is a reward; tapping collects it instead of opening storage.
+                // A coin in a slot is a reward; tapping collects it instead of opening storage, and the
+                // boxes are redrawn so the rewards left keep the first boxes.
                 if (_myItem.id == Player.Current.Items.Coins.id)
                 {
                     Owner.Trader.GetReward(_myItem);
-                    ShowEmpty();
+                    Owner.Refresh();
                 }
                 else
                 {

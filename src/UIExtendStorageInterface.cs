@@ -104,14 +104,14 @@ public class UIExtendStorageInterface : WindowBase
         int x = 0;
 
         // Copied into a local so the lambdas reopen this storage even after OnClose has cleared
-        // TargetStorage.
+        // TargetStorage; an open window is reloaded.
         var TS = TargetStorage;
         bool enable = true;
 
         foreach (var item in TargetStorage.UpgradePrice())
         {
             items.getElement<BuyItemPrefab>(x, true).Init(item,
-                () => { Show(TS); }, StatisticTag.STORYGAMESTART, TargetStorageObject );
+                () => { Show(TS); LoadItems(); }, StatisticTag.STORYGAMESTART, TargetStorageObject );
             x++;
 
             // One unaffordable price item is enough to show the extend button as unavailable; the
@@ -128,8 +128,8 @@ public class UIExtendStorageInterface : WindowBase
     protected override bool TryOpen()
     {
         // Opening is refused without a target, so OnOpen can read TargetStorage.StorageName
-        // without a null check.
-        return TargetStorage != null;
+        // without a null check, and at the last level, where there is no upgrade to buy.
+        return TargetStorage != null && TargetStorage.NextSize > TargetStorage.Size;
     }
 
     public override void OnOpen()

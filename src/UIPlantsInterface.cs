@@ -23,8 +23,8 @@ public class UIPlantsInterface:UIFeedBase{
 		EntityPlant plant = CheckPlantTargets(_object);
 
 		// The first drop must land on the tapped plant; after that any target needing the same
-		// item counts.
-		if((plant == target || !isFirst) && (_itemRequired==null || _itemRequired == plant.ItemRequired))
+		// item counts, and anything that is not a target is passed over.
+		if(plant != null && (plant == target || !isFirst) && (_itemRequired==null || _itemRequired == plant.ItemRequired))
 		 if (plant.IsDead && isDead) {
 			isFirst = false;
 

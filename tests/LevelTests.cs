@@ -10,7 +10,7 @@ public class LevelTests
     [Fact]
     public void ExperienceNeededAndLevelUpFollowTheTable()
     {
-        // Levels table: 100, 200, 400, 800.
+        // Levels table: 100, 200, 400, 800, 1600.
         var player = Town.Start();
         int levelUps = 0;
         Player.OnLevelUp += _p => levelUps++;

@@ -35,7 +35,9 @@ public class PlantTests
         Assert.Equal((true, 3), (bush.IsDead, player.Items.ItemCount(Berries)));
         player.Items.AddItem(Water, 1, null, StatisticTag.WATER);
         GUIManager.Instance.OpenWindow<UIPlantsInterface>(bush);
-        FarmScene.Drag(water, bush.ViewObjectWorldPosition);
+        // The drag goes on across the cottage, which is not a plant, and passes over it.
+        FarmScene.Drag(water, bush.ViewObjectWorldPosition, player.Entities.GetEntity("cottage").ViewObjectWorldPosition);
+        Assert.Empty(Engine.Exceptions);
         Assert.Equal((false, 0, 19), (bush.IsDead, player.Items.ItemCount(Water), player.Items.ItemCount(Gems)));
     }
 }

@@ -89,7 +89,9 @@ public class ProductionTests
         var feed = GUIManager.Instance.OpenWindow<SowOrHarwestInterface>(bakery);
         var bread = (ReceipeItem) ((GUIList) feed.Get("RecieptItems")).getElement(0, false);
 
-        Assert.Equal("lv2", ((Text) bread.Get("needLevelText")).text);
+        var flour = (ReceipeItem) ((GUIList) feed.Get("RecieptItems")).getElement(1, false);
+
+        Assert.Equal(("lv2", "lv3"), (((Text) bread.Get("needLevelText")).text, ((Text) flour.Get("needLevelText")).text));
         FarmScene.Drag(bread, bakery.ViewObjectWorldPosition);
         Assert.False(bakery.GetData<ComponentJobQueueData>().GotJob());
     }

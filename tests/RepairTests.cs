@@ -3,6 +3,7 @@ using Mimenia.SDK;
 using Mimenia.SDK.Entities;
 using Mimenia.SDK.GUI;
 using Mimenia.SDK.Items;
+using Mimenia.SDK.Plugins;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -69,7 +70,7 @@ public class RepairTests
         Map.Tap(hillHouse.ViewGameObject);
         Assert.Equal("Reach level 5 first", SoaringText.instance.Message);
 
-        player.level = 6;
+        player.Items.AddItem(Experience, 3100, null, StatisticTag.EXPERIENCE, ProcessMethod.NoCheck);
         Map.Tap(shed.ViewGameObject);
         Assert.True(Town.Window<UIDialog>().IsOpened);
         PressDialogButton();

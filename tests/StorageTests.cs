@@ -94,7 +94,18 @@ public class StorageTests
     }
 
     [Fact]
-    public void TheLastLevelKeepsItsSize()
+    public void BuyingAPriceRowShowsWhatIsHeldAfter()
+    {
+        Town.Start();
+        UIExtendStorageInterface.Show(new Item(Wheat, 50));
+        var shovels = Window().GetComponentsInChildren<BuyItemPrefab>()[0];
+        Stations.Press(shovels, "buyButton");
+        GUIManager.Instance.GetWindow<UINeedResourcesInterface>().Accept();
+        Assert.Equal(("2/2", true), (Label(shovels, "countText"), ((SpriteToggle) Window().Get("extendButtonTick")).Active));
+    }
+
+    [Fact]
+    public void TheLastLevelOffersNoUpgrade()
     {
         var items = Town.Start().Items;
         var storage = new Storage(items);
@@ -105,7 +116,9 @@ public class StorageTests
         Assert.True(storage.TryUpgrade());
         Assert.Equal((100, 100), (storage.Size, storage.NextSize));
         Assert.Empty(storage.UpgradePrice());
-        Assert.True(storage.TryUpgrade());
+        Assert.False(storage.TryUpgrade());
         Assert.Equal((100, 0, 0), (storage.Size, items.ItemCount(Shovel), items.ItemCount(Coins)));
+        UIExtendStorageInterface.Show(new Item(Wheat, 100));
+        Assert.False(Window().IsOpened);
     }
 }

@@ -130,12 +130,14 @@ public class TraderTests
 
         int coins = items.ItemCount(Coins);
         Boxes()[0].OnTap();
-        Boxes()[1].OnTap();
-        Assert.Equal((coins + five + one, 0), (items.ItemCount(Coins), trader.Reward.Count));
-        // A box that showed a coin can be unloaded once it holds a good.
+        // The reward left moves up to the first box; the box after it, that showed a coin, shows the
+        // good loaded in it and can unload it.
         items.AddItem(Wheat, 1, null, StatisticTag.GAME);
-        Load(0, 1);
-        Assert.True(((Button) Boxes()[0].Get("unloadButton")).gameObject.activeInHierarchy);
+        Load(1, 1);
+        Assert.Equal((one.ToString(), "1"), (((Text) Boxes()[0].Get("countText")).text, ((Text) Boxes()[1].Get("countText")).text));
+        Assert.True(((Button) Boxes()[1].Get("unloadButton")).gameObject.activeInHierarchy);
+        Boxes()[0].OnTap();
+        Assert.Equal((coins + five + one, 0), (items.ItemCount(Coins), trader.Reward.Count));
 
         gems = items.ItemCount(Gems);
         Boxes()[Boxes().Length - 1].OnTap();

@@ -87,11 +87,12 @@ namespace Mimenia.SDK.Items
         }
 
         /// <summary>
-        /// Pays the price and grows to the next size; false when the price is not held.
+        /// Pays the price and grows to the next size; false when the price is not held or there is
+        /// no next level.
         /// </summary>
         public bool TryUpgrade()
         {
-            if (!Owner.RemoveItems(UpgradePrice(), null, StatisticTag.SLOTBUY))
+            if (NextSize <= Size || !Owner.RemoveItems(UpgradePrice(), null, StatisticTag.SLOTBUY))
                 return false;
             Size = NextSize;
             return true;

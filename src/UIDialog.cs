@@ -120,7 +120,7 @@ public class UIDialog : WindowBase
 
     public static void ShowQueued(string _title, string _dialog, params ButtonInfo[] _buttons)
     {
-        GUIManager.Instance.OpenWindowQueued<UIDialog>(false, false, false).Init(_title, _dialog, null, false, _buttons);
+        GUIManager.Instance.CallInQueue(() => { Show(_title, _dialog, _buttons); },false,false,false);
     }
 
     public static void ShowQueued(string _title, string _dialog, IList<Item> _items, params ButtonInfo[] _buttons)

@@ -263,6 +263,7 @@ public class UIRoulette : WindowBase
         if (_player.IsDateChangedNow)
         {
             ChoosePrizes(ref currentPrizes, true);
+            isFree = true;
         }
 
         JsonObject rouletteData = new JsonObject();

@@ -66,6 +66,8 @@ public class UISuperFriendly : BannerRouterWindow
 
     private void OnDeserialize(Player player, JsonObject jsonObject)
     {
+        if (!player.IsCurrent()) return;
+
         // A save without "questStage" starts the quests again from stage 0.
         questStage = JSONHelper.Get(jsonObject, "questStage", 0);
     }

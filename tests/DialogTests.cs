@@ -65,6 +65,7 @@ public class DialogTests
         var bank = GUIManager.Instance.OpenWindow<UIBank>();
 
         UIDialog.ShowQueued("later", "text", new UIDialog.ButtonInfo("ok"));
+        UIDialog.ShowQueued("next", "text", new UIDialog.ButtonInfo("ok"));
         UIDialog.ShowQueued("last", "text", new List<Item> { new Item(4, 1) }, new UIDialog.ButtonInfo("ok"));
         Assert.False(Dialog.IsOpened);
         Assert.True(GUIManager.Instance.AnyWindowsOpened(true));
@@ -73,6 +74,8 @@ public class DialogTests
         Assert.True(Dialog.IsOpened);
         Assert.Equal("later", Dialog.TitleText.text);
 
+        Buttons()[0].Button.onClick.Invoke();
+        Assert.Equal("next", Dialog.TitleText.text);
         Buttons()[0].Button.onClick.Invoke();
         Assert.True(Dialog.IsOpened);
         Assert.Equal("last", Dialog.TitleText.text);

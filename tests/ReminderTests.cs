@@ -32,7 +32,27 @@ public class ReminderTests
 
             LocalNotification.Cancelled.Clear();
             Engine.Pause(false);
-            Assert.Equal(Enumerable.Range(0, 10), LocalNotification.Cancelled);
+            Assert.Equal(Enumerable.Range(0, 17), LocalNotification.Cancelled);
+        }
+        finally
+        {
+            Application.platform = RuntimePlatform.LinuxPlayer;
+        }
+    }
+
+    [Fact]
+    public void AReminderSkippedInsideFourHoursIsScheduledAndTheNextKeepsFourHoursFromIt()
+    {
+        Stations.Start();
+        Deliveries.Port.NextArriveTime = Clocks.time + 120;
+        Deliveries.Caravan.NextArriveTime = Clocks.time + 18000;
+        Application.platform = RuntimePlatform.Android;
+        try
+        {
+            LocalNotification.Scheduled.Clear();
+            Engine.Pause(true);
+            Assert.Equal(new[] { (1, 120L, "NOTIF_PORT"), (2, 18000L, "NOTIF_TRAIN"), (3, 86400L, "NOTIF_DAY1") },
+                LocalNotification.Scheduled.Where(n => n.Id < 4).Select(n => (n.Id, n.DelaySeconds, n.Message)));
         }
         finally
         {

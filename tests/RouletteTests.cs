@@ -1,6 +1,7 @@
 using Mimenia.SDK;
 using Mimenia.SDK.GUI;
 using Mimenia.SDK.Items;
+using Mimenia.SDK.Tools;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -48,6 +49,11 @@ public class RouletteTests
         Assert.Same(prize.Data, roulette.GetCurrentItem().Data);
         ((Button) roulette.Get("rollButton")).onClick.Invoke();
         Assert.Equal(coins - 50 + (prize.id == Coins ? prize.Count : 0), player.Items.ItemCount(Coins));
+
+        // Saved after midnight and loaded the same day: the new day's spin is free.
+        Clocks.time += 86400;
+        player.Deserialize(JsonObject.FromJson(player.Serialize().ToJson()));
+        Assert.True(roulette.isFree);
     }
 
     [Fact]

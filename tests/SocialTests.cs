@@ -86,6 +86,13 @@ public class SocialTests
         Click(gift, "takeButton");
         Assert.Equal((3, 38), (UISuperFriendly.QuestStage, player.Items.ItemCount(Gems)));
 
+        // A friend's town, visited, leaves the player's stage as it was.
+        Server.GameServer.Upload("ann", "{\"level\": 7, \"items\": {}, \"tasks\": [], \"entities\": []}");
+        quests.Close();
+        UIFriendsInterface.Show();
+        Click(((GUIList) GUIManager.Instance.GetWindow<UIFriendsInterface>().Get("friendsList")).entries[0], "inviteButton");
+        Assert.Equal(("ann", 3), (Player.Active.UserId, UISuperFriendly.QuestStage));
+
         var save = player.Serialize().ToJson();
         Town.Start().Deserialize(JsonObject.FromJson(save));
         Assert.True(UISuperFriendly.QuestDone);
@@ -112,5 +119,11 @@ public class SocialTests
         Assert.True(loader.getFile("more_games.png").loaded);
         Assert.Equal(2, loader.files.Count);
         Assert.Equal(File.ReadAllBytes(kept), loader.getFile("more_games.png").asTexture.EncodeToPNG());
+
+        // A file missing from the server fails through the loader's error path.
+        bool? ok = null;
+        loader.DownloadFile(loader.getFile("banners.json", FileType.NONE), _ok => ok = _ok);
+        Engine.Advance(6);
+        Assert.Equal(false, ok);
     }
 }

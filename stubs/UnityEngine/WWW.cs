@@ -14,7 +14,7 @@ namespace UnityEngine
         public WWW(string url)
         {
             var uri = new Uri(url);
-            m_Task = uri.IsFile ? File.ReadAllBytesAsync(uri.LocalPath) : s_Client.GetByteArrayAsync(uri);
+            m_Task = uri.IsFile ? Task.Run(() => File.ReadAllBytes(uri.LocalPath)) : s_Client.GetByteArrayAsync(uri);
         }
 
         public bool isDone

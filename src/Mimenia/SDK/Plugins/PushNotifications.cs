@@ -78,8 +78,8 @@ namespace Mimenia.SDK.Plugins
             // Keys are only needed while gathering; the counter restarts so the next pass numbers
             // from zero again.
             keylessCounter = 0;
-            // Notification ids start at 1, and only ids 0 to 9 are cancelled, so ids above 9 are
-            // not cleared by clearLocalNotifications.
+            // Notification ids start at 1; the count is kept so clearLocalNotifications cancels
+            // every id scheduled, also after a restart.
             int ntIndex = 1;
             long lastNtTime = 0;
 
@@ -88,21 +88,20 @@ namespace Mimenia.SDK.Plugins
             foreach (TimeState state in listStates)
             {
                 // Only before anything has been scheduled: if the current state jumps more than
-                // minNextTime past the last skipped one, that skipped state is scheduled first. On
-                // success lastNtTime takes the current state's time, so the current state itself
-                // is then skipped.
+                // minNextTime past the last skipped one, that skipped state is scheduled first, and
+                // the current state then keeps minNextTime from it.
                 if (lastNtTime == 0 && prev != null && state.TimeTillEvent - lastNtTime > minNextTime)
                 {
                     if (SetNotif(prev, ntIndex))
                     {
-                        lastNtTime = state.TimeTillEvent;
+                        lastNtTime = prev.TimeTillEvent;
                         ntIndex++;
                     }
                 }
 
                 // Keeps at least minNextTime (4 hours, 14400 s) between scheduled reminders. For
-                // example, states at 3600, 10000 and 20000 s give only 20000, because the first
-                // two fall inside the first 4 hours.
+                // example, states at 3600, 10000 and 20000 s give only 10000: 20000 passes the first
+                // 4 hours, so the skipped 10000 is scheduled, and 20000 falls within 4 hours of it.
                 if (state.TimeTillEvent - lastNtTime > minNextTime)
                 {
                     if (SetNotif(state, ntIndex))
@@ -116,6 +115,7 @@ namespace Mimenia.SDK.Plugins
                     prev = state;
                 }
             }
+            PlayerPrefs.SetInt("notif_count", ntIndex);
         }
 
         //этот пуш перезапишется только если новый будет свежее
@@ -217,7 +217,7 @@ namespace Mimenia.SDK.Plugins
 
         public void clearLocalNotifications()
         {
-            for (int i = 0; i < 10; i++)
+            for (int i = 0; i < PlayerPrefs.GetInt("notif_count", 10); i++)
                 LocalNotification.CancelNotification(i);
         }
 

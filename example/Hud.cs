@@ -80,6 +80,9 @@ public static class Hud
             var badge = new GameObject("NewInShop");
             badge.transform.SetParent(_m.transform, false);
             ((Text) Prefabs.Get(_m, "newItemsInShopCountText")).transform.SetParent(badge.transform, false);
+            // Each currency's indicator steps the HUD's count text.
+            Prefabs.Set(Prefabs.Get(_m, "crystalIndicator"), "label", Prefabs.Get(_m, "crystalCountText"));
+            Prefabs.Set(Prefabs.Get(_m, "coinsIndicator"), "label", Prefabs.Get(_m, "coinsCountText"));
             Prefabs.Set(_m, "_restockVoteHours", new[] {10, 20});
             _m.SpecialOfferButton.gameObject.AddComponent<EnhancedButton>();
         });

@@ -74,8 +74,7 @@ public static class Program
             + ((Button) Field(gui.GetWindow<UINeedBuyItem>(), "okButton")).GetComponent<SpriteToggle>().Active);
         gui.GetWindow<UINeedBuyItem>().Close();
 
-        // The warehouse that the storage window names, and the cover over the hill.
-        player.Entities.Create(EntityDatabase.instance["warehouse"], new Vector3(8, 0, 16));
+        // The cover over the hill.
         player.Entities.Create(EntityDatabase.instance["zone_cover"], new Vector3(30, 0, 10));
         var hill = AreaManager.FindArea(new Vector3(30, 0, 10));
         UIExtendAreaInterface.Show(hill);

@@ -63,7 +63,9 @@ public static class SceneExtend
             Window<UIExtendAreaInterface>(_gui, Row<BuyItemPrefab>()) })
             Fill(((Component) ok.GetValue(window)).gameObject.AddComponent<SpriteToggle>());
         Window<UIExtendStorageInterface>(_gui, Row<BuyItemPrefab>());
-        Window<UINewStorage>(_gui);
+        var good = Row<ItemPrefab>();
+        good.gameObject.AddComponent<UnityEngine.UI.Button>();
+        Window<UINewStorage>(_gui, good);
         Window<UIItemHInt>(_gui);
 
         // The hill costs coins and wheat; its gate shows mode 1 once it is bought.

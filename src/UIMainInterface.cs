@@ -26,6 +26,8 @@ public class UIMainInterface : MonoBehaviour
 
     [SerializeField]
     private Text crystalCountText = null, coinsCountText = null, itemsCountText = null, newItemsInShopCountText = null;
+    [SerializeField]
+    private ResourceIndicator crystalIndicator = null, coinsIndicator = null;
 
     [SerializeField]
     private Text cityNameText = null;
@@ -128,6 +130,19 @@ public class UIMainInterface : MonoBehaviour
         {
             ShowVote();
         }
+    }
+
+    /// <summary>
+    /// A gem or coin effect steps its indicator's label to the count held, once the effect plays.
+    /// </summary>
+    private void ShowEffect(PlayerItems.OnItemUpdateStack _effect)
+    {
+        var indicator = _effect.ItemId == Player.Current.Items.Gems.id ? crystalIndicator
+            : _effect.ItemId == Player.Current.Items.Coins.id ? coinsIndicator : null;
+        if (indicator == null)
+            return;
+        indicator.SetTargetValue(Player.Current.Items.ItemCount(_effect.ItemId), 1);
+        indicator.ValueTweenProgress();
     }
 
     public void ShowHouseButton(bool show = true)
@@ -251,6 +266,7 @@ public class UIMainInterface : MonoBehaviour
         SpecialOfferButton.gameObject.SetActive(false);
 
         Player.Current.Items.ItemsUpdatedEvent += ItemUpdate;
+        Player.Current.Items.OnEffect += ShowEffect;
         PlayerExperience.LevelUpEvent += OpenLevelUpWindow;
         // After a level-up this passes only FBAvailible; ShowFBButton still hides the button while
         // a friend's city is active.

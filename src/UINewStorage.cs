@@ -14,6 +14,7 @@ public class UINewStorage : WindowBase
     [SerializeField] private Button closeButton;
     [SerializeField] private Text storeName;
     [SerializeField] private Text sizeText;
+    [SerializeField] private GUIList itemsList;
 
     private const float countTime = 1f;
 
@@ -50,6 +51,26 @@ public class UINewStorage : WindowBase
     {
         storeName.text = storage.StorageName.Text;
         sizeText.text = storage.Size.ToString();
+        ShowItems();
+    }
+
+    /// <summary>
+    /// A row for each good held; tapping it selects the good in the UILoadGoods.
+    /// </summary>
+    private void ShowItems()
+    {
+        itemsList.Clear();
+        foreach (var item in storage.Owner.All())
+        {
+            var data = item.Data;
+            if (data.Category <= ItemCategory.HardCurrency)
+                continue;
+            var row = itemsList.GetItem<ItemPrefab>(item, true);
+            row.Init(item.id, item.Count.ToString());
+            var button = row.GetComponent<Button>();
+            button.onClick.RemoveAllListeners();
+            button.onClick.AddListener(() => UILoadGoods.Instance.SelectItem(data));
+        }
     }
 
     public override void OnClose()

@@ -77,5 +77,9 @@ public class BoardTests
         Map.Tap(board.ViewGameObject);
         Assert.Equal(coins + order.rewards[0].itemCount, player.Items.ItemCount(Coins));
         Assert.Empty(board.Rewards);
+        // The HUD counts the coins once the griffon hands them over.
+        Assert.Equal(coins.ToString(), Town.Label(Coins));
+        Engine.Advance(2.1f);
+        Assert.Equal(player.Items.ItemCount(Coins).ToString(), Town.Label(Coins));
     }
 }

@@ -32,6 +32,7 @@ public class CaravanTests
         int coins = player.Items.ItemCount(Coins), exp = player.Items.ItemCount(Exp);
         Map.Tap(station.ViewGameObject);
         Assert.Equal(coins + first.Sum(r => r.Rewards[0].Count), player.Items.ItemCount(Coins));
+        Assert.Equal(player.Items.ItemCount(Coins).ToString(), Town.Label(Coins));
         Assert.Equal(exp + first.Sum(r => r.ExpReward), player.Items.ItemCount(Exp));
 
         GiveGoods(player);

@@ -66,6 +66,7 @@ public class HudTests
     public void DailyBonusIsCollectedOnceADayAndIsReadyAgainTheNextDay()
     {
         var player = Town.Start();
+        var hud = UIMainInterface.MainInterface;
         var daily = player.Entities.GetEntity<EntityDaily>();
         var view = daily.ViewObject.GetComponent<EntityDailyView>();
         Assert.False(daily.IsCollected);
@@ -79,9 +80,12 @@ public class HudTests
         Assert.Equal(("Day 2", "1"), (Text(days.entries[1], "dayText"), ((DayItemPrefab) days.entries[1]).countText.text));
         Click(window, "takeButton");
         Assert.True(daily.IsCollected);
-        Assert.Equal(250, player.Items.ItemCount(Coins));
+        Assert.Equal((250, "200"), (player.Items.ItemCount(Coins), Text(hud, "coinsCountText")));
         Assert.Null(daily.BubbleNode.Find("Bubble coin"));
-        Engine.Advance(9);
+        // The coins come out of the chest a few seconds later, and the HUD counts them then.
+        Engine.Advance(3.1f);
+        Assert.Equal("250", Text(hud, "coinsCountText"));
+        Engine.Advance(6);
         Assert.False(view.Chest.gameObject.activeSelf);
 
         GUIManager.Instance.OpenWindow<UIDailyBonus>(daily);

@@ -51,6 +51,6 @@ public class ItemsTests
         Assert.Equal(8, items.ItemCount(Wheat));
 
         items.EffectDelayExecute(stack);
-        Assert.Equal(new[] { 2 }, shown);
+        Assert.Equal(new[] { 2, 3 }, shown);
     }
 }

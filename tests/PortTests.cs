@@ -59,6 +59,7 @@ public class PortTests
         int coins = player.Items.ItemCount(Coins), exp = player.Items.ItemCount(Exp);
         Map.Tap(port.Ship.gameObject);
         Assert.Equal(coins + requests.Sum(r => r.Rewards[0].Count), player.Items.ItemCount(Coins));
+        Assert.Equal(player.Items.ItemCount(Coins).ToString(), Town.Label(Coins));
         Assert.Equal(exp + requests.Sum(r => r.ExpReward), player.Items.ItemCount(Exp));
         Assert.False(port.TakeRewards());
         Engine.Advance(2.1f);

@@ -45,6 +45,7 @@ public class QuestGiverTests
         Assert.False(window.IsOpened);
         Assert.Equal(0, player.Items.ItemCount(Fish));
         Assert.Equal(coins + quest.rewards[0].itemCount, player.Items.ItemCount(Coins));
+        Assert.Equal(player.Items.ItemCount(Coins).ToString(), Town.Label(Coins));
         Assert.Equal(exp + quest.rewards[1].itemCount, player.Items.ItemCount(Exp));
         Assert.DoesNotContain(quest, player.Tasks.Active);
         Assert.NotNull(mermaid.Quest);

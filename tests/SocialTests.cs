@@ -68,7 +68,7 @@ public class SocialTests
         Assert.True(gift.IsOpened);
         Click(gift, "takeButton");
         Click(quests.buttons[0], "button");
-        Assert.Equal((1, 25), (UISuperFriendly.QuestStage, player.Items.ItemCount(Gems)));
+        Assert.Equal((1, 25, "25"), (UISuperFriendly.QuestStage, player.Items.ItemCount(Gems), Town.Label(Gems)));
 
         Click(quests.buttons[1], "button");
         Click(gift, "takeButton");

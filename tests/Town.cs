@@ -24,4 +24,13 @@ public static class Town
     {
         return GUIManager.Instance.GetWindow<T>();
     }
+
+    /// <summary>
+    /// The HUD's count of _id: coins or gems.
+    /// </summary>
+    public static string Label(int _id)
+    {
+        var text = _id == ItemDatabase.instance.bankCurrencyId ? "crystalCountText" : "coinsCountText";
+        return ((UnityEngine.UI.Text) UIMainInterface.MainInterface.Get(text)).text;
+    }
 }

@@ -11,7 +11,7 @@ using Xunit;
 
 public class TraderTests
 {
-    const int Coins = 1, Gems = 2, Wheat = 4;
+    const int Coins = 1, Gems = 2, Wheat = 4, Shovel = 7, Milk = 12;
 
     static void Press(object _owner, string _button)
     {
@@ -39,13 +39,23 @@ public class TraderTests
     }
 
     /// <summary>
-    /// Switches to the Sell tab and loads _count wheat into the first empty slot through the picker.
+    /// Taps the storage picker's row of the good _id.
     /// </summary>
-    static void Load(int _box, int _count)
+    static void Pick(int _id)
+    {
+        foreach (var row in Town.Window<UINewStorage>().GetComponentsInChildren<ItemPrefab>())
+            if (row.ItemId == _id)
+                row.GetComponent<Button>().onClick.Invoke();
+    }
+
+    /// <summary>
+    /// Loads _count of the good _id into sell slot _box through the picker.
+    /// </summary>
+    static void Load(int _box, int _id, int _count)
     {
         Boxes()[_box].OnTap();
+        Pick(_id);
         var loader = UILoadGoods.Instance;
-        loader.SelectItem(ItemDatabase.instance[Wheat]);
         for (int i = 1; i < _count; i++)
             Press(loader, "upButton");
         Press(loader, "sendOrder");
@@ -96,26 +106,37 @@ public class TraderTests
         Assert.Equal(trader.MaxSellItems + 1, Boxes().Length);
         Assert.False(((Button) Town.Window<UINewFestivalInterface>().Get("actionButton")).gameObject.activeSelf);
 
-        // Up past the six held stops at six; down takes one off.
+        // The picker lists a row for each good held. Up past the three milk held stops at three; down takes one off.
+        items.AddItem(Milk, 3, null, StatisticTag.GAME);
+        items.AddItem(Shovel, 6, null, StatisticTag.GAME);
+        items.AddItem(Gems, 100, null, StatisticTag.GAME);
         Boxes()[0].OnTap();
         Assert.True(Town.Window<UINewStorage>().IsOpened);
+        Assert.Equal(new[] { Wheat, Milk, Shovel }, Array.ConvertAll(Town.Window<UINewStorage>().GetComponentsInChildren<ItemPrefab>(), r => r.ItemId));
         var loader = UILoadGoods.Instance;
-        loader.SelectItem(ItemDatabase.instance[Wheat]);
-        for (int i = 0; i < 8; i++)
+        Pick(Milk);
+        for (int i = 0; i < 4; i++)
             Press(loader, "upButton");
         Press(loader, "downButton");
-        Assert.Equal("5/6", ((Text) loader.Get("itemLoadProgressText")).text);
+        Assert.Equal("2/3", ((Text) loader.Get("itemLoadProgressText")).text);
         Press(loader, "sendOrder");
         Assert.False(Town.Window<UINewStorage>().IsOpened);
-        Assert.Equal("5", ((Text) Boxes()[0].Get("countText")).text);
-        // What is loaded in one slot is not offered again in another.
-        Load(1, 1);
+        Assert.Equal("2", ((Text) Boxes()[0].Get("countText")).text);
+        // What is loaded in one slot is not offered again in another; shovels stop at their category's five.
+        // The slot between stays empty.
+        Boxes()[2].OnTap();
+        Pick(Milk);
         Assert.Equal("1/1", ((Text) loader.Get("itemLoadProgressText")).text);
+        Pick(Shovel);
+        for (int i = 0; i < 8; i++)
+            Press(loader, "upButton");
+        Assert.Equal("5/5", ((Text) loader.Get("itemLoadProgressText")).text);
+        Press(loader, "sendOrder");
 
         Press(Town.Window<UINewFestivalInterface>(), "actionButton");
-        int five = trader.GetSellPrice(new Item(Wheat, 5)).Count, one = trader.GetSellPrice(new Item(Wheat, 1)).Count;
-        Assert.Equal(0, items.ItemCount(Wheat));
-        Assert.Equal(new[] { five, one }, trader.Reward.ConvertAll(r => r.Count));
+        int milk = trader.GetSellPrice(new Item(Milk, 2)).Count, shovels = trader.GetSellPrice(new Item(Shovel, 5)).Count;
+        Assert.Equal((1, 1), (items.ItemCount(Milk), items.ItemCount(Shovel)));
+        Assert.Equal(new[] { milk, shovels }, trader.Reward.ConvertAll(r => r.Count));
         Assert.False(trader.IsAvailable);
         Assert.False(Town.Window<UINewFestivalInterface>().IsOpened);
 
@@ -131,15 +152,31 @@ public class TraderTests
         int coins = items.ItemCount(Coins);
         Boxes()[0].OnTap();
         Boxes()[1].OnTap();
-        Assert.Equal((coins + five + one, 0), (items.ItemCount(Coins), trader.Reward.Count));
+        Assert.Equal((coins + milk + shovels, 0), (items.ItemCount(Coins), trader.Reward.Count));
         // A box that showed a coin can be unloaded once it holds a good.
-        items.AddItem(Wheat, 1, null, StatisticTag.GAME);
-        Load(0, 1);
+        Load(0, Milk, 1);
         Assert.True(((Button) Boxes()[0].Get("unloadButton")).gameObject.activeInHierarchy);
 
         gems = items.ItemCount(Gems);
         Boxes()[Boxes().Length - 1].OnTap();
         Assert.Equal((1, gems - 1), (trader.SellPaidSlotCount, items.ItemCount(Gems)));
+    }
+
+    [Fact]
+    public void TheStartHoldsTheStorageThatItsWindowNamesWhenABuyDoesNotFit()
+    {
+        var console = Console.Out;
+        var log = new System.IO.StringWriter();
+        Console.SetOut(log);
+        Open(out var player);
+        Console.SetOut(console);
+        Assert.DoesNotContain("Storage is not found", log.ToString());
+
+        player.Items.AddItem(Wheat, 44, null, StatisticTag.GAME);
+        Boxes()[0].OnTap();
+        var window = Town.Window<UIExtendStorageInterface>();
+        Assert.True(window.IsOpened);
+        Assert.Same(player.Entities.GetEntity("Storage").ViewGameObject, window.Get("TargetStorageObject"));
     }
 
     [Fact]
@@ -159,8 +196,8 @@ public class TraderTests
         // An emptied slot is skipped by the sale.
         Town.Window<UIBank>().Close();
         Town.Window<UINewFestivalInterface>().GetComponentsInChildren<TabItem>()[1].OnClick();
-        Load(0, 2);
-        Load(1, 1);
+        Load(0, Wheat, 2);
+        Load(1, Wheat, 1);
         ((Button) Boxes()[0].Get("unloadButton")).onClick.Invoke();
         Press(Town.Window<UINewFestivalInterface>(), "actionButton");
         Assert.Equal((5, 1), (items.ItemCount(Wheat), trader.Reward.Count));

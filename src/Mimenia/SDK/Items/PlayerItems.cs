@@ -51,8 +51,8 @@ namespace Mimenia.SDK.Items
         public static Action<IAP.VirtualGood> OnGlobalPurchased;
 
         /// <summary>
-        /// A gain or loss to be shown flying from its object; held back between EffectDelayBegin and
-        /// EffectDelayEnd.
+        /// Every gain or loss, shown from its object as its Display says; held back between
+        /// EffectDelayBegin and EffectDelayEnd.
         /// </summary>
         public event Action<OnItemUpdateStack> OnEffect;
 
@@ -309,8 +309,7 @@ namespace Mimenia.SDK.Items
             if (_delta == 0)
                 return;
             counts[_id] = ItemCount(_id) + _delta;
-            if (_display != DisplayType.Hidden && _display != DisplayType.DoNotShow)
-                ShowEffect(new OnItemUpdateStack { Object = _object, ItemId = _id, Count = _delta, Display = _display });
+            ShowEffect(new OnItemUpdateStack { Object = _object, ItemId = _id, Count = _delta, Display = _display });
             if (ItemsUpdatedEvent != null)
                 ItemsUpdatedEvent(_id, _delta, _tag);
             if (ItemsUpdatedEventGlobal != null)

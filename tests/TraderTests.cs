@@ -175,8 +175,10 @@ public class TraderTests
         player.Items.AddItem(Wheat, 44, null, StatisticTag.GAME);
         Boxes()[0].OnTap();
         var window = Town.Window<UIExtendStorageInterface>();
+        var building = player.Entities.GetEntity("Storage").ViewGameObject;
+        Assert.NotNull(building);
         Assert.True(window.IsOpened);
-        Assert.Same(player.Entities.GetEntity("Storage").ViewGameObject, window.Get("TargetStorageObject"));
+        Assert.Same(building, window.Get("TargetStorageObject"));
     }
 
     [Fact]

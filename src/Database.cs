@@ -56,13 +56,6 @@ public class Database : ScriptableObject
 
     const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-    public static T Load<T>(string _json) where T : Database
-    {
-        var db = CreateInstance<T>();
-        db.Load(_json);
-        return db;
-    }
-
     public virtual void Load(string _json)
     {
         using (var doc = JsonDocument.Parse(_json))

@@ -4,8 +4,8 @@ using System.Globalization;
 
 /// <summary>
 /// A formula kept as text and evaluated with named arguments: numbers, names, + - * / ^
-/// (power, right-associative), parentheses, unary minus and the functions min, max, abs, floor,
-/// ceil, round, sqrt, pow, clamp, log. An empty formula evaluates to 0.
+/// (power, right-associative), parentheses, unary minus and the functions min, max, round, clamp.
+/// An empty formula evaluates to 0.
 /// </summary>
 [Serializable]
 public class Expression
@@ -231,14 +231,8 @@ public class Expression
             {
                 case "min": f = v => Math.Min(v[0], v[1]); count = 2; break;
                 case "max": f = v => Math.Max(v[0], v[1]); count = 2; break;
-                case "pow": f = v => Math.Pow(v[0], v[1]); count = 2; break;
                 case "clamp": f = v => Math.Min(Math.Max(v[0], v[1]), v[2]); count = 3; break;
-                case "abs": f = v => Math.Abs(v[0]); count = 1; break;
-                case "floor": f = v => Math.Floor(v[0]); count = 1; break;
-                case "ceil": f = v => Math.Ceiling(v[0]); count = 1; break;
                 case "round": f = v => Math.Round(v[0], MidpointRounding.AwayFromZero); count = 1; break;
-                case "sqrt": f = v => Math.Sqrt(v[0]); count = 1; break;
-                case "log": f = v => Math.Log(v[0]); count = 1; break;
                 default: throw Error("unknown function " + _name);
             }
             if (args.Count != count)

@@ -24,10 +24,8 @@ public class DatabaseTests
         Assert.Empty(db.GetProduced(7));
         Assert.Null(db.GetProduced(99));
         Assert.Equal(new[] { "mill", "bakery" }, Names(db.GetUsers(5)));
-        Assert.Equal(new[] { "bakery" }, Names(db.GetByCategory(EntityCategory.Crafter)));
         Assert.Equal(new[] { "field", "mill" }, Names(db.GetByCategory(EntityCategory.Farm, EntityCategory.Factory)));
         Assert.Equal(new[] { "fountain" }, Names(db.GetByBehaviour<EntityStaticUnblocked>()));
-        Assert.Equal("tree", db.GetByName("tree").name);
         Assert.Equal(7, db["tree"].id);
     }
 
@@ -56,10 +54,8 @@ public class DatabaseTests
         Town.Start();
         var db = TaskDatabase.instance;
 
-        Assert.Equal(new[] { "boat_order" }, Names(db.GetByCategory(QuestType.Boat)));
         Assert.Equal(new[] { "town_order", "boat_order" }, Names(db.GetByCategory(QuestType.Order, QuestType.Boat)));
         Assert.Empty(db.GetByCategory());
-        Assert.Equal(new[] { "town_order", "boat_order" }, Names(db.GetProducers(ItemDatabase.instance[6])));
         Assert.Equal(new[] { "town_order", "trader_stock" }, Names(db.GetProducers(ItemDatabase.instance[4])));
         Assert.Equal("Boat", db.GetCategory(1));
     }

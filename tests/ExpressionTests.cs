@@ -29,7 +29,6 @@ public class ExpressionTests
         Assert.Equal(0.5, Eval("2^-1"));
         Assert.Equal(1, Eval("8 / 4 / 2"));
         Assert.Equal(-1, Eval("--1 - 2"));
-        Assert.Equal(3, Eval("max(abs(-3), floor(2.7)) + 0 * ceil(1.2)"));
         Assert.Equal(5, Eval("clamp(x, 0, 5)", ("x", 9)));
         Assert.Equal(3, new Expression("2.5").EvaluateToInt());
         Assert.Equal(-3, new Expression("-2.5").EvaluateToInt());

@@ -23,7 +23,7 @@ public class JsonTests
         Assert.Equal(new object[] { 1L, "two" }, items.GetRange(0, 2));
         Assert.Equal(7L, ((JsonObject) items[2])["id"]);
         Assert.Null(JsonObject.FromJson("[1,2]"));
-        Assert.Contains("\n", back.ToString());
+        Assert.Equal("{\n  \"id\": 7\n}", items[2].ToString());
     }
 
     [Fact]

@@ -65,10 +65,12 @@ public class QuestGiverTests
         Assert.Equal("active,active,active", Icons());
         GiveGoods(player, 2);
         Assert.Equal("ready,ready,ready", Icons());
-        manager.Complete(manager.ActiveQuests[0]);
-        Assert.Equal("complete,active,active", Icons());
+        // A completed quest shows at the desk's next refresh, here an item change.
+        player.Tasks.QuestComplete(manager.ActiveQuests[0]);
+        GiveGoods(player, 1);
+        Assert.Equal("complete,ready,ready", Icons());
         manager.Refresh();
-        Assert.Equal("active,active,active", Icons());
+        Assert.Equal("ready,ready,ready", Icons());
 
         // Below its level the manager shows nothing.
         manager.RequiredLevel = 2;

@@ -70,7 +70,9 @@ public class RoadTests
         var car = (TownUnit) spawner.Existing[0];
         var route = new List<Vector3>((Queue<Vector3>) car.Get("route"));
         Assert.Equal(MarketScene.OutPoint, route[route.Count - 1]);
-        Assert.True(route.Contains(new Vector3(2, 0, 0)) || route.Contains(new Vector3(6, 0, 0)));
+        // It drives to the mill's road point and turns there for the way out.
+        int turn = route.FindIndex(p => p == new Vector3(6, 0, 0));
+        Assert.Equal(route[turn], route[turn + 1]);
 
         int most = 0, gone = 0;
         for (int second = 0; second < 40; second++)

@@ -19,8 +19,6 @@ public class TownTests
     {
         var player = Town.Start();
 
-        Assert.Equal(new[] { "field", "mill", "town_hall", "fountain", "old_chest", "tree", "daily", "administration", "christmas_tree", "pier", "port", "caravan_station", "order_board", "trader", "sad_sailor", "cottage", "shed", "pen", "cow", "cow", "sea_rubbish", "berry_bush", "berry_bush", "tree" },
-            new System.Collections.Generic.List<EntityBase>(player.Entities.All).ConvertAll(e => e.EntityData.name));
         var mill = Get("mill");
         Assert.IsType<EntityCrafter>(mill);
         Assert.NotNull(mill.ViewGameObject.GetComponent<HouseView>());

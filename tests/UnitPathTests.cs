@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -48,9 +49,15 @@ public class UnitPathTests : IDisposable
         Assert.Same(a, path.GetNext(null, c));
         Assert.Same(b, path.GetNext(a, null));
         Assert.Null(path.GetNext(c, b));
-        for (int i = 0; i < 20; i++)
-            Assert.Contains(path.GetNext(b, a), new[] { a, c });
-        Assert.Contains(path.GetRandom(), new[] { a, b, c });
+        var next = new HashSet<UnitPathPosition>();
+        var any = new HashSet<UnitPathPosition>();
+        for (int i = 0; i < 100; i++)
+        {
+            next.Add(path.GetNext(b, a));
+            any.Add(path.GetRandom());
+        }
+        Assert.True(next.SetEquals(new[] { a, c }));
+        Assert.True(any.SetEquals(new[] { a, b, c }));
         Assert.Same(c, path.GetNearest(new Vector3(9, 0, 3)));
         Assert.Same(b, path.GetOverlapping(new Vector3(5.4f, 0, -0.4f)));
         Assert.Null(path.GetOverlapping(new Vector3(7, 0, 0)));

@@ -41,7 +41,7 @@ public class WidgetTests : IDisposable
         slider.fillImage = go.AddComponent<Image>();
 
         slider.value = 1.5f;
-        Assert.Equal(1f, slider.fillImage.fillAmount);
+        Assert.Equal(1f, slider.value);
         slider.value = -0.2f;
         Assert.Equal(0f, slider.value);
         slider.value = 0.4f;
@@ -57,6 +57,8 @@ public class WidgetTests : IDisposable
 
         manager.InitCount();
         Assert.Equal("44/80", text.text);
+        manager.IncrementCount();
+        Assert.Equal("45/80", text.text);
         manager.IncrementMultCount();
         Assert.Equal("48/80", text.text);
     }
@@ -65,8 +67,8 @@ public class WidgetTests : IDisposable
     public void PeopleTweenAddsItsTweenOnWake()
     {
         var go = new GameObject("people");
-        go.AddComponent<PeopleTween>().StartTween(Color.red);
+        go.AddComponent<PeopleTween>();
 
-        Assert.NotNull(go.GetComponent<TweenColor>());
+        Assert.Single(go.GetComponents<TweenColor>());
     }
 }

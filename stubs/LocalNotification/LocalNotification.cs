@@ -16,14 +16,7 @@ public static class LocalNotification
     {
         public int Id;
         public long DelaySeconds;
-        public string Title;
         public string Message;
-        public Color BgColor;
-        public bool Sound;
-        public bool Vibrate;
-        public bool Lights;
-        public string BigIcon;
-        public NotificationExecuteMode ExecuteMode;
     }
 
     /// <summary>Stand-in only: every notification sent, in order.</summary>
@@ -36,8 +29,7 @@ public static class LocalNotification
     {
         Scheduled.Add(new Notification
         {
-            Id = id, DelaySeconds = delay, Title = title, Message = message, BgColor = bgColor,
-            Sound = sound, Vibrate = vibrate, Lights = lights, BigIcon = bigIcon, ExecuteMode = executeMode
+            Id = id, DelaySeconds = delay, Message = message
         });
     }
 

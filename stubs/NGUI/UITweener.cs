@@ -19,21 +19,9 @@ public abstract class UITweener : MonoBehaviour
     private float m_Factor;
     private float m_Direction = 1f;
 
-    /// <summary>0 at 'from', 1 at 'to'.</summary>
-    public float tweenFactor
-    {
-        get { return m_Factor; }
-    }
-
     public void PlayForward()
     {
         m_Direction = 1f;
-        enabled = true;
-    }
-
-    public void PlayReverse()
-    {
-        m_Direction = -1f;
         enabled = true;
     }
 

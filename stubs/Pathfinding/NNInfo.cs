@@ -6,10 +6,5 @@ namespace Pathfinding
     public struct NNInfo
     {
         public GraphNode node;
-
-        public Vector3 position
-        {
-            get { return node.position; }
-        }
     }
 }

@@ -21,16 +21,6 @@ public class SpawnPool : MonoBehaviour
         return prefabPools[prefabName].SpawnInstance(Vector3.zero, Quaternion.identity);
     }
 
-    public Transform Spawn(Transform prefab)
-    {
-        if (!prefabPools.TryGetValue(prefab.name, out PrefabPool prefabPool))
-        {
-            prefabPool = new PrefabPool(prefab);
-            CreatePrefabPool(prefabPool);
-        }
-        return prefabPool.SpawnInstance(Vector3.zero, Quaternion.identity);
-    }
-
     /// <summary>Deactivates the instance and keeps it for a later Spawn.</summary>
     public void Despawn(Transform instance)
     {
@@ -54,14 +44,5 @@ public class SpawnPool : MonoBehaviour
     {
         yield return new WaitForSeconds(seconds);
         Despawn(instance);
-    }
-
-    public bool IsSpawned(Transform instance)
-    {
-        foreach (PrefabPool prefabPool in prefabPools.Values)
-        {
-            if (prefabPool.spawned.Contains(instance)) return true;
-        }
-        return false;
     }
 }

@@ -16,15 +16,5 @@ namespace UnityEngine
         {
             get { return m_NormalizedTime; }
         }
-
-        public int shortNameHash
-        {
-            get { return Animator.StringToHash(m_Name); }
-        }
-
-        public bool IsName(string name)
-        {
-            return name == m_Name;
-        }
     }
 }

@@ -67,11 +67,6 @@ namespace UnityEngine
             return m_GameObject.GetComponentsInParent<T>(false);
         }
 
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            return m_GameObject.GetComponentsInParent<T>(includeInactive);
-        }
-
         internal override void DestroyNow()
         {
             if (m_Destroyed) return;

@@ -5,7 +5,5 @@ namespace UnityEngine
     {
         /// <summary>Degrees per second.</summary>
         public float motorSpeed { get; set; }
-
-        public float maxMotorTorque { get; set; }
     }
 }

@@ -99,34 +99,15 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Clone(original, null, false);
+            return (T)Clone(original, null);
         }
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
-            return (T)Clone(original, parent, false);
+            return (T)Clone(original, parent);
         }
 
-        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object
-        {
-            return (T)Clone(original, parent, instantiateInWorldSpace);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            var copy = (T)Clone(original, null, false);
-            Transform t = copy is GameObject g ? g.transform : ((Component)(Object)copy).transform;
-            t.position = position;
-            t.rotation = rotation;
-            return copy;
-        }
-
-        public static Object Instantiate(Object original)
-        {
-            return Clone(original, null, false);
-        }
-
-        private static Object Clone(Object original, Transform parent, bool worldSpace)
+        private static Object Clone(Object original, Transform parent)
         {
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
             if (source == null)
@@ -146,7 +127,7 @@ namespace UnityEngine
             Transform tr = copy.transform;
             tr.m_Parent = null;
             if (parent != null) tr.SetParentRaw(parent, false);
-            if (parent == null || worldSpace)
+            if (parent == null)
             {
                 tr.position = source.transform.position;
                 tr.rotation = source.transform.rotation;

@@ -32,11 +32,6 @@ namespace UnityEngine
             s_Values[key] = value;
         }
 
-        public static bool HasKey(string key)
-        {
-            return s_Values.ContainsKey(key);
-        }
-
         public static void DeleteAll()
         {
             s_Values.Clear();

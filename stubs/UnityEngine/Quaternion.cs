@@ -80,11 +80,6 @@ namespace UnityEngine
             return new Quaternion(-q.x, -q.y, -q.z, q.w);
         }
 
-        public static Quaternion LookRotation(Vector3 forward)
-        {
-            return LookRotation(forward, Vector3.up);
-        }
-
         public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
         {
             Vector3 f = forward.normalized;
@@ -124,16 +119,6 @@ namespace UnityEngine
         {
             var t = new Vector3(2f * (q.y * v.z - q.z * v.y), 2f * (q.z * v.x - q.x * v.z), 2f * (q.x * v.y - q.y * v.x));
             return v + t * q.w + new Vector3(q.y * t.z - q.z * t.y, q.z * t.x - q.x * t.z, q.x * t.y - q.y * t.x);
-        }
-
-        public static bool operator ==(Quaternion a, Quaternion b)
-        {
-            return Math.Abs(a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w) > 0.999999f;
-        }
-
-        public static bool operator !=(Quaternion a, Quaternion b)
-        {
-            return !(a == b);
         }
 
         public bool Equals(Quaternion other) { return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w); }

@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW : IDisposable
+    public class WWW
     {
         private static readonly HttpClient s_Client = new HttpClient();
         private readonly Task<byte[]> m_Task;
@@ -47,10 +47,6 @@ namespace UnityEngine
         internal void Wait()
         {
             ((IAsyncResult)m_Task).AsyncWaitHandle.WaitOne();
-        }
-
-        public void Dispose()
-        {
         }
     }
 }

@@ -11,11 +11,6 @@ namespace UnityEngine.Events
             m_Calls.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            m_Calls.Remove(call);
-        }
-
         public void Invoke()
         {
             foreach (UnityAction call in m_Calls.ToArray()) call();

@@ -121,14 +121,8 @@ namespace Mimenia.SDK.Items
         #region Add
 
         /// <summary>
-        /// Adds the items' counts to the list's item of the same id, or a copy when there is none.
+        /// Adds the item's count to the list's item of the same id, or a copy when there is none.
         /// </summary>
-        public static void AddItemsToListWithoutDuplicates(IEnumerable<Item> _items, List<Item> _list)
-        {
-            foreach (var item in _items)
-                AddItemsToListWithoutDuplicates(item, _list);
-        }
-
         public static void AddItemsToListWithoutDuplicates(Item _item, List<Item> _list)
         {
             var same = _list.Find(t => t.id == _item.id);

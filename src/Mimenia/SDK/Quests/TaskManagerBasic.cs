@@ -53,14 +53,5 @@ namespace Mimenia.SDK.Quests
                 ActiveQuests.Add(Player.Tasks.AddQuest(TaskDatabase.instance[Generator]));
             OnUpdate.Execute();
         }
-
-        public void Complete(QuestInfo _quest)
-        {
-            _QuestHelper.TryExchangeItems(_quest, () =>
-            {
-                Player.Tasks.QuestComplete(_quest);
-                OnUpdate.Execute();
-            }, Player);
-        }
     }
 }

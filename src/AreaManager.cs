@@ -1,3 +1,4 @@
+using Mimenia.SDK;
 using UnityEngine;
 
 /// <summary>
@@ -10,6 +11,26 @@ public class AreaManager : MonoBehaviour
     void Awake()
     {
         instance = this;
+        PlayerData.SerializationSubscribe("areas", Save, Load);
+    }
+
+    /// <summary>
+    /// Whether each area is unlocked, by its index.
+    /// </summary>
+    JsonObject Save(Player _player)
+    {
+        var data = new JsonObject();
+        foreach (var area in GetComponentsInChildren<Area>(true))
+            data[area.Index.ToString()] = area.Unlocked;
+        return data;
+    }
+
+    void Load(Player _player, JsonObject _data)
+    {
+        if (_data == null)
+            return;
+        foreach (var area in GetComponentsInChildren<Area>(true))
+            area.Set(_data.Get(area.Index.ToString(), false), true);
     }
 
     /// <summary>

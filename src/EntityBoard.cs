@@ -94,8 +94,9 @@ public class EntityBoard : EntityBase
     protected override void Init()
     {
         base.Init();
-        // Starts empty so that Tasks is never null before Deserialize or GenerateTasks runs.
-        Tasks = new QuestInfo[0];
+        // Starts empty, unless loaded, so that Tasks is never null before GenerateTasks runs.
+        if (Tasks == null)
+            Tasks = new QuestInfo[0];
 
         Player.OnLevelUp += OnLvlUP;
 

@@ -1,5 +1,10 @@
+using System.Collections.Generic;
 using System.Linq;
 using Mimenia.SDK;
+using Mimenia.SDK.Entities;
+using Mimenia.SDK.GUI;
+using Mimenia.SDK.Items;
+using Mimenia.SDK.Plugins;
 using Mimenia.SDK.Tools;
 using UnityEngine;
 using Xunit;
@@ -59,5 +64,63 @@ public class StationSaveTests
         port = player.Entities.GetEntity<EntityPort>();
         Assert.Equal((1, 0), (port.SendCount, port.SendCountToday));
         Assert.Empty(Engine.Exceptions);
+    }
+
+    /// <summary>
+    /// The cottage's jobs, the board's orders (open or not), the hill, the storage and the trader.
+    /// </summary>
+    static string Kept(Player _player)
+    {
+        var trader = (EntityTrader) _player.Entities.GetEntity("trader");
+        return _player.Entities.GetEntity("cottage").Serialize().ToJson()
+            + string.Join(",", _player.Entities.GetEntity<EntityBoard>().Tasks.Select(t => t.Serialize().ToJson() + _player.Tasks.Active.Contains(t)))
+            + AreaManager.FindArea(new Vector3(30, 0, 10)).Unlocked + _player.Items.StorageSize
+            + string.Join(",", trader.Items.Select(i => i.Serialize().ToJson())) + trader.BuyPaidSlotCount + trader.SellPaidSlotCount
+            + string.Join(",", trader.Reward.Select(r => r.Count));
+    }
+
+    [Fact]
+    public void APlayedTownLoadsAsItWasIntoAFreshTownAndAgain()
+    {
+        var player = Stations.Start();
+        player.level = 5;
+        player.Items.AddItem(Coins, 500, null, StatisticTag.GAME);
+        var cottage = player.Entities.GetEntity("cottage");
+        Map.Tap(cottage.ViewGameObject);
+        Press(Town.Window<UIDefaultNeedItem>(), "okButton");
+        Town.Window<UINeedResourcesInterface>().Accept();
+        Engine.Advance(61f);
+        Map.Tap(cottage.ViewGameObject);
+        Town.Window<UIDialog>().GetComponentInChildren<UIDialogButton>().Button.onClick.Invoke();
+        player.Quests.QuestsStory.Begin(QuestDatabase.Instance[3]);
+        Map.Tap(Deliveries.Port.ViewGameObject);
+        Engine.Advance(15f);
+        GiveGoods(player);
+        Deliveries.Board.TryCompleteQuest(Deliveries.Board.Tasks[0]);
+        Deliveries.Board.TryRejectQuest(Deliveries.Board.Tasks[1]);
+        UIExtendAreaInterface.Show(AreaManager.FindArea(new Vector3(30, 0, 10)));
+        Press(Town.Window<UIExtendAreaInterface>(), "okButton");
+        player.Items.AddItem(7, 2, null, StatisticTag.GAME);
+        UIExtendStorageInterface.Show(new Storage(player.Items));
+        Press(Town.Window<UIExtendStorageInterface>(), "extendButton");
+        var trader = (EntityTrader) player.Entities.GetEntity("trader");
+        trader.BuyStockSlot();
+        trader.BuySellSlot();
+        trader.Sell(new List<Item> { new Item(4, 2) });
+        var played = Kept(player);
+        Assert.Contains("True75", played);
+
+        var save = player.Serialize().ToJson();
+        var open = new List<int>();
+        for (int i = 0; i < 2; i++)
+        {
+            player = Stations.Start();
+            player.Deserialize(JsonObject.FromJson(save));
+            Assert.Equal(played, Kept(player));
+            open.Add(player.Tasks.Active.Count);
+            save = player.Serialize().ToJson();
+        }
+        Assert.Equal(open[0], open[1]);
+        Assert.Single(player.Entities.GetEntity("cottage").GetData<ComponentJobQueueData>().GetJobs());
     }
 }

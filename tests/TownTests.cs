@@ -122,7 +122,6 @@ public class TownTests
         mill.ViewObjectPosition = new Vector3(7, 0, 3);
         player.Items.AddItem(Shovel, 1, null, StatisticTag.GAME);
         ((EntityCollectable) Get("old_chest")).Collect();
-        player.Tasks.AddQuest(TaskDatabase.instance[1]);
         string saved = player.Serialize().ToJson();
 
         player = Town.Start();

@@ -215,16 +215,21 @@ public class TraderTests
         Assert.Equal(away, loaded.NextAvailable);
         Assert.False(loaded.IsAvailable);
 
-        // A save with stock but no repaired mark (an older one) loads as repaired, with ten gems.
+        // An older save, with stock, its rewards under "r" and no repaired mark, loads as repaired,
+        // its rewards back and ten gems given.
         var save = player.Serialize();
         foreach (JsonObject entity in save.Get<JsonArray>("entities"))
             if (entity.Get("e", 0) == trader.EntityData.id)
-                entity.Remove("r");
+            {
+                entity["r"] = entity["rw"];
+                entity.Remove("rw");
+            }
         int gems = player.Items.ItemCount(Gems);
         player.Deserialize(save);
         loaded = (EntityTrader) player.Entities.GetEntity("trader");
         Assert.True(loaded.IsRepaired);
         Assert.Equal(stock.Count, loaded.Items.Count);
+        Assert.Equal(new[] { trader.GetSellPrice(new Item(Wheat, 3)).Count }, loaded.Reward.ConvertAll(r => r.Count));
         Assert.Equal(gems + 10, player.Items.ItemCount(Gems));
     }
 }

@@ -126,7 +126,8 @@ namespace Mimenia.SDK
         public override void Deserialize(JsonObject _data)
         {
             base.Deserialize(_data);
-            isRepaired = JSONHelper.Get(_data, "r", false);
+            // An older trader's save keeps its rewards under "r": only a true mark repairs.
+            isRepaired = _data.Get<object>("r") is true;
             repairEnd = JSONHelper.Get(_data, "re", 0L);
         }
     }

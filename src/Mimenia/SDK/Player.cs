@@ -195,7 +195,7 @@ namespace Mimenia.SDK
                 { "t", Clocks.time },
                 { "items", Items.Serialize() },
                 { "entities", Entities.Serialize() },
-                { "tasks", Tasks.Serialize() }
+                { "storage", Items.StorageSize }
             };
             PlayerData.Serialize(this, data);
             checkTime = Now;
@@ -211,7 +211,9 @@ namespace Mimenia.SDK
             loadTime = checkTime = Now;
             savedTime = _data.ContainsKey("t") ? DateTimeOffset.FromUnixTimeSeconds(_data.Get("t", 0L)).LocalDateTime : loadTime;
             Items.Deserialize(_data.Get<JsonObject>("items"));
-            Tasks.Deserialize(_data.Get<JsonArray>("tasks"));
+            Items.StorageSize = _data.Get("storage", Items.StorageSize);
+            // Each holder of quests, such as the order board, restores its own.
+            Tasks.Active.Clear();
             Entities.Deserialize(_data.Get<JsonArray>("entities"));
             PlayerData.Deserialize(this, _data);
             bool first = !Loaded;

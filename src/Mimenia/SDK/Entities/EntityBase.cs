@@ -70,7 +70,7 @@ namespace Mimenia.SDK.Entities
 
         /// <summary>
         /// Makes the entity of _data's behaviour, its components' data and its view, and loads
-        /// _save over it when given (its position before Init, the rest after). Start runs now, or after the whole town while it loads.
+        /// _save over it when given, before Init. Start runs now, or after the whole town while it loads.
         /// </summary>
         public static EntityBase Create(EntityData _data, Vector3 _position, JsonObject _save, EntitiesController _controller)
         {
@@ -88,9 +88,9 @@ namespace Mimenia.SDK.Entities
                 entity.data.Add(componentData);
                 componentData.Init(entity, component);
             }
-            entity.Init();
             if (_save != null)
                 entity.Deserialize(_save);
+            entity.Init();
             if (OnEntityCreate != null)
                 OnEntityCreate(entity);
             entity.ViewObjectCreate();

@@ -20,7 +20,8 @@ namespace Mimenia.SDK.Entities
         protected override void Init()
         {
             base.Init();
-            Entity = DatabaseEntry;
+            if (Entity == null)
+                Entity = DatabaseEntry;
         }
 
         public override JsonObject Serialize()

@@ -51,7 +51,8 @@ namespace Mimenia.SDK.Entities
 			// Lives defaults to 1 when the filter has no "Lives" value.
 			LivesMax = filter.GetValue("Lives", (byte) 1);
 			ItemRequired = filter.GetValue<ItemData>("Required");
-			Lives = LivesMax;
+			if (Lives == 0)
+				Lives = LivesMax;
 
 			// Only items above level 1 gate the first selection. A player below that level sees
 			// the required level in a popup, and the click is consumed by returning true.

@@ -87,7 +87,7 @@ namespace Mimenia.SDK.Entities
         {
             base.Start();
 
-            if (isRepaired && !Job.GotDrop())
+            if (isRepaired && !Job.GotDrop() && !Job.GotJob())
             {
                 StartJob();
             }

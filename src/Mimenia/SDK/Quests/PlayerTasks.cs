@@ -28,13 +28,17 @@ namespace Mimenia.SDK.Quests
             return quest;
         }
 
+        /// <summary>
+        /// A quest saved while its rejection's wait runs (its time set) is not open again.
+        /// </summary>
         public QuestInfo AddQuest(JsonObject _saved)
         {
             if (_saved == null)
                 return null;
             var quest = new QuestInfo();
             quest.Deserialize(_saved);
-            Active.Add(quest);
+            if (quest.time <= 0)
+                Active.Add(quest);
             return quest;
         }
 
@@ -67,21 +71,6 @@ namespace Mimenia.SDK.Quests
         public void QuestCancel(QuestInfo _quest)
         {
             Active.Remove(_quest);
-        }
-
-        public JsonArray Serialize()
-        {
-            var data = new JsonArray();
-            foreach (var quest in Active)
-                data.Add(quest.Serialize());
-            return data;
-        }
-
-        public void Deserialize(JsonArray _data)
-        {
-            Active.Clear();
-            foreach (JsonObject quest in _data)
-                AddQuest(quest);
         }
     }
 }

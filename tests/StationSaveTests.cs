@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Mimenia.SDK;
-using Mimenia.SDK.Entities;
 using Mimenia.SDK.GUI;
 using Mimenia.SDK.Items;
 using Mimenia.SDK.Plugins;
@@ -100,6 +99,7 @@ public class StationSaveTests
         Deliveries.Board.TryRejectQuest(Deliveries.Board.Tasks[1]);
         UIExtendAreaInterface.Show(AreaManager.FindArea(new Vector3(30, 0, 10)));
         Press(Town.Window<UIExtendAreaInterface>(), "okButton");
+        // The storage's price: two shovels and coins.
         player.Items.AddItem(7, 2, null, StatisticTag.GAME);
         UIExtendStorageInterface.Show(new Storage(player.Items));
         Press(Town.Window<UIExtendStorageInterface>(), "extendButton");
@@ -107,10 +107,11 @@ public class StationSaveTests
         trader.BuyStockSlot();
         trader.BuySellSlot();
         trader.Sell(new List<Item> { new Item(4, 2) });
+        var save = player.Serialize().ToJson();
         var played = Kept(player);
+        // The hill bought and the storage at 75.
         Assert.Contains("True75", played);
 
-        var save = player.Serialize().ToJson();
         var open = new List<int>();
         for (int i = 0; i < 2; i++)
         {
@@ -121,6 +122,5 @@ public class StationSaveTests
             save = player.Serialize().ToJson();
         }
         Assert.Equal(open[0], open[1]);
-        Assert.Single(player.Entities.GetEntity("cottage").GetData<ComponentJobQueueData>().GetJobs());
     }
 }

@@ -90,6 +90,7 @@ public static class Scene
         home.Level = 1;
         home.Bounds = new Rect(0, 0, 20, 20);
         home.Unlock();
+        SceneExtend.Fill(home);
         var hill = Child<Area>(areas, "Hill");
         hill.Index = 1;
         hill.Level = 5;

@@ -8,7 +8,6 @@ public class BoardTests
 {
     static EntityBoard OpenBoard(Player _player)
     {
-        _player.Quests.QuestsStory.Begin(QuestDatabase.Instance[3]);
         Map.Tap(Deliveries.Port.ViewGameObject);
         Engine.Advance(15f);
         GiveGoods(_player);

@@ -2,30 +2,49 @@ using System.Linq;
 using Mimenia.SDK;
 using Mimenia.SDK.GUI;
 using Mimenia.SDK.Entities;
+using Mimenia.SDK.Plugins;
 using Xunit;
 
 public class DebrisTests
 {
-    const int Coins = 1, Stone = 11;
+    const int Coins = 1, Exp = 3, Shovel = 7, Stone = 11;
 
     [Fact]
-    public void QuestBlockedGarbageWaitsForItsQuest()
+    public void QuestBlockedGarbageWaitsForItsQuestWhichBeginsAtItsLevel()
     {
         var player = Town.Start();
         var rubbish = (EntityQuestBlockedGarbage) player.Entities.GetEntity("sea_rubbish");
 
         Map.Tap(rubbish.ViewGameObject);
         Assert.Equal("Reach level 2 first", SoaringText.instance.Message);
-        player.level = 2;
-        Map.Tap(rubbish.ViewGameObject);
-        Assert.Equal("help_mermaid", SoaringText.instance.Message);
         Assert.False(rubbish.CanCollect());
 
-        player.Quests.QuestsStory.Begin(QuestDatabase.Instance[4]);
+        player.Items.AddItem(Exp, 100, null, StatisticTag.GAME);
         Assert.True(rubbish.CanCollect());
         Map.Tap(rubbish.ViewGameObject);
         Assert.Equal((195, 2), (player.Items.ItemCount(Coins), player.Items.ItemCount(Stone)));
         Assert.Null(player.Entities.GetEntity("sea_rubbish"));
+    }
+
+    [Fact]
+    public void OldChestIsCollectedByTapsWithItsItemALifeATime()
+    {
+        var player = Town.Start();
+        var chest = (EntityAntique) player.Entities.GetEntity("old_chest");
+        Map.Tap(chest.ViewGameObject);
+        Assert.Equal("Reach level 3 first", SoaringText.instance.Message);
+        player.level = 3;
+        Map.Tap(chest.ViewGameObject);
+        Assert.Equal(3, chest.Lives);
+
+        player.Items.AddItem(Shovel, 3, null, StatisticTag.GAME);
+        for (int lives = 2; lives >= 0; lives--)
+        {
+            Map.Tap(chest.ViewGameObject);
+            UnityEngine.Engine.Advance(1f);
+            Assert.Equal((lives, lives), (chest.Lives, player.Items.ItemCount(Shovel)));
+        }
+        Assert.Null(player.Entities.GetEntity("old_chest"));
     }
 
     /// <summary>
@@ -46,7 +65,8 @@ public class DebrisTests
         var player = Town.Start();
         var rubble = (EntityClearable) player.Entities.All.First(e => e is EntityClearable);
         var heap = rubble.GetViewComponent<ClearableObject>();
-        var window = GUIManager.Instance.OpenWindow<UIClearableObject>(rubble);
+        Map.Tap(rubble.ViewGameObject);
+        var window = Town.Window<UIClearableObject>();
         var tool = (ReceipeItem) window.Get("harvestItem");
 
         // One piece of three is too little: it comes back.
@@ -54,7 +74,7 @@ public class DebrisTests
         Assert.Equal(ClearableObjectItem.ClearState.Uncleared, heap.Items[0].State);
         Assert.Contains(rubble, player.Entities.All);
 
-        window.Open(rubble);
+        Map.Tap(rubble.ViewGameObject);
         bool cleared = false;
         rubble.OnClearEnd += b => cleared = b;
         foreach (var piece in heap.Items)

@@ -72,7 +72,11 @@ public class HudTests
         Assert.True(view.Chest.gameObject.activeSelf);
         Assert.NotNull(daily.BubbleNode.Find("Bubble coin"));
 
-        var window = GUIManager.Instance.OpenWindow<UIDailyBonus>(daily);
+        // At the start's level the calendar waits for a tap on the building.
+        Engine.Advance(2.5f);
+        var window = Town.Window<UIDailyBonus>();
+        Assert.False(window.IsOpened);
+        Map.Tap(daily.ViewGameObject);
         Engine.Advance(0.5f);
         var days = (GUIList) window.Get("daysList");
         Assert.Equal(4, days.Count);
@@ -84,18 +88,21 @@ public class HudTests
         Engine.Advance(9);
         Assert.False(view.Chest.gameObject.activeSelf);
 
-        GUIManager.Instance.OpenWindow<UIDailyBonus>(daily);
+        Map.Tap(daily.ViewGameObject);
         Assert.Equal("Come back tomorrow", Text(window, "descriptionText"));
         Click(window, "closeButton");
         Assert.Equal(250, player.Items.ItemCount(Coins));
 
-        // Saved yesterday: the next day's bonus is ready.
+        // Saved yesterday above level 4: the next day's bonus is ready and the calendar shows by itself.
         var save = player.Serialize();
         save["t"] = Clocks.time - 86400;
+        save["level"] = 5;
         player = Town.Start();
         player.Deserialize(JsonObject.FromJson(save.ToJson()));
         daily = player.Entities.GetEntity<EntityDaily>();
         Assert.Equal((false, 1), (daily.IsCollected, daily.BonusPosition));
+        Engine.Advance(2.5f);
+        Assert.True(Town.Window<UIDailyBonus>().IsOpened);
 
         var step = new GameObject("Tutorial step").AddComponent<TutorialActionEntityDailyToggle>();
         step.IsHidden = true;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Mimenia.SDK;
 using Mimenia.SDK.Entities;
 using Mimenia.SDK.GUI;
 using Mimenia.SDK.Items;
@@ -88,32 +89,25 @@ public class NeedItemsTests
     }
 
     [Fact]
-    public void BelowItsLevelTheAreaShowsTheLevelHintAndTheHintDropsTheHighlight()
+    public void ATapOnABuildingOnTheHillShowsItsLevelThenBuysTheHillWithEnough()
     {
-        Town.Start();
+        var player = Town.Start();
+        var cover = player.Entities.Create(EntityDatabase.instance["zone_cover"], new Vector3(30, 0, 10));
+        var cottage = player.Entities.Create(EntityDatabase.instance["cottage"], new Vector3(32, 0, 12));
+        var gate = Gate();
         var hill = Hill();
-        hill.ToggleHighlight(true);
 
-        UIExtendAreaInterface.Show(hill);
-
+        // Below its level the hint shows and the hill stays highlighted until the hint hides.
+        Map.Tap(cottage.ViewGameObject);
         Assert.False(Town.Window<UIExtendAreaInterface>().IsOpened);
         Assert.Equal("Reach level 5 first", SoaringText.instance.Message);
         Assert.True(hill.Highlight.activeSelf);
         Engine.Advance(2.1f);
         Assert.Null(SoaringText.instance.Message);
         Assert.False(hill.Highlight.activeSelf);
-    }
 
-    [Fact]
-    public void BuyingTheAreaWithEnoughPaysUnlocksItAndCloses()
-    {
-        var player = Town.Start();
         player.level = 5;
-        var cover = player.Entities.Create(EntityDatabase.instance["zone_cover"], new Vector3(30, 0, 10));
-        var gate = Gate();
-        var hill = Hill();
-
-        UIExtendAreaInterface.Show(hill);
+        Map.Tap(cottage.ViewGameObject);
         var window = Town.Window<UIExtendAreaInterface>();
         Assert.True(window.IsOpened);
         Assert.Equal(("New land", "Buy this land to build on it"), (((Text) window.Get("titleText")).text, ((Text) window.Get("descriptionText")).text));

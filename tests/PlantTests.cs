@@ -20,7 +20,8 @@ public class PlantTests
         Assert.False(jobs.GotJob());
 
         // No water: the drop buys it with gems and the plant grows again.
-        var window = GUIManager.Instance.OpenWindow<UIPlantsInterface>(bush);
+        Map.Tap(bush.ViewGameObject);
+        var window = Town.Window<UIPlantsInterface>();
         var water = (ReceipeItem) ((GUIList) window.Get("RecieptItems")).getElement(0, false);
         Assert.Equal(Water, water.ItemId);
         FarmScene.Drag(water, bush.ViewObjectWorldPosition);
@@ -34,7 +35,7 @@ public class PlantTests
         Assert.True(jobs.ClaimDropAll());
         Assert.Equal((true, 3), (bush.IsDead, player.Items.ItemCount(Berries)));
         player.Items.AddItem(Water, 1, null, StatisticTag.WATER);
-        GUIManager.Instance.OpenWindow<UIPlantsInterface>(bush);
+        Map.Tap(bush.ViewGameObject);
         FarmScene.Drag(water, bush.ViewObjectWorldPosition);
         Assert.Equal((false, 0, 19), (bush.IsDead, player.Items.ItemCount(Water), player.Items.ItemCount(Gems)));
     }

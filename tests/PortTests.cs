@@ -9,9 +9,8 @@ using static Stations;
 
 public class PortTests
 {
-    static EntityPort RepairPort(Player _player)
+    static EntityPort RepairPort()
     {
-        _player.Quests.QuestsStory.Begin(QuestDatabase.Instance[3]);
         Map.Tap(Deliveries.Port.ViewGameObject);
         return Deliveries.Port;
     }
@@ -20,7 +19,7 @@ public class PortTests
     public void CratesSendTheShipWhichBringsRewardsAndNewRequests()
     {
         var player = Stations.Start();
-        var port = RepairPort(player);
+        var port = RepairPort();
         Engine.Advance(10f);
         Map.Tap(port.ViewGameObject);
         Engine.Advance(2.1f);
@@ -68,23 +67,20 @@ public class PortTests
     }
 
     [Fact]
-    public void RepairWaitsForItsStoryQuestAndTheFirstVoyageIsFree()
+    public void StoryQuestsBeginAtLoadSoATapRepairsThePortAndTheFirstVoyageIsFree()
     {
         var player = Stations.Start();
         var port = Deliveries.Port;
-        Map.Tap(port.ViewGameObject);
-        Assert.Equal("wait_button", SoaringText.instance.Message);
-        Assert.False(port.IsRepaired);
+        Assert.True(player.Quests.IsPlayingOrComplete(QuestDatabase.Instance[3]));
 
         // Short of coins the repair sends to the coin bank and the port stays broken.
         player.Items.RemoveItem(Coins, 160, null, Mimenia.SDK.Plugins.StatisticTag.GAME);
-        player.Quests.QuestsStory.Begin(QuestDatabase.Instance[3]);
         Map.Tap(port.ViewGameObject);
         Assert.True(GUIManager.Instance.GetWindow<UIBank>().IsOpened);
         Assert.False(port.IsRepaired || port.IsRepairing);
         player.Items.AddItem(Coins, 160, null, Mimenia.SDK.Plugins.StatisticTag.GAME);
 
-        RepairPort(player);
+        RepairPort();
         Assert.True(port.IsRepaired);
         Assert.Equal(150, player.Items.ItemCount(Coins));
         Assert.True(port.IsAllCompleted());
@@ -97,7 +93,7 @@ public class PortTests
     public void TutorialStepsEndWhenTheShipReturnsAndWhenRewardsAreTaken()
     {
         var player = Stations.Start();
-        var port = RepairPort(player);
+        var port = RepairPort();
         Engine.Advance(10f);
         Map.Tap(port.ViewGameObject);
         Engine.Advance(2.1f);

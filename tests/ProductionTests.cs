@@ -50,7 +50,8 @@ public class ProductionTests
         var mill = player.Entities.GetEntity("mill");
         var jobs = mill.GetData<ComponentJobQueueData>();
         var at = mill.ViewObjectWorldPosition;
-        var feed = GUIManager.Instance.OpenWindow<SowOrHarwestInterface>(mill);
+        Map.Tap(mill.ViewGameObject);
+        var feed = Town.Window<SowOrHarwestInterface>();
         var flour = (ReceipeItem) ((GUIList) feed.Get("RecieptItems")).getElement(0, false);
         Assert.Equal(Flour, flour.ItemId);
 
@@ -59,13 +60,13 @@ public class ProductionTests
         Assert.Equal((3, 0), (jobs.GetJobs().Count, player.Items.ItemCount(4)));
         Assert.False(feed.IsOpened);
 
+        // A tap claims what is done.
         Engine.Advance(31f);
-        feed.Open(mill);
-        FarmScene.Drag((ReceipeItem) feed.Get("harvestItem"), at);
-        Assert.Equal((1, 0), (player.Items.ItemCount(Flour), jobs.GetDrop().Length));
+        Map.Tap(mill.ViewGameObject);
+        Assert.Equal((1, 0, false), (player.Items.ItemCount(Flour), jobs.GetDrop().Length, feed.IsOpened));
 
         // Out of wheat: the drop shows the queue to buy a slot instead.
-        feed.Open(mill);
+        Map.Tap(mill.ViewGameObject);
         FarmScene.Drag(flour, at);
         Assert.Equal(2, jobs.GetJobs().Count);
         Assert.True(GUIManager.Instance.GetComponentInChildren<TaskPanel>(true).gameObject.activeSelf);
@@ -73,7 +74,7 @@ public class ProductionTests
         // A full storage takes nothing and offers to extend it.
         Engine.Advance(30f);
         player.Items.StorageSize = player.Items.StorageUsed;
-        feed.Open(mill);
+        Map.Tap(mill.ViewGameObject);
         FarmScene.Drag((ReceipeItem) feed.Get("harvestItem"), at);
         Assert.Equal(1, jobs.GetDrop().Length);
         Assert.True(GUIManager.Instance.GetWindow<UIExtendStorageInterface>().IsOpened);
@@ -86,7 +87,8 @@ public class ProductionTests
         var bakery = player.Entities.Create(EntityDatabase.instance["bakery"], new Vector3(12, 0, 4));
         bakery.ViewGameObject.AddComponent<BoxCollider>();
         player.Items.AddItem(Flour, 2, null, StatisticTag.JOB);
-        var feed = GUIManager.Instance.OpenWindow<SowOrHarwestInterface>(bakery);
+        Map.Tap(bakery.ViewGameObject);
+        var feed = Town.Window<SowOrHarwestInterface>();
         var bread = (ReceipeItem) ((GUIList) feed.Get("RecieptItems")).getElement(0, false);
 
         Assert.Equal("lv2", ((Text) bread.Get("needLevelText")).text);

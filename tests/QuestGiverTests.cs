@@ -31,9 +31,17 @@ public class QuestGiverTests
         Assert.Contains(quest, player.Tasks.Active);
         Assert.True(mermaid.ViewGameObject.GetComponent<SkeletonAnimation>().valid);
 
-        var window = GUIManager.Instance.OpenWindow<UIFeedMermaid>(mermaid);
+        Map.Tap(mermaid.ViewGameObject);
+        var window = Town.Window<UIFeedMermaid>();
         var item = (DragItemPrefab) window.Get("item");
         Assert.Equal("0/2", item.countText.text);
+
+        // Too few fish: the shortage is offered for gems, and declined the quest waits.
+        Drag(item, new Vector2(200, 200));
+        var shortage = Town.Window<UINeedResourcesInterface>();
+        Assert.True(shortage.IsOpened);
+        shortage.Close();
+        Assert.Contains(quest, player.Tasks.Active);
         GiveGoods(player, 2);
 
         // A drag that ends where it began is no drop.

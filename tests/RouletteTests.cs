@@ -23,9 +23,10 @@ public class RouletteTests
     {
         var player = Town.Start();
         var roulette = GUIManager.Instance.GetWindow<UIRoulette>();
+        void Tap() => Map.Tap(player.Entities.GetEntity("administration").ViewGameObject);
         Assert.True(roulette.isFree);
 
-        roulette.Open();
+        Tap();
         Spin(roulette);
         Item prize = roulette.GetCurrentItem();
         Assert.Same(prize, UIRouletteSector.CurrentlySelected.myItem);
@@ -38,13 +39,13 @@ public class RouletteTests
 
         // The next spin costs its price, taken with the prize; a prize left pending is saved and loaded back.
         int coins = player.Items.ItemCount(Coins);
-        roulette.Open();
+        Tap();
         Spin(roulette);
         prize = roulette.GetCurrentItem();
         roulette.Close();
         var save = player.Serialize();
         player.Deserialize(JsonObject.FromJson(save.ToJson()));
-        roulette.Open();
+        Tap();
         Assert.Same(prize.Data, roulette.GetCurrentItem().Data);
         ((Button) roulette.Get("rollButton")).onClick.Invoke();
         Assert.Equal(coins - 50 + (prize.id == Coins ? prize.Count : 0), player.Items.ItemCount(Coins));
@@ -58,7 +59,7 @@ public class RouletteTests
         roulette.isFree = false;
         player.Items.RemoveItem(Coins, 180, null, Mimenia.SDK.Plugins.StatisticTag.GAME);
 
-        roulette.Open();
+        Map.Tap(player.Entities.GetEntity("administration").ViewGameObject);
         ((Button) roulette.Get("rollButton")).onClick.Invoke();
         var shortage = GUIManager.Instance.GetWindow<UINeedResourcesInterface>();
         Assert.False(UIRoulette.rolling);

@@ -16,7 +16,6 @@ public class StationSaveTests
     public void SaveAndLoadKeepEachStationsRequestsCountsAndArrival()
     {
         var player = Stations.Start();
-        player.Quests.QuestsStory.Begin(QuestDatabase.Instance[3]);
         var port = Deliveries.Port;
         var caravan = Deliveries.Caravan;
         Map.Tap(port.ViewGameObject);

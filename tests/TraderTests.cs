@@ -33,7 +33,7 @@ public class TraderTests
         Clocks.time = Clocks.ToTime(DateTime.UtcNow);
         _player.Items.AddItem(Coins, 300, null, StatisticTag.GAME);
         var trader = (EntityTrader) _player.Entities.GetEntity("trader");
-        GUIManager.Instance.OpenWindow<UINewFestivalInterface>(trader);
+        Map.Tap(trader.ViewGameObject);
         Engine.Step();
         return trader;
     }
@@ -119,7 +119,7 @@ public class TraderTests
         Assert.False(trader.IsAvailable);
         Assert.False(Town.Window<UINewFestivalInterface>().IsOpened);
 
-        GUIManager.Instance.OpenWindow<UINewFestivalInterface>(trader);
+        Map.Tap(trader.ViewGameObject);
         var wait = Town.Window<UIProgressInterface>();
         Assert.True(wait.IsOpened);
         int gems = items.ItemCount(Gems), speedUp = trader.SellSpeedupPrice();

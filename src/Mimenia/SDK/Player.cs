@@ -177,6 +177,7 @@ namespace Mimenia.SDK
             {
                 Items.RemoveItem(_id, levels[level - 1].experience, null, StatisticTag.EXPERIENCE);
                 level++;
+                Quests.QuestsStory.BeginReached(level);
                 if (OnLevelUp != null)
                     OnLevelUp(this);
                 PlayerExperience.RaiseLevelUp();
@@ -214,6 +215,7 @@ namespace Mimenia.SDK
             Tasks.Deserialize(_data.Get<JsonArray>("tasks"));
             Entities.Deserialize(_data.Get<JsonArray>("entities"));
             PlayerData.Deserialize(this, _data);
+            Quests.QuestsStory.BeginReached(level);
             bool first = !Loaded;
             Loaded = true;
             if (OnLoaded != null)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Mimenia.SDK.GUI;
 using Pathfinding;
 using UnityEngine;
 
@@ -76,6 +77,8 @@ namespace Mimenia.SDK.Entities
                         return true;
             if (OnSelectSecond != null)
                 OnSelectSecond(true);
+            if (Settings.Window != null)
+                Array.Find(GUIManager.Instance.GetComponentsInChildren<WindowBase>(true), t => t.GetType() == Settings.Window.Type).Open(Entity);
             return true;
         }
     }

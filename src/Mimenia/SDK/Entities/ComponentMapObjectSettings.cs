@@ -13,6 +13,11 @@ namespace Mimenia.SDK.Entities
         public bool Draggable;
 
         /// <summary>
+        /// The window a tap opens for the entity when no first handler took it; null for none.
+        /// </summary>
+        public TypeSerialized Window;
+
+        /// <summary>
         /// The rule for a drop: the node must lie in an unlocked area.
         /// </summary>
         public Func<MapObject, EntityData, GraphNode, bool> GetDragLogic()

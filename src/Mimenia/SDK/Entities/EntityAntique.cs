@@ -2,9 +2,14 @@ namespace Mimenia.SDK.Entities
 {
     /// <summary>
     /// A collectable with no behaviour beyond EntityCollectable: its lives and required item come
-    /// from its values filter.
+    /// from its values filter, and a tap that no first handler took collects it.
     /// </summary>
     public class EntityAntique : EntityCollectable
     {
+        protected override void Init()
+        {
+            base.Init();
+            GetData<ComponentMapObjectData>().OnSelectSecond += _b => Collect();
+        }
     }
 }

@@ -59,7 +59,7 @@ namespace Mimenia.SDK.GUI
         /// </summary>
         public T OpenWindowQueued<T>(bool _now = false, bool _unique = false, bool _first = false) where T : WindowBase
         {
-            CallInQueue(() => OpenWindow<T>(), _now, _unique, _first);
+            CallInQueue(() => GetWindow<T>().Open(), _now, _unique, _first);
             return GetWindow<T>();
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Mimenia.SDK.SocialPlatforms;
 
 namespace Mimenia.SDK.Quests
 {
@@ -35,6 +36,16 @@ namespace Mimenia.SDK.Quests
 
             states[_quest.id] = State.Playing;
             OnBegin.Execute();
+        }
+
+        /// <summary>
+        /// Begins each story quest whose level the player has.
+        /// </summary>
+        public void BeginReached(int _level)
+        {
+            foreach (QuestData quest in QuestDatabase.Instance.entries)
+                if (quest.Level <= _level)
+                    Begin(quest);
         }
 
         public void ForceCompleteQuest(DatabaseEntry _quest)

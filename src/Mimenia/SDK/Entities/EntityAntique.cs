@@ -1,8 +1,8 @@
 namespace Mimenia.SDK.Entities
 {
     /// <summary>
-    /// A collectable with no behaviour beyond EntityCollectable: its lives and required item come
-    /// from its values filter, and a tap that no first handler took collects it.
+    /// A collectable whose lives and required item come from its values filter; a tap that no
+    /// first handler took collects it.
     /// </summary>
     public class EntityAntique : EntityCollectable
     {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Mimenia.SDK.GUI;
 using Mimenia.SDK.Road;
 using UnityEngine;
@@ -70,9 +71,9 @@ public class RoadTests
         var car = (TownUnit) spawner.Existing[0];
         var route = new List<Vector3>((Queue<Vector3>) car.Get("route"));
         Assert.Equal(MarketScene.OutPoint, route[route.Count - 1]);
-        // It drives to the mill's road point and turns there for the way out.
-        int turn = route.FindIndex(p => p == new Vector3(6, 0, 0));
-        Assert.Equal(route[turn], route[turn + 1]);
+        // It drives to a target's road point (the field's or the mill's) and turns there for the way out.
+        int turn = Enumerable.Range(0, route.Count - 1).First(i => route[i] == route[i + 1]);
+        Assert.Contains(route[turn], new[] { new Vector3(2, 0, 0), new Vector3(6, 0, 0) });
 
         int most = 0, gone = 0;
         for (int second = 0; second < 40; second++)

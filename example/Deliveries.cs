@@ -6,6 +6,7 @@ using Mimenia.SDK.Plugins;
 using Mimenia.SDK.Quests;
 using UnityEngine;
 using UnityEngine.UI;
+using static Scene;
 
 /// <summary>
 /// Issue 5's part of the first scene: the camera, the reminders, the puff pool, the station windows,
@@ -18,14 +19,6 @@ public static class Deliveries
     public static EntityBoard Board;
     public static EntityCutsceneMermaid Mermaid;
     public static DeskController Desk;
-
-    static T Child<T>(GameObject _parent, string _name, bool _active = true) where T : Component
-    {
-        var go = new GameObject(_name);
-        go.transform.SetParent(_parent.transform, false);
-        go.SetActive(_active);
-        return go.AddComponent<T>();
-    }
 
     static GameObject Node(GameObject _parent, string _name)
     {
@@ -126,8 +119,8 @@ public static class Deliveries
         var ship = Child<FlyingShip>(root, "Ship");
         ship.gameObject.AddComponent<BoxCollider>();
         ship.path = Path("ShipPath", new Vector3(30, 0, 28), new Vector3(0, 0, 30));
-        Scene.Wire(ship, "pathFirst", ship.path);
-        Scene.Wire(ship, "Effect", Child<ParticleSystem>(ship.gameObject, "Wake"));
+        Prefabs.Set(ship, "pathFirst", ship.path);
+        Prefabs.Set(ship, "Effect", Child<ParticleSystem>(ship.gameObject, "Wake"));
         return root;
     }
 
@@ -142,9 +135,9 @@ public static class Deliveries
         {
             var carriage = Child<Carriage>(camels.gameObject, "Carriage" + i);
             carriage.gameObject.AddComponent<BoxCollider>();
-            Scene.Wire(carriage, "animator", carriage.gameObject.AddComponent<Animator>());
-            Scene.Wire(carriage, "readyEffect", Node(carriage.gameObject, "Ready"));
-            Scene.Wire(carriage, "bubble", Bubble(carriage.gameObject));
+            Prefabs.Set(carriage, "animator", carriage.gameObject.AddComponent<Animator>());
+            Prefabs.Set(carriage, "readyEffect", Node(carriage.gameObject, "Ready"));
+            Prefabs.Set(carriage, "bubble", Bubble(carriage.gameObject));
             camels.Carriages[i] = carriage;
         }
         return root;
@@ -156,21 +149,21 @@ public static class Deliveries
         var griffon = Child<Grifon>(root, "Griffon");
         griffon.path = Path("GriffonPath", new Vector3(26, 2, 21), new Vector3(0, 10, -20));
         Child<Billboard>(griffon.gameObject, "Billboard");
-        Scene.Wire(griffon, "animator", griffon.gameObject.AddComponent<Animator>());
-        Scene.Wire(griffon, "wingAnimators", new[] { Child<Animator>(griffon.gameObject, "Wings") });
-        Scene.Wire(griffon, "bag", Node(griffon.gameObject, "Bag"));
-        Scene.Wire(griffon, "shadows", new[] { Child<SpriteRenderer>(root, "Shadow") });
-        Scene.Wire(griffon, "readyEffect", Node(griffon.gameObject, "Ready"));
+        Prefabs.Set(griffon, "animator", griffon.gameObject.AddComponent<Animator>());
+        Prefabs.Set(griffon, "wingAnimators", new[] { Child<Animator>(griffon.gameObject, "Wings") });
+        Prefabs.Set(griffon, "bag", Node(griffon.gameObject, "Bag"));
+        Prefabs.Set(griffon, "shadows", new[] { Child<SpriteRenderer>(root, "Shadow") });
+        Prefabs.Set(griffon, "readyEffect", Node(griffon.gameObject, "Ready"));
         var cargo = Child<LoadedItem>(_prefabs, "Cargo");
-        Scene.Wire(cargo, "image", cargo.gameObject.AddComponent<SpriteRenderer>());
-        Scene.Wire(griffon, "loadedItemPrefab", cargo);
+        Prefabs.Set(cargo, "image", cargo.gameObject.AddComponent<SpriteRenderer>());
+        Prefabs.Set(griffon, "loadedItemPrefab", cargo);
         return root;
     }
 
     static GameObject MermaidPrefab(GameObject _prefabs)
     {
         var root = Node(_prefabs, "MermaidView");
-        Scene.Wire(root.AddComponent<UnitAppearance>(), "animator", root.AddComponent<Animator>());
+        Prefabs.Set(root.AddComponent<UnitAppearance>(), "animator", root.AddComponent<Animator>());
         root.AddComponent<SkeletonHandle>().Skeleton = root.AddComponent<SkeletonAnimation>();
         root.AddComponent<BoxCollider>();
         root.AddComponent<ClickerObject>();
@@ -183,25 +176,25 @@ public static class Deliveries
         var gui = GUIManager.Instance.gameObject;
         var speedUp = Child<UISpeedUpStation>(gui, "UISpeedUpStation", false);
         foreach (var text in new[] { "titleText", "descriptionText", "timeText", "speedUpPriceText", "speedUpButtonText" })
-            Scene.Wire(speedUp, text, Child<Text>(speedUp.gameObject, text));
-        Scene.Wire(speedUp, "closeButton", Child<Button>(speedUp.gameObject, "Close"));
-        Scene.Wire(speedUp, "couseNowButton", Child<Button>(speedUp.gameObject, "Now"));
-        Scene.Wire(speedUp, "slider", Child<MainSlider>(speedUp.gameObject, "Slider"));
+            Prefabs.Set(speedUp, text, Child<Text>(speedUp.gameObject, text));
+        Prefabs.Set(speedUp, "closeButton", Child<Button>(speedUp.gameObject, "Close"));
+        Prefabs.Set(speedUp, "couseNowButton", Child<Button>(speedUp.gameObject, "Now"));
+        Prefabs.Set(speedUp, "slider", Child<MainSlider>(speedUp.gameObject, "Slider"));
         var list = Child<GUIList>(speedUp.gameObject, "Rewards");
         var row = Child<ItemPrefab>(list.gameObject, "Reward", false);
         row.image = row.gameObject.AddComponent<Image>();
         row.countText = Child<Text>(row.gameObject, "Count");
         list.template = row;
-        Scene.Wire(speedUp, "rewardItems", list);
+        Prefabs.Set(speedUp, "rewardItems", list);
 
         var feed = Child<UIFeedMermaid>(gui, "UIFeedMermaid", false);
         var item = Child<DragItemPrefab>(feed.gameObject, "Item", false);
         item.image = Child<Image>(item.gameObject, "Icon");
         item.countText = Child<Text>(item.gameObject, "Count");
-        Scene.Wire(item, "bg", Child<Image>(item.gameObject, "Bg"));
-        Scene.Wire(item, "myTransform", item.transform);
-        Scene.Wire(feed, "item", item);
-        Scene.Wire(feed, "waitButton", Child<Button>(feed.gameObject, "Wait"));
+        Prefabs.Set(item, "bg", Child<Image>(item.gameObject, "Bg"));
+        Prefabs.Set(item, "myTransform", item.transform);
+        Prefabs.Set(feed, "item", item);
+        Prefabs.Set(feed, "waitButton", Child<Button>(feed.gameObject, "Wait"));
         feed.mobParent = Node(Node(feed.gameObject, "Stage"), "Mob");
     }
 }

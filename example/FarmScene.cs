@@ -1,26 +1,17 @@
 using System;
-using System.Collections.Generic;
 using Mimenia.SDK;
 using Mimenia.SDK.Entities;
 using Mimenia.SDK.GUI;
 using Mimenia.SDK.Items;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using static Scene;
 
 /// <summary>
 /// The start's repairs, production, farm and debris: their view prefabs, windows and entities.
 /// </summary>
 public static class FarmScene
 {
-    static T Child<T>(GameObject _parent, string _name, bool _active = true) where T : Component
-    {
-        var go = new GameObject(_name);
-        go.transform.SetParent(_parent.transform, false);
-        go.SetActive(_active);
-        return go.AddComponent<T>();
-    }
-
     static GUIList ItemList(GameObject _parent, string _name)
     {
         var list = Child<GUIList>(_parent, _name);
@@ -50,7 +41,7 @@ public static class FarmScene
         var modes = new GameObject[3];
         for (int i = 0; i < modes.Length; i++)
             modes[i] = Child<SpriteRenderer>(building, "Mode" + i).gameObject;
-        Scene.Wire(building.AddComponent<EntityModeSwitcher>(), "modes", modes);
+        Prefabs.Set(building.AddComponent<EntityModeSwitcher>(), "modes", modes);
         entities["cottage"].prefab = building;
         entities["shed"].prefab = building;
         entities["sea_rubbish"].prefab = Prefab("RubbishView");
@@ -61,8 +52,8 @@ public static class FarmScene
 
         var tent = Prefab("TentView");
         var tentGenerator = tent.AddComponent<TentGenerator>();
-        Scene.Wire(tentGenerator, "tentNode", Child<Transform>(tent, "Tent"));
-        Scene.Wire(tentGenerator, "ribbon", Child<SpriteRenderer>(tent, "Ribbon", false).gameObject);
+        Prefabs.Set(tentGenerator, "tentNode", Child<Transform>(tent, "Tent"));
+        Prefabs.Set(tentGenerator, "ribbon", Child<SpriteRenderer>(tent, "Ribbon", false).gameObject);
         entities["builder"].prefab = tent;
         EntityBuilder.DatabaseEntry = entities["builder"];
 
@@ -116,7 +107,7 @@ public static class FarmScene
         cow.AddComponent<BoxCollider>();
         var look = Child<UnitAppearance>(cow, "Look");
         look.ScalingNode = look.transform;
-        Scene.Wire(look, "animator", look.gameObject.AddComponent<Animator>());
+        Prefabs.Set(look, "animator", look.gameObject.AddComponent<Animator>());
         _entities["cow"].prefab = cow;
     }
 
@@ -135,7 +126,7 @@ public static class FarmScene
             piece.transform.localPosition = new Vector3(i - 1, 0, 0);
             pieces[i] = piece.AddComponent<ClearableObjectItem>();
             pieces[i].Collider = piece.AddComponent<BoxCollider>();
-            Scene.Wire(pieces[i], "anims", piece.AddComponent<Animator>());
+            Prefabs.Set(pieces[i], "anims", piece.AddComponent<Animator>());
         }
         heap.AddComponent<ClearableObject>().Items = pieces;
         heap.SetActive(true);
@@ -145,17 +136,17 @@ public static class FarmScene
     static void BuildWindows(GameObject _gui)
     {
         var need = Child<UIDefaultNeedItem>(_gui, "UIDefaultNeedItem", false);
-        Scene.Wire(need, "titleText", Child<Text>(need.gameObject, "Title"));
-        Scene.Wire(need, "descriptionText", Child<Text>(need.gameObject, "Text"));
-        Scene.Wire(need, "itemsList", ItemList(need.gameObject, "Items"));
-        Scene.Wire(need, "okButton", Child<Button>(need.gameObject, "Ok"));
-        Scene.Wire(need, "cancelButton", Child<Button>(need.gameObject, "Cancel"));
+        Prefabs.Set(need, "titleText", Child<Text>(need.gameObject, "Title"));
+        Prefabs.Set(need, "descriptionText", Child<Text>(need.gameObject, "Text"));
+        Prefabs.Set(need, "itemsList", ItemList(need.gameObject, "Items"));
+        Prefabs.Set(need, "okButton", Child<Button>(need.gameObject, "Ok"));
+        Prefabs.Set(need, "cancelButton", Child<Button>(need.gameObject, "Cancel"));
 
         var progress = Child<UIProgressInterface>(_gui, "UIProgressInterface", false);
-        Scene.Wire(progress, "titleText", Child<Text>(progress.gameObject, "Title"));
-        Scene.Wire(progress, "timerText", Child<Text>(progress.gameObject, "Timer"));
-        Scene.Wire(progress, "icon", Child<Image>(progress.gameObject, "Icon"));
-        SceneExtend.Fill(progress);
+        Prefabs.Set(progress, "titleText", Child<Text>(progress.gameObject, "Title"));
+        Prefabs.Set(progress, "timerText", Child<Text>(progress.gameObject, "Timer"));
+        Prefabs.Set(progress, "icon", Child<Image>(progress.gameObject, "Icon"));
+        Prefabs.Fill(progress);
 
         var taskPanel = BuildTaskPanel(_gui);
         Feed<SowOrHarwestInterface>(_gui, taskPanel);
@@ -163,9 +154,9 @@ public static class FarmScene
         Feed<UIClearableObject>(_gui, null);
 
         var hint = Child<UIReceipeHint>(_gui, "UIReceipeHint", false);
-        Scene.Wire(hint, "nameText", Child<Text>(hint.gameObject, "Name"));
-        Scene.Wire(hint, "timeText", Child<Text>(hint.gameObject, "Time"));
-        Scene.Wire(hint, "componentsList", ItemList(hint.gameObject, "Components"));
+        Prefabs.Set(hint, "nameText", Child<Text>(hint.gameObject, "Name"));
+        Prefabs.Set(hint, "timeText", Child<Text>(hint.gameObject, "Time"));
+        Prefabs.Set(hint, "componentsList", ItemList(hint.gameObject, "Components"));
 
         if (Camera.main == null)
             new GameObject("Main Camera").AddComponent<Camera>();
@@ -182,11 +173,11 @@ public static class FarmScene
         }
 
         var boat = Child<UIRepairBoatInterface>(_gui, "UIRepairBoatInterface", false);
-        Scene.Wire(boat, "closeButton", Child<Button>(boat.gameObject, "Close"));
-        Scene.Wire(boat, "upgradeButton", Child<Button>(boat.gameObject, "Upgrade"));
-        Scene.Wire(boat, "needsPrefab", ItemList(boat.gameObject, "Needs"));
-        Scene.Wire(boat, "questionText", Child<Text>(boat.gameObject, "Question"));
-        Scene.Wire(boat, "titleText", Child<Text>(boat.gameObject, "Title"));
+        Prefabs.Set(boat, "closeButton", Child<Button>(boat.gameObject, "Close"));
+        Prefabs.Set(boat, "upgradeButton", Child<Button>(boat.gameObject, "Upgrade"));
+        Prefabs.Set(boat, "needsPrefab", ItemList(boat.gameObject, "Needs"));
+        Prefabs.Set(boat, "questionText", Child<Text>(boat.gameObject, "Question"));
+        Prefabs.Set(boat, "titleText", Child<Text>(boat.gameObject, "Title"));
     }
 
     /// <summary>
@@ -198,13 +189,13 @@ public static class FarmScene
         var go = item.gameObject;
         item.image = Child<Image>(go, "Icon");
         item.countText = Child<Text>(go, "Count");
-        Scene.Wire(item, "bg", Child<Image>(go, "Bg"));
-        Scene.Wire(item, "myTransform", item.transform);
-        Scene.Wire(item, "needLevelText", Child<Text>(go, "NeedLevel"));
-        Scene.Wire(item, "lockImage", Child<Image>(go, "Lock"));
-        Scene.Wire(item, "decor", new GameObject("Decor"));
-        ((GameObject) typeof(ReceipeItem).GetField("decor", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(item)).transform.SetParent(go.transform, false);
-        Scene.Wire(item, "sowItemAnim", go.AddComponent<Animator>());
+        Prefabs.Set(item, "bg", Child<Image>(go, "Bg"));
+        Prefabs.Set(item, "myTransform", item.transform);
+        Prefabs.Set(item, "needLevelText", Child<Text>(go, "NeedLevel"));
+        Prefabs.Set(item, "lockImage", Child<Image>(go, "Lock"));
+        Prefabs.Set(item, "decor", new GameObject("Decor"));
+        ((GameObject) Prefabs.Get(item, "decor")).transform.SetParent(go.transform, false);
+        Prefabs.Set(item, "sowItemAnim", go.AddComponent<Animator>());
         return item;
     }
 
@@ -213,14 +204,14 @@ public static class FarmScene
         var feed = Child<T>(_gui, typeof(T).Name, false);
         var panel = new GameObject("Panel");
         panel.transform.SetParent(feed.transform, false);
-        Scene.Wire(feed, "panel", panel);
+        Prefabs.Set(feed, "panel", panel);
         var list = Child<GUIList>(panel, "Receipes");
         list.template = RecipeItem(list.gameObject, "Receipe");
-        Scene.Wire(feed, "RecieptItems", list);
+        Prefabs.Set(feed, "RecieptItems", list);
         var harvest = RecipeItem(panel, "Harvest");
         harvest.gameObject.SetActive(true);
-        Scene.Wire(feed, "harvestItem", harvest);
-        Scene.Wire(feed, "taskPanel", _taskPanel);
+        Prefabs.Set(feed, "harvestItem", harvest);
+        Prefabs.Set(feed, "taskPanel", _taskPanel);
         return feed;
     }
 
@@ -238,112 +229,10 @@ public static class FarmScene
         panel.SpeedupPriceIcon = Child<Image>(go, "PriceIcon");
         panel.SlotItemsList = Child<GUIList>(go, "Slots");
         var cell = Child<TaskItem>(panel.SlotItemsList.gameObject, "Slot", false);
-        Scene.Wire(cell, "icon", Child<Image>(cell.gameObject, "Icon"));
-        Scene.Wire(cell, "buyButton", Child<Button>(cell.gameObject, "Buy"));
-        Scene.Wire(cell, "priceText", Child<Text>(cell.gameObject, "Price"));
+        Prefabs.Set(cell, "icon", Child<Image>(cell.gameObject, "Icon"));
+        Prefabs.Set(cell, "buyButton", Child<Button>(cell.gameObject, "Buy"));
+        Prefabs.Set(cell, "priceText", Child<Text>(cell.gameObject, "Price"));
         panel.SlotItemsList.template = cell;
         return panel;
-    }
-
-    /// <summary>
-    /// Repairs the cottage with the player's input: pays (buying the planks), waits, finishes.
-    /// </summary>
-    public static void Run()
-    {
-        var player = Player.Current;
-        var gui = GUIManager.Instance;
-        var cottage = (EntityHouse) player.Entities.GetEntity("cottage");
-        Map.Tap(cottage.ViewGameObject);
-        ((Button) typeof(UIDefaultNeedItem).GetField("okButton", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-            .GetValue(gui.GetWindow<UIDefaultNeedItem>())).onClick.Invoke();
-        gui.GetWindow<UINeedResourcesInterface>().Accept();
-        Console.WriteLine("cottage paid: repairing " + cottage.IsRepairing + ", items " + Items(player));
-        Engine.Advance(61f);
-        Map.Tap(cottage.ViewGameObject);
-        gui.GetWindow<UIDialog>().GetComponentInChildren<UIDialogButton>().Button.onClick.Invoke();
-        Engine.Advance(1.5f);
-        Console.WriteLine("cottage finished: repaired " + cottage.IsRepaired + ", producing "
-            + cottage.GetData<ComponentJobQueueData>().GetCurrentJob().AsItem.name + ", items " + Items(player));
-    }
-
-    /// <summary>
-    /// Presses the item, drags it over the objects at the given points, a frame each, and lets go.
-    /// </summary>
-    public static void Drag(DragItemPrefab _item, params Vector3[] _points)
-    {
-        var press = new PointerEventData { position = new Vector2(0, 0), pressPosition = new Vector2(0, 0) };
-        Input.mousePosition = new Vector3(-500, 0, -500);
-        _item.OnPointerDown(press);
-        _item.OnBeginDrag(press);
-        foreach (var point in _points)
-        {
-            Input.mousePosition = point;
-            _item.OnDrag(press);
-            Engine.Step();
-        }
-        _item.OnEndDrag(new PointerEventData { position = new Vector2(200, 0), pressPosition = new Vector2(0, 0) });
-    }
-
-    /// <summary>
-    /// The other jobs: a recipe dragged onto the mill and the basket, a speed-up, a plant revived,
-    /// the rubble cleared and a cow fed and milked.
-    /// </summary>
-    public static void RunFarm()
-    {
-        var player = Player.Current;
-        var gui = GUIManager.Instance;
-        var mill = player.Entities.GetEntity("mill");
-        var jobs = mill.GetData<ComponentJobQueueData>();
-        var at = mill.ViewObjectWorldPosition;
-        var feed = gui.OpenWindow<SowOrHarwestInterface>(mill);
-        Drag((DragItemPrefab) ((GUIList) Get(feed, "RecieptItems")).getElement(0, false), at, at + Vector3.right * 0.1f);
-        Console.WriteLine("mill: queued " + jobs.GetJobs().Count + ", items " + Items(player));
-        var panel = gui.GetComponentInChildren<TaskPanel>(true);
-        panel.Open();
-        panel.Init(jobs);
-        panel.SpeedUpButton.onClick.Invoke();
-        feed.Open(mill);
-        Drag((DragItemPrefab) Get(feed, "harvestItem"), at);
-        Console.WriteLine("mill sped up and harvested: queued " + jobs.GetJobs().Count + ", items " + Items(player));
-
-        var bush = (EntityPlant) player.Entities.GetEntity("berry_bush");
-        var plants = gui.OpenWindow<UIPlantsInterface>(bush);
-        Drag((DragItemPrefab) ((GUIList) Get(plants, "RecieptItems")).getElement(0, false), bush.ViewObjectWorldPosition);
-        gui.GetWindow<UINeedResourcesInterface>().Accept();
-        Console.WriteLine("withered berry bush watered: dead " + bush.IsDead + ", items " + Items(player));
-
-        var rubble = player.Entities.GetEntities<EntityClearable>()[0];
-        var tool = (DragItemPrefab) Get(gui.OpenWindow<UIClearableObject>(rubble), "harvestItem");
-        var points = new System.Collections.Generic.List<Vector3>();
-        foreach (var piece in rubble.GetViewComponent<ClearableObject>().Items)
-            for (int i = 0; i < 40; i++)
-                points.Add(piece.transform.position + Vector3.right * (i % 2) * 0.01f);
-        Drag(tool, points.ToArray());
-        Console.WriteLine("rubble cleared: in town " + player.Entities.All.Contains(rubble) + ", items " + Items(player));
-
-        var cow = ((EntityYard) player.Entities.GetEntity("pen")).Units[0];
-        var milking = cow.GetData<ComponentJobQueueData>();
-        player.Items.AddItem(13, 1, null, Mimenia.SDK.Plugins.StatisticTag.JOB);
-        player.Items.RemoveItems(milking.Settings.RecipeList[0].Components, null, Mimenia.SDK.Plugins.StatisticTag.JOB);
-        milking.AddJob(milking.Settings.RecipeList[0]);
-        Engine.Advance(21f);
-        milking.ClaimDropAll();
-        Console.WriteLine("cow fed and milked: items " + Items(player));
-    }
-
-    static object Get(object _target, string _field)
-    {
-        for (var t = _target.GetType(); t != null; t = t.BaseType)
-        {
-            var field = t.GetField(_field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
-            if (field != null)
-                return field.GetValue(_target);
-        }
-        return null;
-    }
-
-    static string Items(Player _player)
-    {
-        return string.Join(", ", new List<Item>(_player.Items.All()).ConvertAll(i => i.ToString()));
     }
 }

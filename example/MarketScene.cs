@@ -21,28 +21,6 @@ public static class MarketScene
     /// </summary>
     public static readonly Vector3 InPoint = new Vector3(0, 0, 0), OutPoint = new Vector3(16, 0, 0);
 
-    static Transform Node(Component _parent, string _name)
-    {
-        var go = new GameObject(_name);
-        go.transform.SetParent(_parent.transform, false);
-        return go.transform;
-    }
-
-    /// <summary>
-    /// A behaviour on a new inactive object, its Owner set before the rest is filled.
-    /// </summary>
-    static T Make<T>(Transform _parent, Action<T> _wire = null) where T : Component
-    {
-        var go = new GameObject(typeof(T).Name);
-        go.SetActive(false);
-        if (_parent != null)
-            go.transform.SetParent(_parent, false);
-        var behaviour = go.AddComponent<T>();
-        if (_wire != null)
-            _wire(behaviour);
-        return SceneExtend.Fill(behaviour);
-    }
-
     public static void Build()
     {
         // Static hooks outlive a scene; the tabs' one is the window's while it is open.
@@ -73,22 +51,27 @@ public static class MarketScene
     public static void BuildLoader()
     {
         var storage = GUIManager.Instance.GetWindow<UINewStorage>();
-        Make<UILoadGoods>(storage.transform, _loader => Scene.Wire(_loader, "closeButton", Prefabs.Get(storage, "closeButton"))).gameObject.SetActive(true);
+        Prefabs.Make<UILoadGoods>(storage.transform, _loader => Prefabs.Set(_loader, "closeButton", Prefabs.Get(storage, "closeButton")));
     }
 
     static void BuildFestival(GUIManager _gui)
     {
-        var window = Make<UINewFestivalInterface>(_gui.transform);
-        var box = Make<FestivalBoxItem>(null, _box => _box.Owner = window);
+        var window = Prefabs.Make<UINewFestivalInterface>(_gui.transform);
+        // The box's Owner is set before the rest is filled.
+        var holder = new GameObject("FestivalBoxItem");
+        holder.SetActive(false);
+        var box = holder.AddComponent<FestivalBoxItem>();
+        box.Owner = window;
+        Prefabs.Fill(box);
         var modes = new GameObject[5];
         for (int i = 0; i < modes.Length; i++)
-            modes[i] = Node(box, "Mode" + i).gameObject;
-        Scene.Wire(Prefabs.Get(box, "modeSwitcher"), "modes", modes);
+            modes[i] = Prefabs.Child(box, "Mode" + i).gameObject;
+        Prefabs.Set(Prefabs.Get(box, "modeSwitcher"), "modes", modes);
         // The unload button belongs to the loaded look.
         ((Component) Prefabs.Get(box, "unloadButton")).transform.SetParent(modes[1].transform, false);
         ((GUIList) Prefabs.Get(window, "itemList")).template = box;
         var tabs = (GroupLayoutPool) Prefabs.Get(window, "tabs");
-        tabs.template = Make<TabItem>(null).gameObject;
+        tabs.template = SceneExtend.Row<TabItem>().gameObject;
         // The prefab holds its two tabs before its Start sets them up.
         tabs.getElement(1, true, false);
     }
@@ -111,106 +94,7 @@ public static class MarketScene
         var settings = Array.CreateInstance(type, 2);
         settings.SetValue(Activator.CreateInstance(type, 1, 2), 0);
         settings.SetValue(Activator.CreateInstance(type, 3, 3), 1);
-        Scene.Wire(spawner, "Settings", settings);
+        Prefabs.Set(spawner, "Settings", settings);
         go.SetActive(true);
     }
-
-    #region Run
-
-    static void Press(object _owner, string _button)
-    {
-        ((Button) Prefabs.Get(_owner, _button)).onClick.Invoke();
-    }
-
-    static FestivalBoxItem[] Boxes(UINewFestivalInterface _window)
-    {
-        return _window.GetComponentsInChildren<FestivalBoxItem>();
-    }
-
-    static string Held(int _id)
-    {
-        return ItemDatabase.instance[_id].name + " " + Player.Current.Items.ItemCount(_id);
-    }
-
-    /// <summary>
-    /// The trader's buy and sell sides, a road laid from the pointer and the cars on it, as a player
-    /// would; prints what ran.
-    /// </summary>
-    public static void Run()
-    {
-        var player = Player.Current;
-        var gui = GUIManager.Instance;
-        var trader = (EntityTrader) player.Entities.GetEntity("trader");
-        player.Items.AddItem(1, 200, null, Mimenia.SDK.Plugins.StatisticTag.GAME);
-        // The trader's wait runs on the wall clock, its window on the game clock: both read now.
-        Clocks.time = Clocks.ToTime(DateTime.UtcNow);
-        var window = gui.OpenWindow<UINewFestivalInterface>(trader);
-        Engine.Step();
-        Console.WriteLine("== trader, buy tab: " + string.Join(", ", trader.Items.ConvertAll(i => i + " for " + trader.GetBuyPrice(i).Count)) + "; " + Held(1));
-        Boxes(window)[0].OnTap();
-        Console.WriteLine("bought the first: " + trader.Items[0].IsBought + ", " + Held(1) + ", " + Held(trader.Items[0].id));
-        Boxes(window)[Boxes(window).Length - 1].OnTap();
-        Press(window, "actionButton");
-        Console.WriteLine("a stock slot and a restock for gems: " + trader.Items.Count + " goods, " + Held(2));
-        player.Items.RemoveItem(1, player.Items.ItemCount(1), null, Mimenia.SDK.Plugins.StatisticTag.GAME);
-        Boxes(window)[0].OnTap();
-        Console.WriteLine("no coins: bought " + trader.Items[0].IsBought + ", bank on page " + gui.GetWindow<UIBank>().Page);
-        gui.GetWindow<UIBank>().Close();
-
-        window.GetComponentsInChildren<TabItem>()[1].OnClick();
-        Console.WriteLine("== sell tab: " + Boxes(window).Length + " boxes, sell shown " + ((Button) Prefabs.Get(window, "actionButton")).gameObject.activeSelf);
-        Boxes(window)[0].OnTap();
-        var loader = UILoadGoods.Instance;
-        loader.SelectItem(ItemDatabase.instance[4]);
-        Press(loader, "upButton");
-        Press(loader, "upButton");
-        Press(loader, "downButton");
-        Press(loader, "sendOrder");
-        Console.WriteLine("loaded by the picker (up, up, down, send): " + ((Text) Prefabs.Get(Boxes(window)[0], "countText")).text + " wheat, storage open "
-            + gui.GetWindow<UINewStorage>().IsOpened + ", wait " + ((Text) Prefabs.Get(window, "bottomSubmessage")).text);
-        Press(window, "actionButton");
-        Console.WriteLine("sold: " + Held(4) + ", rewards " + string.Join(", ", trader.Reward) + ", away " + !trader.IsAvailable + " for " + trader.NextAvailableDuration + " s");
-        gui.OpenWindow<UINewFestivalInterface>(trader);
-        var wait = gui.GetWindow<UIProgressInterface>();
-        Console.WriteLine("reopened: paid wait " + wait.IsOpened + ", " + ((Text) Prefabs.Get(wait, "timerText")).text + " left, speed-up " + ((Text) Prefabs.Get(wait, "speedUpPriceText")).text + " gems");
-        Press(wait, "speedUpButton");
-        Console.WriteLine("sped up: back " + trader.IsAvailable + ", " + Held(2));
-        Boxes(window)[0].OnTap();
-        Console.WriteLine("reward collected: " + Held(1) + ", left " + trader.Reward.Count);
-        Boxes(window)[Boxes(window).Length - 1].OnTap();
-        Console.WriteLine("a sell slot: " + trader.MaxSellItems + " slots, " + Held(2));
-        window.Close();
-
-        player.Deserialize(player.Serialize());
-        trader = (EntityTrader) player.Entities.GetEntity("trader");
-        Console.WriteLine("saved and loaded: stock " + string.Join(", ", trader.Items) + ", paid slots " + trader.BuyPaidSlotCount + " and " + trader.SellPaidSlotCount);
-
-        // A highway from the pointer: held at x 5, z 6, moved to x 3, let go.
-        player.Items.AddItem(1, 100, null, Mimenia.SDK.Plugins.StatisticTag.GAME);
-        Input.mousePosition = new Vector3(5, 6, 0);
-        Input.mouseButtons.Add(0);
-        var builder = EntityRoadBuilder.CreateDraggable(EntityDatabase.instance["Highway"]);
-        Engine.Step();
-        Input.mousePosition = new Vector3(3, 6, 0);
-        Engine.Step();
-        Console.WriteLine("== road builder follows the pointer to " + builder.ViewObjectPosition);
-        Input.mouseButtons.Remove(0);
-        Engine.Step();
-        Console.WriteLine("dropped: road cells " + TheRoad.Instance.Points.Count + ", " + Held(1));
-
-        var spawner = CarSpawner.Instance;
-        int most = 0, gone = 0;
-        for (int second = 0; second < 60; second++)
-        {
-            int before = spawner.CommonCount;
-            Engine.Advance(1f);
-            most = Math.Max(most, spawner.CommonCount);
-            gone += Math.Max(0, before - spawner.CommonCount);
-        }
-        Console.WriteLine("== cars in a minute: up to " + most + " of " + spawner.CurrentCount + " on the road, " + gone + " drove out and despawned");
-        foreach (var e in Engine.Exceptions)
-            Console.WriteLine("exception: " + e.Message);
-    }
-
-    #endregion
 }

@@ -63,7 +63,11 @@ public static class Prefabs
         throw new MissingFieldException(_type.Name, _name);
     }
 
-    private static void Fill(Component _component, int _depth)
+    /// <summary>
+    /// Gives each empty inspector field of _component that holds an object or a component a new child
+    /// object holding it, as its prefab would, and fills the game's own behaviours among them alike.
+    /// </summary>
+    public static T Fill<T>(T _component, int _depth = 0) where T : Component
     {
         Assembly engine = typeof(GameObject).Assembly;
         for (Type t = _component.GetType(); t != null && t.Assembly != engine; t = t.BaseType)
@@ -93,9 +97,10 @@ public static class Prefabs
                 }
             }
         }
+        return _component;
     }
 
-    private static Transform Child(Component _owner, string _name)
+    public static Transform Child(Component _owner, string _name)
     {
         var go = new GameObject(_name);
         go.transform.SetParent(_owner.transform, false);

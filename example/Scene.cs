@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using Mimenia.SDK;
 using Mimenia.SDK.GUI;
 using Mimenia.SDK.Items;
@@ -23,24 +22,7 @@ public static class Scene
         return File.ReadAllText(Path.Combine(DataPath, _file));
     }
 
-    /// <summary>
-    /// Sets a field the inspector would set, public or not.
-    /// </summary>
-    public static void Wire(object _target, string _field, object _value)
-    {
-        for (var t = _target.GetType(); t != null; t = t.BaseType)
-        {
-            var field = t.GetField(_field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (field != null)
-            {
-                field.SetValue(_target, _value);
-                return;
-            }
-        }
-        throw new ArgumentException("No field " + _field);
-    }
-
-    static T Child<T>(GameObject _parent, string _name, bool _active = true) where T : Component
+    public static T Child<T>(GameObject _parent, string _name, bool _active = true) where T : Component
     {
         var go = new GameObject(_name);
         go.transform.SetParent(_parent.transform, false);
@@ -61,12 +43,12 @@ public static class Scene
         var items = ScriptableObject.CreateInstance<ItemDatabase>();
         var entities = ScriptableObject.CreateInstance<EntityDatabase>();
         var tasks = ScriptableObject.CreateInstance<TaskDatabase>();
-        Wire(dataManager, "_units", ScriptableObject.CreateInstance<UnitDatabase>());
-        Wire(dataManager, "_items", items);
-        Wire(dataManager, "_entities", entities);
-        Wire(dataManager, "_tasks", tasks);
-        Wire(dataManager, "_quests", ScriptableObject.CreateInstance<QuestDatabase>());
-        Wire(dataManager, "_levelData", PlayerExperience.Load(Read("Levels.json")));
+        Prefabs.Set(dataManager, "_units", ScriptableObject.CreateInstance<UnitDatabase>());
+        Prefabs.Set(dataManager, "_items", items);
+        Prefabs.Set(dataManager, "_entities", entities);
+        Prefabs.Set(dataManager, "_tasks", tasks);
+        Prefabs.Set(dataManager, "_quests", ScriptableObject.CreateInstance<QuestDatabase>());
+        Prefabs.Set(dataManager, "_levelData", PlayerExperience.Load(Read("Levels.json")));
         dataObject.SetActive(true);
         items.Load(Read("Items.json"));
         entities.Load(Read("Entities.json"));
@@ -75,7 +57,7 @@ public static class Scene
         // View prefabs: houses for the producers, a pile for the collectable.
         var house = new GameObject("HouseView");
         house.AddComponent<HouseView>();
-        Wire(house.GetComponent<HouseView>(), "TargetImage", Child<SpriteRenderer>(house, "Image"));
+        Prefabs.Set(house.GetComponent<HouseView>(), "TargetImage", Child<SpriteRenderer>(house, "Image"));
         var pile = new GameObject("GarbageView");
         pile.AddComponent<EntityGarbageView>();
         foreach (var name in new[] { "field", "mill", "bakery", "town_hall" })
@@ -90,7 +72,7 @@ public static class Scene
         home.Level = 1;
         home.Bounds = new Rect(0, 0, 20, 20);
         home.Unlock();
-        SceneExtend.Fill(home);
+        Prefabs.Fill(home);
         var hill = Child<Area>(areas, "Hill");
         hill.Index = 1;
         hill.Level = 5;
@@ -105,6 +87,7 @@ public static class Scene
         FarmScene.Build();
         SceneExtend.Build(GUIManager.Instance, hill);
         MarketScene.BuildLoader();
+        Deliveries.BuildQuestGivers();
     }
 
     static void BuildWindows()
@@ -115,7 +98,7 @@ public static class Scene
         dialog.TitleText = Child<Text>(dialog.gameObject, "Title");
         dialog.DialogText = Child<Text>(dialog.gameObject, "Text");
         dialog.ButtonSprites = new[] { new Sprite(), new Sprite(), new Sprite() };
-        Wire(dialog, "closeButton", Child<Button>(dialog.gameObject, "Close"));
+        Prefabs.Set(dialog, "closeButton", Child<Button>(dialog.gameObject, "Close"));
         dialog.Buttons = Child<GroupLayoutPool>(dialog.gameObject, "Buttons");
         var button = Child<UIDialogButton>(dialog.Buttons.gameObject, "Button", false);
         button.Button = button.gameObject.AddComponent<Button>();
@@ -127,7 +110,7 @@ public static class Scene
         row.image = row.gameObject.AddComponent<Image>();
         row.countText = Child<Text>(row.gameObject, "Count");
         list.template = row;
-        Wire(dialog, "itemsList", list);
+        Prefabs.Set(dialog, "itemsList", list);
 
         Child<UINeedResourcesInterface>(gui.gameObject, "UINeedResources", false);
         Child<UIBank>(gui.gameObject, "UIBank", false);

@@ -17,7 +17,7 @@ public class BoardTests
     [Fact]
     public void OrdersAreCompletedRejectedSpedUpAndRefilled()
     {
-        var player = Stations.Start();
+        var player = Town.Start();
         var board = Deliveries.Board;
         Assert.False(board.IsUnlocked);
         Assert.Empty(board.Tasks);
@@ -64,7 +64,7 @@ public class BoardTests
     [Fact]
     public void PendingRewardsWaitForATapOnTheBoard()
     {
-        var player = Stations.Start();
+        var player = Town.Start();
         var board = OpenBoard(player);
         board.DoPendRewards = true;
         var order = board.Tasks[0];

@@ -11,7 +11,7 @@ public class CaravanTests
     [Fact]
     public void CarriagesSendTheCaravanWhichBringsRewardsWithExperience()
     {
-        var player = Stations.Start();
+        var player = Town.Start();
         var station = Deliveries.Caravan;
 
         // The repair takes its recipe's 30 seconds; a tap before then only shows the time left.

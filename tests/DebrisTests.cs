@@ -56,7 +56,7 @@ public class DebrisTests
         var points = new UnityEngine.Vector3[_frames];
         for (int i = 0; i < _frames; i++)
             points[i] = at + UnityEngine.Vector3.right * (i % 2) * 0.01f;
-        FarmScene.Drag(_tool, points);
+        Town.Drag(_tool, points);
     }
 
     [Fact]

@@ -1,5 +1,6 @@
 using Mimenia.SDK;
 using Mimenia.SDK.Fences;
+using Pathfinding;
 using UnityEngine;
 using Xunit;
 
@@ -8,6 +9,24 @@ using Xunit;
 /// </summary>
 public class FenceTests
 {
+    /// <summary>
+    /// A fence segment of _fence at _position, put on the map.
+    /// </summary>
+    static FenceView Fence(HouseFence _fence, Vector3 _position)
+    {
+        var go = new GameObject("Fence");
+        var view = go.AddComponent<FenceView>();
+        var sprite = new GameObject("Sprite").AddComponent<SpriteRenderer>();
+        sprite.transform.SetParent(go.transform, false);
+        sprite.sprite = new Sprite { name = "fence" };
+        view.Set("Door", new Sprite { name = "door" });
+        view.Set("Fence", sprite.sprite);
+        view.Tile = new FenceTile { Fence = _fence, Node = new GridNode { position = _position }, go = go, View = view };
+        _fence.FenceTiles.Add(view.Tile);
+        view.Set();
+        return view;
+    }
+
     static string Sprite(FenceView _view)
     {
         return _view.GetComponentInChildren<SpriteRenderer>().sprite.name;
@@ -18,7 +37,7 @@ public class FenceTests
     {
         Town.Start();
         var fence = new HouseFence { HouseId = 7 };
-        var view = SceneExtend.Fence(fence, new Vector3(7, 0, 15));
+        var view = Fence(fence, new Vector3(7, 0, 15));
 
         Assert.Equal(new Vector3(7, 0, 15), view.transform.position);
         Assert.Same(view, MapSimple.Instance.ObjectAt(new Vector3(7.2f, 0, 14.8f)));
@@ -39,16 +58,16 @@ public class FenceTests
     {
         Town.Start();
         var fence = new HouseFence { HouseId = 7 };
-        var first = SceneExtend.Fence(fence, new Vector3(7, 0, 15));
-        var second = SceneExtend.Fence(fence, new Vector3(8, 0, 15));
-        var other = SceneExtend.Fence(new HouseFence { HouseId = 6 }, new Vector3(14, 0, 5));
+        var first = Fence(fence, new Vector3(7, 0, 15));
+        var second = Fence(fence, new Vector3(8, 0, 15));
+        var other = Fence(new HouseFence { HouseId = 6 }, new Vector3(14, 0, 5));
 
         Map.Tap(first.gameObject);
         Map.Tap(other.gameObject);
         Map.Tap(second.gameObject);
         Assert.Equal(("fence", "door", "door"), (Sprite(first), Sprite(second), Sprite(other)));
 
-        var plain = SceneExtend.Fence(fence, new Vector3(9, 0, 15)).Set("Door", null);
+        var plain = Fence(fence, new Vector3(9, 0, 15)).Set("Door", null);
         Map.Tap(plain.gameObject);
         Assert.Equal(("fence", "fence"), (Sprite(second), Sprite(plain)));
         Assert.False(plain.SetDoor());

@@ -24,7 +24,7 @@ public class PlantTests
         var window = Town.Window<UIPlantsInterface>();
         var water = (ReceipeItem) ((GUIList) window.Get("RecieptItems")).getElement(0, false);
         Assert.Equal(Water, water.ItemId);
-        FarmScene.Drag(water, bush.ViewObjectWorldPosition);
+        Town.Drag(water, bush.ViewObjectWorldPosition);
         GUIManager.Instance.GetWindow<UINeedResourcesInterface>().Accept();
         Assert.False(bush.IsDead);
         Assert.True(jobs.GotJob());
@@ -37,7 +37,7 @@ public class PlantTests
         player.Items.AddItem(Water, 1, null, StatisticTag.WATER);
         Map.Tap(bush.ViewGameObject);
         // The drag goes on across the cottage, which is not a plant, and passes over it.
-        FarmScene.Drag(water, bush.ViewObjectWorldPosition, player.Entities.GetEntity("cottage").ViewObjectWorldPosition);
+        Town.Drag(water, bush.ViewObjectWorldPosition, player.Entities.GetEntity("cottage").ViewObjectWorldPosition);
         Assert.Empty(Engine.Exceptions);
         Assert.Equal((false, 0, 19), (bush.IsDead, player.Items.ItemCount(Water), player.Items.ItemCount(Gems)));
     }

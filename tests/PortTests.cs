@@ -18,7 +18,7 @@ public class PortTests
     [Fact]
     public void CratesSendTheShipWhichBringsRewardsAndNewRequests()
     {
-        var player = Stations.Start();
+        var player = Town.Start();
         var port = RepairPort();
         Engine.Advance(10f);
         Map.Tap(port.ViewGameObject);
@@ -70,7 +70,7 @@ public class PortTests
     [Fact]
     public void StoryQuestsBeginAtLoadSoATapRepairsThePortAndTheFirstVoyageIsFree()
     {
-        var player = Stations.Start();
+        var player = Town.Start();
         var port = Deliveries.Port;
         Assert.True(player.Quests.IsPlayingOrComplete(QuestDatabase.Instance[3]));
 
@@ -93,7 +93,7 @@ public class PortTests
     [Fact]
     public void TutorialStepsEndWhenTheShipReturnsAndWhenRewardsAreTaken()
     {
-        var player = Stations.Start();
+        var player = Town.Start();
         var port = RepairPort();
         Engine.Advance(10f);
         Map.Tap(port.ViewGameObject);

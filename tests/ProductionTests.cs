@@ -56,7 +56,7 @@ public class ProductionTests
         Assert.Equal(Flour, flour.ItemId);
 
         // Each move over the mill queues one more, up to the slots and one: three, for six wheat.
-        FarmScene.Drag(flour, at, at + Vector3.right * 0.1f, at, at + Vector3.right * 0.1f);
+        Town.Drag(flour, at, at + Vector3.right * 0.1f, at, at + Vector3.right * 0.1f);
         Assert.Equal((3, 0), (jobs.GetJobs().Count, player.Items.ItemCount(4)));
         Assert.False(feed.IsOpened);
 
@@ -67,7 +67,7 @@ public class ProductionTests
 
         // Out of wheat: the drop shows the queue to buy a slot instead.
         Map.Tap(mill.ViewGameObject);
-        FarmScene.Drag(flour, at);
+        Town.Drag(flour, at);
         Assert.Equal(2, jobs.GetJobs().Count);
         Assert.True(GUIManager.Instance.GetComponentInChildren<TaskPanel>(true).gameObject.activeSelf);
 
@@ -75,7 +75,7 @@ public class ProductionTests
         Engine.Advance(30f);
         player.Items.StorageSize = player.Items.StorageUsed;
         Map.Tap(mill.ViewGameObject);
-        FarmScene.Drag((ReceipeItem) feed.Get("harvestItem"), at);
+        Town.Drag((ReceipeItem) feed.Get("harvestItem"), at);
         Assert.Equal(1, jobs.GetDrop().Length);
         Assert.True(GUIManager.Instance.GetWindow<UIExtendStorageInterface>().IsOpened);
     }
@@ -94,7 +94,7 @@ public class ProductionTests
         var flour = (ReceipeItem) ((GUIList) feed.Get("RecieptItems")).getElement(1, false);
 
         Assert.Equal(("lv2", "lv3"), (((Text) bread.Get("needLevelText")).text, ((Text) flour.Get("needLevelText")).text));
-        FarmScene.Drag(bread, bakery.ViewObjectWorldPosition);
+        Town.Drag(bread, bakery.ViewObjectWorldPosition);
         Assert.False(bakery.GetData<ComponentJobQueueData>().GotJob());
     }
 }

@@ -23,7 +23,7 @@ public class QuestGiverTests
     [Fact]
     public void TheMermaidsWindowTakesADraggedItemForHerQuestAndSheOffersTheNext()
     {
-        var player = Stations.Start();
+        var player = Town.Start();
         var mermaid = Deliveries.Mermaid;
         var quest = mermaid.Quest;
         Assert.Equal("mermaid_order", mermaid.Generator.name);
@@ -64,7 +64,7 @@ public class QuestGiverTests
     [Fact]
     public void TheDeskShowsEachActiveQuestsState()
     {
-        var player = Stations.Start();
+        var player = Town.Start();
         var desk = Deliveries.Desk;
         var manager = player.GetComponent<TaskManagerBasic>();
         string Icons() => string.Join(",", desk.Icons.Select(i => i.sprite == desk.IconActive ? "active"

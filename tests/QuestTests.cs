@@ -9,6 +9,8 @@ public class QuestTests
         var player = Town.Start();
         // The trader's stock is made of quests it completes at once.
         int stocked = player.Tasks.CompletedCount;
+        // The quest givers' quests are open already.
+        var open = new System.Collections.Generic.List<QuestInfo>(player.Tasks.Active);
         var settings = TaskDatabase.instance.Settings[0];
         settings.TaskSize = new Expression("4");
         settings.TaskPrice = new Expression("120 + 0*R");
@@ -31,11 +33,12 @@ public class QuestTests
         var boat = player.Tasks.AddQuest(TaskDatabase.instance[2]);
         Assert.Equal(new[] { 5 }, boat.tasks.ConvertAll(t => t.itemID));
 
-        Assert.Equal(3, player.Tasks.Active.Count);
+        Assert.Equal(open.Count + 3, player.Tasks.Active.Count);
         player.Tasks.QuestComplete(quest);
         Assert.True(player.Tasks.QuestReject(rewarded));
         Assert.False(player.Tasks.QuestReject(rewarded));
         Assert.Equal((stocked + 1, 1), (player.Tasks.CompletedCount, player.Tasks.RejectedCount));
-        Assert.Equal(new[] { boat }, player.Tasks.Active);
+        open.Add(boat);
+        Assert.Equal(open, player.Tasks.Active);
     }
 }

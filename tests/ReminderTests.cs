@@ -10,7 +10,7 @@ public class ReminderTests
     [Fact]
     public void PausingSchedulesStationAndJobRemindersAndResumingCancelsThem()
     {
-        var player = Stations.Start();
+        var player = Town.Start();
         Deliveries.Port.NextArriveTime = Clocks.time + 5 * 3600;
         Deliveries.Caravan.NextArriveTime = Clocks.time + 10 * 3600;
         var field = player.Entities.GetEntity("field");
@@ -43,7 +43,7 @@ public class ReminderTests
     [Fact]
     public void AReminderSkippedInsideFourHoursIsScheduledAndTheNextKeepsFourHoursFromIt()
     {
-        Stations.Start();
+        Town.Start();
         Deliveries.Port.NextArriveTime = Clocks.time + 120;
         Deliveries.Caravan.NextArriveTime = Clocks.time + 18000;
         Application.platform = RuntimePlatform.Android;

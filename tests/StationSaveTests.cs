@@ -19,7 +19,7 @@ public class StationSaveTests
     [Fact]
     public void SaveAndLoadKeepEachStationsRequestsCountsAndArrival()
     {
-        var player = Stations.Start();
+        var player = Town.Start();
         var port = Deliveries.Port;
         var caravan = Deliveries.Caravan;
         Map.Tap(port.ViewGameObject);
@@ -80,7 +80,7 @@ public class StationSaveTests
     [Fact]
     public void APlayedTownLoadsAsItWasIntoAFreshTownAndAgain()
     {
-        var player = Stations.Start();
+        var player = Town.Start();
         player.level = 5;
         player.Items.AddItem(Coins, 500, null, StatisticTag.GAME);
         var cottage = player.Entities.GetEntity("cottage");
@@ -114,7 +114,7 @@ public class StationSaveTests
         var open = new List<int>();
         for (int i = 0; i < 2; i++)
         {
-            player = Stations.Start();
+            player = Town.Start();
             player.Deserialize(JsonObject.FromJson(save));
             Assert.Equal(played, Kept(player));
             open.Add(player.Tasks.Active.Count);

@@ -3,19 +3,11 @@ using Mimenia.SDK.Plugins;
 using UnityEngine;
 
 /// <summary>
-/// The start's town with its stations, the mermaid and the quest desk, for the deliveries tests.
+/// The goods the stations take and the press of a window's button, for the deliveries tests.
 /// </summary>
 public static class Stations
 {
     public const int Coins = 1, Gems = 2, Exp = 3, Fish = 30, Rope = 31;
-
-    public static Player Start()
-    {
-        var player = Town.Start();
-        Deliveries.BuildQuestGivers();
-        Engine.Step();
-        return player;
-    }
 
     public static void GiveGoods(Player _player, int _count = 20)
     {

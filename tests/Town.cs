@@ -2,6 +2,7 @@ using Mimenia.SDK;
 using Mimenia.SDK.GUI;
 using Mimenia.SDK.IAP;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 /// <summary>
 /// A fresh start for each test: the engine reset, the start's scene built and one frame run.
@@ -32,5 +33,23 @@ public static class Town
     {
         var text = _id == ItemDatabase.instance.bankCurrencyId ? "crystalCountText" : "coinsCountText";
         return ((UnityEngine.UI.Text) UIMainInterface.MainInterface.Get(text)).text;
+    }
+
+    /// <summary>
+    /// Presses the item, drags it over the objects at the given points, a frame each, and lets go.
+    /// </summary>
+    public static void Drag(DragItemPrefab _item, params Vector3[] _points)
+    {
+        var press = new PointerEventData { position = new Vector2(0, 0), pressPosition = new Vector2(0, 0) };
+        Input.mousePosition = new Vector3(-500, 0, -500);
+        _item.OnPointerDown(press);
+        _item.OnBeginDrag(press);
+        foreach (var point in _points)
+        {
+            Input.mousePosition = point;
+            _item.OnDrag(press);
+            Engine.Step();
+        }
+        _item.OnEndDrag(new PointerEventData { position = new Vector2(200, 0), pressPosition = new Vector2(0, 0) });
     }
 }

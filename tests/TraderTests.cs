@@ -224,7 +224,7 @@ public class TraderTests
         var price = new GameObject("Price");
         price.transform.SetParent(go.transform, false);
         box.Set("priceText", price.AddComponent<Text>());
-        SceneExtend.Fill(box);
+        Prefabs.Fill(box);
         var item = trader.Items[1];
         box.ShowItem(item);
         Assert.Equal("x" + item.Count, ((Text) box.Get("itemCountText")).text);

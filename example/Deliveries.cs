@@ -180,12 +180,7 @@ public static class Deliveries
         Prefabs.Set(speedUp, "closeButton", Child<Button>(speedUp.gameObject, "Close"));
         Prefabs.Set(speedUp, "couseNowButton", Child<Button>(speedUp.gameObject, "Now"));
         Prefabs.Set(speedUp, "slider", Child<MainSlider>(speedUp.gameObject, "Slider"));
-        var list = Child<GUIList>(speedUp.gameObject, "Rewards");
-        var row = Child<ItemPrefab>(list.gameObject, "Reward", false);
-        row.image = row.gameObject.AddComponent<Image>();
-        row.countText = Child<Text>(row.gameObject, "Count");
-        list.template = row;
-        Prefabs.Set(speedUp, "rewardItems", list);
+        Prefabs.Set(speedUp, "rewardItems", ItemList(speedUp.gameObject, "Rewards"));
 
         var feed = Child<UIFeedMermaid>(gui, "UIFeedMermaid", false);
         var item = Child<DragItemPrefab>(feed.gameObject, "Item", false);

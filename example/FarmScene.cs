@@ -12,16 +12,6 @@ using static Scene;
 /// </summary>
 public static class FarmScene
 {
-    static GUIList ItemList(GameObject _parent, string _name)
-    {
-        var list = Child<GUIList>(_parent, _name);
-        var row = Child<ItemPrefab>(list.gameObject, "Item", false);
-        row.image = row.gameObject.AddComponent<Image>();
-        row.countText = Child<Text>(row.gameObject, "Count");
-        list.template = row;
-        return list;
-    }
-
     /// <summary>
     /// Prefabs stand far off the map so no drag meets them.
     /// </summary>

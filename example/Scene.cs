@@ -30,6 +30,16 @@ public static class Scene
         return go.AddComponent<T>();
     }
 
+    public static GUIList ItemList(GameObject _parent, string _name)
+    {
+        var list = Child<GUIList>(_parent, _name);
+        var row = Child<ItemPrefab>(list.gameObject, "Item", false);
+        row.image = row.gameObject.AddComponent<Image>();
+        row.countText = Child<Text>(row.gameObject, "Count");
+        list.template = row;
+        return list;
+    }
+
     /// <summary>
     /// Builds the scene and loads the game data and the starting town.
     /// </summary>
@@ -105,12 +115,7 @@ public static class Scene
         button.Image = button.gameObject.AddComponent<Image>();
         button.Text = Child<Text>(button.gameObject, "Label");
         dialog.Buttons.template = button.gameObject;
-        var list = Child<GUIList>(dialog.gameObject, "Items");
-        var row = Child<ItemPrefab>(list.gameObject, "Item", false);
-        row.image = row.gameObject.AddComponent<Image>();
-        row.countText = Child<Text>(row.gameObject, "Count");
-        list.template = row;
-        Prefabs.Set(dialog, "itemsList", list);
+        Prefabs.Set(dialog, "itemsList", ItemList(dialog.gameObject, "Items"));
 
         Child<UINeedResourcesInterface>(gui.gameObject, "UINeedResources", false);
         Child<UIBank>(gui.gameObject, "UIBank", false);

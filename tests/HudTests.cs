@@ -9,15 +9,11 @@ using Mimenia.SDK.Tutorial;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Stations;
 
 public class HudTests
 {
     const int Coins = 1, Gems = 2, Experience = 3, Joy = 14;
-
-    static void Click(object _owner, string _button)
-    {
-        ((Component) _owner.Get(_button)).GetComponent<Button>().onClick.Invoke();
-    }
 
     static string Text(object _owner, string _text)
     {
@@ -33,22 +29,22 @@ public class HudTests
         player.Items.RemoveItem(Coins, 50, null, StatisticTag.GAME);
         Assert.Equal("150", Text(hud, "coinsCountText"));
 
-        Click(hud, "settingsButton");
+        Press(hud, "settingsButton");
         Assert.True(Town.Window<UISettingsInterface>().IsOpened);
         Town.Window<UISettingsInterface>().Close();
-        Click(hud, "shopButton");
+        Press(hud, "shopButton");
         Assert.True(Town.Window<ShopWindow>().IsOpened);
         Town.Window<ShopWindow>().Close();
-        Click(hud, "addCrystalButton");
+        Press(hud, "addCrystalButton");
         Assert.Equal(Gems, Town.Window<UIBank>().Page);
-        Click(hud, "addCoinButton");
+        Press(hud, "addCoinButton");
         Assert.Equal(Coins, Town.Window<UIBank>().Page);
         Town.Window<UIBank>().Close();
-        Click(hud, "freeCrystallButton");
+        Press(hud, "freeCrystallButton");
         Assert.Equal(1, TapjoyUnity.Tapjoy.Requests);
-        Click(hud, "friendsButton");
+        Press(hud, "friendsButton");
         Assert.Equal("Reach level 5 first", SoaringText.instance.Message);
-        Click(hud, "fbButton");
+        Press(hud, "fbButton");
         Assert.True(Town.Window<UISuperFriendly>().IsOpened);
 
         // A level-up waits while a window is open.
@@ -82,7 +78,7 @@ public class HudTests
         var days = (GUIList) window.Get("daysList");
         Assert.Equal(4, days.Count);
         Assert.Equal(("Day 2", "1"), (Text(days.entries[1], "dayText"), ((DayItemPrefab) days.entries[1]).countText.text));
-        Click(window, "takeButton");
+        Press(window, "takeButton");
         Assert.True(daily.IsCollected);
         Assert.Equal((250, "200"), (player.Items.ItemCount(Coins), Text(hud, "coinsCountText")));
         Assert.Null(daily.BubbleNode.Find("Bubble coin"));
@@ -94,7 +90,7 @@ public class HudTests
 
         Map.Tap(daily.ViewGameObject);
         Assert.Equal("Come back tomorrow", Text(window, "descriptionText"));
-        Click(window, "closeButton");
+        Press(window, "closeButton");
         Assert.Equal(250, player.Items.ItemCount(Coins));
 
         // Saved yesterday above level 4: the next day's bonus is ready and the calendar shows by itself.
@@ -127,7 +123,7 @@ public class HudTests
 
         var roulette = Town.Window<UIRoulette>();
         roulette.Open();
-        Click(roulette, "rollButton");
+        Press(roulette, "rollButton");
         for (int i = 0; i < 60 && UIRoulette.rolling; i++)
             Engine.Advance(1);
         Assert.Null(administration.BubbleNode.Find("Bubble casino"));
@@ -148,7 +144,7 @@ public class HudTests
         hud.SpecialOfferButton.onClick.Invoke();
         var offer = Town.Window<UISuperOfferInterface>();
         Assert.Equal(("50", "$9.99", "$4.99", "50% OFF"), (Text(offer, "saleValueText"), Text(offer, "oldPrice"), Text(offer, "newPrice"), Text(offer, "salePercent")));
-        Click(offer, "buyNowButton");
+        Press(offer, "buyNowButton");
         Assert.Equal(new[] { "gems_offer" }, Store.AppStore.Requests);
         Assert.Equal(20, player.Items.ItemCount(Gems));
         Assert.False(offer.IsOpened);

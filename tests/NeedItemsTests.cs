@@ -7,6 +7,7 @@ using Mimenia.SDK.Plugins;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Stations;
 
 /// <summary>
 /// Need-item windows and buying the hill through UIExtendAreaInterface.
@@ -14,11 +15,6 @@ using Xunit;
 public class NeedItemsTests
 {
     const int Coins = 1, Gems = 2, Wheat = 4, Flour = 5;
-
-    static void Click(object _window, string _button)
-    {
-        ((Button) _window.Get(_button)).onClick.Invoke();
-    }
 
     static bool OkActive(UINeedItem _window)
     {
@@ -58,7 +54,7 @@ public class NeedItemsTests
 
         Assert.True(window.IsOpened);
         Assert.Equal(new[] { "4:2", "5:3" }, Rows(window));
-        Click(window, "okButton");
+        Press(window, "okButton");
         Assert.False(window.IsOpened);
     }
 
@@ -78,7 +74,7 @@ public class NeedItemsTests
         var flourRow = window.GetComponentsInChildren<BuyItemPrefab>()[1];
         Assert.True(((Button) flourRow.Get("buyButton")).gameObject.activeSelf);
 
-        Click(flourRow, "buyButton");
+        Press(flourRow, "buyButton");
         var offer = Town.Window<UINeedResourcesInterface>();
         Assert.True(offer.IsOpened);
         offer.Accept();
@@ -114,7 +110,7 @@ public class NeedItemsTests
         Assert.Equal(new[] { "1:200/100", "4:6/4" }, Rows(window));
         Assert.True(OkActive(window));
 
-        Click(window, "okButton");
+        Press(window, "okButton");
 
         Assert.True(hill.Unlocked);
         Assert.False(window.IsOpened);
@@ -134,7 +130,7 @@ public class NeedItemsTests
 
         UIExtendAreaInterface.Show(hill);
         Assert.False(OkActive(Town.Window<UIExtendAreaInterface>()));
-        Click(Town.Window<UIExtendAreaInterface>(), "okButton");
+        Press(Town.Window<UIExtendAreaInterface>(), "okButton");
         var offer = Town.Window<UINeedResourcesInterface>();
         Assert.Equal("4:4", offer.Shortage[0].id + ":" + offer.Shortage[0].Count);
         Assert.False(hill.Unlocked);
@@ -143,7 +139,7 @@ public class NeedItemsTests
         Assert.False(hill.Unlocked);
         Assert.Equal((200, 6, 20), (player.Items.ItemCount(Coins), player.Items.ItemCount(Wheat), player.Items.ItemCount(Gems)));
 
-        Click(Town.Window<UIExtendAreaInterface>(), "okButton");
+        Press(Town.Window<UIExtendAreaInterface>(), "okButton");
         int gemPrice = offer.GemPrice;
         offer.Accept();
         Assert.True(hill.Unlocked);

@@ -7,14 +7,10 @@ using Mimenia.SDK.Tools;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Stations;
 
 public class SettingsTests
 {
-    static void Click(object _window, string _button)
-    {
-        ((Component) _window.Get(_button)).GetComponent<Button>().onClick.Invoke();
-    }
-
     [Fact]
     public void SettingsToggleSoundSwitchLanguageSignInAndOpenLinks()
     {
@@ -22,43 +18,43 @@ public class SettingsTests
         UISettingsInterface.Show();
         var settings = GUIManager.Instance.GetWindow<UISettingsInterface>();
 
-        Click(settings, "soundButton");
-        Click(settings, "musicButton");
-        Click(settings, "musicButton");
+        Press(settings, "soundButton");
+        Press(settings, "musicButton");
+        Press(settings, "musicButton");
         Assert.False(SoundManager.sfx);
         Assert.True(SoundManager.music);
         Assert.False(((SpriteToggle) settings.Get("soundButton")).Active);
 
-        Click(settings, "rusButton");
+        Press(settings, "rusButton");
         Assert.Equal(LanguageCode.RU, Language.CurrentLanguage);
         Assert.Equal("Скоро!", Language.Get("comingsoon"));
         Assert.True(((GameObject) settings.Get("rusButton").Get("mark")).activeSelf);
         Assert.False(((GameObject) settings.Get("engButton").Get("mark")).activeSelf);
-        Click(settings, "engButton");
+        Press(settings, "engButton");
 
-        Click(settings, "forumButton");
-        Click(settings, "helpButton");
-        Click(settings, "settingsButton");
+        Press(settings, "forumButton");
+        Press(settings, "helpButton");
+        Press(settings, "settingsButton");
         Assert.Equal(BundleManager.forumLink, Application.OpenedURLs[0]);
         Assert.StartsWith("mailto:" + UISettingsInterface.eMail + "?subject=help%20to%20" + Player.Current.UserId, Application.OpenedURLs[1]);
         Assert.Contains(StringUtils.EscapeURL(CurrentBundle.fullInfo), Application.OpenedURLs[1]);
         Assert.Equal("http://studio.example/privacy.html", Application.OpenedURLs[2]);
 
-        Click(settings, "infoButton");
+        Press(settings, "infoButton");
         var info = GUIManager.Instance.GetWindow<UISystemInfo>();
         Assert.True(info.IsOpened);
         Assert.Equal(CurrentBundle.fullInfo, ((Text) info.Get("infoText")).text);
 
         // Nobody to sign in as: the window closes and nobody is signed in; with an account the sign-in holds.
-        Click(settings, "facebookButton");
+        Press(settings, "facebookButton");
         Assert.False(settings.IsOpened);
         Assert.False(SocialManager.facebookLoggedIn);
         FB.AccountId = "me";
         UISettingsInterface.Show();
-        Click(settings, "facebookButton");
+        Press(settings, "facebookButton");
         Assert.True(SocialManager.facebookLoggedIn);
         UISettingsInterface.Show();
-        Click(settings, "facebookButton");
+        Press(settings, "facebookButton");
         Assert.False(SocialManager.facebookLoggedIn);
     }
 
@@ -70,15 +66,15 @@ public class SettingsTests
         int voted = 0;
 
         UIVoteInterface.Show(() => voted++);
-        Click(vote, "noButton");
+        Press(vote, "noButton");
         Assert.StartsWith("mailto:" + UISettingsInterface.eMail, Application.OpenedURLs[0]);
         Assert.Contains(StringUtils.EscapeURL(CurrentBundle.identifier + " v." + CurrentBundle.version), Application.OpenedURLs[0]);
-        Click(vote, "closeButton");
+        Press(vote, "closeButton");
         Assert.Equal(0, voted);
         Assert.Single(Application.OpenedURLs);
 
         UIVoteInterface.Show(() => voted++);
-        Click(vote, "voteButton");
+        Press(vote, "voteButton");
         Assert.False(vote.IsOpened);
         Assert.Equal(1, voted);
         Assert.Equal(BundleManager.AppLink(), Application.OpenedURLs[1]);

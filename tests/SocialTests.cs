@@ -7,15 +7,11 @@ using Mimenia.SDK.SocialPlatforms;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Stations;
 
 public class SocialTests
 {
     const int Gems = 2;
-
-    static void Click(object _owner, string _button)
-    {
-        ((Component) _owner.Get(_button)).GetComponent<Button>().onClick.Invoke();
-    }
 
     [Fact]
     public void FriendsAreListedWithoutBotsAndAVisitLoadsTheFriendsTownUntilHome()
@@ -29,9 +25,9 @@ public class SocialTests
         var window = GUIManager.Instance.GetWindow<UIFriendsInterface>();
         var list = (GUIList) window.Get("friendsList");
 
-        Click(UIMainInterface.MainInterface, "friendsButton");
+        Press(UIMainInterface.MainInterface, "friendsButton");
         Assert.Equal(0, list.Count);
-        Click(window, "facebookButton");
+        Press(window, "facebookButton");
         SocialManager.friends.Add(new SocialManager.SocialData {id = "james", name = "James", isBot = true});
         window.Close();
         UIFriendsInterface.Show();
@@ -39,14 +35,14 @@ public class SocialTests
         Assert.Equal(("Ann", "Bob"), (((Text) list.entries[0].Get("name")).text, ((Text) list.entries[1].Get("name")).text));
         Assert.Equal(SocialManager.SocialData.SaveStatus.NotExistInDb, SocialManager.friends[1].Status);
 
-        Click(list.entries[0], "inviteButton");
+        Press(list.entries[0], "inviteButton");
         var friend = Player.Active;
         Assert.Equal((false, 7, "ann"), (friend.IsCurrent(), friend.level, Players.ActiveOrLoading.UserId));
         Assert.NotNull(friend.Entities.GetEntity("tree").ViewGameObject);
         Assert.Null(player.Entities.GetEntity("mill").ViewGameObject);
         Assert.False(window.IsOpened);
 
-        Click(UIMainInterface.MainInterface, "shopButton");
+        Press(UIMainInterface.MainInterface, "shopButton");
         Assert.Same(player, Player.Active);
         Assert.NotNull(player.Entities.GetEntity("mill").ViewGameObject);
         Assert.False(friend);
@@ -60,37 +56,37 @@ public class SocialTests
         var gift = GUIManager.Instance.GetWindow<UIGemsGift>();
         quests.Open();
 
-        Click(quests.buttons[0], "button");
+        Press(quests.buttons[0], "button");
         FB.AccountId = "me";
-        Click(quests.buttons[0], "button");
+        Press(quests.buttons[0], "button");
         Assert.Equal((0, true), (UISuperFriendly.QuestStage, SocialManager.facebookLoggedIn));
-        Click(quests.buttons[0], "button");
+        Press(quests.buttons[0], "button");
         Assert.True(gift.IsOpened);
-        Click(gift, "takeButton");
-        Click(quests.buttons[0], "button");
+        Press(gift, "takeButton");
+        Press(quests.buttons[0], "button");
         Assert.Equal((1, 25, "25"), (UISuperFriendly.QuestStage, player.Items.ItemCount(Gems), Town.Label(Gems)));
 
-        Click(quests.buttons[1], "button");
-        Click(gift, "takeButton");
+        Press(quests.buttons[1], "button");
+        Press(gift, "takeButton");
         Assert.Equal((2, 28), (UISuperFriendly.QuestStage, player.Items.ItemCount(Gems)));
         Assert.Contains(Mimenia.SDK.Config.BundleManager.forumLink, Application.OpenedURLs);
 
         // Too few friends: an invitation goes out and the window closes.
-        Click(quests.buttons[2], "button");
+        Press(quests.buttons[2], "button");
         Assert.Equal((2, 1, false), (UISuperFriendly.QuestStage, FB.AppRequests.Count, quests.IsOpened));
         FB.AccountFriends["ann"] = "Ann";
         FB.AccountFriends["bob"] = "Bob";
         SocialManager.FacebookLogin(null);
         quests.Open();
-        Click(quests.buttons[2], "button");
-        Click(gift, "takeButton");
+        Press(quests.buttons[2], "button");
+        Press(gift, "takeButton");
         Assert.Equal((3, 38), (UISuperFriendly.QuestStage, player.Items.ItemCount(Gems)));
 
         // A friend's town, visited, leaves the player's stage as it was.
         Server.GameServer.Upload("ann", "{\"level\": 7, \"items\": {}, \"tasks\": [], \"entities\": []}");
         quests.Close();
         UIFriendsInterface.Show();
-        Click(((GUIList) GUIManager.Instance.GetWindow<UIFriendsInterface>().Get("friendsList")).entries[0], "inviteButton");
+        Press(((GUIList) GUIManager.Instance.GetWindow<UIFriendsInterface>().Get("friendsList")).entries[0], "inviteButton");
         Assert.Equal(("ann", 3), (Player.Active.UserId, UISuperFriendly.QuestStage));
 
         var save = player.Serialize().ToJson();

@@ -25,6 +25,6 @@ public static class Stations
 
     public static void Press(object _window, string _button)
     {
-        ((UnityEngine.UI.Button) _window.Get(_button)).onClick.Invoke();
+        ((Component) _window.Get(_button)).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
     }
 }

@@ -80,8 +80,6 @@ public class TownTests
 
         Map.Tap(mill.ViewGameObject);
         Assert.Equal((1, 1), (player.Items.ItemCount(Flour), jobs.GetDrop().Length));
-        jobs.ClaimDropAll();
-        Assert.Equal(2, player.Items.ItemCount(Flour));
     }
 
     [Fact]

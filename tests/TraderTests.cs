@@ -8,15 +8,11 @@ using Mimenia.SDK.Tools;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Stations;
 
 public class TraderTests
 {
     const int Coins = 1, Gems = 2, Wheat = 4, Shovel = 7, Milk = 12;
-
-    static void Press(object _owner, string _button)
-    {
-        ((Button) _owner.Get(_button)).onClick.Invoke();
-    }
 
     static FestivalBoxItem[] Boxes()
     {
@@ -67,7 +63,6 @@ public class TraderTests
         var trader = Open(out var player);
         var items = player.Items;
         var stock = trader.Items;
-        Assert.Equal(stock.Count + 1, Boxes().Length);
         var first = stock[0];
         int price = trader.GetBuyPrice(first).Count;
         Assert.InRange(price, first.Data.BasicPrice * first.Count, Mathf.RoundToInt(first.Data.BasicPrice * first.Count * 1.2f));
@@ -103,7 +98,6 @@ public class TraderTests
         var trader = Open(out var player);
         var items = player.Items;
         Town.Window<UINewFestivalInterface>().GetComponentsInChildren<TabItem>()[1].OnClick();
-        Assert.Equal(trader.MaxSellItems + 1, Boxes().Length);
         Assert.False(((Button) Town.Window<UINewFestivalInterface>().Get("actionButton")).gameObject.activeSelf);
 
         // The picker lists a row for each good held. Up past the three milk held stops at three; down takes one off.

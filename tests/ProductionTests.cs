@@ -17,15 +17,12 @@ public class ProductionTests
         var player = Town.Start();
         var mill = player.Entities.GetEntity("mill");
         var jobs = mill.GetData<ComponentJobQueueData>();
-        var recipe = jobs.Settings.GetRecipe(Flour);
-        for (int i = 0; i < 2; i++)
-        {
-            player.Items.RemoveItems(recipe.Components, null, StatisticTag.JOB);
-            jobs.AddJob(recipe);
-        }
+        var at = mill.ViewObjectWorldPosition;
+        // Two queued by a drag; a tap on the busy mill shows its queue.
+        Map.Tap(mill.ViewGameObject);
+        Town.Drag((ReceipeItem) ((GUIList) Town.Window<SowOrHarwestInterface>().Get("RecieptItems")).getElement(0, false), at, at + Vector3.right * 0.1f);
+        Map.Tap(mill.ViewGameObject);
         var panel = GUIManager.Instance.GetComponentInChildren<TaskPanel>(true);
-        panel.Open();
-        panel.Init(jobs);
         Engine.Step();
         Assert.Equal(("30s", "1"), (panel.TimerText.text, panel.boostPrice.text));
 

@@ -88,7 +88,7 @@ public class NeedItemsTests
     public void ATapOnABuildingOnTheHillShowsItsLevelThenBuysTheHillWithEnough()
     {
         var player = Town.Start();
-        var cover = player.Entities.Create(EntityDatabase.instance["zone_cover"], new Vector3(30, 0, 10));
+        var cover = player.Entities.GetEntity("zone_cover");
         var cottage = player.Entities.Create(EntityDatabase.instance["cottage"], new Vector3(32, 0, 12));
         var gate = Gate();
         var hill = Hill();
@@ -151,7 +151,7 @@ public class NeedItemsTests
     public void ALockingCallLeavesTheCoverAndADisabledGateIgnoresUnlocks()
     {
         var player = Town.Start();
-        var cover = player.Entities.Create(EntityDatabase.instance["zone_cover"], new Vector3(30, 0, 10));
+        var cover = player.Entities.GetEntity("zone_cover");
         var gate = Gate();
         var hill = Hill();
 

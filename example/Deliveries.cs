@@ -1,7 +1,6 @@
 using Mimenia.SDK;
 using Mimenia.SDK.Entities;
 using Mimenia.SDK.GUI;
-using Mimenia.SDK.Items;
 using Mimenia.SDK.Plugins;
 using Mimenia.SDK.Quests;
 using UnityEngine;

@@ -2,7 +2,6 @@ using System;
 using Mimenia.SDK;
 using Mimenia.SDK.Entities;
 using Mimenia.SDK.GUI;
-using Mimenia.SDK.Items;
 using UnityEngine;
 using UnityEngine.UI;
 using static Scene;

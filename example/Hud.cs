@@ -1,4 +1,3 @@
-using System;
 using Mimenia.SDK;
 using Mimenia.SDK.Entities;
 using Mimenia.SDK.GUI;
@@ -19,9 +18,6 @@ public static class Hud
     {
         Transform gui = GUIManager.Instance.transform;
         Player.Current.gameObject.AddComponent<FriendReward>();
-        SocialManager.friends.Clear();
-        // A scene torn down without its entities' Destroy leaves their handlers on this static event.
-        typeof(UIRoulette).GetField("OnRolled", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
 
         Prefabs.Make<UISystemInfo>(gui);
         Prefabs.Make<UIGemsGift>(gui);
@@ -87,7 +83,6 @@ public static class Hud
             _m.SpecialOfferButton.gameObject.AddComponent<EnhancedButton>();
         });
         var good = new VirtualGood {tag = "gems_offer", id = 2, amount = 50, price = "$4.99"};
-        IAPWrapper.Goods.Clear();
         IAPWrapper.Goods.Add(good);
         Prefabs.Make<SpecialOffers>(hud.transform, _s => _s.offers.Add(new OfferType
         {

@@ -1,13 +1,8 @@
 using System;
-using System.Collections.Generic;
 using System.Reflection;
-using Mimenia.SDK;
 using Mimenia.SDK.GUI;
-using Mimenia.SDK.Items;
-using Mimenia.SDK.Tools;
 using Mimenia.SDK.Road;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// The trader's, the roads' and the traffic's part of the first scene: the festival, storage and
@@ -23,8 +18,6 @@ public static class MarketScene
 
     public static void Build()
     {
-        // Static hooks outlive a scene; the tabs' one is the window's while it is open.
-        TabItem.onClick = null;
         var gui = GUIManager.Instance;
         BuildFestival(gui);
 

@@ -1,6 +1,7 @@
 using Mimenia.SDK;
 using Mimenia.SDK.GUI;
 using Mimenia.SDK.IAP;
+using Mimenia.SDK.SocialPlatforms;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -16,6 +17,11 @@ public static class Town
         Random.InitState(1);
         SpecialOffers.offertime = -1;
         SpecialOffers.timeout = -1;
+        SocialManager.friends.Clear();
+        IAPWrapper.Goods.Clear();
+        TabItem.onClick = null;
+        // A scene torn down without its entities' Destroy leaves their handlers on this static event.
+        typeof(UIRoulette).GetField("OnRolled", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
         Scene.Build();
         Engine.Step();
         return Player.Current;

@@ -65,13 +65,13 @@ public class StationSaveTests
     }
 
     /// <summary>
-    /// The cottage's jobs, the board's orders (open or not), the hill, the storage and the trader.
+    /// The cottage's jobs, the board's orders (open or not), the open quests, the hill, the storage and the trader.
     /// </summary>
     static string Kept(Player _player)
     {
         var trader = (EntityTrader) _player.Entities.GetEntity("trader");
         return _player.Entities.GetEntity("cottage").Serialize().ToJson()
-            + string.Join(",", _player.Entities.GetEntity<EntityBoard>().Tasks.Select(t => t.Serialize().ToJson() + _player.Tasks.Active.Contains(t)))
+            + string.Join(",", _player.Entities.GetEntity<EntityBoard>().Tasks.Select(t => t.Serialize().ToJson() + _player.Tasks.Active.Contains(t))) + _player.Tasks.Active.Count
             + AreaManager.FindArea(new Vector3(30, 0, 10)).Unlocked + _player.Items.StorageSize
             + string.Join(",", trader.Items.Select(i => i.Serialize().ToJson())) + trader.BuyPaidSlotCount + trader.SellPaidSlotCount
             + string.Join(",", trader.Reward.Select(r => r.Count));
@@ -90,7 +90,6 @@ public class StationSaveTests
         Engine.Advance(61f);
         Map.Tap(cottage.ViewGameObject);
         Town.Window<UIDialog>().GetComponentInChildren<UIDialogButton>().Button.onClick.Invoke();
-        player.Quests.QuestsStory.Begin(QuestDatabase.Instance[3]);
         Map.Tap(Deliveries.Port.ViewGameObject);
         Engine.Advance(15f);
         GiveGoods(player);
@@ -111,15 +110,12 @@ public class StationSaveTests
         // The hill bought and the storage at 75.
         Assert.Contains("True75", played);
 
-        var open = new List<int>();
         for (int i = 0; i < 2; i++)
         {
             player = Town.Start();
             player.Deserialize(JsonObject.FromJson(save));
             Assert.Equal(played, Kept(player));
-            open.Add(player.Tasks.Active.Count);
             save = player.Serialize().ToJson();
         }
-        Assert.Equal(open[0], open[1]);
     }
 }

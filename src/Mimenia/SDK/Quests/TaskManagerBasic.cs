@@ -33,6 +33,30 @@ namespace Mimenia.SDK.Quests
         {
             Player = GetComponent<Player>();
             ActiveQuests = new QuestList();
+            PlayerData.SerializationSubscribe("desk", Save, Load);
+        }
+
+        /// <summary>
+        /// Its own player's quests are saved and restored here.
+        /// </summary>
+        JsonObject Save(Player _player)
+        {
+            if (_player != Player)
+                return null;
+            var quests = new JsonArray();
+            foreach (var quest in ActiveQuests)
+                quests.Add(quest.Serialize());
+            return new JsonObject { { "q", quests } };
+        }
+
+        void Load(Player _player, JsonObject _data)
+        {
+            if (_player != Player || _data == null)
+                return;
+            ActiveQuests.Clear();
+            foreach (JsonObject quest in _data.Get<JsonArray>("q"))
+                ActiveQuests.Add(Player.Tasks.AddQuest(quest));
+            OnUpdate.Execute();
         }
 
         void Start()

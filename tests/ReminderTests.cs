@@ -18,7 +18,7 @@ public class ReminderTests
 
         // Off a phone only the charge reminder goes out.
         Engine.Pause(true);
-        Assert.Equal(new[] { 100 }, LocalNotification.Scheduled.Select(n => n.Id));
+        Assert.Equal(new[] { 0 }, LocalNotification.Scheduled.Select(n => n.Id));
         Engine.Pause(false);
 
         Application.platform = RuntimePlatform.Android;
@@ -28,7 +28,7 @@ public class ReminderTests
             LocalNotification.Cancelled.Clear();
             Engine.Pause(true);
             Assert.Equal(new[] { (1, 18000L, "NOTIF_PORT"), (2, 36000L, "NOTIF_TRAIN"), (3, 54000L, "NOTIF_Farm"), (4, 86400L, "NOTIF_DAY1") },
-                LocalNotification.Scheduled.Where(n => n.Id < 5).Select(n => (n.Id, n.DelaySeconds, n.Message)));
+                LocalNotification.Scheduled.Where(n => n.Id > 0 && n.Id < 5).Select(n => (n.Id, n.DelaySeconds, n.Message)));
 
             LocalNotification.Cancelled.Clear();
             Engine.Pause(false);
@@ -52,7 +52,7 @@ public class ReminderTests
             LocalNotification.Scheduled.Clear();
             Engine.Pause(true);
             Assert.Equal(new[] { (1, 120L, "NOTIF_PORT"), (2, 18000L, "NOTIF_TRAIN"), (3, 86400L, "NOTIF_DAY1") },
-                LocalNotification.Scheduled.Where(n => n.Id < 4).Select(n => (n.Id, n.DelaySeconds, n.Message)));
+                LocalNotification.Scheduled.Where(n => n.Id > 0 && n.Id < 4).Select(n => (n.Id, n.DelaySeconds, n.Message)));
         }
         finally
         {

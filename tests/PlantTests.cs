@@ -32,7 +32,8 @@ public class PlantTests
 
         // Picking the berries withers it again; with water held the water is taken instead.
         Engine.Advance(41f);
-        Assert.True(jobs.ClaimDropAll());
+        Map.Tap(bush.ViewGameObject);
+        Assert.False(window.IsOpened);
         Assert.Equal((true, 3), (bush.IsDead, player.Items.ItemCount(Berries)));
         player.Items.AddItem(Water, 1, null, StatisticTag.WATER);
         Map.Tap(bush.ViewGameObject);

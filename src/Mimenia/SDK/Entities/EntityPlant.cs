@@ -24,6 +24,8 @@ namespace Mimenia.SDK.Entities
         {
             base.Init();
             jobs.OnDropsClaimed += _data => { IsDead = true; };
+            // A tap on the plant itself picks its fruit.
+            GetData<ComponentMapObjectData>().OnSelectFirst += _b => _b && jobs.ClaimDrop(false);
         }
 
         public override void Start()

@@ -80,13 +80,13 @@ public static class FarmScene
             spots[i] = Child<UnitPathPosition>(path.gameObject, "Spot" + i);
             spots[i].transform.localPosition = new Vector3(i - 1, 0, i == 1 ? 1 : -1);
         }
-        var walk = (System.Collections.IList) typeof(UnitPath).GetField("WalkPath", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(path.Path);
+        var walk = (System.Collections.IList) Prefabs.Get(path.Path, "WalkPath");
         var transition = typeof(UnitPath).GetNestedType("Transition", System.Reflection.BindingFlags.NonPublic);
         for (int i = 0; i < spots.Length; i++)
         {
             var t = Activator.CreateInstance(transition);
-            transition.GetField("Start").SetValue(t, spots[i]);
-            transition.GetField("End").SetValue(t, spots[(i + 1) % spots.Length]);
+            Prefabs.Set(t, "Start", spots[i]);
+            Prefabs.Set(t, "End", spots[(i + 1) % spots.Length]);
             walk.Add(t);
         }
         _entities["pen"].prefab = pen;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using Mimenia.SDK.Fences;
 using Mimenia.SDK.GUI;
 using Mimenia.SDK.Items;
@@ -32,11 +31,10 @@ public static class SceneExtend
     public static void Build(GUIManager _gui, Area _hill)
     {
         Storage.Load(Scene.Read("Storage.json"));
-        var ok = typeof(UINeedItem).GetField("okButton", BindingFlags.Instance | BindingFlags.NonPublic);
         foreach (var window in new UINeedItem[] { Window<UINeedItem>(_gui, Row<ClickableItemPrefab>()),
             Window<UINeedBuyItem>(_gui, Row<BuyItemPrefab>()), Window<UINeedBuyItemWithPicture>(_gui, Row<BuyItemPrefab>()),
             Window<UIExtendAreaInterface>(_gui, Row<BuyItemPrefab>()) })
-            Prefabs.Fill(((Component) ok.GetValue(window)).gameObject.AddComponent<SpriteToggle>());
+            Prefabs.Fill(((Component) Prefabs.Get(window, "okButton")).gameObject.AddComponent<SpriteToggle>());
         Window<UIExtendStorageInterface>(_gui, Row<BuyItemPrefab>());
         var good = Row<ItemPrefab>();
         good.gameObject.AddComponent<UnityEngine.UI.Button>();

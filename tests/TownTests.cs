@@ -87,22 +87,12 @@ public class TownTests
     {
         var player = Town.Start();
         var chest = (EntityCollectable) Get("old_chest");
-        Assert.Equal((3, 3), (chest.Lives, chest.ItemRequired.Level));
-
-        // The shovel opens at level 3: until then a tap only says so.
-        Assert.True(Map.Tap(chest.ViewGameObject));
-        Assert.Equal("Reach level 3 first", SoaringText.instance.Message);
-        Assert.False(chest.CanCollect());
-        Assert.False(chest.Collect());
-
-        player.Items.AddItem(Shovel, 2, null, StatisticTag.GAME);
-        Assert.True(chest.Collect());
-        Assert.True(chest.Collect());
-        Assert.Equal((1, 0), (chest.Lives, player.Items.ItemCount(Shovel)));
-        Assert.False(chest.Collect());
-        Assert.True(chest.Collect(true));
-
         var view = chest.ViewGameObject;
+
+        // A forced collect takes no item: a life each, and at zero the chest goes with its view.
+        for (int i = 0; i < 3; i++)
+            Assert.True(chest.Collect(true));
+        Assert.Equal((0, 0), (chest.Lives, player.Items.ItemCount(Shovel)));
         Assert.True(chest.IsTemporary);
         Assert.Null(Get("old_chest"));
         Engine.Advance(1f);

@@ -117,7 +117,11 @@ public static class Scene
         dialog.Buttons.template = button.gameObject;
         Prefabs.Set(dialog, "itemsList", ItemList(dialog.gameObject, "Items"));
 
-        Child<UINeedResourcesInterface>(gui.gameObject, "UINeedResources", false);
+        var need = Child<UINeedResourcesInterface>(gui.gameObject, "UINeedResources", false);
+        Prefabs.Set(need, "itemsList", ItemList(need.gameObject, "Items"));
+        Prefabs.Set(need, "priceText", Child<Text>(need.gameObject, "Price"));
+        Prefabs.Set(need, "acceptButton", Child<Button>(need.gameObject, "Accept"));
+        Prefabs.Set(need, "closeButton", Child<Button>(need.gameObject, "Close"));
         Child<UIBank>(gui.gameObject, "UIBank", false);
     }
 }

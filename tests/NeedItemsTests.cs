@@ -77,7 +77,7 @@ public class NeedItemsTests
         Press(flourRow, "buyButton");
         var offer = Town.Window<UINeedResourcesInterface>();
         Assert.True(offer.IsOpened);
-        offer.Accept();
+        Press(offer, "acceptButton");
 
         Assert.Equal(2, items.ItemCount(Flour));
         Assert.True(OkActive(window));
@@ -141,7 +141,7 @@ public class NeedItemsTests
 
         Press(Town.Window<UIExtendAreaInterface>(), "okButton");
         int gemPrice = offer.GemPrice;
-        offer.Accept();
+        Press(offer, "acceptButton");
         Assert.True(hill.Unlocked);
         Assert.False(Town.Window<UIExtendAreaInterface>().IsOpened);
         Assert.Equal((100, 0, 20 - gemPrice), (player.Items.ItemCount(Coins), player.Items.ItemCount(Wheat), player.Items.ItemCount(Gems)));

@@ -69,7 +69,7 @@ public class PaymentTests
         Assert.Equal(7, window.GemPrice);
         Assert.Equal(new[] { (Wheat, 4), (Flour, 2) }, window.Shortage.ConvertAll(i => (i.id, i.Count)));
 
-        window.Accept();
+        Stations.Press(window, "acceptButton");
 
         Assert.True(accepted);
         Assert.False(window.IsOpened);
@@ -85,10 +85,11 @@ public class PaymentTests
 
         Payment.Pay(new List<Item> { new Item(Wheat, 10) }, StatisticTag.GAME, null, () => declined++, null);
         var window = GUIManager.Instance.GetWindow<UINeedResourcesInterface>();
-        window.Accept();
+        Stations.Press(window, "acceptButton");
         Assert.Equal(1, declined);
         Assert.Equal(Gems, GUIManager.Instance.GetWindow<UIBank>().Page);
-        Assert.Equal(6, items.ItemCount(Wheat));
+        Assert.False(window.IsOpened);
+        Assert.Equal((6, 2), (items.ItemCount(Wheat), items.ItemCount(Gems)));
 
         Payment.Pay(new List<Item> { new Item(Wheat, 10) }, StatisticTag.GAME, null, () => declined++, null);
         window.Close();
@@ -111,7 +112,7 @@ public class PaymentTests
         accepted = false;
         price[0].Count = 16;
         Payment.PurchaseShortage(price, StatisticTag.GAME, () => accepted = true, null, null);
-        GUIManager.Instance.GetWindow<UINeedResourcesInterface>().Accept();
+        Stations.Press(GUIManager.Instance.GetWindow<UINeedResourcesInterface>(), "acceptButton");
 
         Assert.True(accepted);
         Assert.Equal((16, 10), (items.ItemCount(Wheat), items.ItemCount(Gems)));

@@ -25,7 +25,7 @@ public class PlantTests
         var water = (ReceipeItem) ((GUIList) window.Get("RecieptItems")).getElement(0, false);
         Assert.Equal(Water, water.ItemId);
         Town.Drag(water, bush.ViewObjectWorldPosition);
-        GUIManager.Instance.GetWindow<UINeedResourcesInterface>().Accept();
+        Stations.Press(GUIManager.Instance.GetWindow<UINeedResourcesInterface>(), "acceptButton");
         Assert.False(bush.IsDead);
         Assert.True(jobs.GotJob());
         Assert.Equal(19, player.Items.ItemCount(Gems));

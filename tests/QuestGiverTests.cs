@@ -36,13 +36,17 @@ public class QuestGiverTests
         var item = (DragItemPrefab) window.Get("item");
         Assert.Equal("0/2", item.countText.text);
 
-        // Too few fish: the shortage is offered for gems, and declined the quest waits.
+        // One fish short: the shortage is offered for gems, and declined nothing is paid and the quest waits.
+        GiveGoods(player, 1);
         Drag(item, new Vector2(200, 200));
         var shortage = Town.Window<UINeedResourcesInterface>();
-        Assert.True(shortage.IsOpened);
-        shortage.Close();
+        var row = ((GUIList) shortage.Get("itemsList")).getElement<Mimenia.SDK.Items.ItemPrefab>(0, false);
+        Assert.Equal((Fish, "1", shortage.GemPrice.ToString()), (row.ItemId, row.countText.text, ((UnityEngine.UI.Text) shortage.Get("priceText")).text));
+        Press(shortage, "closeButton");
+        Assert.False(shortage.IsOpened);
+        Assert.Equal((1, 20), (player.Items.ItemCount(Fish), player.Items.ItemCount(Gems)));
         Assert.Contains(quest, player.Tasks.Active);
-        GiveGoods(player, 2);
+        GiveGoods(player, 1);
 
         // A drag that ends where it began is no drop.
         Drag(item, Input.mousePosition);

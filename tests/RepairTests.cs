@@ -24,14 +24,18 @@ public class RepairTests
         var items = player.Items;
         var cottage = (EntityHouse) player.Entities.GetEntity("cottage");
 
+        items.AddItem(Planks, 1, null, StatisticTag.GAME);
         Map.Tap(cottage.ViewGameObject);
         Assert.True(Town.Window<UIDefaultNeedItem>().IsOpened);
         ((Button) Town.Window<UIDefaultNeedItem>().Get("okButton")).onClick.Invoke();
-        // No planks: the shortage window buys them with gems, the coins are taken.
-        Town.Window<UINeedResourcesInterface>().Accept();
+        // A plank short: the shortage window lists them with their gem price and buys them, the coins are taken.
+        var offer = Town.Window<UINeedResourcesInterface>();
+        var row = ((GUIList) offer.Get("itemsList")).getElement<ItemPrefab>(0, false);
+        Assert.Equal((Planks, "1", "1"), (row.ItemId, row.countText.text, ((Text) offer.Get("priceText")).text));
+        Stations.Press(offer, "acceptButton");
         Assert.True(cottage.IsRepairing);
         Assert.Equal(180, items.ItemCount(Coins));
-        Assert.True(items.ItemCount(Gems) < 20);
+        Assert.Equal((19, 0), (items.ItemCount(Gems), items.ItemCount(Planks)));
         Assert.NotNull(cottage.ViewGameObject.GetComponent<TentGenerator>());
 
         Map.Tap(cottage.ViewGameObject);

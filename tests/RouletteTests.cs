@@ -72,7 +72,7 @@ public class RouletteTests
         Assert.False(roulette.IsOpened);
         Assert.Equal(30, shortage.Shortage[0].Count);
 
-        shortage.Accept();
+        Stations.Press(shortage, "acceptButton");
         Assert.True(roulette.IsOpened);
         Assert.True(UIRoulette.rolling);
         Assert.Equal(20 - shortage.GemPrice, player.Items.ItemCount(Gems));

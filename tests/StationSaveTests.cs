@@ -86,7 +86,7 @@ public class StationSaveTests
         var cottage = player.Entities.GetEntity("cottage");
         Map.Tap(cottage.ViewGameObject);
         Press(Town.Window<UIDefaultNeedItem>(), "okButton");
-        Town.Window<UINeedResourcesInterface>().Accept();
+        Press(Town.Window<UINeedResourcesInterface>(), "acceptButton");
         Engine.Advance(61f);
         Map.Tap(cottage.ViewGameObject);
         Town.Window<UIDialog>().GetComponentInChildren<UIDialogButton>().Button.onClick.Invoke();

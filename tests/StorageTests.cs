@@ -87,7 +87,7 @@ public class StorageTests
         UIExtendStorageInterface.Show(new Storage(player.Items));
         ((Button) Window().Get("extendButton")).onClick.Invoke();
         int gemPrice = offer.GemPrice;
-        offer.Accept();
+        Stations.Press(offer, "acceptButton");
         Assert.Equal((75, 100, 0, 20 - gemPrice), (player.Items.StorageSize, player.Items.ItemCount(Coins),
             player.Items.ItemCount(Shovel), player.Items.ItemCount(Gems)));
         Assert.True(GUIManager.Instance.GetWindow<UINewStorage>().IsOpened);
@@ -100,7 +100,7 @@ public class StorageTests
         UIExtendStorageInterface.Show(new Item(Wheat, 50));
         var shovels = Window().GetComponentsInChildren<BuyItemPrefab>()[0];
         Stations.Press(shovels, "buyButton");
-        GUIManager.Instance.GetWindow<UINeedResourcesInterface>().Accept();
+        Stations.Press(GUIManager.Instance.GetWindow<UINeedResourcesInterface>(), "acceptButton");
         Assert.Equal(("2/2", true), (Label(shovels, "countText"), ((SpriteToggle) Window().Get("extendButtonTick")).Active));
     }
 

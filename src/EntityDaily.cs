@@ -160,11 +160,15 @@ public class EntityDaily : EntityBase
         // With no intro list the default list is used at once.
         if (useIntroList && bonusListIntro.Length == 0)
             useIntroList = false;
+        Player.OnLevelUp += TryCreate;
+        Player.Quests.QuestsStory.OnOrder += TryCreate;
     }
 
     public override void Destroy(bool _isClearing = false, bool _removeViewObject = true)
     {
         base.Destroy(_isClearing, _removeViewObject);
+        Player.OnLevelUp -= TryCreate;
+        Player.Quests.QuestsStory.OnOrder -= TryCreate;
     }
 
     void TryCreate(Player _player)

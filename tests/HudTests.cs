@@ -114,6 +114,29 @@ public class HudTests
     }
 
     [Fact]
+    public void DailyBuildingAppearsAtItsLevelOrWhenItsQuestBegins()
+    {
+        foreach (bool byQuest in new[] { false, true })
+        {
+            var player = Town.Start();
+            var daily = player.Entities.GetEntity<EntityDaily>();
+            // Hidden as a load leaves it: waiting for level 3, or for the story quest of level 2.
+            if (byQuest)
+                daily.QuestRequired = 4;
+            else
+                daily.LevelRequired = 3;
+            daily.ViewObjectDestroy();
+
+            player.Items.AddItem(Experience, 100, null, StatisticTag.GAME);
+            Assert.Equal((2, byQuest), (player.level, daily.ViewObject != null));
+            player.Items.AddItem(Experience, 200, null, StatisticTag.GAME);
+            Engine.Step();
+            Assert.Equal((3, false), (player.level, daily.IsCollected));
+            Assert.NotNull(daily.BubbleNode.Find("Bubble coin"));
+        }
+    }
+
+    [Fact]
     public void AdministrationShowsItsCasinoBubbleWhileTheSpinIsFree()
     {
         var player = Town.Start();

@@ -20,6 +20,11 @@ namespace Mimenia.SDK.Quests
 
         public event Action OnBegin;
 
+        /// <summary>
+        /// Hands the quest that begins to whoever shows something for it.
+        /// </summary>
+        public event Action<QuestActionsOrder> OnOrder;
+
         public State GetState(int _questId)
         {
             State state;
@@ -36,6 +41,7 @@ namespace Mimenia.SDK.Quests
 
             states[_quest.id] = State.Playing;
             OnBegin.Execute();
+            OnOrder.Execute(new QuestActionsOrder { OwnerQuest = (QuestData) _quest });
         }
 
         /// <summary>

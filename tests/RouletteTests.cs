@@ -58,6 +58,23 @@ public class RouletteTests
     }
 
     [Fact]
+    public void APrizeGoesIntoANearlyFullStorageOnAFreeSpinAndOnAPaidOnePaidOnce()
+    {
+        var player = Town.Start();
+        var roulette = GUIManager.Instance.GetWindow<UIRoulette>();
+        foreach (int price in new[] { 0, 50 })
+        {
+            Map.Tap(player.Entities.GetEntity("administration").ViewGameObject);
+            Spin(roulette);
+            Item prize = roulette.GetCurrentItem();
+            int coins = player.Items.ItemCount(Coins), held = player.Items.ItemCount(prize.id);
+            player.Items.StorageSize = player.Items.StorageUsed + 1;
+            ((Button) roulette.Get("rollButton")).onClick.Invoke();
+            Assert.Equal((held + prize.Count, coins - price), (player.Items.ItemCount(prize.id), player.Items.ItemCount(Coins)));
+        }
+    }
+
+    [Fact]
     public void ShortOfThePriceTheShortageIsBoughtAndTheWheelSpins()
     {
         var player = Town.Start();

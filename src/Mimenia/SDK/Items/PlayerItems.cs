@@ -134,14 +134,14 @@ namespace Mimenia.SDK.Items
 
         public bool CanAddItem(int _id, int _count, ProcessMethod _method = ProcessMethod.CheckLimits)
         {
-            if (_method > ProcessMethod.storage || !IsStored(_id))
+            if (_method >= ProcessMethod.storage || !IsStored(_id))
                 return true;
             return StorageUsed + _count <= StorageSize;
         }
 
         public bool CanAddItems(IList<Item> _items, ProcessMethod _method = ProcessMethod.CheckLimits)
         {
-            if (_method > ProcessMethod.storage)
+            if (_method >= ProcessMethod.storage)
                 return true;
             int stored = 0;
             foreach (var item in _items)

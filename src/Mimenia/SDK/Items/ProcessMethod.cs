@@ -1,8 +1,8 @@
 namespace Mimenia.SDK.Items
 {
     /// <summary>
-    /// How PlayerItems adds items: the first four respect the storage limit, the rest add
-    /// regardless.
+    /// How PlayerItems adds items: the first three respect the storage limit, the rest add
+    /// regardless (storage puts a prize into the storage however full it is).
     /// </summary>
     public enum ProcessMethod
     {

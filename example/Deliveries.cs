@@ -1,6 +1,7 @@
 using Mimenia.SDK;
 using Mimenia.SDK.Entities;
 using Mimenia.SDK.GUI;
+using Mimenia.SDK.Items;
 using Mimenia.SDK.Plugins;
 using Mimenia.SDK.Quests;
 using UnityEngine;
@@ -180,6 +181,16 @@ public static class Deliveries
         Prefabs.Set(speedUp, "couseNowButton", Child<Button>(speedUp.gameObject, "Now"));
         Prefabs.Set(speedUp, "slider", Child<MainSlider>(speedUp.gameObject, "Slider"));
         Prefabs.Set(speedUp, "rewardItems", ItemList(speedUp.gameObject, "Rewards"));
+
+        Prefabs.Make<UIBoardInterface>(gui.transform, _w =>
+        {
+            var list = (GUIList) Prefabs.Get(_w, "ordersList");
+            var row = Prefabs.Part<BoardOrderItem>(list, "Order");
+            ((GUIList) Prefabs.Get(row, "goodsList")).template = SceneExtend.Row<DeliveryItemPrefab>();
+            ((GUIList) Prefabs.Get(row, "rewardsList")).template = SceneExtend.Row<ItemPrefab>();
+            row.gameObject.SetActive(false);
+            list.template = row;
+        });
 
         var feed = Child<UIFeedMermaid>(gui, "UIFeedMermaid", false);
         var item = Child<DragItemPrefab>(feed.gameObject, "Item", false);

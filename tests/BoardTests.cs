@@ -1,6 +1,9 @@
 using Mimenia.SDK;
-using Mimenia.SDK.Tools;
+using Mimenia.SDK.GUI;
+using Mimenia.SDK.Items;
+using Mimenia.SDK.Plugins;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using static Stations;
 
@@ -14,44 +17,72 @@ public class BoardTests
         return Deliveries.Board;
     }
 
+    /// <summary>
+    /// The row's goods (held/needed, + when ticked) and rewards.
+    /// </summary>
+    static string Shown(int _slot)
+    {
+        var goods = ((GUIList) Order(_slot).Get("goodsList")).entries.ConvertAll(g => ((DeliveryItemPrefab) g).countText.text + (((DeliveryItemPrefab) g).Mark.activeSelf ? "+" : ""));
+        var rewards = ((GUIList) Order(_slot).Get("rewardsList")).entries.ConvertAll(r => ((ItemPrefab) r).countText.text);
+        return string.Join(",", goods) + ":" + string.Join(",", rewards);
+    }
+
     [Fact]
-    public void OrdersAreCompletedRejectedSpedUpAndRefilled()
+    public void TheBoardsWindowDeliversRejectsAndSpeedsUpOrders()
     {
         var player = Town.Start();
         var board = Deliveries.Board;
         Assert.False(board.IsUnlocked);
         Assert.Empty(board.Tasks);
 
-        OpenBoard(player);
-        Assert.Equal(3, board.Tasks.Length);
-        Assert.True(board.IsAvailable);
+        Map.Tap(Deliveries.Port.ViewGameObject);
+        Engine.Advance(15f);
+        Map.Tap(board.ViewGameObject);
+        var window = Town.Window<UIBoardInterface>();
+        Assert.Equal(3, ((GUIList) window.Get("ordersList")).Count);
+        Assert.All(new[] { 0, 1, 2 }, i => Assert.Equal("0/2,0/2:40,6", Shown(i)));
 
-        // Complete: the items are paid, the rewards given, and the griffon flies off and back.
+        // Without the goods the gem offer comes; declined, the order stays.
         var order = board.Tasks[0];
+        Press(Order(0), "deliverButton");
+        var offer = Town.Window<UINeedResourcesInterface>();
+        Assert.True(offer.IsOpened);
+        offer.Close();
+        Assert.Same(order, board.Tasks[0]);
+
+        // With them (the griffon's tap opens the window): paid, rewarded, the griffon flies off and back, the slot refills.
+        window.Close();
+        GiveGoods(player);
+        Map.Tap(board.ViewGameObject.GetComponentInChildren<Grifon>().gameObject);
+        Assert.Equal("20/2+,20/2+:40,6", Shown(0));
         int coins = player.Items.ItemCount(Coins);
-        board.TryCompleteQuest(order);
-        Assert.Equal(coins + order.rewards[0].itemCount, player.Items.ItemCount(Coins));
-        Assert.Equal(18, player.Items.ItemCount(Fish));
+        Press(Order(0), "deliverButton");
+        Assert.Equal((coins + 40, 18), (player.Items.ItemCount(Coins), player.Items.ItemCount(Fish)));
         Assert.NotSame(order, board.Tasks[0]);
         Assert.False(board.IsAvailable);
         Engine.Advance(30f);
         Assert.True(board.IsAvailable);
 
-        // Reject: the slot waits 60 s at level 1; gems clear it now.
+        // Reject: the slot waits 60 s at level 1, showing the time; gems clear it now.
         var rejected = board.Tasks[1];
-        Assert.True(board.TryRejectQuest(rejected));
-        Assert.Equal(Clocks.time + 60, rejected.time);
+        Press(Order(1), "rejectButton");
         Assert.Same(rejected, board.Tasks[1]);
+        Assert.Equal("1m 0s", ((Text) Order(1).Get("timeText")).text);
         int gems = player.Items.ItemCount(Gems);
-        board.SpeedUp(rejected);
+        Press(Order(1), "speedUpButton");
         Assert.Equal(gems - 1, player.Items.ItemCount(Gems));
         Assert.NotSame(rejected, board.Tasks[1]);
 
+        // Too few gems: the bank opens and the slot waits its time out.
         rejected = board.Tasks[2];
-        board.TryRejectQuest(rejected);
+        Press(Order(2), "rejectButton");
+        player.Items.RemoveItem(Gems, gems - 1, null, StatisticTag.GAME);
+        Press(Order(2), "speedUpButton");
+        Assert.True(Town.Window<UIBank>().IsOpened);
+        Assert.Same(rejected, board.Tasks[2]);
         Engine.Advance(61f);
         Assert.NotSame(rejected, board.Tasks[2]);
-        Assert.NotNull(board.Tasks[2]);
+        Assert.Equal("18/2+,18/2+:40,6", Shown(2));
 
         // A level up adds slots up to the board's count.
         player.level = 4;
@@ -69,7 +100,8 @@ public class BoardTests
         board.DoPendRewards = true;
         var order = board.Tasks[0];
         int coins = player.Items.ItemCount(Coins);
-        board.TryCompleteQuest(order);
+        Map.Tap(board.ViewGameObject);
+        Press(Order(0), "deliverButton");
         Map.Tap(board.ViewGameObject);
         Assert.Equal(coins, player.Items.ItemCount(Coins));
         Engine.Advance(30f);

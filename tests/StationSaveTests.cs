@@ -35,8 +35,8 @@ public class StationSaveTests
             Map.Tap(box.gameObject);
         foreach (var carriage in caravan.Camelcade.Carriages)
             Map.Tap(carriage.gameObject);
-        var rejected = Deliveries.Board.Tasks[0];
-        Deliveries.Board.TryRejectQuest(rejected);
+        Map.Tap(Deliveries.Board.ViewGameObject);
+        Press(Order(0), "rejectButton");
 
         var portRequests = Items(port.GetRequests());
         var caravanRequests = Items(caravan.GetRequests());
@@ -93,8 +93,9 @@ public class StationSaveTests
         Map.Tap(Deliveries.Port.ViewGameObject);
         Engine.Advance(15f);
         GiveGoods(player);
-        Deliveries.Board.TryCompleteQuest(Deliveries.Board.Tasks[0]);
-        Deliveries.Board.TryRejectQuest(Deliveries.Board.Tasks[1]);
+        Map.Tap(Deliveries.Board.ViewGameObject);
+        Press(Order(0), "deliverButton");
+        Press(Order(1), "rejectButton");
         UIExtendAreaInterface.Show(AreaManager.FindArea(new Vector3(30, 0, 10)));
         Press(Town.Window<UIExtendAreaInterface>(), "okButton");
         // The storage's price: two shovels and coins.

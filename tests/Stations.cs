@@ -3,7 +3,7 @@ using Mimenia.SDK.Plugins;
 using UnityEngine;
 
 /// <summary>
-/// The goods the stations take and the press of a window's button, for the deliveries tests.
+/// The goods the stations take, the board window's rows and the press of a window's button, for the deliveries tests.
 /// </summary>
 public static class Stations
 {
@@ -13,6 +13,14 @@ public static class Stations
     {
         _player.Items.AddItem(Fish, _count, null, StatisticTag.GAME);
         _player.Items.AddItem(Rope, _count, null, StatisticTag.GAME);
+    }
+
+    /// <summary>
+    /// The row of _slot in the order board's window.
+    /// </summary>
+    public static MonoBehaviour Order(int _slot)
+    {
+        return ((GUIList) Town.Window<UIBoardInterface>().Get("ordersList")).entries[_slot];
     }
 
     public static void Press(object _window, string _button)

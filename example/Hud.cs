@@ -24,7 +24,13 @@ public static class Hud
         Prefabs.Make<UILevelUpInterface>(gui);
         Prefabs.Make<UITutorialInterface>(gui);
         Prefabs.Make<BillboardInterface>(gui);
-        Prefabs.Make<ShopWindow>(gui);
+        Prefabs.Make<ShopWindow>(gui, _w =>
+        {
+            var list = (GUIList) Prefabs.Get(_w, "itemsList");
+            var row = Prefabs.Part<ShopItemPrefab>(list, "Item");
+            row.gameObject.SetActive(false);
+            list.template = row;
+        });
         Prefabs.Make<UIVoteInterface>(gui);
         Prefabs.Make<UISettingsInterface>(gui, _w =>
         {

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Mimenia.SDK;
+using Mimenia.SDK.Entities;
 using Mimenia.SDK.GUI;
 using Mimenia.SDK.Items;
 using UnityEngine;
@@ -7,6 +8,8 @@ using UnityEngine;
 public class ShopWindow : WindowBase
 {
     private static readonly Dictionary<SpritesEnum, Sprite> priceSprites = new Dictionary<SpritesEnum, Sprite>();
+
+    [SerializeField] protected GUIList itemsList;
 
     /// <summary>
     /// The level whose new buildings the player has looked at.
@@ -37,6 +40,14 @@ public class ShopWindow : WindowBase
     {
         seenLevel = Player.Current.level;
         Player.NewBuildingListUpdate.Execute();
+        // A row for each kind whose building has a price.
+        itemsList.Clear(0);
+        foreach (EntityData entity in EntityDatabase.instance.entries)
+        {
+            var pack = entity.GetPack(Player.Current);
+            if (pack != null && pack.price > 0)
+                itemsList.GetItem<ShopItemPrefab>(entity, true).Init(entity, pack);
+        }
     }
 
     /// <summary>

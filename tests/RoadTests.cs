@@ -1,51 +1,64 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Mimenia.SDK.GUI;
 using Mimenia.SDK.Road;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
+using static Stations;
 
 public class RoadTests
 {
     const int Coins = 1;
 
     /// <summary>
-    /// Takes a road builder from the pointer at _from, drags it to _to and lets it go.
+    /// Taps the shop button and the road's row with the pointer held at _from, drags to _to and lets go.
     /// </summary>
-    static EntityRoadBuilder Drag(string _road, Vector2 _from, Vector2 _to)
+    static void Drag(string _road, Vector2 _from, Vector2 _to)
     {
+        Press(UIMainInterface.MainInterface, "shopButton");
         Input.mousePosition = _from;
         Input.mouseButtons.Add(0);
-        var builder = EntityRoadBuilder.CreateDraggable(EntityDatabase.instance[_road]);
+        Press(Rows().First(r => ((Text) r.Get("nameText")).text == _road), "button");
         Engine.Step();
         Input.mousePosition = _to;
         Engine.Step();
-        Assert.Equal(new Vector3(_to.x, 0, _to.y), builder.ViewObjectPosition);
         Input.mouseButtons.Remove(0);
         Engine.Step();
-        return builder;
+    }
+
+    static IEnumerable<ShopItemPrefab> Rows()
+    {
+        return ((GUIList) Town.Window<ShopWindow>().Get("itemsList")).entries.OfType<ShopItemPrefab>();
     }
 
     [Fact]
-    public void DroppedBuilderLaysARunFromTheRoadAndChargesPriceTimesTiles()
+    public void TheShopListsTheRoadsAndAPickedRoadIsDraggedLaidChargedAndDrivenOn()
     {
         var items = Town.Start().Items;
         int cells = TheRoad.Instance.Points.Count;
+        Press(UIMainInterface.MainInterface, "shopButton");
+        Assert.Equal(new[] { "Highway 10", "Path 4" }, Rows().Select(r => ((Text) r.Get("nameText")).text + " " + ((ShopItemDescriptionPrefab) r.Get("priceLine")).countText.text));
 
-        var builder = Drag("Highway", new Vector2(5, 6), new Vector2(3, 6));
-        Assert.True(builder.IsDestroyed);
-        Assert.Equal(cells + 6, TheRoad.Instance.Points.Count);
-        Assert.True(TheRoad.Instance.Points.ContainsKey(new Vector3(3, 0, 6)));
-        Assert.Equal(140, items.ItemCount(Coins));
+        // From the road at (6, 0) to 5 tiles away: the mill at (6, 2) gets its road point on the new run.
+        Drag("Highway", new Vector2(6, 0), new Vector2(6, 5));
+        Assert.False(Town.Window<ShopWindow>().IsOpened);
+        Assert.Equal((cells + 5, 150), (TheRoad.Instance.Points.Count, items.ItemCount(Coins)));
+        // A car that draws the mill drives the new run to it.
+        Func<bool> toMill = () => CarSpawner.Instance.Existing.Any(c => ((Queue<Vector3>) c.Get("route")).Contains(new Vector3(6, 0, 2)));
+        for (int second = 0; second < 200 && !toMill(); second++)
+            Engine.Advance(1);
+        Assert.True(toMill());
 
-        // The footpath is apart from the road: its first cell is the drop.
+        items.RemoveItem(Coins, 148, null, Mimenia.SDK.Plugins.StatisticTag.GAME);
         Drag("Path", new Vector2(12, 12), new Vector2(12, 12));
-        Assert.Equal(new[] { new Vector3(12, 0, 12) }, new List<Vector3>(Path.Instance.Points.Keys));
-        Assert.Equal(136, items.ItemCount(Coins));
+        Assert.Equal(Coins, Town.Window<UIBank>().Page);
+        Assert.Equal((0, 2), (Path.Instance.Points.Count, items.ItemCount(Coins)));
     }
 
     [Fact]
-    public void ShortOfCoinsOrOutsideTheTownNothingIsLaid()
+    public void OutsideTheTownNothingIsLaidAndTheFootpathStartsAtItsDrop()
     {
         var items = Town.Start().Items;
         int cells = TheRoad.Instance.Points.Count;
@@ -53,11 +66,10 @@ public class RoadTests
         Drag("Highway", new Vector2(30, 30), new Vector2(30, 30));
         Assert.Equal((cells, 200), (TheRoad.Instance.Points.Count, items.ItemCount(Coins)));
 
-        items.RemoveItem(Coins, 150, null, Mimenia.SDK.Plugins.StatisticTag.GAME);
-        var builder = Drag("Highway", new Vector2(10, 10), new Vector2(10, 10));
-        Assert.Equal((cells, 50), (TheRoad.Instance.Points.Count, items.ItemCount(Coins)));
-        Assert.Equal(Coins, GUIManager.Instance.GetWindow<UIBank>().Page);
-        Assert.Null(builder.ViewGameObject);
+        // The footpath is apart from the road: its first cell is the drop.
+        Drag("Path", new Vector2(12, 12), new Vector2(12, 12));
+        Assert.Equal(new[] { new Vector3(12, 0, 12) }, new List<Vector3>(Path.Instance.Points.Keys));
+        Assert.Equal(196, items.ItemCount(Coins));
     }
 
     [Fact]

@@ -98,6 +98,18 @@ public static class Scene
         SceneExtend.Build(GUIManager.Instance, hill);
         MarketScene.BuildLoader();
         Deliveries.BuildQuestGivers();
+
+        // A save kept by the last run is loaded over the starting town, with the stations' handles.
+        var kept = PlayerPrefs.GetString(Player.SaveKey);
+        Console.WriteLine("Starting from " + (kept == "" ? "Town.json" : "the kept save"));
+        if (kept == "")
+            return;
+        Player.Current.Deserialize(JsonObject.FromJson(kept));
+        var town = Player.Current.Entities;
+        Deliveries.Port = town.GetEntity<EntityPort>();
+        Deliveries.Caravan = town.GetEntity<EntityCamelcadeStation>();
+        Deliveries.Board = town.GetEntity<EntityBoard>();
+        Deliveries.Mermaid = town.GetEntity<EntityCutsceneMermaid>();
     }
 
     static void BuildWindows()

@@ -94,11 +94,10 @@ public class HudTests
         Assert.Equal(250, player.Items.ItemCount(Coins));
 
         // Saved yesterday above level 4: the next day's bonus is ready and the calendar shows by itself.
-        var save = player.Serialize();
-        save["t"] = Clocks.time - 86400;
-        save["level"] = 5;
-        player = Town.Start();
-        player.Deserialize(JsonObject.FromJson(save.ToJson()));
+        player.level = 5;
+        Engine.Pause(true);
+        Clocks.time += 86400;
+        player = Town.Start(true);
         daily = player.Entities.GetEntity<EntityDaily>();
         Assert.Equal((false, 1), (daily.IsCollected, daily.BonusPosition));
         Engine.Advance(2.5f);

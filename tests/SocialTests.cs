@@ -82,16 +82,15 @@ public class SocialTests
         Press(gift, "takeButton");
         Assert.Equal((3, 38), (UISuperFriendly.QuestStage, player.Items.ItemCount(Gems)));
 
-        // A friend's town, visited, leaves the player's stage as it was.
+        // A friend's town, visited, leaves the player's stage as it was; a pause then keeps the player's own town.
         Server.GameServer.Upload("ann", "{\"level\": 7, \"items\": {}, \"tasks\": [], \"entities\": []}");
         quests.Close();
         UIFriendsInterface.Show();
         Press(((GUIList) GUIManager.Instance.GetWindow<UIFriendsInterface>().Get("friendsList")).entries[0], "inviteButton");
         Assert.Equal(("ann", 3), (Player.Active.UserId, UISuperFriendly.QuestStage));
 
-        var save = player.Serialize().ToJson();
-        Town.Start().Deserialize(JsonObject.FromJson(save));
-        Assert.True(UISuperFriendly.QuestDone);
+        Engine.Pause(true);
+        Assert.Equal((player.UserId, true), (Town.Start(true).UserId, UISuperFriendly.QuestDone));
     }
 
     [Fact]

@@ -105,17 +105,15 @@ public class StationSaveTests
         trader.BuyStockSlot();
         trader.BuySellSlot();
         trader.Sell(new List<Item> { new Item(4, 2) });
-        var save = player.Serialize().ToJson();
         var played = Kept(player);
         // The hill bought and the storage at 75.
         Assert.Contains("True75", played);
 
         for (int i = 0; i < 2; i++)
         {
-            player = Town.Start();
-            player.Deserialize(JsonObject.FromJson(save));
+            Engine.Pause(true);
+            player = Town.Start(true);
             Assert.Equal(played, Kept(player));
-            save = player.Serialize().ToJson();
         }
     }
 }

@@ -10,9 +10,12 @@ using UnityEngine.EventSystems;
 /// </summary>
 public static class Town
 {
-    public static Player Start()
+    /// <summary>
+    /// A fresh install, or with _restart the game started again on the same device, with what PlayerPrefs kept.
+    /// </summary>
+    public static Player Start(bool _restart = false)
     {
-        Engine.Reset();
+        Engine.Reset(_restart);
         // Statics outlive a scene, as in one run of the game: each test starts from a fresh process's values.
         Random.InitState(1);
         SpecialOffers.offertime = -1;

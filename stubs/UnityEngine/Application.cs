@@ -14,10 +14,10 @@ namespace UnityEngine
             OpenedURLs.Add(url);
         }
 
-        /// <summary>A folder under the machine's temp folder, created on first use.</summary>
+        /// <summary>A folder beside the build, created on first use: each build (the start's, the tests') keeps its own, as an installed game does.</summary>
         public static string persistentDataPath
         {
-            get { return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "unity-stand-in")).FullName; }
+            get { return Directory.CreateDirectory(Path.Combine(System.AppContext.BaseDirectory, "PersistentData")).FullName; }
         }
 
         /// <summary>Stand-in: settable by the host; LinuxPlayer by default.</summary>

@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 
 namespace UnityEngine
@@ -80,8 +81,17 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Destroys every object, sets Time back to 0 and clears PlayerPrefs, Input and the other stand-in records.</summary>
-        public static void Reset()
+        /// <summary>Sends OnApplicationQuit to every active and enabled behaviour, as Unity does before the app quits.</summary>
+        public static void Quit()
+        {
+            foreach (Behaviour b in s_Behaviours.ToArray())
+            {
+                if (!b.m_Destroyed && b.isActiveAndEnabled) SendMessage(b, "OnApplicationQuit");
+            }
+        }
+
+        /// <summary>Destroys every object, sets Time back to 0 and clears PlayerPrefs (a fresh install; a restart reads back what Save kept), Input and the other stand-in records.</summary>
+        public static void Reset(bool restart = false)
         {
             foreach (GameObject go in s_GameObjects.ToArray())
             {
@@ -93,7 +103,8 @@ namespace UnityEngine
             s_Destroys.Clear();
             Exceptions.Clear();
             Time.Reset();
-            PlayerPrefs.DeleteAll();
+            if (!restart) File.Delete(PlayerPrefs.FilePath);
+            PlayerPrefs.s_Values = null;
             Input.mousePosition = Vector3.zero;
             Input.mouseButtons.Clear();
             Application.OpenedURLs.Clear();

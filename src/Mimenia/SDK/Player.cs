@@ -187,6 +187,27 @@ namespace Mimenia.SDK
 
         #region Save
 
+        /// <summary>
+        /// The PlayerPrefs key of the kept save, which the help mail also sends.
+        /// </summary>
+        public const string SaveKey = "data_0";
+
+        /// <summary>
+        /// Unity pauses the app when it goes to the background, and may end it there: the player's own town is kept.
+        /// </summary>
+        void OnApplicationPause(bool _paused)
+        {
+            if (!_paused || !IsCurrent())
+                return;
+            PlayerPrefs.SetString(SaveKey, Serialize().ToJson());
+            PlayerPrefs.Save();
+        }
+
+        void OnApplicationQuit()
+        {
+            OnApplicationPause(true);
+        }
+
         public JsonObject Serialize()
         {
             var data = new JsonObject

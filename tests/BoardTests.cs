@@ -47,7 +47,7 @@ public class BoardTests
         Press(Order(0), "deliverButton");
         var offer = Town.Window<UINeedResourcesInterface>();
         Assert.True(offer.IsOpened);
-        offer.Close();
+        Press(offer, "closeButton");
         Assert.Same(order, board.Tasks[0]);
 
         // With them (the griffon's tap opens the window): paid, rewarded, the griffon flies off and back, the slot refills.

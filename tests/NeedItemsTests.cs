@@ -135,7 +135,7 @@ public class NeedItemsTests
         Assert.Equal("4:4", offer.Shortage[0].id + ":" + offer.Shortage[0].Count);
         Assert.False(hill.Unlocked);
 
-        offer.Close();
+        Press(offer, "closeButton");
         Assert.False(hill.Unlocked);
         Assert.Equal((200, 6, 20), (player.Items.ItemCount(Coins), player.Items.ItemCount(Wheat), player.Items.ItemCount(Gems)));
 

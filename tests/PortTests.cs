@@ -32,7 +32,7 @@ public class PortTests
         var shortage = GUIManager.Instance.GetWindow<UINeedResourcesInterface>();
         Assert.True(shortage.IsOpened);
         Assert.False(boxes[0].TargetRequest.IsComplete);
-        shortage.Close();
+        Press(shortage, "closeButton");
 
         GiveGoods(player);
         foreach (var box in boxes)

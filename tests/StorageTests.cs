@@ -77,7 +77,7 @@ public class StorageTests
         var offer = GUIManager.Instance.GetWindow<UINeedResourcesInterface>();
         Assert.Equal("7:2", offer.Shortage[0].id + ":" + offer.Shortage[0].Count);
 
-        offer.Close();
+        Stations.Press(offer, "closeButton");
         var bank = GUIManager.Instance.GetWindow<UIBank>();
         Assert.True(bank.IsOpened);
         Assert.Equal(Gems, bank.Page);

@@ -1,3 +1,4 @@
+using System.Reflection;
 using Mimenia.SDK;
 using Mimenia.SDK.GUI;
 using Mimenia.SDK.IAP;
@@ -22,9 +23,11 @@ public static class Town
         SpecialOffers.timeout = -1;
         SocialManager.friends.Clear();
         IAPWrapper.Goods.Clear();
-        TabItem.onClick = null;
-        // A scene torn down without its entities' Destroy leaves their handlers on this static event.
-        typeof(UIRoulette).GetField("OnRolled", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
+        // A scene torn down without its behaviours' Destroy leaves their handlers on the static events.
+        foreach (var type in typeof(Player).Assembly.GetTypes())
+            foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                if (typeof(System.Delegate).IsAssignableFrom(field.FieldType) && !type.ContainsGenericParameters && !field.IsInitOnly)
+                    field.SetValue(null, null);
         Scene.Build();
         Engine.Step();
         return Player.Current;

@@ -77,26 +77,6 @@ public class PaymentTests
     }
 
     [Fact]
-    public void ShortageWithoutGemsSendsToTheBankAndClosingDeclines()
-    {
-        var items = Town.Start().Items;
-        items.RemoveItem(Gems, 18, null, StatisticTag.GAME);
-        int declined = 0;
-
-        Payment.Pay(new List<Item> { new Item(Wheat, 10) }, StatisticTag.GAME, null, () => declined++, null);
-        var window = GUIManager.Instance.GetWindow<UINeedResourcesInterface>();
-        Stations.Press(window, "acceptButton");
-        Assert.Equal(1, declined);
-        Assert.Equal(Gems, GUIManager.Instance.GetWindow<UIBank>().Page);
-        Assert.False(window.IsOpened);
-        Assert.Equal((6, 2), (items.ItemCount(Wheat), items.ItemCount(Gems)));
-
-        Payment.Pay(new List<Item> { new Item(Wheat, 10) }, StatisticTag.GAME, null, () => declined++, null);
-        window.Close();
-        Assert.Equal(2, declined);
-    }
-
-    [Fact]
     public void PurchaseShortageAddsTheShortfall()
     {
         var items = Town.Start().Items;

@@ -86,6 +86,15 @@ public class RepairTests
         Map.Tap(hillHouse.ViewGameObject);
         ((Button) Town.Window<UIDefaultNeedItem>().Get("cancelButton")).onClick.Invoke();
         Assert.False(hillHouse.IsRepairing || Town.Window<UIDefaultNeedItem>().IsOpened);
+
+        // The planks accepted for gems with too few gems: the gem bank opens and nothing is paid.
+        player.Items.RemoveItem(Gems, player.Items.ItemCount(Gems), null, StatisticTag.GAME);
+        Map.Tap(hillHouse.ViewGameObject);
+        ((Button) Town.Window<UIDefaultNeedItem>().Get("okButton")).onClick.Invoke();
+        var offer = Town.Window<UINeedResourcesInterface>();
+        Stations.Press(offer, "acceptButton");
+        Assert.Equal((Gems, false, false), (Town.Window<UIBank>().Page, offer.IsOpened, hillHouse.IsRepairing));
+        Assert.Equal(170, player.Items.ItemCount(Coins));
     }
 
     [Fact]

@@ -76,15 +76,24 @@ public static class Deliveries
     }
 
     /// <summary>
+    /// The loaded town's stations.
+    /// </summary>
+    public static void FindStations()
+    {
+        var town = Player.Current.Entities;
+        Port = town.GetEntity<EntityPort>();
+        Caravan = town.GetEntity<EntityCamelcadeStation>();
+        Board = town.GetEntity<EntityBoard>();
+    }
+
+    /// <summary>
     /// After the town has loaded: its stations, and the mermaid and the quest desk, which take
     /// quests at once.
     /// </summary>
     public static void BuildQuestGivers()
     {
         var player = Player.Current;
-        Port = player.Entities.GetEntity<EntityPort>();
-        Caravan = player.Entities.GetEntity<EntityCamelcadeStation>();
-        Board = player.Entities.GetEntity<EntityBoard>();
+        FindStations();
         Mermaid = (EntityCutsceneMermaid) player.Entities.Create(EntityDatabase.instance["mermaid"], new Vector3(36, 0, 24));
 
         // The quest desk shows the quests of the player's task manager.

@@ -105,11 +105,8 @@ public static class Scene
         if (kept == "")
             return;
         Player.Current.Deserialize(JsonObject.FromJson(kept));
-        var town = Player.Current.Entities;
-        Deliveries.Port = town.GetEntity<EntityPort>();
-        Deliveries.Caravan = town.GetEntity<EntityCamelcadeStation>();
-        Deliveries.Board = town.GetEntity<EntityBoard>();
-        Deliveries.Mermaid = town.GetEntity<EntityCutsceneMermaid>();
+        Deliveries.FindStations();
+        Deliveries.Mermaid = Player.Current.Entities.GetEntity<EntityCutsceneMermaid>();
     }
 
     static void BuildWindows()

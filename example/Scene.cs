@@ -99,11 +99,13 @@ public static class Scene
         MarketScene.BuildLoader();
         Deliveries.BuildQuestGivers();
 
-        // A save kept by the last run is loaded over the starting town, with the stations' handles.
+        // A save kept by the last run is loaded over the starting town, with the stations' handles, once a
+        // first frame has started the behaviours that subscribe to the save in Start.
         var kept = PlayerPrefs.GetString(Player.SaveKey);
         Console.WriteLine("Starting from " + (kept == "" ? "Town.json" : "the kept save"));
         if (kept == "")
             return;
+        Engine.Step();
         Player.Current.Deserialize(JsonObject.FromJson(kept));
         Deliveries.FindStations();
         Deliveries.Mermaid = Player.Current.Entities.GetEntity<EntityCutsceneMermaid>();

@@ -1,4 +1,6 @@
 using Mimenia.SDK;
+using Mimenia.SDK.IAP;
+using Mimenia.SDK.Plugins;
 using Mimenia.SDK.Tools;
 using UnityEngine;
 using Xunit;
@@ -30,6 +32,36 @@ public class KeptTownTests
         var daily = player.Entities.GetEntity<EntityDaily>();
         Assert.Equal(played, (port.IsRepaired, port.SendCount, port.NextArriveTime, player.Items.ItemCount(Coins)));
         Assert.Equal((false, 1), (daily.IsCollected, daily.BonusPosition));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TheOffersCountdownAndCooldownRunOnAcrossStarts()
+    {
+        var player = Town.Start();
+        player.Items.AddItem(Exp, 100, null, StatisticTag.GAME);
+        long end = SpecialOffers.offertime;
+        Engine.Advance(600);
+        Engine.Pause(true);
+
+        // The clock runs on from the pause: the next start is the same moment.
+        Clocks.time += (long) Time.time;
+        Town.Start(true);
+        var button = UIMainInterface.MainInterface.SpecialOfferButton.gameObject;
+        Assert.Equal((end, true), (SpecialOffers.offertime, button.activeSelf));
+
+        Clocks.time = end + 1;
+        Engine.Advance(1);
+        long cooldown = SpecialOffers.timeout;
+        Clocks.time += 3600;
+        Engine.Pause(true);
+        Clocks.time += (long) Time.time;
+        Town.Start(true);
+        button = UIMainInterface.MainInterface.SpecialOfferButton.gameObject;
+        Assert.Equal((cooldown, -1L, false), (SpecialOffers.timeout, SpecialOffers.offertime, button.activeSelf));
+        Clocks.time = cooldown + 1;
+        Engine.Advance(3);
+        Assert.True(button.activeSelf);
         Assert.Empty(Engine.Exceptions);
     }
 }

@@ -115,6 +115,17 @@ public class SocialTests
         Assert.Equal(2, loader.files.Count);
         Assert.Equal(File.ReadAllBytes(kept), loader.getFile("more_games.png").asTexture.EncodeToPNG());
 
+        // One file to fetch: the loader reports done only once it is kept.
+        var reports = new System.Collections.Generic.List<bool>();
+        var fresh = new FileLoader("fresh/", quests, ServerConfig.FILE_SERVER);
+        var picture = fresh.getFile("more_games.png");
+        picture.Clear();
+        fresh.UpdateFiles(reports.Add);
+        Assert.Equal(new[] { false }, reports);
+        Engine.Advance(2);
+        Assert.Equal(new[] { false, true }, reports);
+        Assert.True(picture.loaded);
+
         // A file missing from the server fails through the loader's error path.
         bool? ok = null;
         loader.DownloadFile(loader.getFile("banners.json", FileType.NONE), _ok => ok = _ok);

@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW
+    public class WWW : IDisposable
     {
         private static readonly HttpClient s_Client = new HttpClient();
         private readonly Task<byte[]> m_Task;
@@ -41,6 +41,11 @@ namespace UnityEngine
         public Texture2D texture
         {
             get { return new Texture2D { EncodedBytes = bytes }; }
+        }
+
+        /// <summary>The download keeps no handle once it ends: nothing to release.</summary>
+        public void Dispose()
+        {
         }
 
         /// <summary>Blocks until the download ends, so a coroutine that yields it resumes the next frame with the result.</summary>

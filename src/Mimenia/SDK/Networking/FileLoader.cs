@@ -75,12 +75,13 @@ namespace Mimenia.SDK.Networking
                     needUpdate.Add(file);
                 }
             }
+            bool isDone = needUpdate == null || needUpdate.Count < 1;
             if (needUpdate != null && needUpdate.Count > 0)
             {
                 WhenLoaded(true);
             }
 
-            if (_isDone != null) _isDone(needUpdate == null || needUpdate.Count < 1);
+            if (_isDone != null) _isDone(isDone);
         }
 
         void WhenLoaded(bool isLoaded)
@@ -120,7 +121,7 @@ namespace Mimenia.SDK.Networking
             if (pURL.Contains("?")) pURL += "&rand=" + DateTime.Now.Ticks;
             else pURL += "?rand=" + DateTime.Now.Ticks;
 
-            WWW www = new WWW(pURL);
+            using (WWW www = new WWW(pURL))
             {
 
                 yield return www;

@@ -98,8 +98,10 @@ public class EntityYard : EntityBase
 
     private void UpdateAnimation([CanBeNull] ComponentJobQueueData _data, [CanBeNull] EntityJob _job)
     {
-        // "on" stays true while any unit in the pen has a job queued.
-        Anim.SetBool("on", Units.Find(t => t.GetData<ComponentJobQueueData>().GotJob()) != null);
+        // "on" stays true while any unit in the pen has a job queued; a pen without an animator
+        // has nothing to set.
+        if (Anim != null)
+            Anim.SetBool("on", Units.Find(t => t.GetData<ComponentJobQueueData>().GotJob()) != null);
     }
 
     public virtual void UnitRemove(EntityAnimal _unit)
@@ -158,16 +160,18 @@ public class EntityYard : EntityBase
 
                     if (positions != null && positions.Count > 0)
                     {
-                        // Only free spots qualify; the chosen one is marked occupied and never
-                        // released by this branch.
-                        var available = positions.FindAll(x => !x.IsOccupied);
+                        // Free spots and the unit's own qualify; as below, its old spot is freed
+                        // and the chosen one kept as its idle position.
+                        var available = positions.FindAll(x => !x.IsOccupied || _except != null && x == _except.idlePosition);
 
                         if (available.Count > 0)
                         {
                             var anyPosition = available.GetRandom();
+                            if (_except != null && _except.idlePosition != null) _except.idlePosition.IsOccupied = false;
                             anyPosition.IsOccupied = true;
                             if (_except != null)
                             {
+                                _except.idlePosition = anyPosition;
                                 _except.ViewObjectTransform.localRotation = anyPosition.transform.localRotation;
                                 // Multiplies in the spot's scale, so placing the same unit again
                                 // compounds its scale.
@@ -204,6 +208,7 @@ public class EntityYard : EntityBase
                 }
                 var node = path.GetRandom();
                 point = node.GetRandomPoint();
+                needFindPoint = false;
                 foreach (var unit in Units)
                 {
                     if (_except == unit) continue;
@@ -212,8 +217,7 @@ public class EntityYard : EntityBase
                     // treated as crowding.
                     if ((unit.ViewObjectWorldPosition - point).sqrMagnitude < 0.8f)
                     {
-                        // needFindPoint is never cleared, so after one crowded try every later try
-                        // runs too.
+                        // A crowded point sends the loop to another try.
                         needFindPoint = true;
                         break;
                     }

@@ -26,7 +26,7 @@ public class Grifon : Vehicle, IClickable
     private float speedSaved;
 
     private static Easing.EaseFunction cpw;
-    private List<LoadedItem> loadedItems = new List<LoadedItem>();
+    private Coroutine wingsRoutine;
     
 
     protected override void Awake()
@@ -103,7 +103,7 @@ public class Grifon : Vehicle, IClickable
         // 1.0, 1.5 and 2.0 s and are destroyed at 2.5 s.
         yield return new WaitForSeconds(1f);
         AudioController.Play("whistle");
-
+        var loadedItems = new List<LoadedItem>();
 
         foreach (var questTask in tasks)
         {
@@ -114,7 +114,7 @@ public class Grifon : Vehicle, IClickable
             yield return new WaitForSeconds(0.5f);
         }
 
-        loadedItems.ForEach(Destroy);
+        loadedItems.ForEach(i => Destroy(i.gameObject));
     }
 
     private void OnCollected(bool _isCollected)
@@ -165,7 +165,7 @@ public class Grifon : Vehicle, IClickable
         else if (owner.Rewards.Count > 0)
         {
             animator.CrossFadeInFixedTime("stay_box", 0.2f);
-            StopCoroutine(StayWingsRoutine());
+            this.StopCoroutine(ref wingsRoutine);
 
             foreach (var wingAnimator in wingAnimators)
             {
@@ -182,7 +182,7 @@ public class Grifon : Vehicle, IClickable
             {
                 wingAnimator.CrossFade("FlyingSlow", 0f);
             }
-            StartCoroutine(StayWingsRoutine());
+            this.StartCoroutine(StayWingsRoutine(), ref wingsRoutine);
 
             readyEffect.SetActive(false);
         }

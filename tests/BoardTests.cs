@@ -62,6 +62,7 @@ public class BoardTests
         Assert.False(board.IsAvailable);
         Engine.Advance(30f);
         Assert.True(board.IsAvailable);
+        Assert.Equal(0, board.ViewGameObject.GetComponentInChildren<Mimenia.SDK.Entities.Billboard>().transform.childCount);
 
         // Reject: the slot waits 60 s at level 1, showing the time; gems clear it now.
         var rejected = board.Tasks[1];

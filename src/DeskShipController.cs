@@ -111,17 +111,13 @@ public class DeskShipController : MonoBehaviour, IEntityView
     }
 
     /// <summary>
-    /// A positive NextArriveTime means the ship is at sea, which is the only case where crates are
-    /// hidden here.
+    /// Hides every crate; Refresh calls it only while the ship is at sea.
     /// </summary>
     private void HideBoxes()
     {
-        if (port.NextArriveTime > 0)
+        foreach (var i in boatBoxes)
         {
-            foreach (var i in boatBoxes)
-            {
-                i.Hide();
-            }
+            i.Hide();
         }
     }
 

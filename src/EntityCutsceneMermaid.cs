@@ -17,6 +17,7 @@ public class EntityCutsceneMermaid : EntityStatic
 	public static Action<EntityCutsceneMermaid, QuestInfo> OnQuestRemind;
 	public TaskData Generator;
 	public QuestInfo Quest { get; protected set; }
+	private Coroutine remindRoutine;
 
 	protected override void Init()
 	{
@@ -65,7 +66,7 @@ public class EntityCutsceneMermaid : EntityStatic
 	protected virtual QuestInfo MakeQuest()
 	{
 		QuestInfo quest = Player.Tasks.AddQuest(Generator);
-		ViewObject.StartCoroutine(RemindQuest(quest));
+		ViewObject.StartCoroutine(RemindQuest(quest), ref remindRoutine);
 		return quest;
 	}
 
@@ -85,7 +86,7 @@ public class EntityCutsceneMermaid : EntityStatic
 	/// </summary>
 	public void CompleteQuest()
 	{
-		ViewObject.StopCoroutine(RemindQuest(Quest));
+		ViewObject.StopCoroutine(ref remindRoutine);
 		Controller.Player.Tasks.QuestComplete(Quest);
 		TakeReward();
 		Quest = null;
@@ -95,7 +96,7 @@ public class EntityCutsceneMermaid : EntityStatic
 	protected override void OnViewDisable()
 	{
 		base.OnViewDisable();
-		ViewObject.StopCoroutine(RemindQuest(Quest));
+		ViewObject.StopCoroutine(ref remindRoutine);
 	}
 
 	protected virtual void TakeReward()

@@ -33,6 +33,7 @@ public class FlyingShip : Vehicle, IEntityView, IClickable
     public float defaultSpeed = 5f;
     public float speedUpSpeed = 10f;
     private Vector3 lookVector = Vector3.zero;
+    private Coroutine soundRoutine;
 
     public override bool unlocked
     {
@@ -117,11 +118,10 @@ public class FlyingShip : Vehicle, IEntityView, IClickable
         ToggleTilt(false);
 
         StartCoroutine(PlayEffect());
-        // StopCoroutine called on a newly created enumerator does not stop a sound coroutine that
-        // is already running.
-        StopCoroutine(PlaySound());
+        // The sound of an earlier departure that is still running is stopped.
+        this.StopCoroutine(ref soundRoutine);
         // Sound starts 1 s after departure when the ship is available, otherwise after 11 s.
-        StartCoroutine(available ? PlaySound(1) : PlaySound(11));
+        soundRoutine = StartCoroutine(available ? PlaySound(1) : PlaySound(11));
 
         base.PathBegin();
     }

@@ -179,18 +179,20 @@ public class UnitPath
     {
         foreach (Transition transition in this.WalkPath)
         {
-            if (transition.Start != null && IsInside(transition.Start.Center, transition.Start.Size, _position)) return transition.Start;
-            if (IsInside(transition.End.Center, transition.End.Size, _position)) return transition.End;
+            if (transition.Start != null && IsInside(transition.Start, _position)) return transition.Start;
+            if (IsInside(transition.End, _position)) return transition.End;
         }
 
         return null;
     }
 
-    bool IsInside(Vector3 _boxPos, Vector2 _boxSize, Vector3 _position)
+    bool IsInside(UnitPathPosition _box, Vector3 _position)
     {
-        if (Mathf.Abs(_boxPos.x-_position.x) > _boxSize.x * 0.5f) return false;
+        // Tested in the box's local space, where its rectangle is drawn and sampled.
+        var local = _box.transform.InverseTransformPoint(_position);
+        if (Mathf.Abs(local.x) > _box.Size.x * 0.5f) return false;
         // Size.y is the depth along the z axis.
-        if (Mathf.Abs(_boxPos.z-_position.z) > _boxSize.y * 0.5f) return false;
+        if (Mathf.Abs(local.z) > _box.Size.y * 0.5f) return false;
         return true;
     }
 

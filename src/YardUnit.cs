@@ -98,9 +98,10 @@ public class YardUnit : Unit
     }
     protected override float GetSpeed()
     {
-        float speed = 0.5f;
+        // Without entity data the serialized speed is used.
+        float speed = this.speed;
         if (View != null)
-            speed = View.Entity.EntityData.GetValue("speed", speed);
+            speed = View.Entity.EntityData.GetValue("speed", 0.5f);
         return speed;
     }
     protected override List<Unit> GetOthers()

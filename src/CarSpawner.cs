@@ -90,10 +90,22 @@ public class CarSpawner : MonoBehaviour
         Existing = new List<Unit>(CurrentCount);
 
         EntityBase.OnEntityVisibility += OnVisible;
-        // Visible targets are cleared before a load because entity views are recreated and
-        // announce themselves again.
-        Player.OnBeforeLoad += (_player, _b) => { Targets.Clear(); };
+        Player.OnBeforeLoad += OnBeforeLoad;
         Player.OnAfterLoaded += OnLoad;
+    }
+
+    void OnDestroy()
+    {
+        EntityBase.OnEntityVisibility -= OnVisible;
+        Player.OnBeforeLoad -= OnBeforeLoad;
+        Player.OnAfterLoaded -= OnLoad;
+    }
+
+    // Visible targets are cleared before a load because entity views are recreated and
+    // announce themselves again.
+    void OnBeforeLoad(Player _player, JsonObject _data)
+    {
+        Targets.Clear();
     }
 
     void OnVisible(EntityView _entityView, bool _b)

@@ -154,7 +154,7 @@ public class Carriage : MonoBehaviour, IClickable
 
 	private void RefreshBubbleView()
 	{
-		Clear();
+		bubble.Active = false;
 		var item = TargetRequest.Item;
 		bubble.Init(item, OnTap);
 	}

@@ -102,6 +102,7 @@ public class EntityAdministration : EntityRepairable
 
         OnConfirm -= EntityHouse_OnConfirm;
         UIRoulette.OnRolled -= UIRoulette_OnRolled;
+        Player.OnLevelUp -= Player_OnLevelUp;
     }
 
     private void SetVisibility(float opacity)

@@ -260,7 +260,7 @@ public class EntityBoard : EntityBase
             for (int a = Tasks.Length - 1; a >= 0; a--)
             {
                 var task = Tasks[a];
-                if (task.time > 0)
+                if (task != null && task.time > 0)
                 {
                     if (Clocks.time < task.time)
                         gotTimers = true;

@@ -324,7 +324,7 @@ public class EntityCamelcadeStation : EntityRepairable, ISender, EntityDatabase.
 				{
 					foreach (var item in request.Rewards)
 					{
-						if (!Player.Items.CanAddItems(new[] { item }))
+						if (Player.Items.CanAddItems(new[] { item }))
 						{
 							Player.Items.AddItems(new[] { item }, ViewGameObject, StatisticTag.RECIPE, ProcessMethod.Reject, DisplayType.DoNotShow);
 						}

@@ -267,10 +267,10 @@ public class EntityDaily : EntityBase
 				skip = !_isDaily;
                 if (!skip && isCollected)
                 {
-                    BonusPosition = Math.Min(BonusList.Length - 1, BonusPosition + 1);
-                    // Reaching the last intro bonus switches to the default list from its start.
+                    // Collecting the last intro bonus switches to the default list from its start.
                     if (useIntroList && BonusPosition >= BonusList.Length - 1)
                         skip = true;
+                    BonusPosition = Math.Min(BonusList.Length - 1, BonusPosition + 1);
                 }
 				break;
             default:

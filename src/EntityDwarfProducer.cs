@@ -339,6 +339,7 @@ public class EntityDwarfProducer : EntityBusiness, TentGenerator.ITent, EntityDa
 		base.Destroy(_isClearing, _removeViewObject);
 		OnRepaired -= EntityHouse_OnRepaired;
 		OnConfirm -= EntityHouse_OnConfirm;
+		Player.OnLevelUp -= Player_OnLevelUp;
 	}
 
 	private void SetVisibility(float opacity)

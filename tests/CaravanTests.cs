@@ -58,4 +58,18 @@ public class CaravanTests
         Assert.All(station.GetRequests(), r => Assert.False(r.IsComplete));
         Assert.Empty(Engine.Exceptions);
     }
+
+    [Fact]
+    public void AForcedSummonGrantsTheRewardsOfFilledRequests()
+    {
+        var player = Town.Start();
+        var station = Deliveries.Caravan;
+        Map.Tap(station.ViewGameObject);
+        Engine.Advance(31f);
+        Map.Tap(station.ViewGameObject);
+        var filled = station.GetRequests().ToList();
+        int coins = player.Items.ItemCount(Coins);
+        station.ForceSummon();
+        Assert.Equal(coins + filled.Sum(r => r.Rewards[0].Count), player.Items.ItemCount(Coins));
+    }
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using Mimenia.SDK;
 using Mimenia.SDK.Entities;
 using Mimenia.SDK.GUI;
@@ -133,6 +134,31 @@ public class HudTests
             Assert.Equal((3, false), (player.level, daily.IsCollected));
             Assert.NotNull(daily.BubbleNode.Find("Bubble coin"));
         }
+    }
+
+    [Fact]
+    public void TheLastIntroBonusIsCollectedBeforeTheDefaultList()
+    {
+        var player = Town.Start();
+        var daily = player.Entities.GetEntity<EntityDaily>();
+        daily.Set("bonusListIntro", new[] { 10, 20, 30 }.Select(c => new ItemDynamic { id = Coins, Count = new Expression(c.ToString()) }).ToArray()).Set("useIntroList", true);
+        int coins = player.Items.ItemCount(Coins);
+        for (int day = 0; day < 3; day++)
+        {
+            daily.DoCollect();
+            daily.SkipToNextDay(true);
+        }
+        Assert.Equal(coins + 60, player.Items.ItemCount(Coins));
+        Assert.Equal(50, daily.BonusList[daily.BonusPosition].Count);
+    }
+
+    [Fact]
+    public void AnAdministrationALoadDestroysHearsNoMoreLevelUps()
+    {
+        Town.Start();
+        Engine.Pause(true);
+        Town.Start(true);
+        Assert.DoesNotContain(Town.Listeners(), l => l is EntityAdministration a && a.IsDestroyed);
     }
 
     [Fact]

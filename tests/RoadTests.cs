@@ -106,5 +106,10 @@ public class RoadTests
         player.level = 3;
         Assert.Equal((2, 3), (atTwo, spawner.CurrentCount));
         Assert.Empty(Engine.Exceptions);
+
+        // A destroyed spawner leaves the load and visibility events.
+        GameObject.Destroy(spawner.gameObject);
+        Engine.Step();
+        Assert.DoesNotContain(spawner, Town.Listeners());
     }
 }

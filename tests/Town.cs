@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Reflection;
 using Mimenia.SDK;
 using Mimenia.SDK.GUI;
@@ -31,6 +32,18 @@ public static class Town
         Scene.Build();
         Engine.Step();
         return Player.Current;
+    }
+
+    /// <summary>
+    /// The objects whose handlers the game's static events hold.
+    /// </summary>
+    public static IEnumerable<object> Listeners()
+    {
+        foreach (var type in typeof(Player).Assembly.GetTypes())
+            foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                if (typeof(System.Delegate).IsAssignableFrom(field.FieldType) && !type.ContainsGenericParameters && field.GetValue(null) is System.Delegate handlers)
+                    foreach (var handler in handlers.GetInvocationList())
+                        yield return handler.Target;
     }
 
     public static T Window<T>() where T : class

@@ -128,9 +128,8 @@ public class Camelcade : Vehicle, IEntityView, IClickable
 		PathBegin();
 
 		float time = 0;
-		// The last segment is not counted, so the tween time covers only the inner segments; time
-		// / speed gives the seconds, and a two-node path gets 0.
-		for (int i = 1; i < _currentPath.Length - 1; i++)
+		// The tween time covers every segment of the path; time / speed gives the seconds.
+		for (int i = 1; i < _currentPath.Length; i++)
 			time += Vector3.Distance(_currentPath[i].position, _currentPath[i - 1].position);
 
 		iTween.MoveTo(gameObject, iTween.Hash(

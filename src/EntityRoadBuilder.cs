@@ -64,12 +64,10 @@ public class EntityRoadBuilder : EntityBase
         l_roadBuilder.ApplyEntity(_entity);
         EntityView entityView = l_roadBuilder.ViewObjectCreate(_entity);
         MapObject mapObject = entityView.GetComponent<MapObject>();
-        mapObject.StartDrag(delegate { l_roadBuilder.BuildRoad(); }, 
+        // OnPlaced is raised when the drag is dropped, before the road is built.
+        mapObject.StartDrag(delegate { l_roadBuilder.OnPlaced.Execute(); l_roadBuilder.BuildRoad(); }, 
             delegate { l_roadBuilder.Destroy(); });
        
-        // OnPlaced is raised on the new builder right after creation, so only handlers attached
-        // inside Create or ApplyEntity can see it.
-        l_roadBuilder.OnPlaced.Execute();
         return l_roadBuilder;
     }
 

@@ -126,6 +126,10 @@ public class EntityTrader : EntityRepairable {
 
     public override void Destroy(bool _isClearing = false, bool _removeViewObject = true) {
         Player.OnLevelUp -= Refresh;
+        if (!ReferenceEquals(routine, null)) {
+            Player.StopCoroutine(routine);
+            routine = null;
+        }
         Traders.Remove(this);
         if (_targetObject != null) {
             _targetObject.onReturn -= OnReturn;

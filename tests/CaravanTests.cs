@@ -26,7 +26,7 @@ public class CaravanTests
         Assert.Equal("on", station.Anim.State);
 
         // The first caravan comes at once with its requests filled.
-        Engine.Advance(60f);
+        Engine.Advance(61f);
         Assert.True(station.IsAvailable);
         var first = station.GetRequests().ToList();
         int coins = player.Items.ItemCount(Coins), exp = player.Items.ItemCount(Exp);

@@ -26,7 +26,7 @@ public class StationSaveTests
         Map.Tap(caravan.ViewGameObject);
         Engine.Advance(31f);
         Map.Tap(caravan.ViewGameObject);
-        Engine.Advance(60f);
+        Engine.Advance(61f);
         Map.Tap(port.ViewGameObject);
         Map.Tap(caravan.ViewGameObject);
         Engine.Advance(2.1f);

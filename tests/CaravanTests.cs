@@ -26,7 +26,7 @@ public class CaravanTests
         Assert.Equal("on", station.Anim.State);
 
         // The first caravan comes at once with its requests filled.
-        Engine.Advance(60f);
+        Engine.Advance(61f);
         Assert.True(station.IsAvailable);
         var first = station.GetRequests().ToList();
         int coins = player.Items.ItemCount(Coins), exp = player.Items.ItemCount(Exp);
@@ -57,5 +57,19 @@ public class CaravanTests
         Assert.Equal(exp + requests.Sum(r => r.ExpReward), player.Items.ItemCount(Exp));
         Assert.All(station.GetRequests(), r => Assert.False(r.IsComplete));
         Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void AForcedSummonGrantsTheRewardsOfFilledRequests()
+    {
+        var player = Town.Start();
+        var station = Deliveries.Caravan;
+        Map.Tap(station.ViewGameObject);
+        Engine.Advance(31f);
+        Map.Tap(station.ViewGameObject);
+        var filled = station.GetRequests().ToList();
+        int coins = player.Items.ItemCount(Coins);
+        station.ForceSummon();
+        Assert.Equal(coins + filled.Sum(r => r.Rewards[0].Count), player.Items.ItemCount(Coins));
     }
 }

@@ -104,15 +104,15 @@ public class FriendsIcon : GUIItem
     }
 
     /// <summary>
-    /// One-shot handler: it unsubscribes itself, then visits the friend only while the current
-    /// player is active.
+    /// One-shot handler: it unsubscribes itself, then visits the friend who answered only while the
+    /// current player is active.
     /// </summary>
     void CheckResponse(SocialManager.SocialData _socialData, SaveStatus _saveStatus)
     {
         _socialData.OnServerResponse -= CheckResponse;
         RefreshStatus();
 
-        if (Player.Current.IsCurrent()) Players.LoadFriend(myFriend);
+        if (Player.Current.IsCurrent()) Players.LoadFriend(_socialData);
     }
 
     /// <summary>

@@ -23,9 +23,9 @@ public class UIChristmasTreeIndicator : WindowBase
 
         Mimenia.SDK.Player.Current.Items.ItemsUpdatedEvent += ItemsChanged;
         tree = Mimenia.SDK.Player.Current.Entities.GetEntity<EntityChristmasTree>();
-        // If no tree exists yet, the indicator waits for an entity to become visible and checks it
-        // then.
-        if (tree == null)
+        // If no tree or no tree view exists yet, the indicator waits for an entity to become
+        // visible and checks it then.
+        if (tree == null || tree.ViewObject == null)
         {
             EntityBase.OnEntityVisibility += FindTree;
         }
@@ -78,10 +78,12 @@ public class UIChristmasTreeIndicator : WindowBase
 
     void OnDestroy()
     {
+        Mimenia.SDK.Player.Current.Items.ItemsUpdatedEvent -= ItemsChanged;
         EntityBase.OnEntityVisibility -= FindTree;
         if (tree != null)
         {
             tree.OnRequrementsUpdated -= UpdateSlider;
+            tree.OnThisEntityDestroy -= OnTreeDestroyed;
         }
     }
 

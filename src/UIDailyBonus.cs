@@ -31,8 +31,7 @@ public class UIDailyBonus : WindowBase {
 
 	protected override void Awake() {
 		Instance = this;
-		// Close runs from both buttons; OnOpen adds it to the take button again each time the
-		// window opens.
+		// Close runs from both buttons.
 		takeButton.onClick.AddListener(Close);
 
 		closeButton.onClick.AddListener(Close);
@@ -74,8 +73,6 @@ public class UIDailyBonus : WindowBase {
 			return;
 		}
 
-		takeButton.onClick.AddListener(Close);
-
 		LoadData();
 		descriptionText.text = (entityDaily.IsCollected ? messageComplete : messageTake);
 		takeButton.transform.parent.gameObject.SetActive(!entityDaily.IsCollected);
@@ -83,10 +80,13 @@ public class UIDailyBonus : WindowBase {
 	}
 
 	/// <summary>
-	/// Runs DoCollect on every close, whether or not the bonus was collected before.
+	/// Runs DoCollect on every close, whether or not the bonus was collected before; a window that
+	/// OnOpen closed for want of a daily entity has nothing to collect.
 	/// </summary>
 	public override void OnClose() {
 		daysList.Clear(0);
+		if (entityDaily == null)
+			return;
 		// While the bonus is still uncollected, the camera moves to the daily building.
 		if (!entityDaily.IsCollected) {
 			GameCamera.instance.Zoom(GameCamera.ZoomLevel.Close);

@@ -67,12 +67,11 @@ public class UIFriendsInterface : WindowBase
 
 
     /// <summary>
-    /// The index comes from the full friend list, bots included, so with bots present it may not
-    /// match the displayed entry.
+    /// The index counts only the friends that are not bots, as the displayed entries do.
     /// </summary>
     public FriendsIcon GetFriend(string _fbid)
     {
-        var index = SocialManager.friends.IndexOf(t => t.id == _fbid);
+        var index = SocialManager.friends.FindAll(t => !t.isBot).IndexOf(t => t.id == _fbid);
         return (FriendsIcon) friendsList.entries.Get(index);
     }
 

@@ -117,12 +117,12 @@ public class UINewFestivalInterface : WindowBase
     }
 
     /// <summary>
-    /// Returns 0 when the position is out of range or holds a different good; _default is never
-    /// used.
+    /// Returns 0 when the position is out of range, empty or holds a different good; _default is
+    /// never used.
     /// </summary>
     public int ItemInListCount(int _position, Item pItem, int _default = 0)
     {
-        if (exportItemArray.IsInRange(_position) && exportItemArray[_position].id == pItem.id)
+        if (exportItemArray.IsInRange(_position) && exportItemArray[_position] != Item.Empty && exportItemArray[_position].id == pItem.id)
         {
             return exportItemArray[_position].Count;
         }

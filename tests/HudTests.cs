@@ -110,6 +110,12 @@ public class HudTests
         step.Run(owner);
         Assert.True(step.IsComplete);
         Assert.Null(daily.ViewObject);
+
+        // With the building gone, the calendar opened again closes at once.
+        daily.Destroy();
+        Town.Window<UIDailyBonus>().Close();
+        Town.Window<UIDailyBonus>().Open();
+        Assert.False(Town.Window<UIDailyBonus>().IsOpened);
     }
 
     [Fact]
@@ -199,6 +205,12 @@ public class HudTests
         Assert.Equal(3, indicator.Slider.Value);
         Assert.Equal(10, (int) indicator.Slider.Get("maxValue"));
         Engine.Advance(5.1f);
+        Assert.False(indicator.IsOpened);
+
+        // Destroyed, the indicator no longer opens on a joy change.
+        Object.Destroy(indicator.gameObject);
+        Engine.Step();
+        player.Items.AddItem(Joy, 1, null, StatisticTag.GAME);
         Assert.False(indicator.IsOpened);
     }
 }

@@ -28,12 +28,13 @@ public class SocialTests
         Press(UIMainInterface.MainInterface, "friendsButton");
         Assert.Equal(0, list.Count);
         Press(window, "facebookButton");
-        SocialManager.friends.Add(new SocialManager.SocialData {id = "james", name = "James", isBot = true});
+        SocialManager.friends.Insert(0, new SocialManager.SocialData {id = "james", name = "James", isBot = true});
         window.Close();
         UIFriendsInterface.Show();
         Assert.Equal(2, list.Count);
         Assert.Equal(("Ann", "Bob"), (((Text) list.entries[0].Get("name")).text, ((Text) list.entries[1].Get("name")).text));
-        Assert.Equal(SocialManager.SocialData.SaveStatus.NotExistInDb, SocialManager.friends[1].Status);
+        Assert.Equal(SocialManager.SocialData.SaveStatus.NotExistInDb, SocialManager.friends[2].Status);
+        Assert.Same(list.entries[1], window.GetFriend("bob"));
 
         Press(list.entries[0], "inviteButton");
         var friend = Player.Active;
@@ -46,6 +47,17 @@ public class SocialTests
         Assert.Same(player, Player.Active);
         Assert.NotNull(player.Entities.GetEntity("mill").ViewGameObject);
         Assert.False(friend);
+
+        // An answer that comes once the entry shows another friend visits the friend asked.
+        var ann = SocialManager.friends[1];
+        ann.Status = SocialManager.SocialData.SaveStatus.WaitingForResponse;
+        UIFriendsInterface.Show();
+        Press(list.entries[0], "inviteButton");
+        SocialManager.friends.Remove(ann);
+        window.Close();
+        UIFriendsInterface.Show();
+        ann.ServerResponse(SocialManager.SocialData.SaveStatus.Available);
+        Assert.Equal("ann", Players.ActiveOrLoading.UserId);
     }
 
     [Fact]

@@ -209,6 +209,7 @@ public class TraderTests
         var tabs = window.GetComponentsInChildren<TabItem>();
         tabs[1].OnClick();
         Assert.Equal(trader.MaxSellItems + 1, Boxes().Length);
+        Assert.Equal(0, window.ItemInListCount(0, new Item(Wheat, 1)));
         tabs[0].OnClick();
         Assert.Equal(trader.Items.Count + 1, Boxes().Length);
 

@@ -34,10 +34,9 @@ public class UIClearableObject : UIFeedBase
 	{
         if (_b)
         {
-            // Clearing target first means OnClose finds no entity, so the handler is not
-            // unsubscribed there.
-            target = null;
+            // Target is cleared after Close, so OnClose still finds the entity and unsubscribes.
             this.Close();
+            target = null;
         }
 	}
 

@@ -45,12 +45,14 @@ public class UIExtendAreaInterface : UINeedBuyItemWithPicture {
 			SetItems(needs, StatisticTag.RECIPE, AreaManager.instance.gameObject);
 		} else {
 			SoaringText.instance.Init(_minLevel);
-			// Every call below the level adds another handler to the hint.
+			// Every call below the level adds another handler to the hint; each drops itself when
+			// the hint hides.
 			SoaringText.instance.hideMessage += instance_hideMessage;
 		}
 	}
 
 	protected void instance_hideMessage() {
+		SoaringText.instance.hideMessage -= instance_hideMessage;
 		_myArea.ToggleHighlight(false);
 	}
 

@@ -111,7 +111,7 @@ public class UIExtendStorageInterface : WindowBase
         foreach (var item in TargetStorage.UpgradePrice())
         {
             items.getElement<BuyItemPrefab>(x, true).Init(item,
-                () => { Show(TS); LoadItems(); }, StatisticTag.STORYGAMESTART, TargetStorageObject );
+                () => { Show(TS); LoadItems(); }, StatisticTag.SLOTBUY, TargetStorageObject );
             x++;
 
             // One unaffordable price item is enough to show the extend button as unavailable; the

@@ -154,8 +154,9 @@ public class UILoadGoods : MonoBehaviour
             currentMax = Math.Min(
                 itemLimiter(itemSelected),
                 (count - loaded));
-            // Picking a good with any stock starts at 1 or more; without stock the count is 0.
-            currentCount = currentMax > 0 ? Mathf.Max(1, currentCount) : 0;
+            // Picking a good with any stock keeps the count between 1 and the maximum; without
+            // stock the count is 0.
+            currentCount = currentMax > 0 ? Mathf.Clamp(currentCount, 1, currentMax) : 0;
         }
 
         SetProgress();

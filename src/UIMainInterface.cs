@@ -77,7 +77,11 @@ public class UIMainInterface : MonoBehaviour
         crystalCountText.text = Player.Current.Items.Gems.Count.ToString();
         coinsCountText.text = Player.Current.Items.Coins.Count.ToString();
 
+        // Init runs on each load of the own city, so the drag handlers are removed before they
+        // are added.
+        GameCamera.instance.OnDragStart -= OnDragStart;
         GameCamera.instance.OnDragStart += OnDragStart;
+        GameCamera.instance.onDragEnd -= OnDragEnd;
         GameCamera.instance.onDragEnd += OnDragEnd;
 
         Storage = Player.Current.Entities.GetEntity("Storage");
@@ -356,6 +360,8 @@ public class UIMainInterface : MonoBehaviour
     
     private void Deserialize(Player arg1, JsonObject _jsonObject)
     {
+        if (!arg1.IsCurrent())
+            return;
         _isVote = _jsonObject.Get("v", false);
         _isLevelShow = _jsonObject.Get("l", false);
         _voteShown = _jsonObject.Get("vs", false);
@@ -372,8 +378,8 @@ public class UIMainInterface : MonoBehaviour
     }
     
     /// <summary>
-    /// These flags are static but are written by each instance's Deserialize, so the last loaded
-    /// player's values stay in effect.
+    /// These flags are static; Deserialize writes them from the own player's save only, so a
+    /// visited friend's values do not replace them.
     /// </summary>
     private static bool _isVote = false;
     private static bool _isLevelShow = false;

@@ -42,7 +42,7 @@ public class UISuperOfferInterface : WindowBase {
         // Listeners are removed in OnClose, so each open adds exactly one.
         buyNowButton.onClick.AddListener(BuyDiamondsNow);
         // Show must be called before opening, as myOffer is read here.
-        slider.value = -(int)(Clocks.time - SpecialOffers.offertime) / myOffer.offerTime;
+        slider.value = -(float)(Clocks.time - SpecialOffers.offertime) / myOffer.offerTime;
         saleValueText.text = myOffer.myGood.amount.ToString();
         oldPrice.text = myOffer.baseGood.price;
         newPrice.text = myOffer.myGood.price;
@@ -83,7 +83,7 @@ public class UISuperOfferInterface : WindowBase {
             Close();
         }
 
-        slider.SetAnimated((int) _tmx, 0.5f, Easing.easeInOutElastic);
+        slider.SetAnimated(_tmx > 0 ? (float) _tmx / myOffer.offerTime : 0, 0.5f, Easing.easeInOutElastic);
         timeText.text = Language.Get(locale_key,Clocks.SecToTime(_tmx));
     }
 }

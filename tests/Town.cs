@@ -25,10 +25,9 @@ public static class Town
         SocialManager.friends.Clear();
         IAPWrapper.Goods.Clear();
         // A scene torn down without its behaviours' Destroy leaves their handlers on the static events.
-        foreach (var type in typeof(Player).Assembly.GetTypes())
-            foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                if (typeof(System.Delegate).IsAssignableFrom(field.FieldType) && !type.ContainsGenericParameters && !field.IsInitOnly)
-                    field.SetValue(null, null);
+        foreach (var field in StaticEvents())
+            if (!field.IsInitOnly)
+                field.SetValue(null, null);
         Scene.Build();
         Engine.Step();
         return Player.Current;
@@ -39,11 +38,21 @@ public static class Town
     /// </summary>
     public static IEnumerable<object> Listeners()
     {
+        foreach (var field in StaticEvents())
+            if (field.GetValue(null) is System.Delegate handlers)
+                foreach (var handler in handlers.GetInvocationList())
+                    yield return handler.Target;
+    }
+
+    /// <summary>
+    /// The game's static delegate fields.
+    /// </summary>
+    private static IEnumerable<FieldInfo> StaticEvents()
+    {
         foreach (var type in typeof(Player).Assembly.GetTypes())
             foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                if (typeof(System.Delegate).IsAssignableFrom(field.FieldType) && !type.ContainsGenericParameters && field.GetValue(null) is System.Delegate handlers)
-                    foreach (var handler in handlers.GetInvocationList())
-                        yield return handler.Target;
+                if (typeof(System.Delegate).IsAssignableFrom(field.FieldType) && !type.ContainsGenericParameters)
+                    yield return field;
     }
 
     public static T Window<T>() where T : class

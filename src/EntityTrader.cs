@@ -172,7 +172,7 @@ public class EntityTrader : EntityRepairable {
         foreach (Item item in _rewards) {
             // The wait is based on the BasicPrice of each reward item times its count, not on the
             // coins the player is paid.
-            p += item.Data.BasicPrice * (int)item.Count;
+            p += item.Data.BasicPrice * item.Count;
         }
 
         // Example with the default formula: p = 100 and level 1 give round(100 / 1.1) * 30 = 91 *
@@ -223,22 +223,22 @@ public class EntityTrader : EntityRepairable {
         // Example: 10 * 1.1 * 3 = 33.
         return new Item(ItemDatabase.instance.basicCurrencyId,
             Mathf.Max(1,
-                Mathf.RoundToInt(_item.Data.BasicPrice * _item.PriceKoef * (int)_item.Count),
-                (int)_item.Count));
+                Mathf.RoundToInt(_item.Data.BasicPrice * _item.PriceKoef * _item.Count),
+                _item.Count));
     }
 
     public Item GetSellPrice(Item _item) {
         // Same rule with the fixed sellKoef. Example: 10 * 0.9 * 3 = 27, and never below the
         // count.
         return new Item(ItemDatabase.instance.basicCurrencyId,
-            Mathf.Max(1, Mathf.RoundToInt(_item.Data.BasicPrice * sellKoef * (int)_item.Count), (int)_item.Count));
+            Mathf.Max(1, Mathf.RoundToInt(_item.Data.BasicPrice * sellKoef * _item.Count), _item.Count));
     }
 
     public Result CanBuy(ItemFlagged _item) {
         if (!Items.Contains(_item)) return Result.NotInTheList;
 
         Item price = GetBuyPrice(_item);
-        if (!Player.Current.Items.CanAddItem(_item.id, (int)_item.Count, ProcessMethod.Reject))
+        if (!Player.Current.Items.CanAddItem(_item.id, _item.Count, ProcessMethod.Reject))
             return Result.NotEnoughSpace;
         if (!Player.Current.Items.CanRemoveItem(price)) return Result.NotEnoughMoney;
 
@@ -433,7 +433,7 @@ public class EntityTrader : EntityRepairable {
     }
 
     public void Buy(ItemPriced _item) {
-        if (!Player.Items.CanAddItem(_item.Item.id, (int)_item.Item.Count, ProcessMethod.Reject)) {
+        if (!Player.Items.CanAddItem(_item.Item.id, _item.Item.Count, ProcessMethod.Reject)) {
             UIExtendStorageInterface.Show(_item.Item);
             return;
         }

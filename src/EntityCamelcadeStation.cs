@@ -504,7 +504,7 @@ public class EntityCamelcadeStation : EntityRepairable, ISender, EntityDatabase.
 	public override void Deserialize(JsonObject _data)
 	{
 		base.Deserialize(_data);
-		NextArriveTime = _data.Get("a", (long)0);
+		NextArriveTime = _data.Get("a", 0L);
 
 		sendCount = _data.Get("s", 0);
 

@@ -35,7 +35,7 @@ public class EntityPort : EntityRepairable, ISender, EntityDatabase.IStation
             if (_quest.tasks.Count > 1)
                 Debug.LogWarning("Camelcade got a task with " + _quest.tasks.Count + " requests. Only first item saved.");
 
-            Item = _quest.tasks.Count > 0 ? _quest.tasks[ 0 ].Item : (Item)null;
+            Item = _quest.tasks.Count > 0 ? _quest.tasks[ 0 ].Item : null;
             BaseQuest = _quest;
             var rewards = new List<Item>(_quest.rewards.Count);
             foreach (var reward in _quest.rewards)

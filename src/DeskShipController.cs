@@ -67,10 +67,10 @@ public class DeskShipController : MonoBehaviour, IEntityView
         port.OnGotReward += Refresh;
         port.OnGotReward += Load;
 
-        foreach(var i in boatBoxes)
+        foreach(var box in boatBoxes)
         {
-            i.Owner = port;
-            i.OnComplete += OnComplete;
+            box.Owner = port;
+            box.OnComplete += OnComplete;
         }
 
         Refresh();
@@ -91,9 +91,9 @@ public class DeskShipController : MonoBehaviour, IEntityView
         port.OnGotReward -= Refresh;
         port.OnGotReward -= Load;
 
-        foreach (var i in boatBoxes)
+        foreach (var box in boatBoxes)
         {
-            i.OnComplete -= OnComplete;
+            box.OnComplete -= OnComplete;
         }
     }
 
@@ -115,9 +115,9 @@ public class DeskShipController : MonoBehaviour, IEntityView
     /// </summary>
     private void HideBoxes()
     {
-        foreach (var i in boatBoxes)
+        foreach (var box in boatBoxes)
         {
-            i.Hide();
+            box.Hide();
         }
     }
 
@@ -136,8 +136,8 @@ public class DeskShipController : MonoBehaviour, IEntityView
             var puff = pool.Spawn("Puff");
             puff.transform.position = transform.position;
 
-            foreach (var i in puff.GetComponentsInChildren<ParticleSystem>(true))
-                i.Play();
+            foreach (var particle in puff.GetComponentsInChildren<ParticleSystem>(true))
+                particle.Play();
 
             // The puff goes back to the pool after four seconds, leaving its particles time to
             // finish.
@@ -152,7 +152,7 @@ public class DeskShipController : MonoBehaviour, IEntityView
         // The prefab is deactivated before cloning so each copy starts inactive, then each is
         // switched on once placed.
         BoxPrefab.gameObject.SetActive(false);
-        BoatBoxes tmp = BoxPrefab;
+        BoatBoxes box = BoxPrefab;
 
         boatBoxes = new BoatBoxes[BoxPositions.Length];
 
@@ -160,20 +160,20 @@ public class DeskShipController : MonoBehaviour, IEntityView
         // fill the rest; with no positions the prefab stays hidden and unused.
         for (int i = BoxPositions.Length - 1; i >= 0; i--)
         {
-            if (tmp == null)
+            if (box == null)
             {
-                var tmpObj = Instantiate(BoxPrefab.gameObject);
-                tmp = tmpObj.GetComponent<BoatBoxes>();
-                tmp.transform.SetParent(BoxPrefab.transform.parent, false);
+                var boxObject = Instantiate(BoxPrefab.gameObject);
+                box = boxObject.GetComponent<BoatBoxes>();
+                box.transform.SetParent(BoxPrefab.transform.parent, false);
             }
 
-            tmp.transform.position = BoxPositions[i];
-            boatBoxes[i] = tmp;
-            tmp.gameObject.SetActive(true);
+            box.transform.position = BoxPositions[i];
+            boatBoxes[i] = box;
+            box.gameObject.SetActive(true);
             // Crates start at zero scale and stay invisible until the animator shows them.
-            tmp.transform.localScale = Vector3.zero;
+            box.transform.localScale = Vector3.zero;
             // Cleared so every later slot gets a fresh clone instead of reusing the prefab.
-            tmp = null;
+            box = null;
         }
     }
 
@@ -221,11 +221,11 @@ public class DeskShipController : MonoBehaviour, IEntityView
         var index = 0;
 
         var reqs = port.GetRequests();
-        foreach(var i in boatBoxes)
+        foreach(var box in boatBoxes)
         {
             // Extra crates get null, which makes BoatBoxes.Init hide them.
             var req = index < reqs.Length ? reqs[index] : null;
-            i.Init(req);
+            box.Init(req);
             index++;
         }
     }

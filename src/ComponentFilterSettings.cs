@@ -89,10 +89,10 @@ public class ComponentFilterSettings : ComponentSettingsBase
 	/// </summary>
 	public FilterGlobalData[] GetGlobals()
 	{
-		var dirty = new FilterGlobalData[CurrentFilters.Count];
+		var globals = new FilterGlobalData[CurrentFilters.Count];
 		for (var i = CurrentFilters.Count - 1; i >= 0; i--)
-			dirty[i] = CurrentFilters[i].Global;
-		return dirty;
+			globals[i] = CurrentFilters[i].Global;
+		return globals;
 	}
 
 	/// <summary>

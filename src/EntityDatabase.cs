@@ -81,12 +81,12 @@ public class EntityDatabase : Database
             var attrs = _script.GetCustomAttributes(typeof(RequireComponent), true);
             foreach (RequireComponent attr in attrs)
             {
-                Type[] cnats = { attr.m_Type0, attr.m_Type1, attr.m_Type2 };
-                foreach (Type cnat in cnats)
+                Type[] types = { attr.m_Type0, attr.m_Type1, attr.m_Type2 };
+                foreach (Type type in types)
                 {
-                    if (cnat == null)
+                    if (type == null)
                         continue;
-                    var comp = (ScriptableObject)instance.Components.RequestComponent(cnat);
+                    var comp = (ScriptableObject)instance.Components.RequestComponent(type);
                     if (_components.IndexOf(comp) < 0)
                         _components.Add(comp);
                 }

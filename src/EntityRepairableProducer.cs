@@ -28,9 +28,9 @@ public class EntityRepairableProducer : EntityProducer, TentGenerator.ITent, Ent
             // The old value is captured before assignment so the view refreshes only on a real
             // change, but the repaired events fire on every true assignment, including repeated
             // loads.
-            var b = isRepaired;
+            var oldRepaired = isRepaired;
             isRepaired = value;
-            if (b != value) Refresh();
+            if (oldRepaired != value) Refresh();
             if (value)
             {
                 OnRepaired.Execute(this);

@@ -89,7 +89,7 @@ public class EntityRoadBuilder : EntityBase
         {
             var logic = mapSettings.GetDragLogic(); 
             if (logic != null)
-                GetData<ComponentMapObjectData>().IsNodeAvailable = delegate(MapObject _o, EntityData _data, Pathfinding.GraphNode _arg3) { return logic(_o, Entity, _arg3); }; 
+                GetData<ComponentMapObjectData>().IsNodeAvailable = delegate(MapObject _o, EntityData _data, Pathfinding.GraphNode _node) { return logic(_o, Entity, _node); }; 
         }
     }
 

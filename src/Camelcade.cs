@@ -193,10 +193,10 @@ public class Camelcade : Vehicle, IEntityView, IClickable
 		}
 
 		int i = 0;
-		var t = Carriages.Length;
+		var count = Carriages.Length;
 		foreach (var request in Owner.GetRequests())
 		{
-			if (i < t)
+			if (i < count)
 			{
 				Carriages[i].Init(request);
 				i++;

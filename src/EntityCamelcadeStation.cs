@@ -183,10 +183,10 @@ public class EntityCamelcadeStation : EntityRepairable, ISender, EntityDatabase.
 	void Load()
 	{
 		if (!isRepaired) return;
-		ViewObject.StartCoroutine(LoadCamels(), ref loadBCamelsRoutine);
+		ViewObject.StartCoroutine(LoadCamels(), ref loadCamelsRoutine);
 	}
 
-	Coroutine loadBCamelsRoutine;
+	Coroutine loadCamelsRoutine;
 
 	IEnumerator LoadCamels()
 	{
@@ -201,7 +201,7 @@ public class EntityCamelcadeStation : EntityRepairable, ISender, EntityDatabase.
 			yield return new WaitForSeconds(0.5f);
 		}
 
-		loadBCamelsRoutine = null;
+		loadCamelsRoutine = null;
 	}
 
 	protected override void OnViewEnable()

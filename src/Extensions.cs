@@ -150,9 +150,6 @@ public static class Extensions
     }
 
     /// <summary>
-    /// The collider's centre in world space.
-    /// </summary>
-    /// <summary>
     /// The x and z of a map position.
     /// </summary>
     public static Vector2 xz(this Vector3 _v)
@@ -173,6 +170,9 @@ public static class Extensions
         return RandomXZ(new Vector3(_size.x, 0, _size.y), _min, _max);
     }
 
+    /// <summary>
+    /// The collider's centre in world space.
+    /// </summary>
     public static Vector3 GetPoint(this BoxCollider _collider)
     {
         return _collider.transform.TransformPoint(_collider.center);
@@ -209,8 +209,6 @@ public static class Extensions
     }
 
     #endregion
-
-    #region Stations
 
     /// <summary>
     /// Each element's save, null for an empty place.
@@ -266,8 +264,6 @@ public static class Extensions
         _vector.y = _y;
         return _vector;
     }
-
-    #endregion
 
     #region Conversion
 

@@ -51,7 +51,7 @@ public class BoatBubble : GUIItem, IClickable
     {
         ItemImage.sprite = myItem.Data.icon;
         
-        var need = (int) myItem.Count;
+        var need = myItem.Count;
         var current = Player.Current.Items.ItemCount(myItem.id);
         // For example, need 5 and own 3 gives "3/5" in BadColor with the stopped icon animation.
         enough = need <= current;

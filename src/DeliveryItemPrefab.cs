@@ -22,7 +22,7 @@ public class DeliveryItemPrefab : ItemPrefab {
 
     public override void Init(Item component) {
         Item = component;
-        var count = (int)component.Count;
+        var count = component.Count;
         var cur = Player.Current.Items.ItemCount(component.id);
         // The tick shows once the player holds at least the requested count.
         Mark.SetActive(cur >= count);   

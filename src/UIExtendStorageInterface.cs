@@ -77,7 +77,7 @@ public class UIExtendStorageInterface : WindowBase
 
     public static void Show(Item _itemAdding)
     {
-        Show(Player.Current.Items.GetStorageTight(_itemAdding.id, (int) _itemAdding.Count));
+        Show(Player.Current.Items.GetStorageTight(_itemAdding.id, _itemAdding.Count));
     }
 
     public static void Show(IList<Item> _itemsAdding)

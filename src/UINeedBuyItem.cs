@@ -35,7 +35,7 @@ public class UINeedBuyItem : UINeedItem {
 	protected void CheckButtonActive(IList<Item> items) {
 		bool toggle = true;
 		foreach (Item item in items) {
-			int required = (int)item.Count;
+			int required = item.Count;
 			int actual = Player.Current.Items.ItemCount(item.id);
 
 			// Any item held in smaller numbers than required turns the OK button inactive.

@@ -445,7 +445,7 @@ public class UIRoulette : WindowBase
         // clamped at zero.
         if (state != RouletteState.roll)
         {
-            price = Mathf.Max(0, price - (int) Price.Count);
+            price = Mathf.Max(0, price - Price.Count);
         }
 
         if (Price.Count == 1)

@@ -155,7 +155,7 @@ public class UINewFestivalInterface : WindowBase
             GUIElement<WindowBase>.GetElement<UIProgressInterface>().Open(
                 Clocks.ToTime(Trader.NextAvailable),
                 Trader.NextAvailableDuration,
-                ((UnityEngine.Object) Trader.EntityData).name.CapitalLocalize()
+                Trader.EntityData.name.CapitalLocalize()
                 , () =>
                 {
                     Trader.SellSpeedup();

@@ -20,10 +20,10 @@ public class UINeedBuyItem : UINeedItem {
 			Open();
 		}
 
-		int itemId = 0;
+		int index = 0;
 		itemsList.Clear(0);
 		foreach (Item item in items) {
-			((itemsList.getElement(itemId++, true)) as BuyItemPrefab).Init(item, () => {
+			((itemsList.getElement(index++, true)) as BuyItemPrefab).Init(item, () => {
 				// After a purchase the whole list is rebuilt, so counts and the OK state refresh.
 				SetItems(items, myTag, myObj);
 			}, myTag, myObj);

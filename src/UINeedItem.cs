@@ -25,10 +25,10 @@ public class UINeedItem : WindowBase {
 	#region UI
 
 	public virtual void SetItems(IList<Item> items, StatisticTag pTag, GameObject pObj) {
-		int itemId = 0;
+		int index = 0;
 		itemsList.Clear(0);
 		foreach (Item item in items) {
-			(itemsList.getElement(itemId++, true) as ClickableItemPrefab).Init(item.id, item.Count.ToString());
+			(itemsList.getElement(index++, true) as ClickableItemPrefab).Init(item.id, item.Count.ToString());
 		}
 	}
 

@@ -89,16 +89,16 @@ public class UIPlantsInterface:UIFeedBase{
 	}
 
 	protected override void InitReciept(List<ItemCraftData> _reciept) {
-		int itemId = -1;
+		int index = -1;
 		foreach (ItemCraftData data in _reciept) {
-			var item = RecieptItems.getElement(++itemId, true, true).GetComponent<ReceipeItem>();
+			var item = RecieptItems.getElement(++index, true, true).GetComponent<ReceipeItem>();
 
 			var sawingIcon = GetSawingIcon(target);
 			var itemIcon = data.Components.Count > 0 ? data.Components[0].Data.icon : data.Item.Data.icon;
-			int val = data.Components.Count > 0 ? data.Components[0].id : data.Item.id;
+			int itemId = data.Components.Count > 0 ? data.Components[0].id : data.Item.id;
 
 			item.ActiveBG(true);
-			item.Init((sawingIcon ?? itemIcon), target, null, true, val);
+			item.Init((sawingIcon ?? itemIcon), target, null, true, itemId);
 		}
 	}
 

@@ -36,8 +36,8 @@ public class UIRepairBoatInterface : WindowBase
 
         foreach (var need in needs)
         {
-            var limit = needsPrefab.getElement(index, true) as ItemPrefab;
-            limit.Init(need);
+            var element = needsPrefab.getElement(index, true) as ItemPrefab;
+            element.Init(need);
             index++;
         }
     }

@@ -79,12 +79,12 @@ public class UISpeedUpStation : WindowBase
 		rewardItems.Clear(0);
 		foreach (var item in station.GetRequests())
 		{
-			var _item = (ItemPrefab)rewardItems.getElement(index++);
+			var element = (ItemPrefab)rewardItems.getElement(index++);
 			// A non-currency reward is shown when one exists; otherwise the first reward, which
 			// must exist.
 			var reward = item.Rewards.ToList().Find(x => x.Category != ItemCategory.None && x.Category != ItemCategory.Currency);
-			var itemIndex = reward ?? item.Rewards[0];
-			_item.Init(itemIndex.id, itemIndex.Count.ToString());
+			var shown = reward ?? item.Rewards[0];
+			element.Init(shown.id, shown.Count.ToString());
 		}
 
 		base.OnOpen();

@@ -57,11 +57,11 @@ public class SowOrHarwestInterface : UIFeedBase {
         // Positive ids are recipes; other ids come from the basket and mean harvest.
         if (id > 0) {
             var data = entity.GetData<ComponentJobQueueData>();
-            var queture = data.GetJobs();
+            var queue = data.GetJobs();
             if (entity.EntityData == target.EntityData) {
                 // Queue accepts one job beyond its slot count, and only while nothing is waiting
                 // to be collected.
-                if (queture == null || queture.Count < data.GetQueueSlots() + 1) {
+                if (queue == null || queue.Count < data.GetQueueSlots() + 1) {
                     if (!data.GotDrop()) {
                         var recipe = data.Settings.GetRecipe(id);
                         if (recipe != null) {
@@ -97,12 +97,12 @@ public class SowOrHarwestInterface : UIFeedBase {
         // If the drop can't all be claimed, the storage-extension window opens listing the whole
         // drop.
         if (!jobData.ClaimDropAll()) {
-            List<Item> _removeItems = new List<Item>(jobData.GetDrop().Length);
+            List<Item> dropItems = new List<Item>(jobData.GetDrop().Length);
             foreach (var dropItem in jobData.GetDrop()) {
-                _removeItems.Add(dropItem);
+                dropItems.Add(dropItem);
             }
 
-            UIExtendStorageInterface.Show(_removeItems);
+            UIExtendStorageInterface.Show(dropItems);
         }
     }
 

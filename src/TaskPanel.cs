@@ -89,8 +89,8 @@ public class TaskPanel : MonoBehaviour {
 
 		// Asks for the price of the slot after the current count; a positive price means another
 		// slot can be bought.
-		bool slotPriceImpact=_jobData.SlotPrice(maxQueueSlots + 2) > 0;
-		    if(slotPriceImpact){
+		bool canBuySlot=_jobData.SlotPrice(maxQueueSlots + 2) > 0;
+		    if(canBuySlot){
 		        InitSlotUp();
 		    }
 	}

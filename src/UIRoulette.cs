@@ -169,7 +169,7 @@ public class UIRoulette : WindowBase
     /// </summary>
     private bool ChoosePrizes(ref Item[] _prizes, bool _doReset = false)
     {
-        bool tamperFlag = false;
+        bool changed = false;
 
         if (_prizes == null || _doReset)
         {
@@ -210,12 +210,12 @@ public class UIRoulette : WindowBase
             _prizes[i] = itemPool[itIndex];
             itemPool.RemoveAt(itIndex);
 
-            tamperFlag = true;
+            changed = true;
         }
 
         currentReward = null;
 
-        return tamperFlag;
+        return changed;
     }
 
     private void OnDeserialize(Player _player, JsonObject _data)
@@ -604,11 +604,11 @@ public class UIRoulette : WindowBase
             {
                 currentSector = newSector;
 
-                AudioObject chrrrk = AudioController.Play("RouletteTick");
-                if (chrrrk != null)
+                AudioObject tick = AudioController.Play("RouletteTick");
+                if (tick != null)
                 {
                     // Tick pitch scales with speed, e.g. 600 deg/s gives 1.0, clamped to 0.9..1.3.
-                    chrrrk.pitch *= Mathf.Clamp((400 + Mathf.Abs(rouletteBody.angularVelocity)) / 1000f, 0.9f, 1.3f);
+                    tick.pitch *= Mathf.Clamp((400 + Mathf.Abs(rouletteBody.angularVelocity)) / 1000f, 0.9f, 1.3f);
                 }
 
                 RefreshReward();

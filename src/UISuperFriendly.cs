@@ -125,8 +125,8 @@ public class UISuperFriendly : BannerRouterWindow
             {
                 // Only non-bot friends count toward the invite quest; the threshold is the first
                 // parameter of the third quest.
-                var biggestPlaceInBracket = SocialManager.friends.FindAll(x => { return !x.isBot; });
-                if (biggestPlaceInBracket.Count >= fbQuests[FBType - 1].Parameters[0].Value)
+                var realFriends = SocialManager.friends.FindAll(x => { return !x.isBot; });
+                if (realFriends.Count >= fbQuests[FBType - 1].Parameters[0].Value)
                 {
                     questStage = 3;
                     var gemsWindow = GUIManager.Instance.GetWindow<UIGemsGift>();

@@ -17,7 +17,7 @@ public class UIExtendAreaInterface : UINeedBuyItemWithPicture {
 
 	#region Logic
 
-	protected void ExtendStorage() {
+	protected void ExtendArea() {
 		_myArea.Set(true,true);
 		_myArea.ToggleHighlight(false);
 		Close();
@@ -26,7 +26,7 @@ public class UIExtendAreaInterface : UINeedBuyItemWithPicture {
 	IList<Item> needs;
 	public override void OkButtonClick() {
 		Payment.Pay(needs, StatisticTag.QUEST,delegate {
-			ExtendStorage();
+			ExtendArea();
 		},null,AreaManager.instance.gameObject);
 	}
 

@@ -43,10 +43,10 @@ public class UIChristmasTreeIndicator : WindowBase
         }
     }
 
-    void FindTree(EntityView _entityView, bool _b)
+    void FindTree(EntityView _entityView, bool _visible)
     {
         // Only events where visibility becomes true are considered.
-        if (!_b)
+        if (!_visible)
         {
             return;
         }

@@ -170,11 +170,11 @@ public class UIMainInterface : MonoBehaviour
         {
             draggedObject.position = startPosition;
           
-            foreach (var tt in MapObject.objectList)
+            foreach (var mapObject in MapObject.objectList)
             {
-                if (tt.transform.name == draggedObject.name)
+                if (mapObject.transform.name == draggedObject.name)
                 {
-                    Map.ApplyNavArea(tt.BoundingBox, tt, true);
+                    Map.ApplyNavArea(mapObject.BoundingBox, mapObject, true);
                 }
             }
     
@@ -358,16 +358,16 @@ public class UIMainInterface : MonoBehaviour
         action.Execute();
     }
     
-    private void Deserialize(Player arg1, JsonObject _jsonObject)
+    private void Deserialize(Player _player, JsonObject _jsonObject)
     {
-        if (!arg1.IsCurrent())
+        if (!_player.IsCurrent())
             return;
         _isVote = _jsonObject.Get("v", false);
         _isLevelShow = _jsonObject.Get("l", false);
         _voteShown = _jsonObject.Get("vs", false);
     }
 
-    private JsonObject Serialize(Player arg1)
+    private JsonObject Serialize(Player _player)
     {
         return new JsonObject()
         {
@@ -444,9 +444,9 @@ public class UIMainInterface : MonoBehaviour
         
         // Reaching any restock hour, whether offline or now, clears _voteShown so the prompt can
         // show again.
-        foreach (int tt in MainInterface._restockVoteHours)
+        foreach (int hour in MainInterface._restockVoteHours)
         {
-            if (Player.Current.IsTimeReachedOffline(tt) || Player.Current.IsTimeReachedNow(tt))
+            if (Player.Current.IsTimeReachedOffline(hour) || Player.Current.IsTimeReachedNow(hour))
             {
                 MainInterface._voteShown = false;
                 break;

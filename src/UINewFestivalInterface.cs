@@ -263,20 +263,20 @@ public class UINewFestivalInterface : WindowBase
                     for (; i < exportItemArray.Length; i++)
                     {
                         int itemId = exportItemArray[i] == Item.Empty ? -1 : exportItemArray[i].id;
-                        int playerItem = Player.Current.Items.ItemCount(itemId);
+                        int heldCount = Player.Current.Items.ItemCount(itemId);
                         var item = (FestivalBoxItem) itemList.getElement(i, true);
                         // Slots whose good the player no longer holds are cleared, and counts are
                         // cut to the amount held.
-                        if (exportItemArray[i] == Item.Empty || playerItem <= 0)
+                        if (exportItemArray[i] == Item.Empty || heldCount <= 0)
                         {
                             item.ShowEmpty();
                             exportItemArray[i] = null;
                         }
                         else
                         {
-                            if (exportItemArray[i].Count > playerItem)
+                            if (exportItemArray[i].Count > heldCount)
                             {
-                                exportItemArray[i].Count = playerItem;
+                                exportItemArray[i].Count = heldCount;
                             }
 
                             item.ShowLoaded(exportItemArray[i]);

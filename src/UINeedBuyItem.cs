@@ -20,10 +20,10 @@ public class UINeedBuyItem : UINeedItem {
 			Open();
 		}
 
-		int itemId = 0;
+		int index = 0;
 		itemsList.Clear(0);
 		foreach (Item item in items) {
-			((itemsList.getElement(itemId++, true)) as BuyItemPrefab).Init(item, () => {
+			((itemsList.getElement(index++, true)) as BuyItemPrefab).Init(item, () => {
 				// After a purchase the whole list is rebuilt, so counts and the OK state refresh.
 				SetItems(items, myTag, myObj);
 			}, myTag, myObj);
@@ -35,7 +35,7 @@ public class UINeedBuyItem : UINeedItem {
 	protected void CheckButtonActive(IList<Item> items) {
 		bool toggle = true;
 		foreach (Item item in items) {
-			int required = (int)item.Count;
+			int required = item.Count;
 			int actual = Player.Current.Items.ItemCount(item.id);
 
 			// Any item held in smaller numbers than required turns the OK button inactive.

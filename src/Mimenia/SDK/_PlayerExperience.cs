@@ -14,7 +14,7 @@ namespace Mimenia.SDK
         {
             if (!PlayerExperience.instance.levels.IsInRange(_player.level - 1))
                 return 0;
-            return PlayerExperience.instance.levels[_player.level - 1].experience - (int) _player.Items.Experience.Count;
+            return PlayerExperience.instance.levels[_player.level - 1].experience - _player.Items.Experience.Count;
         }
 
         /// <summary>
@@ -33,7 +33,7 @@ namespace Mimenia.SDK
                     temp += PlayerExperience.instance.levels[i].experience;
             }
 
-            return Mathf.Max(temp - (int) _player.Items.Experience.Count, 0);
+            return Mathf.Max(temp - _player.Items.Experience.Count, 0);
         }
 
         /// <summary>
@@ -53,7 +53,7 @@ namespace Mimenia.SDK
         {
             // A threshold below 4 makes this zero and the next division throws.
             int quads = PlayerExperience.instance.levels[_player.level - 1].experience >> 2;
-            quads = (int) _player.Items.Experience.Count / quads;
+            quads = _player.Items.Experience.Count / quads;
             if (quads <= 0)
                 return 0;
             if (quads >= 3)

@@ -34,7 +34,7 @@ namespace Mimenia.SDK.Plugins
             statisticTag = _tag;
             targetObject = _object;
 
-            int need = (int) _item.Count;
+            int need = _item.Count;
             int held = Player.Current.Items.ItemCount(_item.id);
             image.sprite = _item.Data.icon;
             countText.text = held + "/" + need;

@@ -26,14 +26,14 @@ namespace Mimenia.SDK
             if (_player.level >= _level)
                 return 0;
 
-            int temp = 0;
+            int needed = 0;
             for (int i = _player.level - 1; i < _level - 1; i++)
             {
                 if (PlayerExperience.instance.levels.IsInRange(i))
-                    temp += PlayerExperience.instance.levels[i].experience;
+                    needed += PlayerExperience.instance.levels[i].experience;
             }
 
-            return Mathf.Max(temp - _player.Items.Experience.Count, 0);
+            return Mathf.Max(needed - _player.Items.Experience.Count, 0);
         }
 
         /// <summary>

@@ -116,13 +116,13 @@ namespace Mimenia.SDK.Entities
 				IsTemporary = true;
 
 			IEnumerator anim = null;
-			Animator a = GetViewComponentInChildren<Animator>();
+			Animator animator = GetViewComponentInChildren<Animator>();
 			// When the view has an Animator, the built-in "on" clip gates completion and the
 			// OnCollectAnimation coroutine runs alongside it without being waited for. Otherwise
 			// the event's coroutine, if any, gates completion.
-			if (a != null)
+			if (animator != null)
 			{
-				anim = CollectAnimation(a);
+				anim = CollectAnimation(animator);
 				if (OnCollectAnimation != null)
 				{
 					IEnumerator onCollectAnimation = OnCollectAnimation(this);

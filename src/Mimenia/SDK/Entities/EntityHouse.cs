@@ -95,16 +95,16 @@ namespace Mimenia.SDK.Entities
 
         public override bool StartJob()
         {
-            ItemCraftData rep = null;
+            ItemCraftData recipe = null;
 
             // Index 1 is used when there is more than one recipe, since index 0 is taken as the
             // repair recipe by the base class; with a single recipe a null recipe is passed on.
             if (jobs.Settings.RecipeList.Count > 1)
             {
-                rep = jobs.Settings.RecipeList[1];
+                recipe = jobs.Settings.RecipeList[1];
             }
 
-            return StartJob(rep);
+            return StartJob(recipe);
         }
 
         public override void Destroy(bool _isClearing = false, bool _removeViewObject = true)

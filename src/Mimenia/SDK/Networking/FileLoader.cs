@@ -166,7 +166,7 @@ namespace Mimenia.SDK.Networking
         public int DelNonActual()
         {
             var lis = new List<LoadedFile>();
-            int num = 0;
+            int deleted = 0;
             foreach (var file in files)
             {
                 if (!file.fileActual)
@@ -176,7 +176,7 @@ namespace Mimenia.SDK.Networking
                     if(!string.IsNullOrEmpty(file.name))
                     {
                         Debug.Log("del file " + file.fileName);
-                        num++;
+                        deleted++;
                     }
                 }
             }
@@ -185,7 +185,7 @@ namespace Mimenia.SDK.Networking
                 files.Remove(item);
                 UnityEngine.Object.Destroy(item);
             }
-            return num > 0 ? num : 0;
+            return deleted > 0 ? deleted : 0;
         }
 
         public string Serialize()

@@ -194,11 +194,11 @@ namespace Mimenia.SDK.Plugins
         /// Actions
         /// </summary>
 
-        void OnApplicationPause(bool p)
+        void OnApplicationPause(bool _paused)
         {
             // False means the app has come back to the foreground: pending reminders are dropped
             // so they do not fire while the game is open.
-            if (!p) // цикл паузы. Мы свернули окно, оно перестало быть на паузе.
+            if (!_paused) // цикл паузы. Мы свернули окно, оно перестало быть на паузе.
             {
                 clearLocalNotifications();
             }

@@ -16,7 +16,7 @@ namespace Mimenia.SDK.Entities
 			{
 				ComponentMapObjectData map = GetData<ComponentMapObjectData>();
 				if (map != null)
-					map.OnSelectFirst += _b => OnClick(data, _b);
+					map.OnSelectFirst += _isCurrent => OnClick(data, _isCurrent);
 
 				ComponentAnimatorData anim = GetData<ComponentAnimatorData>();
 				if (anim != null)

@@ -12,9 +12,9 @@ namespace Mimenia.SDK.Entities
         protected override void Init()
         {
             base.Init();
-            map.OnSelectFirst += _b =>
+            map.OnSelectFirst += _isCurrent =>
             {
-                if (!_b || !CanCollect()) return false;
+                if (!_isCurrent || !CanCollect()) return false;
                 Collect();
                 return true;
             };

@@ -25,7 +25,7 @@ namespace Mimenia.SDK.Entities
             base.Init();
             jobs.OnDropsClaimed += _data => { IsDead = true; };
             // A tap on the plant itself picks its fruit.
-            GetData<ComponentMapObjectData>().OnSelectFirst += _b => _b && jobs.ClaimDrop(false);
+            GetData<ComponentMapObjectData>().OnSelectFirst += _isCurrent => _isCurrent && jobs.ClaimDrop(false);
         }
 
         public override void Start()

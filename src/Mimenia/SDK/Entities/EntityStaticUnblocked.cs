@@ -18,10 +18,10 @@ namespace Mimenia.SDK.Entities
 		        if (area == null) return;
 
 		        Map.IsClickableSet(this, true);
-		        Map.OnSelectFirst += delegate(bool _b)
+		        Map.OnSelectFirst += delegate(bool _isCurrent)
 		        {
 		            // unit locked
-		            if (Player.level < area.Level && !area.Unlocked || !_b)
+		            if (Player.level < area.Level && !area.Unlocked || !_isCurrent)
 		            {
 		                SoaringText.instance.Init(area.Level, 1);
 		                return true;

@@ -89,7 +89,7 @@ namespace Mimenia.SDK.Entities
             {
                 // Searches the entity's view object including inactive children; a missing type is
                 // added to View's own game object.
-                Component[] found = ((Component)Entity.ViewObject).GetComponentsInChildren(type, true);
+                Component[] found = Entity.ViewObject.GetComponentsInChildren(type, true);
                 if (found.Length == 0)
                     View.gameObject.AddComponent(type);
             }

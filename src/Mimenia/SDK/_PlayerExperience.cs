@@ -14,7 +14,7 @@ namespace Mimenia.SDK
         {
             if (!PlayerExperience.instance.levels.IsInRange(_player.level - 1))
                 return 0;
-            return PlayerExperience.instance.levels[_player.level - 1].experience - (int) _player.Items.Experience.Count;
+            return PlayerExperience.instance.levels[_player.level - 1].experience - _player.Items.Experience.Count;
         }
 
         /// <summary>
@@ -26,14 +26,14 @@ namespace Mimenia.SDK
             if (_player.level >= _level)
                 return 0;
 
-            int temp = 0;
+            int needed = 0;
             for (int i = _player.level - 1; i < _level - 1; i++)
             {
                 if (PlayerExperience.instance.levels.IsInRange(i))
-                    temp += PlayerExperience.instance.levels[i].experience;
+                    needed += PlayerExperience.instance.levels[i].experience;
             }
 
-            return Mathf.Max(temp - (int) _player.Items.Experience.Count, 0);
+            return Mathf.Max(needed - _player.Items.Experience.Count, 0);
         }
 
         /// <summary>
@@ -53,7 +53,7 @@ namespace Mimenia.SDK
         {
             // A threshold below 4 makes this zero and the next division throws.
             int quads = PlayerExperience.instance.levels[_player.level - 1].experience >> 2;
-            quads = (int) _player.Items.Experience.Count / quads;
+            quads = _player.Items.Experience.Count / quads;
             if (quads <= 0)
                 return 0;
             if (quads >= 3)

@@ -26,14 +26,6 @@ public class DatabaseEntry
     {
     }
 
-    /// <summary>
-    /// The entry as the editor's asset of the same name.
-    /// </summary>
-    public static explicit operator UnityEngine.Object(DatabaseEntry _entry)
-    {
-        return new UnityEngine.Object { name = _entry.name };
-    }
-
     public override string ToString()
     {
         return name;

@@ -126,10 +126,7 @@ public class EntityTrader : EntityRepairable {
 
     public override void Destroy(bool _isClearing = false, bool _removeViewObject = true) {
         Player.OnLevelUp -= Refresh;
-        if (!ReferenceEquals(routine, null)) {
-            Player.StopCoroutine(routine);
-            routine = null;
-        }
+        Player.StopCoroutine(ref routine);
         Traders.Remove(this);
         if (_targetObject != null) {
             _targetObject.onReturn -= OnReturn;
